@@ -1,0 +1,28 @@
+using Quaratia.DocumentModel;
+
+namespace Quaratia.Document
+{
+    internal static class RPLineEndingFunctions
+    {
+        /// <summary>
+        /// Maps connector arrow styles to line endings. CrowTerminator becomes ReverseCrow, and any
+        /// style not listed gives None.
+        /// </summary>
+        public static RPLineEnding GetLineEnding(Quaratia.Platform.Drawing.ConnectorArrowStyle arrow)
+        {
+            switch (arrow)
+            {
+                case Quaratia.Platform.Drawing.ConnectorArrowStyle.CrowTerminator:
+                    return RPLineEnding.ReverseCrow;
+                case Quaratia.Platform.Drawing.ConnectorArrowStyle.FullFilledArrow:
+                    return RPLineEnding.FilledTriangle;
+                case Quaratia.Platform.Drawing.ConnectorArrowStyle.SkinnyArrow:
+                    return RPLineEnding.SkinnyTriangle;
+                case Quaratia.Platform.Drawing.ConnectorArrowStyle.DiamondArrow:
+                    return RPLineEnding.Diamond;
+                default:
+                    return RPLineEnding.None;
+            }
+        }
+    }
+}

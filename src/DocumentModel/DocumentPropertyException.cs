@@ -1,0 +1,29 @@
+using System;
+
+namespace Quaratia.DocumentModel
+{
+    /// <summary>
+    /// Carries only a message and an optional inner exception. It adds no fields of its own.
+    /// </summary>
+    [System.Runtime.InteropServices.ComVisible(true)]
+    [Serializable]
+    internal class DocumentPropertyException : Exception
+    {
+        [System.Runtime.InteropServices.ComVisible(true)]
+        public DocumentPropertyException()
+        {
+        }
+
+        [System.Runtime.InteropServices.ComVisible(true)]
+        public DocumentPropertyException(string message)
+            : base(message)
+        {
+        }
+
+        [System.Runtime.InteropServices.ComVisible(true)]
+        public DocumentPropertyException(string message, Exception inner)
+            : base(message, inner)
+        {
+        }
+    }
+}

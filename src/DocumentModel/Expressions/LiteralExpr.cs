@@ -1,0 +1,47 @@
+using System;
+using System.Security.Cryptography;
+using Quaratia.Collections;
+using Quaratia.DocumentModel.Exporting;
+using Quaratia.DocumentModel.Interactions;
+using Quaratia.DocumentModel.Objects;
+using Quaratia.DocumentModel.Properties;
+using Quaratia.DocumentModel.Repeaters;
+using Quaratia.DocumentModel.Saving;
+using Quaratia.DocumentModel.State;
+using Quaratia.DocumentModel.Storage;
+using Wintellect.PowerCollections;
+
+namespace Quaratia.DocumentModel.Expressions
+{
+    /// <summary>
+    /// Base class for expressions with a fixed value. LiteralTextValue is the text shown for the
+    /// value, and LiteralValue is the raw value, which can be read and replaced.
+    /// </summary>
+    internal abstract class LiteralExpr : Expr
+    {
+        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
+        public LiteralExpr(PackageObject owner, Guid id)
+            : base(owner, id)
+        {
+        }
+		
+		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
+		public LiteralExpr(PackageObject owner) : base(owner) {}
+
+        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
+        public abstract string LiteralTextValue
+		{
+			[System.Runtime.InteropServices.ComVisibleAttribute(true)]
+			get;
+		}
+
+		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
+        public abstract object LiteralValue
+        {
+            [System.Runtime.InteropServices.ComVisibleAttribute(true)]
+            get;
+            [System.Runtime.InteropServices.ComVisibleAttribute(true)]
+            set;
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System.Text;
+using System.Runtime.InteropServices;
+
+namespace Quaratia.DocumentModel.StencilProcessor
+{
+    internal class CloseTag : Tag
+    {
+        [ComVisible(true)]
+        public CloseTag(string commandName)
+            : base(commandName)
+        {
+        }
+
+        [ComVisible(true)]
+        public StringBuilder Process(Frame currentFrame, StringBuilder innerText)
+        {
+            // Always returns null, whatever the frame or inner text.
+            return null;
+        }
+    }
+}

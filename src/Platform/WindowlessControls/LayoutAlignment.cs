@@ -1,0 +1,17 @@
+using Quaratia.Platform.Drawing;
+using Quaratia.Platform.WinForms.Theme;
+
+namespace Quaratia.Platform.WindowlessControls
+{
+    /// <summary>
+    /// Near is zero, so an unset alignment means the near edge.
+    /// </summary>
+    public enum LayoutAlignment
+    {
+        Near = 0,
+        Center = 1,
+        Far = 2,
+        Fill = 3,
+        Fit = 4
+    }
+}
