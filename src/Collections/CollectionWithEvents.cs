@@ -101,7 +101,6 @@ namespace Quaratia.Collections
         /// Delegate.Combine and Remove accept null, so no checks are needed. A handler added twice
         /// runs twice and needs two removes.
         /// </summary>
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public event EventHandler Clearing
         {
             [System.Runtime.InteropServices.ComVisibleAttribute(true)]
@@ -110,7 +109,6 @@ namespace Quaratia.Collections
             remove { _clearing = (EventHandler)System.Delegate.Remove(_clearing, value); }
         }
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public event EventHandler Cleared
         {
             [System.Runtime.InteropServices.ComVisibleAttribute(true)]
@@ -119,7 +117,6 @@ namespace Quaratia.Collections
             remove { _cleared = (EventHandler)System.Delegate.Remove(_cleared, value); }
         }
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public event CollectionChangedEventHandler Inserting
         {
             [System.Runtime.InteropServices.ComVisibleAttribute(true)]
@@ -128,7 +125,6 @@ namespace Quaratia.Collections
             remove { _inserting = (CollectionChangedEventHandler)System.Delegate.Remove(_inserting, value); }
         }
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public event CollectionChangedEventHandler Inserted
         {
             [System.Runtime.InteropServices.ComVisibleAttribute(true)]
@@ -137,7 +133,6 @@ namespace Quaratia.Collections
             remove { _inserted = (CollectionChangedEventHandler)System.Delegate.Remove(_inserted, value); }
         }
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public event CollectionChangedEventHandler Removing
         {
             [System.Runtime.InteropServices.ComVisibleAttribute(true)]
@@ -146,7 +141,6 @@ namespace Quaratia.Collections
             remove { _removing = (CollectionChangedEventHandler)System.Delegate.Remove(_removing, value); }
         }
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public event CollectionChangedEventHandler Removed
         {
             [System.Runtime.InteropServices.ComVisibleAttribute(true)]

@@ -45,13 +45,11 @@ namespace Quaratia.DocumentModel
 
         private readonly Dictionary<Guid, object> _Values = new Dictionary<Guid, object>();
 
-        [ComVisible(true)]
         public Annotation(PackageObject owner)
             : base(owner)
         {
         }
 
-        [ComVisible(true)]
         public Annotation(PackageObject owner, Guid id)
             : base(owner, id)
         {
@@ -172,7 +170,6 @@ namespace Quaratia.DocumentModel
             return IsPropertyEmpty(EffectivePropertyKey.GetPropertyName(propName).PropertyNameId);
         }
 
-        [ComVisible(true)]
         public event EventHandler PropertyValueChanged;
 
         private void OnPropertyValueChanged(EventArgs e)

@@ -23,7 +23,6 @@ namespace Quaratia.DocumentModel
 
         private Guid _PropertyNameId = Guid.Empty;
 
-        [ComVisible(true)]
         public AnnotationPropertyValueEdit(Annotation ann, Guid pnId, object val)
         {
             _EditAnnotation = ann;

@@ -11,8 +11,8 @@ namespace Quaratia.DocumentModel {
     /// </summary>
     internal class CasePasteData : PersistableObject {
 
-        [ComVisible(true)]public CasePasteData(PackageObject owner) : base(owner) { }
-        [ComVisible(true)]public CasePasteData(PackageObject owner, Guid id) : base(owner, id) { }
+        public CasePasteData(PackageObject owner) : base(owner) { }
+        public CasePasteData(PackageObject owner, Guid id) : base(owner, id) { }
         [ComVisible(true)]public override string TypeName { [ComVisible(true)]get { return QuaratiaType.CasePasteData; } }
 
         private InteractionTreeMap _InteractionMap;

@@ -21,7 +21,6 @@ namespace Quaratia.DocumentModel
 		private AxPointF _UnitRelativeLocation;
 		private ConnectorPointDirection _Direction;
 
-		[ComVisible(true)]
 		public ConnectorPoint()
 		{
 		}

@@ -25,7 +25,6 @@ namespace Quaratia.DocumentModel
         [ComVisible(true)]
         public RulerGuideSet RulerGuideSet { [ComVisible(true)] get { return _RulerGuideSet; } }
 
-        [ComVisible(true)]
         public event EventHandler PageFragmentPackageIdsReset;
 
         /// <summary>
@@ -38,13 +37,11 @@ namespace Quaratia.DocumentModel
                 PageFragmentPackageIdsReset(this, e);
         }
 
-        [ComVisible(true)]
         public DesignDocument() : this(true) { }
 
         private List<GeneratorConfiguration> _GeneratorConfigurations = new List<GeneratorConfiguration>();
         private List<Guid> _GeneratorConfigPackageIds = new List<Guid>();
 
-        [ComVisible(true)]
         public DesignDocument(Guid id, Guid packageId)
             : base(id, packageId)
         {
@@ -101,7 +98,6 @@ namespace Quaratia.DocumentModel
             csvConfig = null;
         }
 
-        [ComVisible(true)]
         public DesignDocument(bool init)
             : base(init)
         {
@@ -601,7 +597,6 @@ namespace Quaratia.DocumentModel
     {
         private Node _Node;
 
-        [ComVisible(true)]
         public TreeMapNodeEventArgs(Node node)
         {
             Node = node;

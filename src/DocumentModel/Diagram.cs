@@ -47,14 +47,12 @@ namespace Quaratia.DocumentModel
 		private DiagramObjectCollection _AnnLinkList;
 		private RulerGuideSet _RulerGuideSet;
 
-		[System.Runtime.InteropServices.ComVisible(true)]
         public event DiagramObjectListChangedEventHandler AnnLinkListUpdated;
         protected void OnAnnLinkListUpdated(DiagramObjectListChangedEventArgs e)
         {
             if (AnnLinkListUpdated != null) { AnnLinkListUpdated(this, e); }
         }
 
-		[System.Runtime.InteropServices.ComVisible(true)]
 		public Diagram( PackageObject owner )
 			: this( owner, new DiagramObjectCollection() )
 		{
@@ -64,7 +62,6 @@ namespace Quaratia.DocumentModel
 		/// Collection handlers are attached while the collection is still empty, so the objects
 		/// added by AddRange arrive through DiagramObjects_Inserted.
 		/// </summary>
-		[System.Runtime.InteropServices.ComVisible(true)]
 		public Diagram( PackageObject owner, IEnumerable<DiagramObject> objects )
 			: base( owner )
 		{
@@ -74,7 +71,6 @@ namespace Quaratia.DocumentModel
 			_RulerGuideSet = new RulerGuideSet(owner);
 		}
 
-		[System.Runtime.InteropServices.ComVisible(true)]
 		public Diagram( PackageObject owner, DiagramObjectCollection c )
 			: this( owner, (IEnumerable<DiagramObject>) c )
 		{
@@ -85,7 +81,6 @@ namespace Quaratia.DocumentModel
 		/// contents and ruler guides come from LoadObjectData, and handlers are attached in
 		/// OnLoadComplete.
 		/// </summary>
-		[System.Runtime.InteropServices.ComVisible(true)]
 		public Diagram( PackageObject owner, Guid id )
 			: base(owner, id)
 		{

@@ -23,7 +23,6 @@ namespace Quaratia.DocumentModel
         }
         private Guid _PropertyNameId = Guid.Empty;
 
-        [ComVisible(true)]
         public DiagramObjectAnnotationPropertyValueEdit(DiagramObject dObj, Guid pnId, object val)
         {
             _EditObject = dObj;

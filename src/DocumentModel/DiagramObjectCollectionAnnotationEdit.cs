@@ -20,7 +20,6 @@ namespace Quaratia.DocumentModel
             get { return _EditedObjects; }
         }
 
-		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public DiagramObjectCollectionAnnotationEdit(DiagramObjectCollection doc, Annotation newAnn)
         {
             _EditedObjects = doc;

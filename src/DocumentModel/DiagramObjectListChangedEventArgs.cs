@@ -14,7 +14,6 @@ namespace Quaratia.DocumentModel
 		private List<DiagramObject> _UpdatedObjects;
 		private List<DiagramObject> _OldObjects;
 
-		[ComVisibleAttribute(true)]
 		public DiagramObjectListChangedEventArgs(IEnumerable<DiagramObject> newObjs, IEnumerable<DiagramObject> oldObjs)
 		{
 			_UpdatedObjects = new List<DiagramObject>(newObjs);

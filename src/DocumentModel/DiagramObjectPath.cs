@@ -29,19 +29,16 @@ namespace Quaratia.DocumentModel
       [ComVisible(true)]
       get { return _SingeltonEqualityComparer; }
     }
-    [ComVisible(true)]
     public DiagramObjectPath( PackageObject owner )
       : base( owner )
     {
     }
-    [ComVisible(true)]
     public DiagramObjectPath( PackageObject owner, List<Guid> rdoPath, Guid objid )
       : base( owner )
     {
       _RdoPath = rdoPath;
       _DiagramObjectId = objid;
     }
-    [ComVisible(true)]
     public DiagramObjectPath( PackageObject owner, Guid id )
       : base( owner, id )
     {

@@ -9,18 +9,15 @@ namespace Quaratia.DocumentModel
     [Serializable]
     internal class DocumentPropertyException : Exception
     {
-        [System.Runtime.InteropServices.ComVisible(true)]
         public DocumentPropertyException()
         {
         }
 
-        [System.Runtime.InteropServices.ComVisible(true)]
         public DocumentPropertyException(string message)
             : base(message)
         {
         }
 
-        [System.Runtime.InteropServices.ComVisible(true)]
         public DocumentPropertyException(string message, Exception inner)
             : base(message, inner)
         {

@@ -14,12 +14,10 @@ namespace Quaratia.DocumentModel
 /// </summary>
 public class DocumentPropertyKey : PersistableObject
 {
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
 		public DocumentPropertyKey( PackageObject owner )
 			: base( owner )
 		{
 		}
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
 		public DocumentPropertyKey( PackageObject owner, Guid id )
 			: base( owner, id )
 		{
@@ -53,9 +51,7 @@ public class DocumentPropertyKey : PersistableObject
 			get { return from keyItem in _KeyItems.Cast<DocumentPropertyKeyItem>() select keyItem.PropertyName; }
 		}
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]		
 		public event EventHandler<PropertyDeletedEventArgs>	PropertyDeleted;
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]		
 		public event EventHandler							Changed;
 
         private void OnChanged(EventArgs e)

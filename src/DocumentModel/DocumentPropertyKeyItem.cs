@@ -13,7 +13,6 @@ namespace Quaratia.DocumentModel
     {
         #region Constructors
 
-		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public DocumentPropertyKeyItem(PackageObject owner, string name, DocumentDataType type) : base(owner)
         {
             // The choice list starts empty so SelectListItems and saving work before any text is
@@ -29,7 +28,6 @@ namespace Quaratia.DocumentModel
 		/// <summary>
 		/// Used when loading; the fields are filled later by LoadObjectData.
 		/// </summary>
-		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public DocumentPropertyKeyItem(PackageObject owner, Guid id) : base(owner, id) { }
 
 		#endregion // Constructors

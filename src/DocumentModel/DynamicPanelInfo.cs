@@ -18,13 +18,11 @@ namespace Quaratia.DocumentModel
 	{
 		#region Constructors and Destructor ********************
 
-        [ComVisible(true)]
         public DynamicPanelInfo(PackageObject owner)
             : base(owner)
         {
         }
 
-        [ComVisible(true)]
         public DynamicPanelInfo(PackageObject owner, Guid id)
             : base(owner, id)
         {
@@ -40,7 +38,6 @@ namespace Quaratia.DocumentModel
         /// Marking the field NonSerialized keeps subscribers out of the serialized object.
         /// </summary>
         [field: NonSerialized]
-        [ComVisible(true)]
         public event EventHandler NameChanged;
 
         private void OnNameChanged(EventArgs e)

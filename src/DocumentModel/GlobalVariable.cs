@@ -11,9 +11,7 @@ namespace Quaratia.DocumentModel
 	/// </summary>
 	public class GlobalVariableSet : PackageObject, Quaratia.StringFunctionsParser.IScope
 	{
-        [ComVisible(true)]
         public GlobalVariableSet(PersistableDocument parentDocument) : base(parentDocument) { }
-        [ComVisible(true)]
         public GlobalVariableSet(Guid id, Guid packageId) : base(id, packageId) { }
 
         private readonly System.Collections.Generic.List<GlobalVariable> _GlobalVariables = new System.Collections.Generic.List<GlobalVariable>();
@@ -158,9 +156,7 @@ namespace Quaratia.DocumentModel
         /// A new variable gets a fresh VariableId. The load constructor leaves Name and VariableId
         /// unset until LoadObjectData runs.
         /// </summary>
-        [ComVisible(true)]
         public GlobalVariable(PackageObject owner, string name) : base(owner) { VariableId = Guid.NewGuid(); Name = name; }
-        [ComVisible(true)]
         public GlobalVariable(PackageObject owner, Guid id) : base(owner, id) {}
 
         private string _Name;

@@ -8,13 +8,11 @@ namespace Quaratia.DocumentModel
 {
   internal class GuidePasteData : PersistableObject
   {
-    [ComVisible(true)]
     public GuidePasteData( PackageObject owner )
       : base(owner)
     {
     }
 
-    [ComVisible(true)]
     public GuidePasteData( PackageObject owner, Guid id )
       : base(owner, id)
     {

@@ -16,10 +16,8 @@ namespace Quaratia.DocumentModel {
         bool _ConvertBetaOnLoadAction = false;
         bool _ConvertOnLoadToExpr = false;
 
-        [System.Runtime.InteropServices.ComVisible(true)]
         public InteractionTreeMap(PackageObject owner) : base(owner) {}
 
-        [System.Runtime.InteropServices.ComVisible(true)]
         public InteractionTreeMap(PackageObject owner, Guid id) : base(owner, id) {}
 
         [System.Runtime.InteropServices.ComVisible(true)]

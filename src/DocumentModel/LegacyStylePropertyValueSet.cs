@@ -18,7 +18,6 @@ namespace Quaratia.DocumentModel
 		private readonly SortedDictionary<LegacyStyleProperty, Object> _PropertyToValue = new SortedDictionary<LegacyStyleProperty, Object>();
 		private readonly TypedHashtable<LegacyStyleProperty, InternalObjectReference> _TempPropToLegacyFill = new TypedHashtable<LegacyStyleProperty, InternalObjectReference>();
 
-		[ComVisibleAttribute(true)]
 		public LegacyStylePropertyValueSet(PackageObject owner, Guid id)
 			: base(owner, id)
 		{

@@ -22,12 +22,10 @@ namespace Quaratia.DocumentModel
 
     #region Constructors
 
-    [ComVisibleAttribute(true)]
     public MasterPackageInfo( PersistableDocument doc ) : base( doc )
     {
     }
 
-    [ComVisibleAttribute(true)]
     public MasterPackageInfo( PackageObject owner, Guid id ) : base( owner, id )
     {
     }
@@ -36,7 +34,6 @@ namespace Quaratia.DocumentModel
 
     #region Event Handlers
 
-    [ComVisibleAttribute(true)]
     public event EventHandler ModeChanged;
 
     protected virtual void OnModeChanged( EventArgs e )

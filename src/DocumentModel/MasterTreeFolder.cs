@@ -14,7 +14,6 @@ namespace Quaratia.DocumentModel
         private Guid _FolderId;
         private string _Name;
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public event EventHandler NameChanged
         {
             [System.Runtime.InteropServices.ComVisibleAttribute(true)]
@@ -56,7 +55,6 @@ namespace Quaratia.DocumentModel
             }
         }
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public MasterTreeFolder(PackageObject owner)
             : base(owner)
         {
@@ -65,7 +63,6 @@ namespace Quaratia.DocumentModel
             _FolderId = Guid.NewGuid();
         }
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public MasterTreeFolder(PackageObject owner, Guid id)
             : base(owner, id)
         {

@@ -30,7 +30,6 @@ namespace Quaratia.DocumentModel
         private readonly List<Node> _Nodes;
         private readonly bool _NullPkg;
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public MasterTreeMapEdit(MasterTreeMap map, List<Node> nodes, MasterTreeMapEditType editType)
         {
             _MasterMap = map;
@@ -115,12 +114,10 @@ namespace Quaratia.DocumentModel
     }
     public class MasterTreeMap : TreeMap
     {
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public MasterTreeMap(PackageObject owner)
             : base(owner)
         {
         }
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public MasterTreeMap(PackageObject owner, Guid id)
             : base(owner, id)
         {

@@ -12,11 +12,8 @@ namespace Quaratia.DocumentModel
 	public partial class Node : PersistableObject
 	{
 		#region NodeEvents
-		[System.Runtime.InteropServices.ComVisible( true )]
 		public event NodeEventHandler ChildAdded;
-		[System.Runtime.InteropServices.ComVisible( true )]
 		public event NodeEventHandler ChildRemoved;
-		[System.Runtime.InteropServices.ComVisible( true )]
 		public event NodeEventHandler Removed;
 
 		[System.Runtime.InteropServices.ComVisible( true )]
@@ -48,7 +45,6 @@ namespace Quaratia.DocumentModel
 		#endregion
 
 		#region Constructors
-		[System.Runtime.InteropServices.ComVisible( true )]
 		public Node( PackageObject owner, Guid id ) : base( owner, id )
 		{
 		}

@@ -14,7 +14,6 @@ namespace Quaratia.DocumentModel
 {
     public class ObjectDependency
     {
-        [ComVisible(true)]
         public ObjectDependency(Guid id, ObjectDependencyType type)
         {
             _DependencyId = id;

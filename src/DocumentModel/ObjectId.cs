@@ -37,7 +37,6 @@ namespace Quaratia.DocumentModel
             /// Initializes a new instance of the <see cref="ObjectId"/> class.
             /// </summary>
             /// <param name="id">The id.</param>
-            [System.Runtime.InteropServices.ComVisible(true)]
             public ObjectId(System.Guid id) {
                 Value = id;
                 _KeyValue = id;

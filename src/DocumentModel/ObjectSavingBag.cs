@@ -12,13 +12,11 @@ namespace Quaratia.DocumentModel
         /// </summary>
         private IEnumerable<PersistableObject> _SaveObjects;
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public ObjectSavingBag(PackageObject owner)
             : base(owner)
         {
         }
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public ObjectSavingBag(PackageObject owner, System.Guid id)
             : base(owner, id)
         {

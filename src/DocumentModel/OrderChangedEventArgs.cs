@@ -13,7 +13,6 @@ namespace Quaratia.DocumentModel
             get { return _Objects; }
         }
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public OrderChangedEventArgs(DiagramObjectCollection c)
         {
             // Keeps the result of ShallowCopy rather than c. If that result is not a

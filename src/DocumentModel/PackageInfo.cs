@@ -33,12 +33,10 @@ namespace Quaratia.DocumentModel {
         private Dictionary<Guid, DynamicPanelInfo> _PanelIdToPanelInfo = new Dictionary<Guid, DynamicPanelInfo>();
         private Dictionary<Guid, PanelDiagramInfo> _DiagramIdToDiagramInfo = new Dictionary<Guid, PanelDiagramInfo>();
 
-        [ComVisible(true)]
         public PackageInfo(PersistableDocument doc)
             : base((PackageObject)doc) {
         }
 
-        [ComVisible(true)]
         public PackageInfo(PackageObject owner, Guid id)
             : base(owner, id) {
 
@@ -46,13 +44,11 @@ namespace Quaratia.DocumentModel {
 
         #region Notifications
 
-        [ComVisible(true)]
         public event EventHandler PackageNameChanged;
         protected virtual void OnPackageNameChanged(EventArgs e) {
             if (PackageNameChanged != null) PackageNameChanged(this, e);
         }
 
-        [ComVisible(true)]
         public event EventHandler DiagramTypeChanged;
         protected virtual void OnDiagramTypeChanged(EventArgs e) {
             if (DiagramTypeChanged != null) DiagramTypeChanged(this, e);

@@ -22,7 +22,6 @@ namespace Quaratia.DocumentModel
             private set { _Info = value; }
         }
 
-        [System.Runtime.InteropServices.ComVisible(true)]
         public PackageInfoEventArgs(PackageInfo info)
         {
             Info = info;

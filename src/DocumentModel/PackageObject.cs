@@ -15,7 +15,6 @@ namespace Quaratia.DocumentModel
     {
         private PersistableDocument _ParentDocument;
 
-        [ComVisible(true)]
         public event EventHandler NameChanged;
         protected virtual void OnNameChanged(EventArgs e)
         {
@@ -28,7 +27,6 @@ namespace Quaratia.DocumentModel
         /// </summary>
         private Quaratia.Linq.Collections.TypedHashtable<Guid, PersistableObject> _RegisteredObjects = new Quaratia.Linq.Collections.TypedHashtable<Guid, PersistableObject>();
 
-        [ComVisible(true)]
         public event PersistableObjectEventHandler ObjectUnregistered;
         protected virtual void OnObjectUnregistered(PersistableObjectEventArgs e)
         {

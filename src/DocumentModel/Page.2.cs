@@ -14,7 +14,6 @@ namespace Quaratia.DocumentModel
 		/// <summary>
 		/// Constructor
 		/// </summary>
-		[ComVisible(true)]
         public Page(PersistableDocument parentDocument)
             : base(parentDocument)
         {
@@ -29,7 +28,6 @@ namespace Quaratia.DocumentModel
         /// No event is added here. OnLoadComplete adds the OnPageLoad node if the loaded tree turns
         /// out to be empty.
         /// </summary>
-        [ComVisible(true)]
         public Page(Guid id, Guid packageId)
             : base(id, packageId)
         {

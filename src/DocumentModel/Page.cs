@@ -63,7 +63,6 @@ namespace Quaratia.DocumentModel
         /// <summary>
         /// Arguments go into the properties in the order shown; no range check is made on value.
         /// </summary>
-        [ComVisible(true)]
         public RulerGuideInfo(System.Guid id, Orientation orientation, int value, bool locked, bool isGlobal)
         {
             RulerGuideId = id;
@@ -80,7 +79,6 @@ namespace Quaratia.DocumentModel
 {
     public class RulerGuidesEventArgs : EventArgs
     {
-        [ComVisible(true)]
         public RulerGuidesEventArgs(IEnumerable<RulerGuide> guides)
         {
             // The guides are copied at construction, so handlers see a snapshot even if the source

@@ -22,7 +22,6 @@ namespace Quaratia.DocumentModel
         /// <summary>
         /// Event raised when the <seealso cref="InteractionMap"/> gets changed.
         /// </summary>
-        [ComVisible(true)]
         public event EventHandler InteractionMapChanged
         {
             [ComVisible(true)] add { interactionMapChanged = (EventHandler)Delegate.Combine(interactionMapChanged, value); }
@@ -327,7 +326,6 @@ namespace Quaratia.DocumentModel
             get { return ParentDocument.PageStyleSheet.GetPageStyle(MyStyle.BaseStyleProp.Value); }
         }
 
-        [ComVisible(true)]
         public event EventHandler<AxListEventArgs<StyleDefinitions>> PageStyleChanged
         {
             [ComVisible(true)] add { pageStyleChanged = (EventHandler<AxListEventArgs<StyleDefinitions>>)Delegate.Combine(pageStyleChanged, value); }
@@ -471,13 +469,11 @@ namespace Quaratia.DocumentModel
 
     public class Master : PageFragment
     {
-        [ComVisible(true)]
         public Master(Guid id, Guid packageId)
             : base(id, packageId)
         {
         }
 
-        [ComVisible(true)]
         public Master(PersistableDocument parentDocument)
             : base(parentDocument)
         {

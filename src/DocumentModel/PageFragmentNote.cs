@@ -9,13 +9,11 @@ namespace Quaratia.DocumentModel
     [System.Runtime.InteropServices.ComVisibleAttribute(true)]
     internal class PageFragmentNote : PersistableObject
     {
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public PageFragmentNote(PackageObject owner)
             : base(owner)
         {
         }
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public PageFragmentNote(PackageObject owner, Guid id)
             : base(owner, id)
         {

@@ -16,11 +16,8 @@ namespace Quaratia.DocumentModel
     {
         #region Constructors and Initialization
         #region Constructors
-        [System.Runtime.InteropServices.ComVisible(true)]
         public PageStyle() { }
-        [System.Runtime.InteropServices.ComVisible(true)]
         public PageStyle(PackageObject owner) : base(owner) { }
-        [System.Runtime.InteropServices.ComVisible(true)]
         public PageStyle(PackageObject owner, Guid id) : base(owner, id) { }
         #endregion Constructors
         

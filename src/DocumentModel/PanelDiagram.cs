@@ -50,7 +50,6 @@ namespace Quaratia.DocumentModel
         ///<summary>
         ///Event raised when the name of the PanelDiagram changes
         ///</summary>
-        [ComVisible(true)]
         public event EventHandler NameChanged;
 
         ///<summary>

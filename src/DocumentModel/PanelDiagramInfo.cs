@@ -11,7 +11,6 @@ namespace Quaratia.DocumentModel
     {
         private String _Name;
 
-        [ComVisible(true)]
         public event EventHandler NameChanged;
 
         private void OnNameChanged(EventArgs e)
@@ -73,14 +72,12 @@ namespace Quaratia.DocumentModel
             }
         }
 
-        [ComVisible(true)]
         public PanelDiagramInfo(PackageObject owner)
             : base(owner)
         {
 
         }
 
-        [ComVisible(true)]
         public PanelDiagramInfo(PackageObject owner, Guid id)
             : base(owner, id)
         {

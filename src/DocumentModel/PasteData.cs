@@ -7,7 +7,6 @@ namespace Quaratia.DocumentModel {
   // into a diagram or master  
   class PasteData : PersistableObject {
   
-    [System.Runtime.InteropServices.ComVisibleAttribute(true)]
     public PasteData(PackageObject owner) : base(owner) {
       // Each instance gets a fresh PasteDataId; LoadObjectData later overwrites it with the saved
       // value.
@@ -21,7 +20,6 @@ namespace Quaratia.DocumentModel {
       Diagram = new Diagram(owner);
     }
 
-    [System.Runtime.InteropServices.ComVisibleAttribute(true)]
     public PasteData(PackageObject owner, System.Guid id) : base(owner, id) {
       PasteDataId = Guid.NewGuid();
       FromObjectId = Guid.Empty;

@@ -55,13 +55,10 @@ namespace Quaratia.DocumentModel
 
 		#region Events
 
-    [ComVisible(true)]
     public event EventHandler ContextAssociated;
 
-    [ComVisible(true)]
     public event EventHandler ContextDissociated;
 
-    [ComVisible(true)]
     public event EventHandler LoadComplete;
 		#endregion
 

@@ -11,7 +11,6 @@ namespace Quaratia.DocumentModel
 
 		#region Constructors
 
-		[ComVisible(true)]
         public PropertyName(PackageObject owner)
             : base(owner)
         {
@@ -20,7 +19,6 @@ namespace Quaratia.DocumentModel
             _PropertyNameId = Guid.NewGuid();
         }
 
-        [ComVisible(true)]
         public PropertyName(PackageObject owner, Guid id)
             : base(owner, id)
         {

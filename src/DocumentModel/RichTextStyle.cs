@@ -6,9 +6,7 @@ namespace Quaratia.DocumentModel
 {
     public class RichTextStyle : WidgetStyle
     {
-        [System.Runtime.InteropServices.ComVisible(true)]
         public RichTextStyle() { }
-        [System.Runtime.InteropServices.ComVisible(true)]
 
         public RichTextStyle(TextRun run)
         {

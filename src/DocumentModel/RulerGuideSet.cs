@@ -18,14 +18,12 @@ namespace Quaratia.DocumentModel
         /// <summary>
         /// Used for serialization proposes only, DO NOT USE otherwise
         /// </summary>
-        [System.Runtime.InteropServices.ComVisible(true)]
         public RulerGuideSet(PackageObject owner)
             : base(owner)
         {
         }
 
 
-        [System.Runtime.InteropServices.ComVisible(true)]
         public RulerGuideSet(PackageObject owner, Guid id)
             : base(owner, id)
         {
@@ -131,7 +129,6 @@ namespace Quaratia.DocumentModel
         }
 
 
-        [System.Runtime.InteropServices.ComVisible(true)]
         public event RulerGuidesEventHandler RulerGuidesAdded;
 
         protected void OnRulerGuidesAdded(RulerGuidesEventArgs e)
@@ -142,7 +139,6 @@ namespace Quaratia.DocumentModel
             }
         }
 
-        [System.Runtime.InteropServices.ComVisible(true)]
         public event RulerGuidesEventHandler RulerGuidesRemoved;
 
         protected void OnRulerGuidesRemoved(RulerGuidesEventArgs e)

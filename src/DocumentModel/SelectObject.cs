@@ -13,7 +13,6 @@ namespace Quaratia.DocumentModel
         private object _SelObject;
         private bool _Selected;
 
-        [ComVisibleAttribute(true)]
         public SelectObject(PackageObject owner, object obj, bool select)
             : base(owner)
         {
@@ -24,7 +23,6 @@ namespace Quaratia.DocumentModel
         /// <summary>
         /// Constructor used when loading; the value and flag stay unset until LoadObjectData runs.
         /// </summary>
-        [ComVisibleAttribute(true)]
         public SelectObject(PackageObject owner, Guid id)
             : base(owner, id)
         {

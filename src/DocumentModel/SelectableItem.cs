@@ -54,7 +54,6 @@ namespace Quaratia.DocumentModel
             /// <param name="owner">The owner.</param>
             /// <param name="obj">The obj.</param>
             /// <param name="isSel">if set to <c>true</c> [is sel].</param>
-            [System.Runtime.InteropServices.ComVisible(true)]
             public SelectableItem(PackageObject owner, string obj, Boolean isSel) : base(owner) {
                 _Item = obj;
                 _IsSelected = isSel;
@@ -65,7 +64,6 @@ namespace Quaratia.DocumentModel
             /// </summary>
             /// <param name="owner">The owner.</param>
             /// <param name="id">The id.</param>
-            [System.Runtime.InteropServices.ComVisible(true)]
             public SelectableItem(PackageObject owner, System.Guid id)
                 : base(owner, id) { }
             #endregion

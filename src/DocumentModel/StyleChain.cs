@@ -14,13 +14,11 @@ namespace Quaratia.DocumentModel
 {
     public class StyleChain<T> : List<T> where T : Style, new()
     {
-        [ComVisible(true)]
         public StyleChain(params T[] styles)
             : this((IEnumerable<T>) styles)
         {
         }
 
-        [ComVisible(true)]
         public StyleChain(IEnumerable<T> styles)
         {
             AddRange(styles.Where(x => x != null));
@@ -49,7 +47,6 @@ namespace Quaratia.DocumentModel
             }
         }
 
-        [ComVisible(true)]
         public event EventHandler<AxListEventArgs<StyleDefinitions>> PropertyChanged;
 
         private void InvokePropertyChanged(AxListEventArgs<StyleDefinitions> e)

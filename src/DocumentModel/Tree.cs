@@ -10,13 +10,11 @@ namespace Quaratia.DocumentModel
   /// </summary>
   public sealed class Tree : Node
   {
-    [ComVisible(true)]
     public Tree(PackageObject owner)
     : base(owner)
     {
     }
 
-    [ComVisible(true)]
     public Tree(PackageObject owner, Guid id)
     : base(owner, id)
     {

@@ -28,9 +28,8 @@ namespace Quaratia.DocumentModel
 
 #region Constructors
 
-        [ComVisible(true)] public WidgetStyle() { }
+        public WidgetStyle() { }
 
-        [ComVisible(true)]
         public WidgetStyle(PackageObject owner, bool allOverridden = false, string name = "")
             : base(owner) 
         {
@@ -40,7 +39,6 @@ namespace Quaratia.DocumentModel
             this.Name = name;
         }
 
-        [ComVisible(true)]
         public WidgetStyle(PackageObject owner, Guid id) : base(owner, id) { }
 
 #endregion

@@ -15,13 +15,11 @@ namespace Quaratia.Tools {
         /// <summary>
         /// Starts as a 1x1 grid holding default(T).
         /// </summary>
-        [ComVisible(true)]
         public ArrayList2D()
             : this(1, 1)
         {
         }
 
-        [ComVisible(true)]
         public ArrayList2D(int rows, int columns)
         {
             _ObjectTable = new T[rows, columns];
@@ -76,7 +74,6 @@ namespace Quaratia.Tools {
         private class InsertRowTransform : IArrayTransform2D
         {
             int index;
-            [ComVisible(true)]
             public InsertRowTransform(int index)
             {
                 this.index = index;
@@ -109,7 +106,6 @@ namespace Quaratia.Tools {
         private class InsertColumnTransform : IArrayTransform2D
         {
             int index;
-            [ComVisible(true)]
             public InsertColumnTransform(int index)
             {
                 this.index = index;
@@ -159,7 +155,6 @@ namespace Quaratia.Tools {
         private class RemoveRowTransform : IArrayTransform2D
         {
             int index;
-            [ComVisible(true)]
             public RemoveRowTransform(int index)
             {
                 this.index = index;
@@ -198,7 +193,6 @@ namespace Quaratia.Tools {
         private class RemoveColumnTransform : IArrayTransform2D
         {
             int index;
-            [ComVisible(true)]
             public RemoveColumnTransform(int index)
             {
                 this.index = index;

@@ -11,21 +11,18 @@ namespace Quaratia.DocumentModel.DiagramEditor
 	/// </summary>
 	public class DiagramRenderingContext
 	{
-	    [ComVisible(true)]
 		public DiagramRenderingContext(IGraphics context, DiagramRenderType type)
 			: this(type, true, true, true, true, true)
 		{
 			Context = context;
 		}
 
-	    [ComVisible(true)]
 		public DiagramRenderingContext(HtmlRenderingContext context, DiagramRenderType type)
 			: this(type, true, true, true, true, true)
 		{
 			Context = context;
 		}
 
-	    [ComVisible(true)]
 		public DiagramRenderingContext(IGraphics context, DiagramRenderType type,
 			bool maskFixed, bool maskRef, bool maskLinks, bool maskImageMaps, bool maskDynamicPanels)
 			: this(type, maskFixed, maskRef, maskLinks, maskImageMaps, maskDynamicPanels)

@@ -17,7 +17,6 @@ namespace Quaratia.DocumentModel.DiagramEditor
     {
         #region Constructors and Destructors
 
-        [ComVisible(true)]
         public HtmlRenderingContext()
         {
             this.FullResourcePath = "";

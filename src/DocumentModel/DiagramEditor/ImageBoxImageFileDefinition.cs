@@ -10,7 +10,6 @@ namespace Quaratia.DocumentModel.DiagramEditor
     /// </summary>
     internal class ImageBoxImageFileDefinition
     {
-        [ComVisible(true)]
         public ImageBoxImageFileDefinition(Guid masterId, string hash, AxRectangleF preserveCornersRect, AxSizeF size)
         {
             this.MasterId = masterId;

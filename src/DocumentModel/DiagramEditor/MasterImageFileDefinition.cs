@@ -9,7 +9,6 @@ namespace Quaratia.DocumentModel.DiagramEditor
 	/// </summary>
 	public class MasterImageFileDefinition
 	{
-        [ComVisible(true)]
 		public MasterImageFileDefinition(Guid masterId, Guid objId, string subIdentifier)
 		{
 			this.MasterId = masterId;

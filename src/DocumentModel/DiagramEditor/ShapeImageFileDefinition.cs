@@ -13,7 +13,6 @@ namespace Quaratia.DocumentModel.DiagramEditor
     {
         #region Constructors and Destructors
 
-        [ComVisible(true)]
         public ShapeImageFileDefinition(Guid masterId, string type, string shape, float cornerRadius, Fill fill, Fill borderFill, ConnectorLineStyle lineStyle, float borderWidth, AxSizeF size)
         {
             this.MasterId = masterId;

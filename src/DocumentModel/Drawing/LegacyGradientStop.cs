@@ -18,13 +18,11 @@ namespace Quaratia.DocumentModel.Drawing
 
         private AxColor _StopColor;
 
-        [System.Runtime.InteropServices.ComVisible(true)]
         public LegacyGradientStop(PackageObject owner)
             : base(owner)
         {
         }
 
-        [System.Runtime.InteropServices.ComVisible(true)]
         public LegacyGradientStop(PackageObject owner, Guid id)
             : base(owner, id)
         {

@@ -15,13 +15,11 @@ namespace Quaratia.DocumentModel.Edit
     {
         private readonly List<DocumentEdit> _Edits = new List<DocumentEdit>();
 
-        [System.Runtime.InteropServices.ComVisible(true)]
         public CompositeEdit(params DocumentEdit[] edits)
             : this((IEnumerable<DocumentEdit>) edits)
         {
         }
 
-        [System.Runtime.InteropServices.ComVisible(true)]
         public CompositeEdit(IEnumerable<DocumentEdit> edits)
         {
             _Edits.AddRange(edits);

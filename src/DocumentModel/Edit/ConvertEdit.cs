@@ -23,7 +23,6 @@ namespace Quaratia.DocumentModel.Edit
         [ComVisible(true)]
         public Hashtable OldObjectsToGroupId { get; [ComVisible(true)] set; }
 
-        [ComVisible(true)]
         public ConvertEdit(IEnumerable<DocumentEdit> edits, Diagram diagram)
             : base(edits)
         {

@@ -11,7 +11,6 @@ namespace Quaratia.DocumentModel.Edit
         private readonly List<AxRectangleF> _ObjectRectanglesBeforeEdit;
         private List<AxRectangleF> _ObjectRectanglesAfterEdit;
 
-        [ComVisible(true)]
         public DiagramObjectEdit(DiagramObject obj)
         {
             _EditedObject = obj;

@@ -7,7 +7,6 @@ namespace Quaratia.DocumentModel.Edit
     private DiagramObject _EditedObject;
     private string _OldName;
     private string _NewName;
-    [ComVisible(true)]
     public DiagramObjectNameEdit(DiagramObject obj, string newName)
     {
       _EditedObject = obj;

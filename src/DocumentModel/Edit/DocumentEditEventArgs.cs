@@ -12,7 +12,6 @@ namespace Quaratia.DocumentModel.Edit
         private DocumentEdit _Edit;
         private AxFunc<DocumentEdit, bool> _CombineFunc;
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public DocumentEditEventArgs(DocumentEdit edit, AxFunc<DocumentEdit, bool> combineFunc = null)
         {
             Edit = edit;

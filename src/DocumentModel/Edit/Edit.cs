@@ -45,7 +45,6 @@ namespace Quaratia.DocumentModel.Edit
     [ComVisible(true)]
     public class DocumentEditWarningMessageEventArgs : EventArgs
     {
-      [ComVisible(true)]
       public DocumentEditWarningMessageEventArgs(string message)
       {
         Message = message;
@@ -63,7 +62,6 @@ namespace Quaratia.DocumentModel.Edit
     [ComVisible(true)]
     public delegate void DocumentEditWarningMessageEventHandler(object sender, DocumentEditWarningMessageEventArgs e);
 
-    [ComVisible(true)]
     public event DocumentEditWarningMessageEventHandler WarningMessage;
 
     /// <summary>
@@ -81,19 +79,14 @@ namespace Quaratia.DocumentModel.Edit
 
     #region Events
 
-    [ComVisible(true)]
     public event EventHandler Committed;
 
-    [ComVisible(true)]
     public event EventHandler RolledBack;
 
-    [ComVisible(true)]
     public event EventHandler Expired;
 
-    [ComVisible(true)]
     public event EventHandler BeforeRollBack;
 
-    [ComVisible(true)]
     public event EventHandler BeforeCommitted;
 
 		#endregion

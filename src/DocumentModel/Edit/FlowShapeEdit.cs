@@ -24,7 +24,6 @@ namespace Quaratia.DocumentModel.Edit
 
         private FlowShapeEditType _EditType;
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public FlowShapeEdit(DiagramObjectCollection doc, FlowShapeEditType editType)
         {
             _EditType = editType;

@@ -17,7 +17,6 @@ namespace Quaratia.DocumentModel.Edit
 		/// </summary>
 		private TypedHashtable<DiagramObject, IEnumerable<DiagramObject>> _ObjectToAncestors = new TypedHashtable<DiagramObject, IEnumerable<DiagramObject>>();
 
-		[ComVisible(true)]
 		public NestedDiagramEdit(DiagramEditAction action, Diagram nestedDiagram, DiagramObjectCollection doc)
 			: base(action, nestedDiagram, doc)
 		{

@@ -15,7 +15,6 @@ namespace Quaratia.DocumentModel.Edit
     private readonly InteractionTreeMap _NewTreeMap;
     private readonly InteractionTreeMap _OldTreeMap;
 
-    [ComVisible(true)]
     public ObjectInteractionTreeMapEdit(PersistableObject obj, InteractionTreeMap oldTreeMap, InteractionTreeMap newTreeMap)
     {
       _EditedObject= obj;

@@ -11,7 +11,6 @@ namespace Quaratia.DocumentModel.Edit
 
         private PageStyle OldStyle { get; set; }
 
-        [ComVisible(true)]
         public PageStyleEdit(PageFragment page, PageStyle style)
         {
             this.EditPage = page;

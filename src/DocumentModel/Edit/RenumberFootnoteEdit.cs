@@ -8,7 +8,6 @@ namespace Quaratia.DocumentModel.Edit
     /// </summary>
     internal class RenumberFootnoteEdit : DocumentEdit
     {
-        [ComVisible(true)]
         public RenumberFootnoteEdit(Diagram diagram, int oldIndex, int newIndex)
         {
             this._Diagram = diagram;

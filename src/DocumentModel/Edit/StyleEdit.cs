@@ -9,7 +9,6 @@ namespace Quaratia.DocumentModel.Edit
     [ComVisible(true)]
     class StyleEdit : DocumentEdit
     {
-        [ComVisible(true)]
         public StyleEdit(DiagramObject obj, WidgetStyle style)
         {
             this.EditObject = obj;
@@ -59,7 +58,6 @@ namespace Quaratia.DocumentModel.Edit
         private readonly bool _Resize;
         private readonly AxSizeF _OldSize;
 
-        [ComVisible(true)]
         public ImageEdit(ImageBox obj, WidgetStyle style, bool resize)
             : base(obj, style)
         {

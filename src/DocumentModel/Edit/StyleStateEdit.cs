@@ -7,7 +7,6 @@ namespace Quaratia.DocumentModel.Edit
     class StyleStateEdit : DocumentEdit
     {
 
-        [ComVisible(true)]
         public StyleStateEdit(DiagramObject obj, WidgetStyle style, StyleState state)
         {
             this.EditObject = obj;

@@ -18,7 +18,6 @@ namespace Quaratia.DocumentModel.Edit
 	{
 		#region ctor
 		
-		[ComVisible(true)]
 		public TreeEdit(TreeEditType type, TreeMap tMap, Node editNode)
 		{
 			// Filled by Commit; RollBack before Commit would find no entries and fail on the
@@ -29,7 +28,6 @@ namespace Quaratia.DocumentModel.Edit
 			this.EditNode = editNode;
 		}
 		
-		[ComVisible(true)]
 		public TreeEdit(TreeEditType type, TreeMap tMap, IEnumerable<Node> editNodes)
 		{
 			this.RollbackInfo = new Hashtable();
@@ -169,7 +167,6 @@ namespace Quaratia.DocumentModel.Edit
 		
 		private TreeEditEventHandler _BeforeRollBackAddNode;
 
-		[ComVisible(true)]
 		public event TreeEditEventHandler BeforeRollBackAddNode
 		{
 			[ComVisible(true)]

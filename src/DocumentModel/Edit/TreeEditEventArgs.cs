@@ -15,7 +15,6 @@ namespace Quaratia.DocumentModel.Edit
 	{
 		#region Ctor
 		
-		[ComVisible(true)]
 		public TreeEditEventArgs(Node n)
 		{
 			Node = n;

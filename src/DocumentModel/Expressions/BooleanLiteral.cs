@@ -7,13 +7,11 @@ namespace Quaratia.DocumentModel.Expressions
 	{
 		#region Ctors
 
-		[ComVisible(true)]
 		public BooleanLiteral(PackageObject owner, System.Guid id) :
 			base(owner, id)
 		{
 		}
 
-		[ComVisible(true)]
 		public BooleanLiteral(PackageObject owner, bool val) :
 			base(owner)
 		{
@@ -23,7 +21,6 @@ namespace Quaratia.DocumentModel.Expressions
 		/// <summary>
 		/// Leaves the value false.
 		/// </summary>
-		[ComVisible(true)]
 		public BooleanLiteral(PackageObject owner) :
 			base(owner)
 		{

@@ -11,20 +11,17 @@ namespace Quaratia.DocumentModel.Expressions
 {
   internal class DiagramObjectPathLiteral : LiteralExpr
   {
-    [ComVisible(true)]
     public DiagramObjectPathLiteral( PackageObject owner, Guid id )
       : base( owner, id )
     {
     }
 
-    [ComVisible(true)]
     public DiagramObjectPathLiteral( PackageObject owner, DiagramObjectPath path )
       : base( owner )
     {
       LiteralValue = path;
     }
 
-    [ComVisible(true)]
     public DiagramObjectPathLiteral( PackageObject owner )
       : base( owner )
     {

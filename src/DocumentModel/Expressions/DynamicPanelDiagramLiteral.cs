@@ -18,20 +18,17 @@ namespace Quaratia.DocumentModel.Expressions
         /// <summary>
         /// The path and id stay unset until LoadObjectData or the LiteralValue setter fills them.
         /// </summary>
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public DynamicPanelDiagramLiteral(PackageObject owner, Guid id)
             : base(owner, id)
         {
         }
 
-		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
 		public DynamicPanelDiagramLiteral(PackageObject owner, DiagramObjectPath path, Guid panelid) : base(owner)
 		{
 			this._DynamicPanelPath = path;
 			this._PanelDiagramId = panelid;
 		}
 		
-		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
 		public DynamicPanelDiagramLiteral(PackageObject owner) : base(owner) {}
 
         DiagramObjectPath _DynamicPanelPath;

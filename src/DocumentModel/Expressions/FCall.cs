@@ -11,13 +11,10 @@ namespace Quaratia.DocumentModel.Expressions {
 		private string _FunctionName;
 		private List<Expr> _Args = new List<Expr>();
 
-		[ComVisibleAttribute(true)]
 		public FCall(PackageObject owner, Guid id) : base(owner, id) {}
 
-		[ComVisibleAttribute(true)]
 		public FCall(PackageObject owner) : base(owner) { }
 
-		[ComVisibleAttribute(true)]
 		public FCall(PackageObject owner, string functionName, params Expr []args):base(owner){
 			_FunctionName = functionName;
 			_Args.AddRange(args);

@@ -18,7 +18,6 @@ namespace Quaratia.DocumentModel.Expressions
 		/// </summary>
 		/// <param name="owner"></param>
 		/// <param name="id"></param>
-		[ComVisible(true)]
 		public JsonLiteral(PackageObject owner, Guid id)
 			: base(owner, id)
 		{
@@ -28,7 +27,6 @@ namespace Quaratia.DocumentModel.Expressions
 		/// Constructor
 		/// </summary>
 		/// <param name="owner"></param>
-		[ComVisible(true)]
 		public JsonLiteral(PackageObject owner)
 			: base(owner)
 		{

@@ -19,13 +19,11 @@ namespace Quaratia.DocumentModel.Expressions
     /// </summary>
     internal abstract class LiteralExpr : Expr
     {
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public LiteralExpr(PackageObject owner, Guid id)
             : base(owner, id)
         {
         }
 		
-		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
 		public LiteralExpr(PackageObject owner) : base(owner) {}
 
         [System.Runtime.InteropServices.ComVisibleAttribute(true)]

@@ -17,13 +17,11 @@ namespace Quaratia.DocumentModel.Expressions
 	{
 		#region Constructors
 
-		[ComVisible(true)]
 		public NullLiteral(PackageObject owner, Guid id)
 			: base(owner, id)
 		{
 		}
 
-		[ComVisible(true)]
 		public NullLiteral(PackageObject owner)
 			: base(owner)
 		{

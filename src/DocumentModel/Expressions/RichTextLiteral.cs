@@ -37,13 +37,11 @@ namespace Quaratia.DocumentModel.Expressions
 
         #region Construction and Initialization
 
-        [ComVisible(true)]
         public RichTextLiteral(PackageObject owner, Guid id) : base(owner, id) { }
 
         /// <summary>
         /// Initializes this object, and seeds it with the given underlying string.
         /// </summary>
-        [ComVisible(true)]
         public RichTextLiteral(PackageObject owner, LocalVariableSet scope = null)
             : base(owner)
         {

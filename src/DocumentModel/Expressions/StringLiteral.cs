@@ -40,13 +40,11 @@ namespace Quaratia.DocumentModel.Expressions
 
         #region Construction and Initialization
 
-        [ComVisible(true)]
         public StringLiteral(PackageObject owner, Guid id) : base(owner, id) { }
 
         /// <summary>
         /// Initializes this object, and seeds it with the given underlying string.
         /// </summary>
-        [ComVisible(true)]
         public StringLiteral(PackageObject owner, string str, LocalVariableSet scope = null)
             : base(owner)
         {

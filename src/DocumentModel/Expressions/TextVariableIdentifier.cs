@@ -40,13 +40,11 @@ namespace Quaratia.DocumentModel.Expressions
         /// <summary>
         /// Initializes this object and loads it from the given persistence context.
         /// </summary>
-        [ComVisible(true)]
         public TextVariableIdentifier(PackageObject owner, Guid id) : base(owner, id) { }
 
         /// <summary>
         /// Initializes this object with the given data.
         /// </summary>
-        [ComVisible(true)]
         public TextVariableIdentifier(PackageObject owner, GlobalVariableLiteral literal)
             : base(owner)
         {

@@ -22,13 +22,11 @@ namespace Quaratia.DocumentModel.Generators
     /// </summary>
     internal class CsvAnnotationReportGeneratorConfiguration : GeneratorConfiguration
     {
-		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public CsvAnnotationReportGeneratorConfiguration(PersistableDocument parentDocument) : base(parentDocument)
 		{
 			this.InitializeAutoProps();
 		}
 
-		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public CsvAnnotationReportGeneratorConfiguration(Guid id, Guid packageId) : base(id, packageId)
 		{
 			this.InitializeAutoProps();

@@ -19,7 +19,6 @@ namespace Quaratia.DocumentModel.Generators {
     /// LoadObjectData, gated on the saved file version.
     /// </summary>
     internal class HtmlPrototypeGeneratorConfiguration : GeneratorConfiguration {
-        [ComVisible(true)]
         public HtmlPrototypeGeneratorConfiguration(PersistableDocument parentDocument)
             : base(parentDocument) {
             // These assignments repeat the field initializers. Both constructors must keep them in
@@ -30,7 +29,6 @@ namespace Quaratia.DocumentModel.Generators {
             AllowBasicLinksInHtml = false;
         }
 
-        [ComVisible(true)]
         public HtmlPrototypeGeneratorConfiguration(Guid id, Guid packageId)
             : base(id, packageId) {
             PrototypeId = "";

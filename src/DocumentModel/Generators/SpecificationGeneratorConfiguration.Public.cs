@@ -153,12 +153,10 @@ namespace Quaratia.DocumentModel.Generators {
         #endregion
         
         #region Constructors
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public SpecificationGeneratorConfiguration(PersistableDocument parentDocument) : 
                 base(parentDocument) {
         }
         
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public SpecificationGeneratorConfiguration(Guid id, Guid packageId) : 
                 base(id, packageId) {
         }

@@ -21,7 +21,6 @@ namespace Quaratia.DocumentModel.Generators
 		/// Only this constructor copies the default template. The id-based one leaves it to
 		/// LoadObjectData, which restores the saved template or creates the default.
 		/// </summary>
-		[ComVisible(true)]
 		public Word2000SpecificationGeneratorConfiguration(PersistableDocument parentDocument)
 			: base(parentDocument)
 		{
@@ -29,7 +28,6 @@ namespace Quaratia.DocumentModel.Generators
 			CreateTemplateFile();
 		}
 
-		[ComVisible(true)]
 		public Word2000SpecificationGeneratorConfiguration(Guid id, Guid packageId)
 			: base(id, packageId)
 		{

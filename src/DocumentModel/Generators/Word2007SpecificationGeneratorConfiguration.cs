@@ -23,7 +23,6 @@ namespace Quaratia.DocumentModel.Generators
 		/// <summary>
         /// Constructor
         /// </summary>
-        [ComVisible(true)]
         public Word2007SpecificationGeneratorConfiguration(PersistableDocument parentDocument)
             : base(parentDocument)
         {
@@ -35,7 +34,6 @@ namespace Quaratia.DocumentModel.Generators
         /// that, OutputDocxFilePath throws NullReferenceException, and so does
         /// GenerateDestinationPath when no override is in use.
         /// </summary>
-        [ComVisible(true)]
         public Word2007SpecificationGeneratorConfiguration(Guid id, Guid packageId)
             : base(id, packageId)
         {

@@ -15,7 +15,6 @@ namespace Quaratia.DocumentModel.Interaction
 		/// <summary>
 		/// Raised when a modification is made to the action that should result in a regeneration of the prototype.
 		/// </summary>
-        [ComVisible(true)]
         public event EventHandler ActionChanged;
 
 		/// <summary>
@@ -34,7 +33,6 @@ namespace Quaratia.DocumentModel.Interaction
         /// Constructs a new InteractionAction.
         /// </summary>
         /// <param name="owner">The <see cref="PackageObject"/> that owns the action</param>
-        [ComVisible(true)]
         public InteractionAction(PackageObject owner) : base(owner)
         {
         }
@@ -44,7 +42,6 @@ namespace Quaratia.DocumentModel.Interaction
         /// </summary>     
         /// <param name="owner">The <see cref="PackageObject"/> that owns the action</param>
         /// <param name="id">The unique identifier of the action</param>
-        [ComVisible(true)]
         public InteractionAction(PackageObject owner, Guid id) : base(owner, id)
         {
         }

@@ -15,13 +15,11 @@ namespace Quaratia.DocumentModel.Interaction
 	/// </summary>
 	internal class InteractionCloseCurrentAction : InteractionAction
 	{
-		[ComVisible(true)]
 		public InteractionCloseCurrentAction(PackageObject owner)
 			: base(owner)
 		{
 		}
 
-		[ComVisible(true)]
 		public InteractionCloseCurrentAction(PackageObject owner, Guid id)
 			: base(owner, id)
 		{

@@ -11,13 +11,11 @@ namespace Quaratia.DocumentModel.Interaction
     [System.Runtime.InteropServices.ComVisibleAttribute(true)]
     internal class InteractionCollapseWidgetsAction : InteractionDiagramObjectPathsAction
     {
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public InteractionCollapseWidgetsAction(PackageObject owner)
             : base(owner)
         {
         }
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public InteractionCollapseWidgetsAction(PackageObject owner, Guid id)
             : base(owner, id)
         {

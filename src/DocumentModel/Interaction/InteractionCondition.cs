@@ -9,12 +9,10 @@ namespace Quaratia.DocumentModel.Interaction
     /// </summary>
     internal class InteractionCondition : PersistableObject
     {
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public InteractionCondition(PackageObject owner) : base(owner)
         {
         }
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public InteractionCondition(PackageObject owner, System.Guid id) : base(owner, id)
         {
         }

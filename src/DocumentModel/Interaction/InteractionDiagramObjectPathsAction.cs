@@ -14,10 +14,8 @@ namespace Quaratia.DocumentModel.Interaction
     /// </summary>
     internal class InteractionDiagramObjectPathsAction : InteractionAction
     {
-        [ComVisible(true)]
         public InteractionDiagramObjectPathsAction(PackageObject owner) : base(owner) { }
 
-        [ComVisible(true)]
         public InteractionDiagramObjectPathsAction(PackageObject owner, Guid id) : base(owner, id) { }
 
         private List<DiagramObjectPath> _DiagramObjectPaths = new List<DiagramObjectPath>();

@@ -21,14 +21,12 @@ namespace Quaratia.DocumentModel.Interaction
 
         #region Construction and Initialization
 
-        [ComVisible(true)]
         public InteractionDisableWidgetsAction(PackageObject owner) : base(owner) { }
         
         /// <summary>
         /// This overload takes the id of an object being loaded from a persistence context, rather
         /// than creating a new one.
         /// </summary>
-        [ComVisible(true)]
         public InteractionDisableWidgetsAction(PackageObject owner, Guid id) : base(owner, id) { }
         
         #endregion

@@ -14,10 +14,8 @@ namespace Quaratia.DocumentModel.Interaction
 	/// </summary>
 	internal class InteractionEnableWidgetsAction : InteractionDiagramObjectPathsAction
 	{
-        [ComVisible(true)]
         public InteractionEnableWidgetsAction(PackageObject owner) : base(owner) { }
 
-        [ComVisible(true)]
         public InteractionEnableWidgetsAction(PackageObject owner, Guid id) : base(owner, id) { }
 
         [ComVisible(true)]

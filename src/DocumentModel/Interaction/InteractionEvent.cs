@@ -54,13 +54,11 @@ namespace Quaratia.DocumentModel.Interaction
         }
 
         ///<summary></summary>
-        [ComVisible(true)]
         public InteractionEvent(PackageObject owner) : base(owner)
         {
         }
 
         ///<summary></summary>
-        [ComVisible(true)]
         public InteractionEvent(PackageObject owner, Guid id)
             : base(owner, id)
         {

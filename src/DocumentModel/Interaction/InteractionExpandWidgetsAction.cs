@@ -13,13 +13,11 @@ namespace Quaratia.DocumentModel.Interaction
     /// </summary>
     internal class InteractionExpandWidgetsAction:InteractionDiagramObjectPathsAction
     {
-        [ComVisible(true)]
         public InteractionExpandWidgetsAction(PackageObject owner)
             : base(owner)
         {
 
         }
-        [ComVisible(true)]
         public InteractionExpandWidgetsAction(PackageObject owner, Guid id)
             : base(owner, id)
         {

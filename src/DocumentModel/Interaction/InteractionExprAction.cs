@@ -12,7 +12,6 @@ namespace Quaratia.DocumentModel.Interaction
     internal class InteractionExprAction : Quaratia.DocumentModel.Interaction.InteractionAction
     {        
         ///<summary></summary>
-        [ComVisible(true)]
         public InteractionExprAction(PackageObject owner) : base(owner)
         {
             // New actions get a fresh Block. The id constructor leaves _Action null until
@@ -21,7 +20,6 @@ namespace Quaratia.DocumentModel.Interaction
         }
 
         ///<summary></summary>
-        [ComVisible(true)]
         public InteractionExprAction(PackageObject owner, Guid id)
             : base(owner, id)
         {

@@ -54,7 +54,6 @@ namespace Quaratia.DocumentModel.Interaction
         /// Initializes a new instance of the <see cref="InteractionFadeWidgetAction"/> class.
         /// </summary>
         /// <param name="owner">The owner.</param>
-        [ComVisible(true)]
         public InteractionFadeWidgetAction(PackageObject owner)
             : base(owner)
         {
@@ -65,7 +64,6 @@ namespace Quaratia.DocumentModel.Interaction
         /// </summary>
         /// <param name="owner">The owner.</param>
         /// <param name="id">The id.</param>
-        [ComVisible(true)]
         public InteractionFadeWidgetAction(PackageObject owner, System.Guid id)
             : base(owner, id)
         {
@@ -522,7 +520,6 @@ namespace Quaratia.DocumentModel.Interaction
             set { _FadeEasingType = value; OnInfoChanged(EventArgs.Empty); }
         }
 
-        [ComVisible(true)]
         public event EventHandler InfoChanged;
         private void OnInfoChanged(System.EventArgs e)
         {
@@ -543,7 +540,6 @@ namespace Quaratia.DocumentModel.Interaction
         /// <param name="fadeType">Type of the fade.</param>
         /// <param name="easingType">Type of the easing.</param>
         /// <param name="duration">The duration.</param>
-        [ComVisible(true)]
         public FadeWidgetInfo(FadeActionType fadeType, FadeEasingType easingType, float duration)
         {
             // Fields are set directly, so construction never raises InfoChanged.

@@ -12,7 +12,6 @@ namespace Quaratia.DocumentModel.Interaction
     {
         #region Constructor
 
-        [ComVisible(true)]
         public InteractionLinkAction(PackageObject owner)
         : base(owner)
         {
@@ -23,7 +22,6 @@ namespace Quaratia.DocumentModel.Interaction
         /// Leaves Target null; it is expected to be set by LoadObjectData when the action is
         /// restored from a saved document.
         /// </summary>
-        [ComVisible(true)]
         public InteractionLinkAction(PackageObject owner, Guid id)
         : base(owner, id)
         {

@@ -10,13 +10,11 @@ namespace Quaratia.DocumentModel.Interaction
     /// </summary>
     internal class InteractionLinkCurrentAction : InteractionLinkAction
     {
-        [ComVisible(true)]
         public InteractionLinkCurrentAction(PackageObject owner)
             : base(owner)
         {
         }
 
-        [ComVisible(true)]
         public InteractionLinkCurrentAction(PackageObject owner, Guid id)
             : base(owner, id)
         {

@@ -22,12 +22,10 @@ namespace Quaratia.DocumentModel.Interaction
 		private List<Guid> _TempLoadingFrameIds;
 		private List<InteractionTarget> _TempLoadingTargets;
 
-    [ComVisible(true)]
     public InteractionLinkFrameAction(PackageObject owner) : base(owner)
     {
     }
 
-    [ComVisible(true)]
     public InteractionLinkFrameAction(PackageObject owner, Guid id) : base(owner, id)
     {
     }

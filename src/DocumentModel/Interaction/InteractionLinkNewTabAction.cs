@@ -12,14 +12,12 @@ namespace Quaratia.DocumentModel.Interaction
     internal class InteractionLinkNewTabAction : Quaratia.DocumentModel.Interaction.InteractionLinkAction
     {
         ///<summary></summary>
-        [ComVisible(true)]
         public InteractionLinkNewTabAction(PackageObject owner)
             : base(owner)
         {
         }
 
         ///<summary></summary>
-        [ComVisible(true)]
         public InteractionLinkNewTabAction(PackageObject owner, Guid id)
             : base(owner, id)
 		{

@@ -9,9 +9,7 @@ namespace Quaratia.DocumentModel.Interaction
 {
     internal class InteractionLinkParentAction : InteractionLinkAction
     {
-        [ComVisible(true)]
         public InteractionLinkParentAction(PackageObject owner) : base(owner) { }
-        [ComVisible(true)]
         public InteractionLinkParentAction(PackageObject owner, Guid id) : base(owner, id) { }
 
         [ComVisible(true)]

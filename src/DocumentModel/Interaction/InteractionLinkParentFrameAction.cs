@@ -12,14 +12,12 @@ namespace Quaratia.DocumentModel.Interaction
     internal class InteractionLinkParentFrameAction : Quaratia.DocumentModel.Interaction.InteractionLinkAction
     {
         ///<summary></summary>
-        [ComVisible(true)]
         public InteractionLinkParentFrameAction(PackageObject owner)
             : base(owner)
         {
         }
 
         ///<summary></summary>
-        [ComVisible(true)]
         public InteractionLinkParentFrameAction(PackageObject owner, Guid id)
             : base(owner, id)
         {

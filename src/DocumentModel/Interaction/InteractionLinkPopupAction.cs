@@ -19,7 +19,6 @@ namespace Quaratia.DocumentModel.Interaction
 		/// </summary>
 		/// <param name="owner">The (potential) parent of this object.  It is not required that
 		/// this object be added to the parent's collection.</param>
-		[ComVisible(true)]
 		public InteractionLinkPopupAction( PackageObject owner )
 			: base( owner )
 		{
@@ -34,7 +33,6 @@ namespace Quaratia.DocumentModel.Interaction
 		/// <param name="owner">The (potential) parent of this object.  It is not required that
 		/// this object be added to the parent's collection.</param>
 		/// <param name="id">The guid to use as an identifier of this object</param>
-		[ComVisible(true)]
 		public InteractionLinkPopupAction( PackageObject owner, Guid id )
 			: base(owner, id)
 		{

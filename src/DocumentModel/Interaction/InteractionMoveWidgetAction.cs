@@ -157,12 +157,10 @@ namespace Quaratia.DocumentModel.Interaction
         /// </summary>
         private Dictionary<DiagramObjectPath, MoveWidgetInfo> _WidgetPathsToMoveInfos = new Dictionary<DiagramObjectPath, MoveWidgetInfo>(DiagramObjectPath.EqualityComparer);
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public InteractionMoveWidgetAction(PackageObject owner)
             : base(owner)
         {
         }
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public InteractionMoveWidgetAction(PackageObject owner, Guid id)
             : base(owner, id)
         {

@@ -13,13 +13,11 @@ namespace Quaratia.DocumentModel.Interaction
   /// </summary>
   internal class InteractionOnChangeValueCondition : InteractionCondition
   {
-    [ComVisible(true)]
     public InteractionOnChangeValueCondition(PackageObject owner)
       : base(owner)
     {
     }
 
-    [ComVisible(true)]
     public InteractionOnChangeValueCondition(PackageObject owner, Guid id)
       : base(owner, id)
     {

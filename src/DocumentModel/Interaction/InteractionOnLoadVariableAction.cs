@@ -12,13 +12,11 @@ namespace Quaratia.DocumentModel.Interaction
         /// </summary>
         private string _StringValue = "";
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public InteractionOnLoadVariableAction(PackageObject owner)
             : base(owner)
         {
         }
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public InteractionOnLoadVariableAction(PackageObject owner, Guid id)
             : base(owner, id)
         {

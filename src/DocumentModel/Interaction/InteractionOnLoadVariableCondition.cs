@@ -19,7 +19,6 @@ namespace Quaratia.DocumentModel.Interaction
 		/// Constructor
 		/// </summary>
 		/// <param name="owner"></param>
-		[ComVisible(true)]
 		public InteractionOnLoadVariableCondition(PackageObject owner)
 			: base(owner)
 		{
@@ -30,7 +29,6 @@ namespace Quaratia.DocumentModel.Interaction
 		/// </summary>
 		/// <param name="owner"></param>
 		/// <param name="id"></param>
-		[ComVisible(true)]
 		public InteractionOnLoadVariableCondition(PackageObject owner, Guid id)
 			: base(owner, id)
 		{

@@ -12,12 +12,10 @@ namespace Quaratia.DocumentModel.Interaction
     {
         private string _ActionDescription;
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public InteractionOtherAction(PackageObject owner) : base(owner)
         {
         }
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public InteractionOtherAction(PackageObject owner, System.Guid id) : base(owner, id)
         {
         }

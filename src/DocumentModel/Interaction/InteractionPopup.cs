@@ -24,7 +24,6 @@ namespace Quaratia.DocumentModel.Interaction
 
 		#region Constructors
 
-		[ComVisible(true)]
         public InteractionPopup(PackageObject owner)
             : base(owner)
         {
@@ -44,7 +43,6 @@ namespace Quaratia.DocumentModel.Interaction
             PopupCenterWindow = true;
         }
 
-        [ComVisible(true)]
         public InteractionPopup(PackageObject owner, System.Guid id)
             : base(owner, id)
         {

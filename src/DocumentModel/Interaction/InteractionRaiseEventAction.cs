@@ -14,13 +14,11 @@ namespace Quaratia.DocumentModel.Interaction
     /// </summary>
     internal class InteractionRaiseEventAction:InteractionAction
     {
-        [ComVisible(true)]
         public InteractionRaiseEventAction(PackageObject owner)
             : base(owner)
         {
 
         }
-        [ComVisible(true)]
         public InteractionRaiseEventAction(PackageObject owner, Guid id)
             : base(owner, id)
         {

@@ -11,7 +11,6 @@ namespace Quaratia.DocumentModel.Interaction {
         private string _Name;
         #region Constructors
 
-        [System.Runtime.InteropServices.ComVisible(true)]
         public InteractionRaisedEventInfo(PackageObject owner, string name)
             : base(owner) {
             _Name = name;
@@ -20,7 +19,6 @@ namespace Quaratia.DocumentModel.Interaction {
             _RaisedEventInfoId = Guid.NewGuid();
         }
 
-        [System.Runtime.InteropServices.ComVisible(true)]
         public InteractionRaisedEventInfo(PackageObject owner, Guid id)
             : base(owner, id) {}
 

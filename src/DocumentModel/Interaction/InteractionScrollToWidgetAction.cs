@@ -13,13 +13,11 @@ namespace Quaratia.DocumentModel.Interaction
         /// Defaults to scrolling along y only.
         /// </summary>
         private ScrollToWidgetDirection _Direction = ScrollToWidgetDirection.y;
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public InteractionScrollToWidgetAction(PackageObject owner)
             : base(owner)
         {
         }
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public InteractionScrollToWidgetAction(PackageObject owner, Guid id)
             : base(owner, id)
         {

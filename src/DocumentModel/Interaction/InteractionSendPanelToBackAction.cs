@@ -10,13 +10,11 @@ namespace Quaratia.DocumentModel.Interaction
     [System.Runtime.InteropServices.ComVisibleAttribute(true)]
     internal class InteractionSendPanelToBackAction : InteractionDiagramObjectPathsAction
     {
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public InteractionSendPanelToBackAction(PackageObject owner)
             : base(owner)
         {
         }
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public InteractionSendPanelToBackAction(PackageObject owner, Guid id)
             : base(owner, id)
         {

@@ -10,13 +10,11 @@ namespace Quaratia.DocumentModel.Interaction
     /// </summary>
     internal class InteractionSetFocusOnWidgetAction : InteractionDiagramObjectPathsAction
     {
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public InteractionSetFocusOnWidgetAction(PackageObject owner)
             : base(owner)
         {
         }
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public InteractionSetFocusOnWidgetAction(PackageObject owner, System.Guid id)
             : base(owner, id)
         {

@@ -121,13 +121,11 @@ namespace Quaratia.DocumentModel.Interaction
         /// </summary>
         private readonly Dictionary<DiagramObjectPath, SetPanelStateInfo> _PanelPathToSetStateInfo = new Dictionary<DiagramObjectPath, SetPanelStateInfo>(DiagramObjectPath.EqualityComparer);
 
-        [ComVisible(true)]
         public InteractionSetPanelStateAction(PackageObject owner)
             : base(owner)
         {
 
         }
-        [ComVisible(true)]
          public InteractionSetPanelStateAction(PackageObject owner, Guid id)
             : base(owner, id)
         {
@@ -441,7 +439,6 @@ namespace Quaratia.DocumentModel.Interaction
     /// </summary>
     internal class SetPanelStateInfo
     {
-        [ComVisible(true)]
         public event EventHandler InfoChanged;
         private void OnInfoChanged(EventArgs e)
         {
@@ -527,7 +524,6 @@ namespace Quaratia.DocumentModel.Interaction
         /// <summary>
         /// Gives the legacy-load defaults: no easing and 500 ms each way.
         /// </summary>
-        [ComVisible(true)]
         public SetPanelStateInfo(Guid diagramId)
         {
             _DiagramId = diagramId;
@@ -540,7 +536,6 @@ namespace Quaratia.DocumentModel.Interaction
         /// <summary>
         /// Assigns the fields directly, so constructing an info raises no InfoChanged.
         /// </summary>
-        [ComVisible(true)]
         public SetPanelStateInfo(Guid diagramId, SetStateEasingType exitEasing, float exitDuration, SetStateEasingType enterEasing, float enterDuration)
         {
             _DiagramId = diagramId;

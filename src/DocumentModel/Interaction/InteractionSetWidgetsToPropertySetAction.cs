@@ -23,13 +23,11 @@ namespace Quaratia.DocumentModel.Interaction
         private List<KeyValuePair<DiagramObjectPath, StylePropertyValueSetActionType>>
             _TempLoadingWidgetToPropertySet;
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public InteractionSetWidgetsToPropertySetAction(PackageObject owner)
             : base(owner)
         {
         }
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public InteractionSetWidgetsToPropertySetAction(PackageObject owner, Guid id)
             : base(owner, id)
         {

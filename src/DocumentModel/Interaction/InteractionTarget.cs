@@ -11,7 +11,6 @@ namespace Quaratia.DocumentModel.Interaction
     public class InteractionTarget : Quaratia.DocumentModel.Saving.PersistableObject
     {
         ///<summary></summary>
-        [ComVisible(true)]
         public event EventHandler TargetUpdated;
 
         ///<summary></summary>
@@ -23,13 +22,11 @@ namespace Quaratia.DocumentModel.Interaction
         }
 
         ///<summary></summary>
-        [ComVisible(true)]
         public InteractionTarget(PackageObject owner) : base(owner)
         {
         }
 
         ///<summary></summary>
-        [ComVisible(true)]
         public InteractionTarget(PackageObject owner, Guid id)
             : base(owner, id)
         {

@@ -13,13 +13,11 @@ namespace Quaratia.DocumentModel.Interaction
         /// </summary>
         private int _WaitTime = 1000;
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public InteractionWaitAction(PackageObject owner)
             : base(owner)
         {
         }
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public InteractionWaitAction(PackageObject owner, Guid id)
             : base(owner, id)
         {

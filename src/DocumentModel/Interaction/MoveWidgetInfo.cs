@@ -63,7 +63,6 @@ namespace Quaratia.DocumentModel.Interaction {
 	        }
         }
 
-		[ComVisibleAttribute(true)]
 		public MoveWidgetInfo(AxPointF p, MoveWidgetType type, InteractionMoveWidgetEasing easing, float duration){
 			_LocationOrDelta = p;
 			_MoveType = type;
@@ -75,7 +74,6 @@ namespace Quaratia.DocumentModel.Interaction {
 
 		private EventHandler _InfoChanged;
 
-		[ComVisibleAttribute(true)]
 		public event EventHandler InfoChanged{
 			// Lock-free add: retry until no other thread has swapped the delegate in between, so
 			// concurrent subscriptions are not lost.

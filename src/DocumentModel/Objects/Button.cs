@@ -28,7 +28,6 @@ namespace Quaratia.DocumentModel.Objects
       }
     }
 
-    [ComVisible(true)]
     public Button(PackageObject owner)
       : base(owner)
     {
@@ -36,7 +35,6 @@ namespace Quaratia.DocumentModel.Objects
       WordWrap = false;
     }
 
-    [ComVisible(true)]
     public Button(PackageObject owner, System.Guid id)
       : base(owner, id)
     {

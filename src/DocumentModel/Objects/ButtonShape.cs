@@ -20,14 +20,12 @@ namespace Quaratia.DocumentModel.Objects
         /// </summary>
         private ButtonShapeType _ButtonShapeType;
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public ButtonShape(PackageObject owner, string text = "")
             : base(owner)
         {
             RichTextPanel.Text = text;
         }
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public ButtonShape(PackageObject owner, System.Guid id)
             : base(owner, id)
         {
@@ -528,7 +526,6 @@ namespace Quaratia.DocumentModel.Objects
             return image;
         }
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public event EventHandler ButtonShapeTypeChanged;
 
         private void OnButtonShapeTypeChanged(EventArgs e)

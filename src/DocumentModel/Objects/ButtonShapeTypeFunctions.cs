@@ -124,7 +124,6 @@ namespace Quaratia.DocumentModel.Objects
         /// <summary>
         /// The collection is kept by reference, and the old types are recorded at this point.
         /// </summary>
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public ButtonShapeEdit(DiagramObjectCollection doc, ButtonShapeType shapeType)
         {
             _ButtonShapeCollection = doc;

@@ -19,11 +19,9 @@ namespace Quaratia.DocumentModel.Objects {
                                                                                };
 
         #region Constructors
-        [System.Runtime.InteropServices.ComVisible(true)]
         public Checkbox(PackageObject owner)
             : base(owner) {}
 
-        [System.Runtime.InteropServices.ComVisible(true)]
         public Checkbox(PackageObject owner, Guid id)
             : base(owner, id) {}
         #endregion

@@ -79,7 +79,6 @@ namespace Quaratia.DocumentModel.Objects
 			Connector.CONNECTOR_STYLES.Add(ConnectorLineStyle.Dot, AxDashStyle.Dot);
 		}
 
-		[ComVisible(true)]
 		public Connector(PackageObject owner) : base(owner)
 		{
 			this._Segments = new List<ConnectorSegment>();
@@ -92,7 +91,6 @@ namespace Quaratia.DocumentModel.Objects
 		/// <summary>
 		/// This constructor creates no label. LoadObjectData or OnLoadComplete supplies it.
 		/// </summary>
-		[ComVisible(true)]
 		public Connector(PackageObject owner, Guid id) : base(owner, id)
 		{
 			this._Segments = new List<ConnectorSegment>();
@@ -584,13 +582,10 @@ namespace Quaratia.DocumentModel.Objects
 			}
 		}
 
-		[ComVisible(true)]
 		public event EventHandler SegmentsUpdated;
 
-		[ComVisible(true)]
 		public event EventHandler EndPointChanged;
 
-		[ComVisible(true)]
 		public event EventHandler StartPointChanged;
 
 		protected virtual void OnStartPointChanged(EventArgs e)
@@ -1533,7 +1528,6 @@ namespace Quaratia.DocumentModel.Objects
 				set;
 			}
 
-			[ComVisible(true)]
 			public SingleConnectorEdit(Connector c, Connector.SingleConnectorEditAction action) : base(c)
 			{
 				// With these defaults, committing an end move without setting NewConnectedObject

@@ -67,7 +67,6 @@ namespace Quaratia.DocumentModel.Objects
         /// <summary>
         /// Each property starts at its type default until SetProps or a setter assigns it.
         /// </summary>
-        [ComVisible(true)]
         public ConnectorModeStyle()
         {
         }

@@ -19,12 +19,10 @@ namespace Quaratia.DocumentModel.Objects
     private AxPointF _ToPoint;
     private AxPointF _FromPoint;
 
-    [ComVisibleAttribute( true )]
     public ConnectorSegment( PackageObject owner ) : base( owner )
     {
     }
 
-    [ComVisibleAttribute( true )]
     public ConnectorSegment( PackageObject owner, Guid id ) : base( owner, id )
     {
     }

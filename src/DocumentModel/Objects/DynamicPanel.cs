@@ -31,7 +31,6 @@ namespace Quaratia.DocumentModel.Objects
         /// A new panel registers itself, starts visible with one state named by the localized
         /// "State1" string, and shows no scrollbars.
         /// </summary>
-        [ComVisible(true)]
         public DynamicPanel(PackageObject owner)
             : base(owner)
         {
@@ -45,7 +44,6 @@ namespace Quaratia.DocumentModel.Objects
         /// This constructor sets none of those fields: the panel has no states and Visible is false
         /// until states are added or LoadObjectData and OnLoadComplete run.
         /// </summary>
-        [ComVisible(true)]
         public DynamicPanel(PackageObject owner, Guid id)
             : base(owner, id)
         {
@@ -86,7 +84,6 @@ namespace Quaratia.DocumentModel.Objects
 
         #region Event PanelStateAdded
 
-        [ComVisible(true)]
         public event PanelDiagramEventHandler PanelStateAdded;
 
         private void OnPanelStateAdded(PanelDiagramEventArgs e)
@@ -102,7 +99,6 @@ namespace Quaratia.DocumentModel.Objects
 
         #region Event PanelStateRemoved
 
-        [ComVisible(true)]
         public event PanelDiagramEventHandler PanelStateRemoved;
 
         private void OnPanelStateRemoved(PanelDiagramEventArgs e)
@@ -116,7 +112,6 @@ namespace Quaratia.DocumentModel.Objects
 
         #region Event PanelStateMoved
 
-        [ComVisible(true)]
         public event PanelDiagramEventHandler PanelStateMoved;
 
         private void OnPanelStateMoved(PanelDiagramEventArgs e)

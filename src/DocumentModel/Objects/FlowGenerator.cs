@@ -27,7 +27,6 @@ namespace Quaratia.DocumentModel.Objects
         private float _ParentChildNodePadding = -40f;
         private float _SiblingNodeSpacing = 10f;
 
-        [ComVisible(true)]
         public FlowGenerator()
         {
         }
@@ -328,7 +327,6 @@ namespace Quaratia.DocumentModel.Objects
             [ComVisible(true)]
             public float _Span;
 
-            [ComVisible(true)]
             public DiagramPosition()
             {
             }

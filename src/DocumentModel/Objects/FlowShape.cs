@@ -83,10 +83,8 @@ namespace Quaratia.DocumentModel.Objects {
             }
         }
 
-        [ComVisible(true)]
         public FlowShape( PackageObject owner) :base( owner) {
         }
-        [ComVisible(true)]
         public FlowShape( PackageObject owner, Guid id) : base( owner, id) {
         }
         /// <summary>

@@ -24,13 +24,11 @@ namespace Quaratia.DocumentModel.Objects
   /// </summary>
   internal class Hyperlink : RichTextPanel
   {
-    [ComVisibleAttribute(true)]
     public Hyperlink(PackageObject owner, Guid id)
       : base(owner, id)
     {
     }
 
-    [ComVisibleAttribute(true)]
     public Hyperlink(PackageObject owner)
       : base(owner)
     {

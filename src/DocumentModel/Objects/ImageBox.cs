@@ -28,7 +28,6 @@ namespace Quaratia.DocumentModel.Objects
 
 		#region Constructors
 
-		[ComVisible(true)]
 		public ImageBox(PackageObject owner)
 			: base(owner)
 		{
@@ -38,7 +37,6 @@ namespace Quaratia.DocumentModel.Objects
 			InitializeConnectorPoints();
 		}
 
-		[ComVisible(true)]
 		public ImageBox(PackageObject owner, Guid id) : base(owner, id)
 		{
 			SrcRects = new List<AxRectangleF>();

@@ -23,13 +23,11 @@ namespace Quaratia.DocumentModel.Objects
 	{
 		#region Constructors and Destructor ********************
 		
-		[ComVisible(true)]
 		public ImageMapRegion(PackageObject owner)
 			: base(owner)
 		{
 		}
 		
-		[ComVisible(true)]
 		public ImageMapRegion(PackageObject owner, Guid id)
 			: base(owner, id)
 		{

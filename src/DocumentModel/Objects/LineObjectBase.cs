@@ -16,13 +16,11 @@ namespace Quaratia.DocumentModel.Objects
     [Serializable]
     internal class LineObjectBase : RectangularDiagramObject
     {
-        [System.Runtime.InteropServices.ComVisible(true)]
         public LineObjectBase(PackageObject owner)
             : base(owner)
         {
         }
 
-        [System.Runtime.InteropServices.ComVisible(true)]
         public LineObjectBase(PackageObject owner, Guid id)
             : base(owner, id)
         {

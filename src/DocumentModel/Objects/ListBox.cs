@@ -19,13 +19,11 @@ namespace Quaratia.DocumentModel.Objects
 
 		#region Constructors and Destructor ********************
 		
-		[ComVisible(true)]
 		public ListBox(PackageObject owner)
 			: base(owner)
 		{
 		}
 		
-		[ComVisible(true)]
 		public ListBox(PackageObject owner, Guid id)
 			: base(owner, id)
 		{

@@ -21,14 +21,12 @@ namespace Quaratia.DocumentModel.Objects
         private List<SelectObject> _options;
         private bool _multiple;
 
-        [ComVisible(true)]
         public ListObject(PackageObject owner)
             : base(owner)
         {
             Options = new List<SelectObject>();
         }
 
-        [ComVisible(true)]
         public ListObject(PackageObject owner, Guid id)
             : base(owner, id)
         {

@@ -22,7 +22,6 @@ namespace Quaratia.DocumentModel.Objects
     {
         #region Constructors
 
-        [ComVisible(true)]
         public MenuObject(PackageObject owner, MenuObjectOrientation orientation)
             : base(owner)
         {
@@ -76,7 +75,6 @@ namespace Quaratia.DocumentModel.Objects
         /// <summary>
         /// The load constructor creates no table. LoadObjectData overwrites this orientation.
         /// </summary>
-        [ComVisible(true)]
         public MenuObject(PackageObject owner, Guid id)
             : base(owner, id)
         {

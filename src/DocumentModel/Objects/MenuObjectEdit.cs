@@ -44,7 +44,6 @@ namespace Quaratia.DocumentModel.Objects
         /// </summary>
         /// <param name="mo">the menu object being edited</param>
         /// <param name="allpadding">new padding of the menu</param>
-        [ComVisible(true)]
         public MenuObjectPaddingEdit(MenuObject mo, float allpadding)
             : base(mo)
         {
@@ -94,7 +93,6 @@ namespace Quaratia.DocumentModel.Objects
         /// <param name="menuObject">The MenuObject being edited</param>
         /// <param name="type">The edit type (Add/Delete)</param>
         /// <param name="cell">The active cell in the table</param>
-        [ComVisible(true)]
         public SubmenuEdit(MenuObject menuObject, SubmenuEditType type, TableCell cell)
             : base(menuObject)
         {

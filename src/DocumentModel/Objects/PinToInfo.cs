@@ -9,7 +9,6 @@ namespace Quaratia.DocumentModel.Objects
     /// </summary>
     internal class PinToInfo
     {
-        [ComVisible(true)]
         public PinToInfo(DiagramObjectPath diagramObjectPath, bool moveVertical, bool moveHorizontal, InteractionMoveWidgetEasing easing, int duration)
         {
             PinToObject = diagramObjectPath;

@@ -24,7 +24,6 @@ namespace Quaratia.DocumentModel.Objects
 
         #region Constructors
 
-        [ComVisible(true)]
         public PreserveCornersEdit(ImageBox obj, AxRectangleF newPreserveRect)
         {
             EditedObject = obj;

@@ -38,7 +38,6 @@ namespace Quaratia.DocumentModel.Objects
 		/// </summary>
 		/// <param name="owner">The (potential) parent of this object.  It is not required that
 		/// this object be added to the parent's collection.</param>
-		[ComVisible(true)]
 		public RadioButton( PackageObject owner )
 			: base( owner )
 		{
@@ -53,7 +52,6 @@ namespace Quaratia.DocumentModel.Objects
 		/// <param name="owner">The (potential) parent of this object.  It is not required that
 		/// this object be added to the parent's collection.</param>
 		/// <param name="id">The guid to use as an identifier of this object</param>
-		[ComVisible(true)]
 		public RadioButton( PackageObject owner, Guid id )
 			: base( owner, id )
 		{

@@ -15,7 +15,6 @@ namespace Quaratia.DocumentModel.Objects
 		/// <summary>
 		/// Object constructor
 		/// </summary>
-		[ComVisible(true)]
 		public RadioButtonCollectionEdit(
 			IEnumerable<DiagramObject> objects,
 			string group )

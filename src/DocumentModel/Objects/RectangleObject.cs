@@ -17,12 +17,10 @@ namespace Quaratia.DocumentModel.Objects {
     internal class RectangleObject : RectangleObjectBase {
         #region Creation and Typing
 
-        [ComVisible(true)]
         public RectangleObject(PackageObject owner)
             : base(owner) {
         }
 
-        [ComVisible(true)]
         public RectangleObject(PackageObject owner, Guid id)
             : base(owner, id) {
         }

@@ -14,7 +14,6 @@ namespace Quaratia.DocumentModel.Objects
 
         private RectangularDiagramObject EditedObject { get; set; }
 
-        [ComVisible(true)]
         public RectangularDiagramObjectAltEdit(RectangularDiagramObject obj, string newToolTip)
         {
             this.EditedObject = obj;

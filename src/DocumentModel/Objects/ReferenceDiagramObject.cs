@@ -26,13 +26,11 @@ namespace Quaratia.DocumentModel.Objects
         private bool _HasCircularChain = false;
         private ArrayList _CircularChainIds = null;
 
-        [ComVisibleAttribute(true)]
         public ReferenceDiagramObject(PackageObject owner)
             : base(owner)
         {
         }
 
-        [ComVisibleAttribute(true)]
         public ReferenceDiagramObject(PackageObject owner, Guid id)
             : base(owner, id)
         {
@@ -474,7 +472,6 @@ namespace Quaratia.DocumentModel.Objects
         private readonly bool _oldMultiple;
         private readonly List<SelectObject> _oldOptions;
 
-        [ComVisible(true)]
         public ListObjectEdit(ListObject lo, IEnumerable<SelectObject> newOptions, bool newMultiple) 
         {
             EditedObject = lo;

@@ -44,13 +44,11 @@ namespace Quaratia.DocumentModel.Objects
       get { return SUPPORTED_EVENT_TYPES; }
     }
 
-    [ComVisibleAttribute(true)]
     public RichTextPanel(PackageObject owner, bool isContained = false)
       : base(owner, isContained)
     {
     }
 
-    [ComVisibleAttribute(true)]
     public RichTextPanel(PackageObject owner, Guid id)
       : base(owner, id)
     {

@@ -27,7 +27,6 @@ namespace Quaratia.DocumentModel.Objects
 		#endregion
 
         #region Constructors
-        [ComVisible(true)]
         public RootTreeNodeEdit(TreeNodeObject node, bool showExpand, bool showIcon, HashedImageRef collapsedImage, HashedImageRef expandedImage)
 			: base()
 		{

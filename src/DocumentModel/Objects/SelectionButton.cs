@@ -19,7 +19,6 @@ namespace Quaratia.DocumentModel.Objects
         ///Create a new SelectionButton
         ///</summary>
         ///<param name="owner">The owner of this object, either a Project or another DiagramObject</param>
-        [ComVisible(true)]
         public SelectionButton(PackageObject owner) : base(owner)
         {
             // Only newly created buttons get the placeholder text. Loaded buttons keep whatever
@@ -32,7 +31,6 @@ namespace Quaratia.DocumentModel.Objects
         ///</summary>
         ///<param name="owner">The owner of this object, either a Project or another DiagramObject</param>
         ///<param name="id">The id of an existing SelectionButton</param>
-        [ComVisible(true)]
         public SelectionButton(PackageObject owner, Guid id) : base(owner, id)
         {
         }
@@ -43,7 +41,6 @@ namespace Quaratia.DocumentModel.Objects
         ///<summary>
         ///Event raised when the Selection Button AlignmentChanges
         ///</summary>
-        [ComVisible(true)]
         public event EventHandler AlignmentChanged;
 
         private bool _AlightSelectionButtonRight = false;

@@ -27,7 +27,6 @@ namespace Quaratia.DocumentModel.Objects
         /// </summary>
         /// <param name="doc">The objects to edit</param>
         /// <param name="newDisabled">The new disabled state</param>
-        [ComVisible(true)]
         public SelectionButtonCollectionDisabledEdit(IEnumerable<DiagramObject> doc, bool newDisabled)
         {
             _SelectionButtonCollection = new DiagramObjectCollection();

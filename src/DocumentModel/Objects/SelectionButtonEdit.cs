@@ -21,7 +21,6 @@ namespace Quaratia.DocumentModel.Objects {
         private Hashtable _ObjectToOldSelected = new Hashtable();
         #endregion
 
-        [System.Runtime.InteropServices.ComVisible(true)]
         public SelectionButtonEdit(DiagramObjectCollection sbs, bool newVal, SelectionButtonEditType editType) {
             _EditedObjects = sbs;
             _EditType = editType;

@@ -28,14 +28,12 @@ namespace Quaratia.DocumentModel.Objects
         private static System.Collections.Generic.SortedDictionary<string, ConnectorPoint> _ConnectorPoints;
         private static readonly InteractionEventType[] SUPPORTED_EVENT_TYPES = new InteractionEventType[] {InteractionEventType.OnClick, InteractionEventType.OnMouseOver, InteractionEventType.OnMouseOut};
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public ShapeBase(PackageObject owner)
 			: base(owner)
 		{
 			InitializeConnectorPoints();
         }
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public ShapeBase(PackageObject owner, Guid id)
 			: base(owner, id) { }
 
@@ -45,7 +43,6 @@ namespace Quaratia.DocumentModel.Objects
 			get { return SUPPORTED_EVENT_TYPES; }
         }
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public event EventHandler CornerRadiusChanged;
 
         private void OnCornerRadiusChanged(EventArgs e)

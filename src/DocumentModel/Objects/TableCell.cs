@@ -37,7 +37,6 @@ namespace Quaratia.DocumentModel.Objects
         private readonly Dictionary<object, WidgetStyle> _EditToStyle;
         private bool _IsEmpty;
 
-        [ComVisible(true)]
         public TableCell(PackageObject owner) : base(owner)
         {
             this._EditToStyle = new Dictionary<object, WidgetStyle>();
@@ -48,7 +47,6 @@ namespace Quaratia.DocumentModel.Objects
             this.SetBorderFills();
         }
 
-        [ComVisible(true)]
         public TableCell(PackageObject owner, Guid id) : base(owner, id)
         {
             // This constructor leaves all four border widths at 0 until something assigns them,

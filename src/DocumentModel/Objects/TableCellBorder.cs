@@ -9,7 +9,6 @@ namespace Quaratia.DocumentModel.Objects
     {
         private float _Width;
 
-        [ComVisible(true)]
         public TableCellBorder(float width)
         {
             this._Width = width;

@@ -10,7 +10,6 @@ namespace Quaratia.DocumentModel.Objects
     /// </summary>
     internal class TextAreaCollectionReadOnlyEdit : DocumentEdit
     {
-        [ComVisible(true)]
         public TextAreaCollectionReadOnlyEdit(IEnumerable<DiagramObject> doc, bool newReadOnly)
         {
             _TextAreaCollection = new DiagramObjectCollection();

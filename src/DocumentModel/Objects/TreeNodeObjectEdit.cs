@@ -125,7 +125,6 @@ namespace Quaratia.DocumentModel.Objects
 			}
 		}
 
-		[ComVisible(true)]
 		public TreeNodeObjectEdit(DiagramObjectCollection tns, TreeNodeObjectEditType editType)
 			: base()
 		{

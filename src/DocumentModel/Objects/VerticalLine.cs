@@ -36,13 +36,11 @@ namespace Quaratia.DocumentModel.Objects
         }
 
         ///<summary></summary>
-        [ComVisible(true)]
         public VerticalLine(PackageObject owner) : base(owner) 
         {
         }
 
         ///<summary></summary>
-        [ComVisible(true)]
         public VerticalLine( PackageObject owner, Guid id ) : base( owner, id ) 
         {
         }

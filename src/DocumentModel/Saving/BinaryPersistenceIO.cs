@@ -118,7 +118,6 @@ namespace Quaratia.DocumentModel.Saving
                 }
             }
 
-            [ComVisible(true)]
             public Reader(Stream data)
             {
                 _Reader = new BinaryReader(data);
@@ -562,7 +561,6 @@ namespace Quaratia.DocumentModel.Saving
             private int _CurrentStringIndex = 1;
             private int _CurrentGuidIndex = 1;
 
-            [ComVisible(true)]
             public Writer(Version version)
             {
                 Data = AxPlatform.PlatformServices.CreateLargeMemoryStream();

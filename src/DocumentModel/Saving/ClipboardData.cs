@@ -10,9 +10,7 @@ namespace Quaratia.DocumentModel.Saving
         /// The null document lets a parameterless instance be created, such as by COM or a
         /// serializer, before ids are known.
         /// </summary>
-        [ComVisible(true)]
         public ClipboardData() : base((PersistableDocument)null) { }
-        [ComVisible(true)]
         public ClipboardData(Guid id, Guid packageId) : base(id, packageId) { }
 
         [ComVisible(true)]

@@ -17,7 +17,6 @@ namespace Quaratia.DocumentModel.Saving {
             /// </summary>
             IEnumerator _FileInfosEnumerator;
 
-            [ComVisible(true)]
             public PackageStreamEnumerator(IEnumerable fileInfos) {
                 // The enumerator is taken once, here. GetEnumerator on the enumerable creates a
                 // new one over the same file infos each time.
@@ -69,7 +68,6 @@ namespace Quaratia.DocumentModel.Saving {
             IEnumerable _FileInfos;
 
             /// <param name="fileInfos">see <see cref="_FileInfos"/></param>
-            [ComVisible(true)]
             public PackageStreamEnumerable(IEnumerable fileInfos) {
                 _FileInfos = fileInfos;
             }
@@ -120,7 +118,6 @@ namespace Quaratia.DocumentModel.Saving {
             private set { _Package = value; }
         }
 
-        [ComVisible(true)]
         public PackageEntry(System.Guid id, PackageObject obj) {
             this.PackageId = id;
             Package = obj;
@@ -158,7 +155,6 @@ namespace Quaratia.DocumentModel.Saving {
 
             System.Collections.Generic.IEnumerator<System.Guid> _PackageIdEnumerator;
 
-            [ComVisible(true)]
             public PackageEnumerator(PackageEnumerable pkgEnumerable) {
                 _PackageEnumerable = pkgEnumerable;
                 // The ids are read lazily, one at a time, as MoveNext is called.
@@ -212,7 +208,6 @@ namespace Quaratia.DocumentModel.Saving {
 
         /// <param name="file">the associated file of this enumerable</param>
         /// <param name="packageIds">enumerable id's of files from which to obtain packages (usually obtained by querying the associated document model)</param>
-        [ComVisible(true)]
         public PackageEnumerable(DocumentFile file, IEnumerable<Guid> packageIds) {
             // Only the reference is kept. The ids are enumerated again each time GetEnumerator is
             // called, so later changes to the source show up.

@@ -290,7 +290,6 @@ namespace Quaratia.DocumentModel.Saving
                 }
             }
 
-            [ComVisible(true)]
             public TeamController(DocumentFile docfile)
             {
                 _DocumentFile = docfile;
@@ -408,13 +407,10 @@ namespace Quaratia.DocumentModel.Saving
                 _IsTeamProject = value;
             }
 
-            [ComVisible(true)]
             public event TeamControllerMessageEventHandler Message;
 
-            [ComVisible(true)]
             public event TeamPackageInfoActionEventHandler PackageAction;
 
-            [ComVisible(true)]
             public event EventHandler IsTeamProjectChanged;
 
             protected void OnMessage(TeamControllerMessageEventArgs e)

@@ -16,20 +16,17 @@ namespace Quaratia.DocumentModel.Saving
         /// <summary>
         /// This constructor leaves the handle null until SetHandle is called.
         /// </summary>
-        [ComVisibleAttribute(true)]
         public ExternalObjectReference(Guid objId)
         {
             _ObjectId = objId;
         }
 
-        [ComVisibleAttribute(true)]
         public ExternalObjectReference(PersistableObject obj)
         {
             _Handle = new ExternalObjectHandle(obj);
             _ObjectId = obj.UniqueIdentifier;
         }
 
-        [ComVisibleAttribute(true)]
         public ExternalObjectReference(ExternalObjectHandle handle)
         {
             _Handle = handle;

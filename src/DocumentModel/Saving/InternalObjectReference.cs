@@ -8,13 +8,11 @@ namespace Quaratia.DocumentModel.Saving
     /// </summary>
     internal class InternalObjectReference : ObjectReference
     {
-        [ComVisible(true)]
         public InternalObjectReference(PersistableObject obj)
             : base(obj, ObjectReferenceType.Internal)
         {
         }
 
-        [ComVisible(true)]
         public InternalObjectReference(Guid id)
             : base(id, ObjectReferenceType.Internal)
         {

@@ -20,7 +20,6 @@ namespace Quaratia.DocumentModel.Saving
             return Legacy.Version3_1.FileIO.IsLegacyFile(fileName);
         }
 
-        [ComVisible(true)]
         public LegacyFileLoader()
         {
             // The fresh GUID in "N" form (32 hex digits, no hyphens) gives each loader its own

@@ -21,7 +21,6 @@ namespace Quaratia.DocumentModel.Saving
         /// Files from 4.7 on keep the style sheet in a separate package part. Older files list the
         /// styles as entries.
         /// </summary>
-        [ComVisible(true)]
 		public LegacyPagePre6StylesLoader(ObjectPersistenceContext context)
         {
 			if (context.PackageContext.SavedVersion >= new System.Version(4,7))

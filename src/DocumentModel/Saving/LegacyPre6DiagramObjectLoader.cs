@@ -16,7 +16,6 @@ namespace Quaratia.DocumentModel.Saving
 	{
 		#region Ctors
 
-		[ComVisible(true)]
 		public LegacyPre6DiagramObjectLoader(ObjectPersistenceContext context, DiagramObject obj, LegacyPagePre6StylesLoader oldStylesLoader)
 		{
 			// Must run first: it can set IsContained, which decides below whether a style is

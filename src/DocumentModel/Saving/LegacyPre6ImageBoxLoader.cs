@@ -20,7 +20,6 @@ namespace Quaratia.DocumentModel.Saving
 
         readonly AxRectangleF _PreserveCornersRectangle;
 
-        [ComVisible(true)]
         public LegacyPre6ImageBoxLoader(ObjectPersistenceContext context, ImageBox imageBox)
         {
             // Each state image is read from three keys: the image data, its extension and its

@@ -6,7 +6,6 @@ namespace Quaratia.DocumentModel.Saving
 {
   internal class ObjectTable
   {
-    [ComVisible(true)]
     public ObjectTable()
     {
     }

@@ -10,7 +10,6 @@ namespace Quaratia.DocumentModel.Saving
     public class OrderedList : Saveable, IEnumerable<Saveable>
     {
         private readonly List<Saveable> _InternalList = new List<Saveable>();
-        [ComVisible(true)]
         public OrderedList()
         {
         }

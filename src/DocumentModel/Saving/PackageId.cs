@@ -17,7 +17,6 @@ namespace Quaratia.DocumentModel.Saving
         private System.Guid _Value;
         private string _PackageTypeName;
 
-        [ComVisible(true)]
         public PackageId(System.Guid id, string typeName)
         {
             this.Value = id;

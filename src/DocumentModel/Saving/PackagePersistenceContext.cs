@@ -70,7 +70,6 @@ namespace Quaratia.DocumentModel.Saving {
         private bool _SaveExternally = true;
         private List<ExternalObjectHandle> _ExternalObjectHandles = new List<ExternalObjectHandle>(0);
 
-        [ComVisible(true)]
         public PackagePersistenceContext(PersistableObject root) {
             Version ver = Assembly.GetExecutingAssembly().GetName().Version;
             if (ver.Major == 6 && ver.Minor == 0) {
@@ -386,7 +385,6 @@ namespace Quaratia.DocumentModel.Saving {
 
         class ContextComparer: IComparer {
             bool Reverse;
-            [ComVisible(true)]
             public ContextComparer(bool reverse = false) { Reverse = reverse;}
             [ComVisible(true)]
             public int Compare(Object obj1, Object obj2) {  // IComparer Member

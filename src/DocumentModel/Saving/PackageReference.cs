@@ -19,7 +19,6 @@ namespace Quaratia.DocumentModel.Saving
         private string _ReferredPackageTypeName;
         private Guid _KeyValue;
 
-        [System.Runtime.InteropServices.ComVisible(true)]
         public PackageReference(PackageObject pkg)
             : base(pkg, ObjectReferenceType.Package)
         {
@@ -41,7 +40,6 @@ namespace Quaratia.DocumentModel.Saving
             }
         }
 
-        [System.Runtime.InteropServices.ComVisible(true)]
         public PackageReference(Guid packageId, string pkgTypeName)
             : base(packageId, ObjectReferenceType.Package)
         {

@@ -19,43 +19,36 @@ namespace Quaratia.DocumentModel.Saving
             this.Value = value;
         }
 
-        [ComVisible(true)]
         public Scalar(int val)
             : this(ScalarType.Integer, val)
         {
         }
 
-        [ComVisible(true)]
         public Scalar(long val)
             : this(ScalarType.Long, val)
         {
         }
 
-        [ComVisible(true)]
         public Scalar(float val)
             : this(ScalarType.Single, val)
         {
         }
 
-        [ComVisible(true)]
         public Scalar(double val)
             : this(ScalarType.Double, val)
         {
         }
 
-        [ComVisible(true)]
         public Scalar(Guid val)
             : this(ScalarType.Guid, val)
         {
         }
 
-        [ComVisible(true)]
         public Scalar(bool val)
             : this(ScalarType.Boolean, val)
         {
         }
 
-        [ComVisible(true)]
         public Scalar(object val)
         {
             if (val is string)

@@ -16,7 +16,6 @@ namespace Quaratia.DocumentModel.Saving
         AssociatedDictionary = new KeyedDictionary();
     }
 
-    [ComVisible(true)]
     public TextBlock(string text)
     {
       AssociatedDictionary = new KeyedDictionary();
@@ -24,7 +23,6 @@ namespace Quaratia.DocumentModel.Saving
       AssociatedDictionary["text"] = text;
     }
 
-    [ComVisible(true)]
     public TextBlock(KeyedDictionary dict)
     {
       // The caller's dictionary is wrapped, not copied, so edits through this block change it.

@@ -26,7 +26,6 @@ namespace Quaratia.DocumentModel.Settings
             get { return new Guid("67EDB959-C7E5-46c0-AE81-6D97B48C6E3D"); }
         }
 
-        [ComVisibleAttribute(true)]
         public DocumentSettings(PackageObject owner)
             : base(owner)
         {
@@ -41,7 +40,6 @@ namespace Quaratia.DocumentModel.Settings
         /// assigns them. The collapsed, tab and visibility collections still start empty from their
         /// field initializers.
         /// </summary>
-        [ComVisibleAttribute(true)]
         public DocumentSettings(PackageObject owner, Guid id)
             : base(owner, id) { }
 
@@ -327,10 +325,8 @@ namespace Quaratia.DocumentModel.Settings
         [ComVisibleAttribute(true)]
         public delegate void AxTypeVisibilityEventHandler(object sender, AxTypeVisibilityEventArgs args);
 
-        [ComVisibleAttribute(true)]
         public event DiagramObjectVisibilityEventHandler DiagramObjectVisibilityChanged;
 
-        [ComVisibleAttribute(true)]
         public event AxTypeVisibilityEventHandler QuaratiaTypeVisibilityChanged;
 
         [ComVisibleAttribute(true)]

@@ -104,7 +104,6 @@ namespace Quaratia.DocumentModel.Settings
         /// Initializes a new instance of the <see cref="PrintSettings"/> class.
         /// </summary>
         /// <param name="owner">The owner.</param>
-        [System.Runtime.InteropServices.ComVisible(true)]
         public PrintSettings (PackageObject owner) : base(owner)
         {
             // Defaults are zero margins, zero paper sizes with null names, portrait, and full size
@@ -123,7 +122,6 @@ namespace Quaratia.DocumentModel.Settings
         /// </summary>
         /// <param name="owner">The owner.</param>
         /// <param name="id">The id.</param>
-        [System.Runtime.InteropServices.ComVisible(true)]
         public PrintSettings(PackageObject owner, System.Guid id)
             : base(owner, id) { }
 

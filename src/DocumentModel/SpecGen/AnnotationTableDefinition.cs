@@ -51,7 +51,6 @@ namespace Quaratia.DocumentModel.SpecGen
         private List<SelectObject> _Columns = new List<SelectObject>();
         private List<FilterInfo> _Filters = new List<FilterInfo>();
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public AnnotationTableDefinition(PackageObject owner)
             : base(owner)
         {
@@ -70,7 +69,6 @@ namespace Quaratia.DocumentModel.SpecGen
             _Filters.Add(new FilterInfo("", FilterComparitor.Equals, ""));
         }
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public AnnotationTableDefinition(PackageObject owner, Guid id)
             : base(owner, id) 
         {
@@ -516,7 +514,6 @@ namespace Quaratia.DocumentModel.SpecGen
             set { _Value = value; }
         }
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public FilterInfo(object field, FilterComparitor comp, string value)
         {
             Field = field;

@@ -33,7 +33,6 @@ namespace Quaratia.DocumentModel.SpecGen
 		/// Instantiates a GeneratorSpecOptions object.
 		/// </summary>
 		/// <param name="owner">The owning package object.</param>
-		[ComVisible(true)]
 		public GeneratorSpecOptions(PackageObject owner)
 			: base(owner)
 		{
@@ -51,7 +50,6 @@ namespace Quaratia.DocumentModel.SpecGen
 		/// </summary>
 		/// <param name="owner">The owning package object.</param>
 		/// <param name="id">The unique identifier for this object.</param>
-		[ComVisible(true)]
 		public GeneratorSpecOptions(PackageObject owner, Guid id)
 			: base(owner, id)
 		{

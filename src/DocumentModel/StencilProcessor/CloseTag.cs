@@ -5,7 +5,6 @@ namespace Quaratia.DocumentModel.StencilProcessor
 {
     internal class CloseTag : Tag
     {
-        [ComVisible(true)]
         public CloseTag(string commandName)
             : base(commandName)
         {

@@ -11,7 +11,6 @@ namespace Quaratia.DocumentModel.StencilProcessor
     internal class FrameStack
     {
         private readonly ArrayList _Frames = new ArrayList();
-        [ComVisible(true)]
         public FrameStack()
         {
             _Frames.Add(new Frame(null, null));

@@ -14,7 +14,6 @@ namespace Quaratia.DocumentModel.StencilProcessor
 		/// <summary>
 		/// Constructs a new OpenTag object with specified command name and parameters.
 		/// </summary>
-        [ComVisible(true)]
 		public OpenTag(string commandName, TagParamCollection parameters)
 			: base(commandName)
 		{

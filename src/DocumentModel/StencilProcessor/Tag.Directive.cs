@@ -8,7 +8,6 @@ namespace Quaratia.DocumentModel.StencilProcessor
         readonly string _Name;
         readonly string _Value;
 
-        [System.Runtime.InteropServices.ComVisible(true)]
         public Directive(string name, string value)
         {
             _Name = name;

@@ -13,7 +13,6 @@ namespace Quaratia.DocumentModel.StencilProcessor
         readonly Hashtable _Private = new Hashtable();
         readonly Hashtable _Variables = new Hashtable();
 
-        [System.Runtime.InteropServices.ComVisible(true)]
         public Frame(Frame outer, OpenTag tagRoot)
         {
             _Outer = outer;

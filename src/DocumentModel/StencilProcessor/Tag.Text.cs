@@ -8,7 +8,6 @@ namespace Quaratia.DocumentModel.StencilProcessor
     {
         readonly string _Text;
 
-        [System.Runtime.InteropServices.ComVisible(true)]
         public TextTag(string text)
             : base("Text")
         {

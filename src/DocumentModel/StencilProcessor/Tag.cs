@@ -5,7 +5,6 @@ namespace Quaratia.DocumentModel.StencilProcessor {
     internal abstract class Tag {
         private readonly string _Name;
 
-        [ComVisible(true)]
         public Tag(string name) {
             // The name is set only here and cannot change afterwards.
             this._Name = name;

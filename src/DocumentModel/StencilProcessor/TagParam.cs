@@ -8,7 +8,6 @@ namespace Quaratia.DocumentModel.StencilProcessor
     {
         private readonly string _Name;
         private readonly string _Value;
-        [System.Runtime.InteropServices.ComVisible(true)]
 
         public TagParam(string name, string val)
         {

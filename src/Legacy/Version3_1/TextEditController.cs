@@ -5,7 +5,6 @@ namespace Quaratia.Legacy.Version3_1 {
     [System.Runtime.InteropServices.ComVisibleAttribute(true)]
     internal class TextEditController {
         private EventHandler _SilentReset;
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public event EventHandler SilentReset {
             // Synchronized on an instance accessor locks this controller, so add and remove on all
             // these events are serialized against each other. Combine and Remove return a new
@@ -19,7 +18,6 @@ namespace Quaratia.Legacy.Version3_1 {
             remove { _SilentReset = (EventHandler)Delegate.Remove(_SilentReset, value); }
         }
         private EventHandler _StyleNameChanged;
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public event EventHandler StyleNameChanged {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             [System.Runtime.InteropServices.ComVisibleAttribute(true)]
@@ -29,7 +27,6 @@ namespace Quaratia.Legacy.Version3_1 {
             remove { _StyleNameChanged = (EventHandler)Delegate.Remove(_StyleNameChanged, value); }
         }
         private EventHandler _FontFamilyNameChanged;
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public event EventHandler FontFamilyNameChanged {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             [System.Runtime.InteropServices.ComVisibleAttribute(true)]
@@ -39,7 +36,6 @@ namespace Quaratia.Legacy.Version3_1 {
             remove { _FontFamilyNameChanged = (EventHandler)Delegate.Remove(_FontFamilyNameChanged, value); }
         }
         private EventHandler _FontSizeChanged;
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public event EventHandler FontSizeChanged {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             [System.Runtime.InteropServices.ComVisibleAttribute(true)]
@@ -49,7 +45,6 @@ namespace Quaratia.Legacy.Version3_1 {
             remove { _FontSizeChanged = (EventHandler)Delegate.Remove(_FontSizeChanged, value); }
         }
         private EventHandler _BoldChanged;
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public event EventHandler BoldChanged {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             [System.Runtime.InteropServices.ComVisibleAttribute(true)]
@@ -59,7 +54,6 @@ namespace Quaratia.Legacy.Version3_1 {
             remove { _BoldChanged = (EventHandler)Delegate.Remove(_BoldChanged, value); }
         }
         private EventHandler _ItalicChanged;
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public event EventHandler ItalicChanged {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             [System.Runtime.InteropServices.ComVisibleAttribute(true)]
@@ -69,7 +63,6 @@ namespace Quaratia.Legacy.Version3_1 {
             remove { _ItalicChanged = (EventHandler)Delegate.Remove(_ItalicChanged, value); }
         }
         private EventHandler _UnderlineChanged;
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public event EventHandler UnderlineChanged {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             [System.Runtime.InteropServices.ComVisibleAttribute(true)]
@@ -79,7 +72,6 @@ namespace Quaratia.Legacy.Version3_1 {
             remove { _UnderlineChanged = (EventHandler)Delegate.Remove(_UnderlineChanged, value); }
         }
         private EventHandler _HorizontalAlignmentChanged;
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public event EventHandler HorizontalAlignmentChanged {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             [System.Runtime.InteropServices.ComVisibleAttribute(true)]
@@ -89,7 +81,6 @@ namespace Quaratia.Legacy.Version3_1 {
             remove { _HorizontalAlignmentChanged = (EventHandler)Delegate.Remove(_HorizontalAlignmentChanged, value); }
         }
         private EventHandler _VerticalAlignmentChanged;
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public event EventHandler VerticalAlignmentChanged {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             [System.Runtime.InteropServices.ComVisibleAttribute(true)]
@@ -99,7 +90,6 @@ namespace Quaratia.Legacy.Version3_1 {
             remove { _VerticalAlignmentChanged = (EventHandler)Delegate.Remove(_VerticalAlignmentChanged, value); }
         }
         private EventHandler _BulletedListChanged;
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public event EventHandler BulletedListChanged {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             [System.Runtime.InteropServices.ComVisibleAttribute(true)]
@@ -109,7 +99,6 @@ namespace Quaratia.Legacy.Version3_1 {
             remove { _BulletedListChanged = (EventHandler)Delegate.Remove(_BulletedListChanged, value); }
         }
         private EventHandler _NumberedListChanged;
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public event EventHandler NumberedListChanged {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             [System.Runtime.InteropServices.ComVisibleAttribute(true)]
@@ -119,7 +108,6 @@ namespace Quaratia.Legacy.Version3_1 {
             remove { _NumberedListChanged = (EventHandler)Delegate.Remove(_NumberedListChanged, value); }
         }
         private EventHandler _FontColorChanged;
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public event EventHandler FontColorChanged {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             [System.Runtime.InteropServices.ComVisibleAttribute(true)]
@@ -129,7 +117,6 @@ namespace Quaratia.Legacy.Version3_1 {
             remove { _FontColorChanged = (EventHandler)Delegate.Remove(_FontColorChanged, value); }
         }
         private EventHandler _FillColorChanged;
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public event EventHandler FillColorChanged {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             [System.Runtime.InteropServices.ComVisibleAttribute(true)]
@@ -139,7 +126,6 @@ namespace Quaratia.Legacy.Version3_1 {
             remove { _FillColorChanged = (EventHandler)Delegate.Remove(_FillColorChanged, value); }
         }
         private EventHandler _BorderColorChanged;
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public event EventHandler BorderColorChanged {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             [System.Runtime.InteropServices.ComVisibleAttribute(true)]
@@ -149,7 +135,6 @@ namespace Quaratia.Legacy.Version3_1 {
             remove { _BorderColorChanged = (EventHandler)Delegate.Remove(_BorderColorChanged, value); }
         }
         private EventHandler _BorderWidthChanged;
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public event EventHandler BorderWidthChanged {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             [System.Runtime.InteropServices.ComVisibleAttribute(true)]
@@ -180,7 +165,6 @@ namespace Quaratia.Legacy.Version3_1 {
         private void OnBorderColorChanged(EventArgs e) { if (_BorderColorChanged != null) _BorderColorChanged(this, e); }
         private void OnBorderWidthChanged(EventArgs e) { if (_BorderWidthChanged != null) _BorderWidthChanged(this, e); }
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public TextEditController() {
         }
 

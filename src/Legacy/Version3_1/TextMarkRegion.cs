@@ -20,7 +20,6 @@ namespace Quaratia.Legacy.Version3_1
 		private int _LastSelectionLength = 0;
 
 		#region Constructor
-		[ComVisible(true)]
 		public TextMarkRegion()
             : base()
 		{

@@ -11,7 +11,6 @@ namespace Quaratia.Platform.Win32
     /// </summary>
     internal class W32ApplicationFiles : ApplicationFiles
     {
-        [ComVisible(true)]
         public W32ApplicationFiles()
             : base()
         {

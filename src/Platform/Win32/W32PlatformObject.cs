@@ -23,7 +23,6 @@ namespace Quaratia.Platform.Win32
             get { return _NativeObject; }
         }
 
-        [ComVisible(true)]
         public W32PlatformObject()
         {
         }

@@ -57,7 +57,6 @@ namespace Quaratia.Platform.Win32
 
 		#endregion
 
-		[ComVisible(true)]
 		public W32PlatformServices()
 		{
 			LoadCursors();

@@ -11,7 +11,6 @@ namespace Quaratia.Platform.Win32
 	{
 		private Microsoft.Win32.RegistryKey _QuaratiaRpKey;
 
-		[ComVisible(true)]
 		public W32StringSettings()
 		{
 			// Both keys are created if missing and stay open for the lifetime of this object.

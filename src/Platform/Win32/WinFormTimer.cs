@@ -14,7 +14,6 @@ namespace Quaratia.Platform.Win32
 		[System.Runtime.InteropServices.ComVisible(true)]
 		public bool Repeats { get { return _Repeats; } set { _Repeats = value; } }
 
-		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
 		public WinFormTimer()
 		{
 		}

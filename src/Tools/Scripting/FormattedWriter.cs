@@ -16,7 +16,6 @@ namespace Quaratia.Tools.Scripting
 		private bool _AtBeginningOfLine = true;
 		private string _IndentString = "";
 
-	    [ComVisible(true)]
 		public FormattedWriter(TextWriter writer)
 		{
 			this._Writer = writer;

@@ -43,13 +43,11 @@ namespace Quaratia.Tools.Scripting {
             [ComVisible(true)]
             public bool ExpectingValue { [ComVisible(true)]get; [ComVisible(true)]set; }
 
-            [ComVisible(true)]
             public StateEntry() {
                 this.IsFirst = true;
             }
         }   
 
-        [ComVisible(true)]
         public JsonWriter(Stream s) {
             // The root entry lets top-level values be punctuated and stays below every pushed
             // entry. One Finish too many pops it, and the next CurrentState throws
@@ -58,7 +56,6 @@ namespace Quaratia.Tools.Scripting {
             this._Writer = new FormattedWriter(new StreamWriter(s));
         }
 
-        [ComVisible(true)]
         public JsonWriter(TextWriter writer) {
             this._StateStack = new Stack<StateEntry>(new[] { new StateEntry() });
             this._Writer = new FormattedWriter(writer);

@@ -12,7 +12,6 @@ namespace Quaratia.DocumentModel.Saving.Packaging
   public class MultiStoreHeader
   {
     
-    [ComVisible(true)]
     public MultiStoreHeader()
     {
     }

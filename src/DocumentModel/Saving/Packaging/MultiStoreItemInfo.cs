@@ -11,7 +11,6 @@ namespace Quaratia.DocumentModel.Saving.Packaging
         /// </summary>
         private int _Id = -1;
 
-        [System.Runtime.InteropServices.ComVisible(true)]
         public MultiStoreItemInfo() { }
 
         [System.Runtime.InteropServices.ComVisible(true)]

@@ -11,20 +11,13 @@ namespace Quaratia.Legacy.Version3_1.Collections
     /// </summary>
     internal class CollectionWithEvents : CollectionBase
     {
-        [ComVisible(true)]
         public event EventHandler Clearing;
-        [ComVisible(true)]
         public event EventHandler Cleared;
-        [ComVisible(true)]
         public event CollectionChangedEventHandler Inserting;
-        [ComVisible(true)]
         public event CollectionChangedEventHandler Inserted;
-        [ComVisible(true)]
         public event CollectionChangedEventHandler Removing;
-        [ComVisible(true)]
         public event CollectionChangedEventHandler Removed;
 
-        [ComVisible(true)]
         public CollectionWithEvents()
         {
         }

@@ -12,7 +12,6 @@ namespace Quaratia.Legacy.Version3_1.Collections {
         /// <summary>
         /// Needed so the head can be created empty; all list behavior comes from ListNode.
         /// </summary>
-        [ComVisible(true)]
         public ListHead() {}
         #endregion
     }

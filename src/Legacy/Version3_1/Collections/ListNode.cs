@@ -16,14 +16,12 @@ namespace Quaratia.Legacy.Version3_1.Collections
 		[ComVisible(true)]
 		public object value;
 		
-		[ComVisible(true)]
 		public ListNode()
 		{
 			// A lone node links to itself both ways, forming a one-element circular list.
 			next=this.previous=this;
 		}
 		
-		[ComVisible(true)]
 		public ListNode(ListNode source)
 		{
 			// Copies the links and value only; the neighbours still point at source, not at this
@@ -33,7 +31,6 @@ namespace Quaratia.Legacy.Version3_1.Collections
 			value=source.Value;
 		}
 		
-		[ComVisible(true)]
 		public ListNode(ListNode next, ListNode previous, object value)
 		{
 			this.next=next;

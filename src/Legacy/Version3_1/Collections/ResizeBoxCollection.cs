@@ -6,7 +6,6 @@ namespace Quaratia.Legacy.Version3_1.Collections
 {
 	internal class ResizeBoxCollection : CollectionWithEvents
 	{
-		[ComVisible(true)]
 		public ResizeBoxCollection()
 		{
 		}

@@ -24,7 +24,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
         private SortedList _PropertyNameIdToNameText;
         private SortedList _PropertyNameIdToValue;
 
-        [ComVisible(true)]
         public event EventHandler Changed;
 
         /// <summary>
@@ -41,13 +40,11 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
                 Changed(this, e);
         }
 
-        [ComVisible(true)]
 		public Annotation(PersistableDocument doc, PersistableObject annotatedObject) : base(doc) 
 		{
             _AnnotatedObject = annotatedObject;
 		}
 
-		[ComVisible(true)]
 		public Annotation (PersistableDocument doc, Guid id) : base(doc, id)
         {
         }

@@ -45,7 +45,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
         /// document.
         /// </summary>
         [field: NonSerialized]
-        [ComVisible(true)]
         public event EventHandler HtmlLibraryChanged;
 
         protected virtual void OnHtmlLibraryChanged(EventArgs e) 
@@ -60,11 +59,9 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
 		/// <summary>
 		/// Initializes a new instance of the <c>Document</c> class.
 		/// </summary>
-        [ComVisible(true)]
         public DesignDocument() : this (true)
         {}
 		
-        [ComVisible(true)]
         public DesignDocument(System.Guid id) : base(id)
         {}
 
@@ -73,7 +70,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
         /// The HTML library is not built here. It stays null until OnFinishedLoading or a change of
         /// measurement units builds it.
         /// </summary>
-        [ComVisible(true)]
         public DesignDocument(bool init) : base(init)
         {
             Name = "Untitled";

@@ -61,11 +61,9 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
 				ActiveTemplateChanged( this, e ); 
 		}
 
-		[System.Runtime.InteropServices.ComVisible( true )]
 		public Diagram( bool allowTemplates, PersistableDocument doc )
 			: this( allowTemplates, doc, new DiagramObjectCollection() ) {}
 		
-		[System.Runtime.InteropServices.ComVisible( true )]
 		public Diagram( bool allowTemplates, PersistableDocument doc, DiagramObjectCollection c )
 			: base( doc )
 		{
@@ -83,7 +81,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
 		/// <summary>
 		/// Document events are not attached here; LoadObjectData attaches them.
 		/// </summary>
-		[System.Runtime.InteropServices.ComVisible( true )]
 		public Diagram( PersistableDocument doc, Guid id )
 			: base( doc, id )
 		{

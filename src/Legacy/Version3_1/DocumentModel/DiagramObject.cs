@@ -98,19 +98,12 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel {
 		#endregion
 
 		#region events
-		[ComVisible(true)]
 		public event EventHandler Resized ;
-		[ComVisible(true)]
 		public event EventHandler LocationChanged ;
-		[ComVisible(true)]
 		public event EventHandler FirstTargetChanged ;
-		[ComVisible(true)]
 		public event EventHandler TextEditControllerChanged ;
-		[ComVisible(true)]
 		public event EventHandler StylePropertyChanged ;
-		[ComVisible(true)]
 		public event EventHandler CustomStyleChanged ;
-		[ComVisible(true)]
 		public event EventHandler ParentChanged ;
 		#endregion
 
@@ -858,7 +851,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel {
 
 		#region Constructors & Finalizers
 
-		[ComVisible(true)]
 		public DiagramObject(PersistableDocument doc) : base(doc) {
 			_CanBeSelected = true ;
 			_AllowMove = true ;
@@ -872,7 +864,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel {
 			doc.CustomStylesRemoved += new StyleEventHandler(ContainingDocument_CustomStylesRemoved) ;
 		}
 
-		[ComVisible(true)]
 		public DiagramObject(PersistableDocument doc, Guid id) : base(doc, id) {
 			_CanBeSelected = true ;
 			_AllowMove = true ;

@@ -12,13 +12,11 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
 		/// Construct a new Document Property exception from a message.
 		/// </summary>
 		/// <param name="message">Message to be displayed.</param>
-		[ComVisible(true)]
 		public DocumentPropertyException(string message) : base(message){}
 
 		/// <summary>
 		/// Construct a new Document Property exception without a message.
 		/// </summary>
-		[ComVisible(true)]
 		public DocumentPropertyException(){}
 
 		/// <summary>
@@ -26,7 +24,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
 		/// </summary>
 		/// <param name="message">Message to be displayed.</param>
 		/// <param name="inner">Exception that caused this one.</param>
-		[ComVisible(true)]
 		public DocumentPropertyException(string message, Exception inner) : base(message, inner){}
 	}
 }

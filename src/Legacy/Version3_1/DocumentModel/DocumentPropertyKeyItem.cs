@@ -23,7 +23,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
 		/// </summary>
 		private string _SelectListText="";
 
-		[ComVisible(true)]
 		public DocumentPropertyKeyItem(PersistableDocument doc, string name, DocumentDataType type) : base(doc)
 		{
 			_PropertyName=new PropertyName(doc);
@@ -32,7 +31,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
 			_Type=type;
 		}
 
-		[ComVisible(true)]
 		public DocumentPropertyKeyItem(PersistableDocument doc, Guid id) : base(doc, id)
 		{
 		}

@@ -18,7 +18,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
 		/// The style is stored exactly as passed in, with no null check. The payload cannot be
 		/// changed after construction.
 		/// </summary>
-		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
 		public StyleEventArgs(Style s)
 		{
 			_Style = s;
@@ -59,7 +58,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
 		/// The object is stored exactly as passed in, including null. The Object property returns
 		/// that same reference.
 		/// </summary>
-		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public AnnotationEventArgs(PersistableObject c)
 		{
 			_Object = c;
@@ -99,7 +97,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
 		/// Only the units in effect before the change are carried. The new units are not part of
 		/// this payload.
 		/// </summary>
-		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
 		public MeasurementUnitsChangedEventArgs(DiagramUnits oldUnits)
 		{
 			_OldUnits = oldUnits;

@@ -13,12 +13,10 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
 	/// </summary>
 	internal class InteractionTreeMap : TreeMap
 	{
-		[ComVisible(true)]
 		public InteractionTreeMap(PersistableDocument doc) : base(doc)
 		{
 		}
 
-		[ComVisible(true)]
 		public InteractionTreeMap(PersistableDocument doc, Guid id) : base(doc, id)
 		{
 		}

@@ -24,7 +24,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel {
 
 		protected internal Node(PersistableDocument doc) : this(doc, null) { }
 
-		[ComVisible(true)]
 		public Node(PersistableDocument doc, Guid id) : base(doc, id) { }
 		
 		private Node(PersistableDocument doc, Node parentNode, int index) : base(doc) {
@@ -46,10 +45,8 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel {
         #region NODE-SPECIFIC EVENT DEFINITIONS
         // See this article for reference (+1): http://msdn.microsoft.com/en-us/library/8627sbea.aspx
 
-        [ComVisible(true)]
         public event NodeEventHandler ChildAdded;
 
-        [ComVisible(true)]
         public event NodeEventHandler Removed;
         #endregion
 

@@ -16,7 +16,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel {
 		
 		private Guid _PageFragmentIdentifier;
 		
-		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
 		public PageFragment( bool allowTemplates, PersistableDocument doc ) : base( doc ) {
 			this._Diagram = new Diagram( allowTemplates, doc );
 			this._AllowTemplates = allowTemplates;
@@ -25,14 +24,11 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel {
 			this._PageFragmentIdentifier = Guid.NewGuid();
 		}
 
-		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
 		public PageFragment( PersistableDocument doc, Guid id ) : base( doc, id ) { }
 
 		#region INamedObject implementation
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public event EventHandler NameChanged;
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public event EventHandler DiagramChanged;
 
 		protected virtual void OnNameChanged( EventArgs e ) {
@@ -205,13 +201,11 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel {
 	#region Page
 
 	internal class Page : PageFragment {
-		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
 		public Page( PersistableDocument doc ) : base( true, doc ) {
 			// The annotation added here is consumed by the first read of Name.
 			doc.Annotate( this );
 		}
 
-		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
 		public Page( PersistableDocument doc, Guid id ) : base( doc, id ) { }
 
 		protected override PageFragmentType FragmentType {

@@ -35,7 +35,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
         
         private const float WFLEFTOFFSET = -25;
         
-        [ComVisibleAttribute(true)]
         public PageScriptGenerator()
         {
         }

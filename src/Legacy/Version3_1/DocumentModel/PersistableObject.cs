@@ -24,10 +24,8 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
         
         private Quaratia.Legacy.Version3_1.DocumentModel.Saving.DocumentPersistenceContext.ObjectPersistenceContext _AssociatedContext;
         
-        [ComVisibleAttribute(true)]
         public event EventHandler ContextAssociated;
         
-        [ComVisibleAttribute(true)]
         public event EventHandler ContextDissociated;
         
         protected virtual void OnContextAssociated(EventArgs e)

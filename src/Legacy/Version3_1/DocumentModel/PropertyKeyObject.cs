@@ -16,7 +16,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
 
 		#region Constructors
 
-		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public PropertyDeletedEventArgs(
 			string propertyName,
 			DocumentDataType type )
@@ -53,7 +52,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
 	{
 		#region Constructors
 
-		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public DocumentPropertyKey(
 			PersistableDocument doc,
 			string typeName)
@@ -62,7 +60,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
 			_DocumentObjectTypeName = typeName;
 		}
 
-		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public DocumentPropertyKey( PersistableDocument doc, Guid id ) : base( doc, id )
 		{
 		}
@@ -329,10 +326,8 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
 
 		#region Events...
 
-		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public event PropertyDeletedEventHandler PropertyDeleted;
 
-		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public event EventHandler Changed;
 
 		private void OnChanged( EventArgs e )

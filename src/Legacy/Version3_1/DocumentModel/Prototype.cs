@@ -31,14 +31,12 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
 
 		private bool _RichTextAsImage = false;
 
-		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
 		public Prototype( DesignDocument doc )
 			: base( doc )
 		{
 			_Document = doc;
 		}
 
-		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
 		public Prototype( PersistableDocument doc, System.Guid id )
 			: base( doc, id )
 		{

@@ -9,9 +9,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel {
     /// Each entry's value is saved as a reference to a PersistableObject instead of as a copy.
     /// </summary>
     internal class SiteTreeMap:TreeMap {
-        [ComVisible(true)]
         public SiteTreeMap(PersistableDocument doc):base(doc) {}
-        [ComVisible(true)]
         public SiteTreeMap(PersistableDocument doc, Guid id):base(doc, id) {}
 
         //This field is an override of the inherited abstract TypeName field.

@@ -12,19 +12,15 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel {
         private Hashtable _DefaultStyles = new Hashtable();
         private Hashtable _CustomStyles = new Hashtable();
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public event StyleEventHandler CustomStylesAdded;
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public event StyleEventHandler CustomStylesRemoved;
 
-		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
 		public StyleSheet( PersistableDocument parentDocument ) : base( parentDocument ) {
 			// Only this constructor runs InitDefaultStyles. The id constructor leaves both tables
 			// empty until LoadObjectData or SetDefaultAndCustomStyles fills them.
 			this.InitDefaultStyles();
 		}
 
-		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
 		public StyleSheet( PersistableDocument doc, Guid id ) : base( doc, id ) {}
 
         private void InitDefaultStyles() {

@@ -18,12 +18,10 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
     [ComVisible(true)]
     class Template : PageFragment
     {
-        [ComVisible(true)]
         public Template(PersistableDocument doc)
             : base(false, doc)
         { }
 
-        [ComVisible(true)]
         public Template(PersistableDocument doc, System.Guid id)
             : base(doc, id)
         { }

@@ -18,7 +18,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
         /// Constructs a TreeMap.
         /// </summary>
         /// <param name="doc">The associated document.</param>
-        [ComVisible(true)]
         public TreeMap(PersistableDocument doc) : base(doc)
         {
             // Only this constructor creates a tree; the Guid constructor leaves it null until
@@ -31,7 +30,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
         /// </summary>
         /// <param name="doc">The associated document.</param>
         /// <param name="id">The Guid.</param>
-        [ComVisible(true)]
         public TreeMap(PersistableDocument doc, Guid id)
             : base(doc, id)
         {
@@ -514,19 +512,16 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
         /// <summary>
         /// Occurs when a node and it's associated object are removed from the tree.
         /// </summary>
-        [ComVisible(true)]
         public event TreeMapNodeEventHandler TreeMapNodeRemoved;
 
         /// <summary>
         /// Occurs when a node and it's associated object are added to the tree.
         /// </summary>
-        [ComVisible(true)]
         public event TreeMapNodeEventHandler TreeMapNodeAdded;
 
         /// <summary>
         /// Occurs when the page changes.
         /// </summary>
-        [ComVisible(true)]
         public event PageChangedEventHandler PageChanged;
 
         /// <summary>

@@ -10,7 +10,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel {
 		Node _TreeMapNode;
 		object _TreeMapObject;
 
-		[ComVisible(true)]
 		public TreeMapNodeEventArgs(Node n, object obj) {
 			_TreeMapNode = n;
 			_TreeMapObject = obj;

@@ -8,7 +8,6 @@ namespace Quaratia.Legacy.Version3_1.Drawing
     {
         private PointF _InnerPoint;
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public DualPoint(float x, float y)
         {
             // float holds integers exactly only up to 2^24, so Point coordinate 16777217 is stored
@@ -16,7 +15,6 @@ namespace Quaratia.Legacy.Version3_1.Drawing
             _InnerPoint = new PointF(x, y);
         }
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public DualPoint(Point p) : this(p.X, p.Y) { }
 
         [System.Runtime.InteropServices.ComVisibleAttribute(true)]

@@ -7,12 +7,10 @@ namespace Quaratia.Legacy.Version3_1.Drawing {
     internal struct DualSize {
         private SizeF _InnerSize;
 
-        [ComVisible(true)]
         public DualSize(float width, float height) {
             _InnerSize = new SizeF(width, height);
         }
 
-        [ComVisible(true)]
         public DualSize(Size s) : this(s.Width, s.Height) { }
 
         [ComVisible(true)]

@@ -21,7 +21,6 @@ namespace Quaratia.Legacy.Version3_1.Settings
             /// </summary>
             private RegistryKey _QuaratiaRpKey;
 
-            [ComVisible(true)]
             public StringSettings()
             {
                 // CreateSubKey opens the key if it exists and creates it otherwise, so the first

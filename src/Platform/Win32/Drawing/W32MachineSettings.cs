@@ -20,7 +20,6 @@ namespace Quaratia.Platform.Win32.Drawing
 			button1.Dispose();
 		}
 
-		[ComVisible(true)]
 		public W32MachineSettings()
 		{
 		}

@@ -19,7 +19,6 @@ namespace Quaratia.Platform.Win32.Storage
 
         private FileStream Stream { get; set; }
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public AxStream(FileStream stream)
         {
             this.Stream = stream;

@@ -12,7 +12,6 @@ namespace Quaratia.Platform.Win32.Theme
 	{
 		readonly WPFControlPaint _ControlPaint = new WPFControlPaint();
 		readonly List<AxColor> _GridListPanelRowColors = new List<AxColor>();
-		[ComVisible(true)]
 		public W32Theme()
 		{
 			_GridListPanelRowColors.Add(AxColor.White);

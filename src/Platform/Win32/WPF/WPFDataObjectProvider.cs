@@ -9,7 +9,6 @@ namespace Quaratia.Platform.Win32.WPF
 	{
 		readonly System.Windows.IDataObject _WPFDataObject;
 
-		[ComVisible(true)]
 		public WPFDataObjectProvider(System.Windows.IDataObject wpfDataObject)
 		{
 			_WPFDataObject = wpfDataObject;

@@ -37,7 +37,6 @@ namespace Quaratia.Platform.Win32.WPF
     /// </summary>
     class WPFPlatformServices : IPlatformServices
     {
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public WPFPlatformServices()
         {
 

@@ -30,7 +30,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Edit {
 		#endregion
 
 		#region Constructor
-		[ComVisible(true)]
 		public DiagramEdit(DiagramEditAction action, Diagram d, DiagramObjectCollection objects) {
 			_Action = action;
 			_Diagram = d;

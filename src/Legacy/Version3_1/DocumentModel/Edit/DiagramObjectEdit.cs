@@ -22,7 +22,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Edit
         private DualRectangle _ObjectRectangleAfterEdit;
 
 
-        [ComVisibleAttribute(true)]
         public DiagramObjectEdit(DiagramObject obj)
         {
             _EditedObject = obj;

@@ -17,7 +17,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Edit
         private Hashtable _OldValues = new Hashtable();
 
 
-        [ComVisibleAttribute(true)]
         public DiagramObjectStyleEdit(DiagramObject obj, Hashtable newValues) : base(obj)
         {
             // Cloned so later changes to the caller's table do not alter the edit.

@@ -12,7 +12,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Edit
     [Serializable]
     internal abstract class DocumentEdit
     {
-        [ComVisibleAttribute(true)]
         public event EventHandler Committed;
         protected virtual void OnCommitted(EventArgs e)
         {
@@ -22,7 +21,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Edit
                 Committed(this, e);
             }
         }
-        [ComVisibleAttribute(true)]
         public event EventHandler RolledBack;
         protected virtual void OnRolledBack(EventArgs e)
         {
@@ -31,7 +29,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Edit
                 RolledBack(this, e);
             }
         }
-        [ComVisibleAttribute(true)]
         public event EventHandler Expired;
         protected virtual void OnExpired(EventArgs e)
         {

@@ -11,7 +11,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Edit
 		private DocumentEdit _Edit;
 		private bool _SetUndoPoint;
 
-		[ComVisible(true)]
 		public DocumentEditEventArgs(DocumentEdit edit, bool setUndoPoint)
 		{
 			_Edit = edit;

@@ -26,7 +26,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Edit
 
 		private string _NewName;
 
-        [ComVisible(true)]
         public TreeEdit(TreeEditType type, Node editNode)
 		{
 			_Type = type;

@@ -49,9 +49,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Generators
 		private OrderedList _TempSavingNotesPropertyNames;
 		private OrderedList _TempSavingAnnoationPropertyNames;
 
-		[ComVisible(true)]
 		public CsvAnnotationReportGeneratorConfiguration(PersistableDocument parentDocument) : base(parentDocument) { }
-		[ComVisible(true)]
 		public CsvAnnotationReportGeneratorConfiguration(PersistableDocument parentDocument, Guid id) : base(parentDocument, id) { }
 		
 		private void InitializeNotesPropertyNames()

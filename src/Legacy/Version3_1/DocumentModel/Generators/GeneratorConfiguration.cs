@@ -24,10 +24,8 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Generators
 		#endregion
 
 		#region INITIALIZERS
-		[ComVisible(true)]
 		public GeneratorConfiguration(PersistableDocument doc) : base(doc) { }
 
-        [ComVisible(true)]
         public GeneratorConfiguration(PersistableDocument doc, Guid id) : base(doc, id) { }
 		#endregion
 

@@ -15,11 +15,9 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Generators
     /// </summary>
     internal class HtmlPrototypeGeneratorConfiguration : GeneratorConfiguration
     {
-        [ComVisible(true)]
         public HtmlPrototypeGeneratorConfiguration(PersistableDocument parentDocument) : base(parentDocument)
         { }
 
-        [ComVisible(true)]
         public HtmlPrototypeGeneratorConfiguration(PersistableDocument parentDocument, Guid id)
             : base(parentDocument, id)
         { }

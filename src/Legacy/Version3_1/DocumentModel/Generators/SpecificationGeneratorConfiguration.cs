@@ -104,13 +104,11 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Generators
 
 		#region Constructors
 
-		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
 		public SpecificationGeneratorConfiguration(PersistableDocument parentDocument)
 			: base(parentDocument)
 		{
 		}
 
-		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
 		public SpecificationGeneratorConfiguration(PersistableDocument parentDocument, Guid id)
 			: base(parentDocument, id)
 		{

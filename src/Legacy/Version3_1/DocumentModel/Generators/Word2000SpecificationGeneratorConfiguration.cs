@@ -33,12 +33,10 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Generators
 
 
         #region Constructors and Initializers
-        [ComVisible(true)]
         public Word2000SpecificationGeneratorConfiguration(PersistableDocument parentDocument)
             : base(parentDocument)
         {
         }
-        [ComVisible(true)]
         public Word2000SpecificationGeneratorConfiguration(PersistableDocument parentDocument, System.Guid id)
             : base(parentDocument, id)
         {

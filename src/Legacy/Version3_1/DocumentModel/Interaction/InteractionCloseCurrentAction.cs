@@ -16,7 +16,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Interaction
         /// <summary>
         /// Takes the document only. The base class sets up the rest.
         /// </summary>
-        [ComVisible(true)]
         public InteractionCloseCurrentAction(PersistableDocument doc)
             : base(doc)
         {
@@ -25,7 +24,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Interaction
         /// <summary>
         /// Takes an existing identifier, for an action that already has one.
         /// </summary>
-        [ComVisible(true)]
         public InteractionCloseCurrentAction(PersistableDocument doc, Guid id)
             : base(doc, id)
         {

@@ -23,7 +23,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Interaction
         /// <summary>
         /// Raised when any of the target properties are updated
         /// </summary>
-        [ComVisible(true)]
         public event EventHandler TargetUpdated;
         private void OnTargetUpdated(EventArgs e)
         {
@@ -39,7 +38,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Interaction
 		/// Creates a new instance within the scope of a document.
 		/// </summary>
 		/// <param name="doc">The containing document for this object.</param>
-        [ComVisible(true)]
         public InteractionTarget(PersistableDocument doc) : base(doc)
 		{}
 
@@ -51,7 +49,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Interaction
 		/// <param name="id">
 		/// Used to uniquely identify the object in string format.
 		/// </param>
-        [ComVisible(true)]
         public InteractionTarget(PersistableDocument doc, Guid id) : base(doc, id){}
 
 

@@ -15,13 +15,11 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Interaction {
 		/// </summary>
 		InteractionTarget _Target;
 
-		[ComVisible(true)]
 		public InteractionLinkAction(PersistableDocument doc)
 			: base(doc) {
 			_Target = new InteractionTarget(doc);
 		}
 
-		[ComVisible(true)]
 		public InteractionLinkAction(PersistableDocument doc, Guid id)
 			: base(doc, id) {
 		}

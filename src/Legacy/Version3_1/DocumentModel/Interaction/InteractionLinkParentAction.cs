@@ -12,9 +12,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Interaction
     /// </summary>
     internal class InteractionLinkParentAction : InteractionLinkAction
     {
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public InteractionLinkParentAction(PersistableDocument doc) : base(doc) { }
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public InteractionLinkParentAction(PersistableDocument doc, Guid id) : base(doc, id) { }
 
         [System.Runtime.InteropServices.ComVisibleAttribute(true)]

@@ -31,12 +31,10 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Interaction
         private float _PopupTop = 100;
         private bool _PopupCenterWindow = true;
 
-        [ComVisible(true)]
         public InteractionPopup(PersistableDocument doc)
             : base(doc)
         { }
 
-        [ComVisible(true)]
         public InteractionPopup(PersistableDocument doc, Guid id)
             : base(doc, id)
         { }

@@ -14,14 +14,12 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 
 	internal class Button : PlainTextObject
 	{
-		[ComVisible(true)]
 		public Button(PersistableDocument doc) : base (doc)
 		{
 			// Button text stays on one line.
 			this.Wordwrap = false;
 		}
 
-		[ComVisible(true)]
 		public Button(PersistableDocument doc, Guid id) : base(doc, id) {}
 
 		[ComVisible(true)]

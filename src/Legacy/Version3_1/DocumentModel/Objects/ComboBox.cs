@@ -18,10 +18,8 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
     /// </summary>
     internal class ComboBox : ListObject
     {
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public ComboBox(PersistableDocument doc) : base(doc) { }
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public ComboBox(PersistableDocument doc, Guid id) : base(doc, id) { }
 
         [System.Runtime.InteropServices.ComVisibleAttribute(true)]

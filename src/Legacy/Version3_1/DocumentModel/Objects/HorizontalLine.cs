@@ -18,7 +18,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 	{
         #region Constructors
 
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public HorizontalLine( PersistableDocument doc )
 			: base( doc )
 		{
@@ -32,7 +31,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 			this.ResizeBoxes[ ResizeBoxPosition.TopRight ].AllowUserMove = false;
 		}
 		
-		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public HorizontalLine( PersistableDocument doc, Guid id ) : base( doc, id )
 		{
 		}

@@ -29,7 +29,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 		private string _OldExtension, _NewExtension;
 		private bool _AutoResize, _WasRolledBack;
 
-    [System.Runtime.InteropServices.ComVisibleAttribute(true)]
 
         public ImageBoxEdit(ImageBox ib, Image newImage, bool autoResize, string extension)
 		{
@@ -122,10 +121,8 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 		private string _ImageFileExtension = "";
 		private IDiagramEditor _DiagramEditor;
 
-    [System.Runtime.InteropServices.ComVisibleAttribute(true)]
 
         public ImageBox(PersistableDocument doc) : base(doc) { }
-    [System.Runtime.InteropServices.ComVisibleAttribute(true)]
 
         public ImageBox(PersistableDocument doc, Guid id) : base(doc, id) { }
     [System.Runtime.InteropServices.ComVisibleAttribute(true)]

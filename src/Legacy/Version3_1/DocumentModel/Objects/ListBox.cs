@@ -26,7 +26,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects {
 		/// The document that this object
 		/// should be added to.
 		/// </param>
-		[ComVisible(true)]
 		public ListBox(PersistableDocument doc) : base(doc) {
 		}
 		
@@ -43,7 +42,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects {
 		/// be unique within the scope of the document's
 		/// diagram.
 		/// </param>
-		[ComVisible(true)]
 		public ListBox(PersistableDocument doc, Guid id) : base(doc, id) {
 		}
 

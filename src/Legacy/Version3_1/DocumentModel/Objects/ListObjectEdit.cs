@@ -14,7 +14,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects {
 		ArrayList _NewOptions;
 		bool _NewMultiple;
 
-		[ComVisible(true)]
 		public ListObjectEdit(ListObject lo, ArrayList newOptions, bool newMultiple) {
 			// The old values are captured here, so the edit must be built before the list object
 			// is changed, or RollBack restores the new state.

@@ -38,9 +38,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
         private string _Text = "enter text...";
         private bool _Wordwrap = true;
 
-        [ComVisibleAttribute(true)]
         public PlainTextObject(PersistableDocument doc) : base(doc) { }
-        [ComVisibleAttribute(true)]
         public PlainTextObject(PersistableDocument doc, Guid id) : base(doc, id) { }
 
         [ComVisibleAttribute(true)]
@@ -494,7 +492,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
             private string _OldText;
             private string _NewText;
 
-            [ComVisibleAttribute(true)]
             public PlainTextObjectEdit(PlainTextObject pto, ControlledTextBox b) : base(pto, GetTextBoxPropertiesHashtable(b))
             {
                 _EditedObject = pto;

@@ -12,7 +12,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
     /// </summary>
     internal abstract class RectangularDiagramObject : DiagramObject
     {
-        [ComVisible(true)]
         public RectangularDiagramObject(PersistableDocument doc) : base(doc)
         {
             // Corner boxes move on both axes plus their own diagonal; edge boxes move along a
@@ -33,7 +32,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
         /// No boxes or events are created here; LoadObjectData wires the Move events after the base
         /// class has loaded the data.
         /// </summary>
-        [ComVisible(true)]
         public RectangularDiagramObject(PersistableDocument doc, Guid id) : base(doc, id) { }
 
         #region Movement

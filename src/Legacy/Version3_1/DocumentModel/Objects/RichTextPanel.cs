@@ -31,9 +31,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 		/// </summary>
 		private static RichTextBox _RICH_TEXT_EDITOR = new RichTextBox();
 
-    [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public RichTextPanel(PersistableDocument doc) : base(doc) { }
-    [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public RichTextPanel(PersistableDocument doc, Guid id) : base(doc, id) { }
     [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public override DualRectangle GetTextRectangle(Graphics gfx)

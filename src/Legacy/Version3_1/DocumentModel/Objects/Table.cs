@@ -31,7 +31,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 			/// <summary>
 			/// Creates and initializes a new TableEdit instance.
 			/// </summary>
-			[ComVisible(true)]
 			public TableEdit(Table t): base(t)
 			{
 				_EditedTable=t;
@@ -72,7 +71,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 			/// <summary>
 			/// Creates and initializes a new RowColumnEdit instance.
 			/// </summary>
-			[ComVisible(true)]
 			public RowColumnEdit(Table t, int index, RowColumnEditAction action): base(t)
 			{
 				_Index=index;
@@ -267,7 +265,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 			/// <summary>
 			/// Creates and initializes a new DeleteCellEdit instance.
 			/// </summary>
-			[ComVisible(true)]
 			public DeleteCellEdit(Table t, DiagramObjectCollection cells): base(t)
 			{
 				// The text is recorded when the edit is created, not at commit, so the edit must
@@ -360,7 +357,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 			/// <summary>
 			/// Creates and initializes a new BorderMoveEdit instance.
 			/// </summary>
-			[ComVisible(true)]
 			public BorderMoveEdit(Table t, int index, float delta, BorderType type):
 				base(t)
 			{
@@ -481,7 +477,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 		/// <summary>
 		/// An action where a column has been inserted.
 		/// </summary>
-		[ComVisible(true)]
 		public event ColumnEventHandler ColumnInserted;
 
 		/// <summary>
@@ -498,7 +493,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 		/// <summary>
 		/// An action where a row has been inserted.
 		/// </summary>
-		[ComVisible(true)]
 		public event RowEventHandler RowInserted;
 
 		/// <summary>
@@ -526,7 +520,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 		/// Creates a new table in the specified document.
 		/// </summary>
 		/// <param name="doc">The document in which to create the table.</param>
-		[ComVisible(true)]
 		public Table(PersistableDocument doc): base(doc)
 		{
 			_RowHeights=new ArrayList();
@@ -563,7 +556,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 		/// </summary>
 		/// <param name="doc">The document in which to create the table.</param>
 		/// <param name="id">The id of the table.</param>
-		[ComVisible(true)]
 		public Table(PersistableDocument doc, Guid id): base(doc, id)
 		{
 			// The grid is left null here; LoadObjectData creates it and appends the saved sizes to

@@ -19,7 +19,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 		/// Creates a new empty text box constructed in a given document.
 		/// </summary>
 		/// <param name="doc">Document for this text object.</param>
-		[ComVisible(true)]
 		public TextBox(PersistableDocument doc) : base(doc)
 		{
             // Only this constructor turns word wrap off; the identifier constructor leaves the
@@ -32,7 +31,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 		/// </summary>
 		/// <param name="doc">Document for this text object.</param>
 		/// <param name="id">Identifier of the text box.</param>
-		[ComVisible(true)]
 		public TextBox( PersistableDocument doc, Guid id ) : base( doc, id )
 		{
 		}

@@ -235,10 +235,8 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Saving
 			private Guid _NewUniqueIdentifier = Guid.Empty;
 			private PersistableObject _PersistedObject;
 
-            [ComVisible(true)]
 			public ObjectPersistenceContext(DocumentPersistenceContext ctx) : base(ctx) { }
 
-            [ComVisible(true)]
 			public ObjectPersistenceContext(DocumentPersistenceContext ctx, Guid uniqueIdentifier, string typeName) : base(ctx)
 			{
 				_UniqueIdentifier = uniqueIdentifier;
@@ -589,7 +587,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Saving
 	{
 		private DocumentPersistenceContext _DocumentContext;
 
-        [ComVisible(true)]
 		public Saveable(DocumentPersistenceContext ctx)
 		{
 			_DocumentContext = ctx;

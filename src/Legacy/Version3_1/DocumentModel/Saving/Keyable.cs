@@ -10,7 +10,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Saving
 	/// </summary>
 	internal abstract class Keyable : Saveable
 	{
-		[ComVisible(true)]
 		public Keyable(DocumentPersistenceContext ctx): base(ctx)
 		{
 		}

@@ -8,7 +8,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Saving
     {
         private System.Collections.Hashtable _publicDictionary = new Hashtable();
 
-        [ComVisible(true)]
         public KeyedDictionary(DocumentPersistenceContext ctx)
             : base(ctx)
         {

@@ -11,26 +11,22 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Saving
 		private Guid _ReferredObjectId;
 		private ObjectReferenceType _Type;
 
-		[ComVisible(true)]
 		public ObjectReference(PersistableObject uio, DocumentPersistenceContext ctx) : this(ObjectReferenceType.Strong, ctx)
 		{
 			// A null object is stored as Guid.Empty, which IsNull reports as a null reference.
 			_ReferredObjectId = (uio != null) ? uio.UniqueIdentifier : Guid.Empty;
 		}
 
-		[ComVisible(true)]
 		public ObjectReference(PersistableObject uio, ObjectReferenceType type, DocumentPersistenceContext ctx) : this(type, ctx)
 		{
 			_ReferredObjectId = (uio != null) ? uio.UniqueIdentifier : Guid.Empty;
 		}
 
-		[ComVisible(true)]
 		public ObjectReference(Guid objId, ObjectReferenceType type, DocumentPersistenceContext ctx) : this(type, ctx)
 		{
 			_ReferredObjectId = objId;
 		}
 
-		[ComVisible(true)]
 		public ObjectReference(Guid objId, DocumentPersistenceContext ctx) : this(ObjectReferenceType.Strong, ctx)
 		{
 			_ReferredObjectId = objId;

@@ -7,7 +7,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Saving
 	{
 		ArrayList _publicList = new ArrayList();
 
-		[ComVisible(true)]                                                  
 		public OrderedList(DocumentPersistenceContext ctx) : base(ctx)
 		{
 		}

@@ -13,7 +13,6 @@ namespace Quaratia.Platform.Win32.WPF.Controls
 		/// <summary>
 		/// Occurs when the Print command is issued.
 		/// </summary>
-		[ComVisible(true)]
 		public event EventHandler PrintRequested;
 
 		private void OnPrintRequested(EventArgs e)
@@ -33,7 +32,6 @@ namespace Quaratia.Platform.Win32.WPF.Controls
 			OnPrintRequested(EventArgs.Empty);
 		}
 
-		[ComVisible(true)]
 		public WPFDocumentViewer()
 		{
 			this.InitializeComponent();

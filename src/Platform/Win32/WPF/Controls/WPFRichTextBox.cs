@@ -43,7 +43,6 @@ namespace Quaratia.Platform.Win32.WPF.Controls
         private int _ClickCount;
         private static readonly PropertyInfo _ClickCountProperty;
 
-        [System.Runtime.InteropServices.ComVisible(true)]
         public WPFRichTextBox()
         {
             _RichTextAttributeServices = new WPFRichTextAttributeServices(Document);
@@ -134,16 +133,12 @@ namespace Quaratia.Platform.Win32.WPF.Controls
             get { return true; }
         }
 
-        [System.Runtime.InteropServices.ComVisible(true)]
         public event EventHandler AllowCutCopyChanged;
 
-        [System.Runtime.InteropServices.ComVisible(true)]
         public event EventHandler AllowPasteChanged;
 
-        [System.Runtime.InteropServices.ComVisible(true)]
         public event EventHandler AllowDeleteChanged;
 
-        [System.Runtime.InteropServices.ComVisible(true)]
         public event EventHandler AllowSelectAllChanged;
 
 
@@ -413,7 +408,6 @@ namespace Quaratia.Platform.Win32.WPF.Controls
             AxPlatform.PlatformServices.Clipboard.SetDataObject(dataObject);
         }
 
-        [System.Runtime.InteropServices.ComVisible(true)]
         public event EventHandler<AxCancelEventArgs> BeforePaste;
 
         private void OnBeforePaste(AxCancelEventArgs e)
@@ -653,7 +647,6 @@ namespace Quaratia.Platform.Win32.WPF.Controls
         }
 
         
-        [System.Runtime.InteropServices.ComVisible(true)]
         public event EventHandler<AxKeyEventArgs> IansKeyUp;
 
         private void OnIansKeyUp(AxKeyEventArgs e)
@@ -821,7 +814,6 @@ namespace Quaratia.Platform.Win32.WPF.Controls
             }
         }
 
-        [System.Runtime.InteropServices.ComVisible(true)]
         public event EventHandler UpdateRequested;
 
         private void RequestUpdate(EventArgs e)

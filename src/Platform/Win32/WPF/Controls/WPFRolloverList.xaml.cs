@@ -11,7 +11,6 @@ namespace Quaratia.Platform.Win32.WPF.Controls
     {
         private bool _contentLoaded;
 
-        [ComVisible(true)]
         public WPFRolloverList()
             : base()
         {

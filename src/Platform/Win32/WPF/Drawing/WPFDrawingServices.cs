@@ -14,7 +14,6 @@ using SWM = System.Windows.Media;
 
 class WPFDrawingServices : IDrawingServices{
 
-    [ComVisible(true)]
     public WPFDrawingServices(){
     }
 

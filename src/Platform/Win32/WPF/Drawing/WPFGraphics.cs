@@ -98,7 +98,6 @@ namespace Quaratia.Platform.Win32.WPF.Drawing
             }
         }
 
-        [ComVisible(true)]
         public WPFGraphics(DrawingContext drawingContext)
         {
             // Base state that CurrentGraphicState peeks when no Save is active.

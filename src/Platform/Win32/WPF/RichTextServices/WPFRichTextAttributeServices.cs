@@ -29,12 +29,10 @@ namespace Quaratia.Platform.Win32.WPF.RichTextServices
 
         #region Constructors (2)
 
-        [ComVisible(true)]
         public WPFRichTextAttributeServices()
         {
             _FlowDocument = new FlowDocument();
         }
-        [ComVisible(true)]
         public WPFRichTextAttributeServices(FlowDocument flowDocument)
         {
             _FlowDocument = flowDocument;

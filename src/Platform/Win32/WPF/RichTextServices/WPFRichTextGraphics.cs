@@ -41,7 +41,6 @@ namespace Quaratia.Platform.Win32.WPF.RichTextServices
         /// Creates a new WPFRichTextGraphics for the given attributed string.
         /// </summary>
         /// <param name="attributeString">Attributed string containing the included text/formatting.</param>
-        [ComVisible(true)]
         public WPFRichTextGraphics(AxAttributedString attributeString)
         {
             AttributedString = attributeString;
@@ -51,7 +50,6 @@ namespace Quaratia.Platform.Win32.WPF.RichTextServices
         /// Creates a new WPFRichTextGraphics for the given WPFRichTextBox implementation.
         /// </summary>
         /// <param name="rtb">Configured WPFRichTextBox instance.</param>
-        [ComVisible(true)]
         public WPFRichTextGraphics(WPFRichTextBox rtb)
         {
             _RichTextBox = rtb;

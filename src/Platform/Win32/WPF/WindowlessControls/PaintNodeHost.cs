@@ -20,7 +20,6 @@ namespace Quaratia.Platform.Win32.WPF.WindowlessControls
 		/// Until ViewPort is assigned, this wide default decides which children count as visible.
 		/// </summary>
 		AxRectangleF _ViewPort = new AxRectangleF(-5000, -5000, 35000, 35000);
-		[ComVisible(true)]
 		public PaintNodeHost()
 		{
 		}

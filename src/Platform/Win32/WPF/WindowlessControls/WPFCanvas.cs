@@ -21,7 +21,6 @@ namespace Quaratia.Platform.Win32.WPF.WindowlessControls
 		private readonly System.Windows.Media.TranslateTransform _ScrollTranslateTransform;
 		private readonly PaintNodeHost _RootPaintNodeHost;
 		
-		[ComVisible(true)]
 		public WPFCanvas() {
 			_ScrollTranslateTransform = new System.Windows.Media.TranslateTransform();
 			// A transparent brush, unlike a null background, lets the empty panel receive mouse

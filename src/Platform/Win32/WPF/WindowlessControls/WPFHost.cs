@@ -39,7 +39,6 @@ namespace Quaratia.Platform.Win32.WPF.WindowlessControls
         //Native controls
         private TypedHashtable<FrameworkElement, NativeControlContainer> _FrameworkElementToContainer;
 
-        [ComVisible(true)]
         public WPFHost(WPFCanvas host)
             : base()
         {

@@ -77,7 +77,6 @@ namespace Quaratia.Platform.Win32.WPF.WindowlessControls
         private bool _ComboBoxEscapePressed = false;
         private ButtonCommandInfo StupidFocusHackCommandInfo;
 
-        [ComVisible(true)]
         public WPFMenuDecorator(WPFWindow parentWindow, System.Windows.Controls.Grid menuAndToolbarGrid)
         {
             _WPFMenu = new System.Windows.Controls.Menu();
@@ -108,7 +107,6 @@ namespace Quaratia.Platform.Win32.WPF.WindowlessControls
             _ParentWindow = parentWindow;
         }
 
-        [ComVisible(true)]
         public event System.EventHandler ClearEditors;
 
         private void OnClearEditors(EventArgs e)

@@ -9,7 +9,6 @@ namespace Quaratia.Platform.Win32.WPF.WindowlessControls
     /// </summary>
     class WPFPasswordBoxAdapter : WPFNativeControlAdapter, IPasswordTextBoxAdapter
     {
-        [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public WPFPasswordBoxAdapter(PasswordBox element)
             : base(element)
         {

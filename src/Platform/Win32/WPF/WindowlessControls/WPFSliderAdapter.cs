@@ -11,7 +11,6 @@ namespace Quaratia.Platform.Win32.WPF.WindowlessControls
 	[ComVisible(true)]
 	class WPFSliderAdapter : WPFNativeControlAdapter, Quaratia.Platform.WindowlessControls.ISliderAdapter
 	{
-		[ComVisible(true)]
 		public WPFSliderAdapter(Slider slider)
 			: base(slider)
 		{
@@ -28,7 +27,6 @@ namespace Quaratia.Platform.Win32.WPF.WindowlessControls
 				Scroll(this, EventArgs.Empty);
 			}
 		}
-		[ComVisible(true)]
 		public event EventHandler Scroll;
 		[ComVisible(true)]
 		public Quaratia.Platform.WindowlessControls.AxTickStyle TickStyle

@@ -10,7 +10,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects.DrawingRenderers
 /// </summary>
 internal class TableDrawingRenderer
 {
-[ComVisible(true)]
 public TableDrawingRenderer() 
 {
 }

@@ -20,7 +20,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects.EditorDialogs
 		/// </summary>
 		private System.ComponentModel.Container components = null;
 
-		[ComVisible(true)]
 		public SelectAddItemsEditor(string listtext)
 		{
 			// Must run first because ListTextBox is created there.
@@ -31,7 +30,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects.EditorDialogs
 
 		}
 		
-		[ComVisible(true)]
 		public SelectAddItemsEditor()
 		{
 			InitializeComponent();

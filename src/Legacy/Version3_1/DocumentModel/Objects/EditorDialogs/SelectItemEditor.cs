@@ -36,7 +36,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects.EditorDialogs
 
 		#region Constructors
 
-		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public SelectItemEditor() : base()
 		{
 			InitializeComponent();

@@ -37,7 +37,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects.EditorDialogs
 		/// The visibility flags are applied after the parameterless constructor has built the child
 		/// controls.
 		/// </summary>
-		[ComVisible(true)]
 		public SelectObjectCheckList(bool showadd, bool showremove, bool showedit) : this()
 		{
 			this.ShowAdd = showadd;
@@ -45,7 +44,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects.EditorDialogs
 			this.ShowEdit = showedit;
 		}
 
-		[ComVisible(true)]
 		public SelectObjectCheckList()
 		{
 			// This call is required by the Windows.Forms Designer.

@@ -39,7 +39,6 @@ namespace Quaratia.Platform.Win32.Storage.RevisionTracking.NSvn
         public IEnumerable<string> IgnoredExtensions { [ComVisible(true)]
         get { return _IgnoredExtensions; } [ComVisible(true)]
         set { _IgnoredExtensions = new List<string>(value); } }
-        [ComVisible(true)]
         public event ProviderMessageEventHandler Message;
         protected virtual void OnMessage(ProviderMessageEventArgs e) {
             if(Message != null) {
@@ -47,7 +46,6 @@ namespace Quaratia.Platform.Win32.Storage.RevisionTracking.NSvn
             }
         }
 
-        [ComVisible(true)]
         public NSvnProvider()
         {
             InitClient();
