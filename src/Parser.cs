@@ -458,7 +458,7 @@ internal static partial class Parser {
         [DebuggerNonUserCodeAttribute]
         [ComVisible(true)]
         get {
-            return 34;
+            return 35;
         }
     }
     [CompilationMapping(SourceConstructFlags.Value)]
@@ -556,10 +556,10 @@ internal static partial class Parser {
 
     [CompilationArgumentCounts(new int[] { 1, 1 })]
     [ComVisible(true)]
-    public static Tokens.Expression start<a>(FSharpFunc<Microsoft.FSharp.Text.Lexing.LexBuffer<a>, token> lexer, Microsoft.FSharp.Text.Lexing.LexBuffer<a> lexbuf) {
-        // Parses from start state 0. The result is cast to Tokens.Expression, which is what the
+    public static Tokens.expr start<a>(FSharpFunc<Microsoft.FSharp.Text.Lexing.LexBuffer<a>, token> lexer, Microsoft.FSharp.Text.Lexing.LexBuffer<a> lexbuf) {
+        // Parses from start state 0. The result is cast to Tokens.expr, which is what the
         // first reduction accepts.
-        return (Tokens.Expression)tables().Interpret<a>(lexer, lexbuf, 0);
+        return (Tokens.expr)tables().Interpret<a>(lexer, lexbuf, 0);
     }
 
     static Parser() {
@@ -574,7 +574,7 @@ internal static partial class Parser {
         [ComVisible(true)]
         public override object Invoke(IParseState parseState) {
             // GetInput positions are 1-based over the symbols of the production being reduced.
-            var _1 = (Tokens.Expression)(parseState.GetInput(1));
+            var _1 = (Tokens.expr)(parseState.GetInput(1));
 
             // The FsYacc runtime ends parsing by catching Accept and returning the value it
             // carries, so this throw is the normal successful exit, not an error.
@@ -586,7 +586,7 @@ internal static partial class Parser {
         internal ReturnExprAction() { }
         [ComVisible(true)]
         public override object Invoke(IParseState parseState) {
-            var _1 = (Tokens.Expression)(parseState.GetInput(1));
+            var _1 = (Tokens.expr)(parseState.GetInput(1));
 
             return _1;
         }
@@ -596,7 +596,7 @@ internal static partial class Parser {
         internal ForwardExprAction() { }
         [ComVisible(true)]
         public override object Invoke(IParseState parseState) {
-            var _1 = (Tokens.Expression)(parseState.GetInput(1));
+            var _1 = (Tokens.expr)(parseState.GetInput(1));
 
             return _1;
         }
@@ -606,12 +606,12 @@ internal static partial class Parser {
         internal AddExprAction() { }
         [ComVisible(true)]
         public override object Invoke(IParseState parseState) {
-            var _1 = (Tokens.Expression)(parseState.GetInput(1));
+            var _1 = (Tokens.expr)(parseState.GetInput(1));
             // Position 2 is the operator token, which carries no data. Only the operands at 1 and
             // 3 are read.
-            var _3 = (Tokens.Expression)(parseState.GetInput(3));
+            var _3 = (Tokens.expr)(parseState.GetInput(3));
 
-            return Tokens.Expression.NewPlus(_1, _3);
+            return Tokens.expr.NewPlus(_1, _3);
         }
     }
     [Serializable]
@@ -619,10 +619,10 @@ internal static partial class Parser {
         internal SubtractExprAction() { }
         [ComVisible(true)]
         public override object Invoke(IParseState parseState) {
-            var _1 = (Tokens.Expression)(parseState.GetInput(1));
-            var _3 = (Tokens.Expression)(parseState.GetInput(3));
+            var _1 = (Tokens.expr)(parseState.GetInput(1));
+            var _3 = (Tokens.expr)(parseState.GetInput(3));
 
-            return Tokens.Expression.NewMinus(_1, _3);
+            return Tokens.expr.NewMinus(_1, _3);
         }
     }
     [Serializable]
@@ -631,10 +631,10 @@ internal static partial class Parser {
 
         [ComVisible(true)]
         public override object Invoke(IParseState parseState) {
-            var _1 = (Tokens.Expression)(parseState.GetInput(1));
-            var _3 = (Tokens.Expression)(parseState.GetInput(3));
+            var _1 = (Tokens.expr)(parseState.GetInput(1));
+            var _3 = (Tokens.expr)(parseState.GetInput(3));
 
-            return Tokens.Expression.NewTimes(_1, _3);
+            return Tokens.expr.NewTimes(_1, _3);
         }
     }
     [Serializable]
@@ -643,10 +643,10 @@ internal static partial class Parser {
 
         [ComVisible(true)]
         public override object Invoke(IParseState parseState) {
-            var _1 = (Tokens.Expression)(parseState.GetInput(1));
-            var _3 = (Tokens.Expression)(parseState.GetInput(3));
+            var _1 = (Tokens.expr)(parseState.GetInput(1));
+            var _3 = (Tokens.expr)(parseState.GetInput(3));
 
-            return Tokens.Expression.NewDivide(_1, _3);
+            return Tokens.expr.NewDivide(_1, _3);
         }
     }
     [Serializable]
@@ -655,10 +655,10 @@ internal static partial class Parser {
 
         [ComVisible(true)]
         public override object Invoke(IParseState parseState) {
-            var _1 = (Tokens.Expression)(parseState.GetInput(1));
-            var _3 = (Tokens.Expression)(parseState.GetInput(3));
+            var _1 = (Tokens.expr)(parseState.GetInput(1));
+            var _3 = (Tokens.expr)(parseState.GetInput(3));
 
-            return Tokens.Expression.NewModulo(_1, _3);
+            return Tokens.expr.NewModulo(_1, _3);
         }
     }
     [Serializable]
@@ -667,7 +667,7 @@ internal static partial class Parser {
 
         [ComVisible(true)]
         public override object Invoke(IParseState parseState) {
-            var _1 = (Tokens.Expression)(parseState.GetInput(1));
+            var _1 = (Tokens.expr)(parseState.GetInput(1));
 
             return _1;
         }
@@ -679,9 +679,9 @@ internal static partial class Parser {
         [ComVisible(true)]
         public override object Invoke(IParseState parseState) {
             // Position 1 is the sign token; the operand follows it at position 2.
-            var _2 = (Tokens.Expression)(parseState.GetInput(2));
+            var _2 = (Tokens.expr)(parseState.GetInput(2));
 
-            return Tokens.Expression.NewPositive(_2);
+            return Tokens.expr.NewPositive(_2);
         }
     }
     [Serializable]
@@ -692,9 +692,9 @@ internal static partial class Parser {
         public override object Invoke(IParseState parseState) {
             // A unary minus wraps its operand rather than negating a literal, so "-5" becomes
             // Negative(Int 5), not Int -5.
-            var _2 = (Tokens.Expression)(parseState.GetInput(2));
+            var _2 = (Tokens.expr)(parseState.GetInput(2));
 
-            return Tokens.Expression.NewNegative(_2);
+            return Tokens.expr.NewNegative(_2);
         }
     }
     [Serializable]
@@ -703,13 +703,13 @@ internal static partial class Parser {
 
         [ComVisible(true)]
         public override object Invoke(IParseState parseState) {
-            var _1 = (Tokens.Expression)(parseState.GetInput(1));
+            var _1 = (Tokens.expr)(parseState.GetInput(1));
             // Positions 2 and 4 are tokens without data. The target expression, the name and the
             // argument list sit at 1, 3 and 5.
             var _3 = (string)(parseState.GetInput(3));
             // May be the empty list when the call has no arguments.
-            var _5 = (FSharpList<Tokens.Expression>)(parseState.GetInput(5));
-            return Tokens.Expression.NewFuncCall(_1, _3, _5);
+            var _5 = (FSharpList<Tokens.expr>)(parseState.GetInput(5));
+            return Tokens.expr.NewFuncCall(_1, _3, _5);
         }
     }
     [Serializable]
@@ -718,10 +718,10 @@ internal static partial class Parser {
 
         [ComVisible(true)]
         public override object Invoke(IParseState parseState) {
-            var _1 = (Tokens.Expression)(parseState.GetInput(1));
+            var _1 = (Tokens.expr)(parseState.GetInput(1));
             var _3 = (string)(parseState.GetInput(3));
 
-            return Tokens.Expression.NewPropCall(_1, _3);
+            return Tokens.expr.NewPropCall(_1, _3);
         }
     }
     [Serializable]
@@ -730,7 +730,7 @@ internal static partial class Parser {
 
         [ComVisible(true)]
         public override object Invoke(IParseState parseState) {
-            var _1 = (Tokens.Expression)(parseState.GetInput(1));
+            var _1 = (Tokens.expr)(parseState.GetInput(1));
 
             return _1;
         }
@@ -744,7 +744,7 @@ internal static partial class Parser {
             var _1 = (string)(parseState.GetInput(1));
 
             // Records the end position of the identifier along with its name.
-            return Tokens.Expression.NewVal(_1,parseState.InputEndPosition(1));
+            return Tokens.expr.NewVal(_1,parseState.InputEndPosition(1));
         }
     }
     [Serializable]
@@ -757,7 +757,7 @@ internal static partial class Parser {
             // unboxing casts throw InvalidCastException.
             var _1 = (int)(parseState.GetInput(1));
 
-            return Tokens.Expression.NewInt(_1);
+            return Tokens.expr.NewInt(_1);
         }
     }
     [Serializable]
@@ -768,7 +768,7 @@ internal static partial class Parser {
         public override object Invoke(IParseState parseState) {
             var _1 = (double)(parseState.GetInput(1));
 
-            return Tokens.Expression.NewFloat(_1);
+            return Tokens.expr.NewFloat(_1);
         }
     }
     [Serializable]
@@ -779,9 +779,9 @@ internal static partial class Parser {
         public override object Invoke(IParseState parseState) {
             // Parentheses are kept as a Paren node and not dropped, so the tree still shows where
             // grouping was written.
-            var _2 = (Tokens.Expression)(parseState.GetInput(2));
+            var _2 = (Tokens.expr)(parseState.GetInput(2));
 
-            return Tokens.Expression.NewParen(_2);
+            return Tokens.expr.NewParen(_2);
         }
     }
     [Serializable]
@@ -792,7 +792,7 @@ internal static partial class Parser {
         public override object Invoke(IParseState parseState) {
             // The shared empty list is returned. No new list object is created for each empty
             // argument list.
-            return FSharpList<Tokens.Expression>.Empty;
+            return FSharpList<Tokens.expr>.Empty;
         }
     }
     [Serializable]
@@ -801,9 +801,9 @@ internal static partial class Parser {
 
         [ComVisible(true)]
         public override object Invoke(IParseState parseState) {
-            var _1 = (Tokens.Expression)(parseState.GetInput(1));
+            var _1 = (Tokens.expr)(parseState.GetInput(1));
 
-            return FSharpList<Tokens.Expression>.Cons(_1, FSharpList<Tokens.Expression>.Empty);
+            return FSharpList<Tokens.expr>.Cons(_1, FSharpList<Tokens.expr>.Empty);
         }
     }
     [Serializable]
@@ -812,11 +812,11 @@ internal static partial class Parser {
 
         [ComVisible(true)]
         public override object Invoke(IParseState parseState) {
-            var _1 = (Tokens.Expression)(parseState.GetInput(1));
-            var _3 = (FSharpList<Tokens.Expression>)(parseState.GetInput(3));
+            var _1 = (Tokens.expr)(parseState.GetInput(1));
+            var _3 = (FSharpList<Tokens.expr>)(parseState.GetInput(3));
             // The head is consed onto the already-built tail, so arguments come out in the order
             // they were written: "a, b, c" gives [a; b; c].
-            return FSharpList<Tokens.Expression>.Cons(_1, _3);
+            return FSharpList<Tokens.expr>.Cons(_1, _3);
         }
     }
     [Serializable]

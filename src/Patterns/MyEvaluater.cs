@@ -198,7 +198,6 @@ internal static class Evaluater
     [Serializable, Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
     internal sealed class GenerateMatchHandler
     {
-        [ComVisible(true)]
         public GenerateMatchHandler()
         {
         }
@@ -237,6 +236,22 @@ internal static class Evaluater
     }
 
     [ComVisible(true)]
+    public static Quaratia.Linq.Collections.AxSet<IVariable> getVariableSet(string str, Quaratia.StringFunctionsParser.IScope scope)
+    {
+        // Evaluating each bracketed expression adds every variable it reaches to the set.
+        Quaratia.Linq.Collections.AxSet<IVariable> set = new Quaratia.Linq.Collections.AxSet<IVariable>();
+        Quaratia.StringFunctionsParser.MyParser.SetVariableSet(set);
+        Quaratia.StringFunctionsParser.MyParser.AddScope(scope);
+        foreach (Match m in EXPR_REGEX.Matches(str))
+        {
+            eval(m.Groups[1].ToString());
+        }
+        Quaratia.StringFunctionsParser.MyParser.CloseScope();
+        Quaratia.StringFunctionsParser.MyParser.SetVariableSet(null);
+        return set;
+    }
+
+    [ComVisible(true)]
     public static string refractorMatch(Match m)
     {
         // The refactorer instances are cleared for each match, so each bracketed expression is
@@ -256,7 +271,6 @@ internal static class Evaluater
     [Serializable, Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
     internal sealed class RefractorMatchHandler
     {
-        [ComVisible(true)]
         public RefractorMatchHandler()
         {
         }

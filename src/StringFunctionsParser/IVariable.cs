@@ -1,4 +1,3 @@
-using Quaratia.Platform.Drawing;
 
 namespace Quaratia.StringFunctionsParser
 {

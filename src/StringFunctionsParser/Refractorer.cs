@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Quaratia.StringFunctionsParser {
 	internal class Refractorer {
@@ -24,6 +25,17 @@ namespace Quaratia.StringFunctionsParser {
 
 		public void ClearInstances() {
 			_InstancesToRefactor.Clear();
+		}
+
+		/// <summary>
+		/// Writes the new name over each recorded instance, the last one first, so the Location of
+		/// every earlier instance still holds.
+		/// </summary>
+		public string Refractor(string expr) {
+			foreach (var instance in _InstancesToRefactor.OrderByDescending(sto => sto.Location)) {
+				expr = expr.Remove(instance.Location, instance.Name.Length).Insert(instance.Location, _ItemsToRefactor[instance.Name]);
+			}
+			return expr;
 		}
 	}
 }

@@ -54,6 +54,12 @@ namespace Quaratia.StringFunctionsParser {
         }
     }
 
+    internal class ExprSTO : STO {
+
+        public ExprSTO(string name, Type type, string value) : base(name, type, value) {
+        }
+    }
+
     internal class ParenSTO : STO {
 
 		/// <summary>

@@ -1,6 +1,9 @@
 using System;
 
 namespace Quaratia.StringFunctionsParser {
+    internal abstract class Operator {
+    }
+
     internal abstract class BinaryOperator : Operator {
         public abstract STO DoOp(STO left, STO right);
 

@@ -1,0 +1,4 @@
+namespace Quaratia.Linq
+{
+    public delegate void AxAction();
+}
