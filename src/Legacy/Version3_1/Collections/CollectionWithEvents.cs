@@ -2,6 +2,7 @@ namespace Quaratia.Legacy.Version3_1.Collections
 {
     using System;
     using System.Collections;
+    using Quaratia.Collections;
     using System.Runtime.CompilerServices;
     using System.Runtime.InteropServices;
 

@@ -8,6 +8,7 @@ using System.Drawing.Imaging;
 using System.Drawing.Text;
 
 using Quaratia.Legacy.Version3_1.Collections;
+using Quaratia.Collections;
 using Quaratia.Legacy.Version3_1.Drawing;
 using Quaratia.Legacy.Version3_1.DocumentModel.DiagramEditor;
 using Quaratia.Legacy.Version3_1.DocumentModel.Layout;

@@ -5,6 +5,7 @@ using Quaratia.Legacy.Version3_1.Drawing;
 using Quaratia.Legacy.Version3_1.DocumentModel.Events;
 using Quaratia.Legacy.Version3_1.DocumentModel.Saving;
 using Quaratia.Legacy.Version3_1.Collections;
+using Quaratia.Collections;
 using Quaratia.Legacy.Version3_1.DocumentModel.Dialogs;
 using Quaratia.Legacy.Version3_1.DocumentModel.Actions;
 

@@ -1,11 +1,11 @@
 using System;
 
-namespace Quaratia.Legacy.Version3_1.Collections
+namespace Quaratia.Collections
 {
     /// <summary>
     /// Index and Value are fixed at construction; there are no setters.
     /// </summary>
-    internal class CollectionChangedEventArgs
+    public class CollectionChangedEventArgs
     {
         public CollectionChangedEventArgs(int index, object val)
         {

@@ -1,0 +1,4 @@
+namespace Quaratia.Collections
+{
+    public delegate void CollectionChangedEventHandler(object sender, CollectionChangedEventArgs e);
+}
