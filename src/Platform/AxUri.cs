@@ -10,7 +10,7 @@ namespace Quaratia.Platform
 		
 		private Boolean _Override = false;
 		private string _OriginalString;
-		private System.AxureCore.Uri _Uri;
+		private System.Uri _Uri;
 		
 		#endregion
 
@@ -28,7 +28,7 @@ namespace Quaratia.Platform
 			}
 			try
 			{
-				_Uri = new System.AxureCore.Uri(uriString);
+				_Uri = new System.Uri(uriString);
 			}
 			catch (Exception innerE)
 			{

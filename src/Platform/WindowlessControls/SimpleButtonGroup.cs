@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Axure.Linq;
+using Quaratia.Linq;
 using Quaratia.Platform.Drawing;
 using Quaratia.Platform.Theme;
-using Axure.Constants;
-using Key = Axure.Constants.AxKeys;
+using Quaratia.Constants;
+using Key = Quaratia.Constants.AxKeys;
 
 namespace Quaratia.Platform.WindowlessControls
 {
