@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Quaratia.Linq;
+using System.Linq;
 using Quaratia.DocumentModel.Interaction;
 using Quaratia.DocumentModel;
 using Quaratia.Platform.Drawing;

@@ -13,6 +13,7 @@ using System.Drawing;
 using Quaratia.Platform;
 using D = Quaratia.DocumentModel;
 using Quaratia.Linq;
+using System.Linq;
 using Quaratia.Utilities;
 
 namespace Quaratia.Document

@@ -5,6 +5,7 @@ using System.Runtime.InteropServices;
 
 using Quaratia.DocumentModel.Saving;
 using Quaratia.Linq;
+using System.Linq;
 
 namespace Quaratia.DocumentModel 
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Quaratia.Linq;
+using System.Linq;
 using Quaratia.DocumentModel;
 using Quaratia.DocumentModel.Implementation;
 using Quaratia.DocumentModel.Saving;

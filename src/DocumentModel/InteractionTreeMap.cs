@@ -7,6 +7,7 @@ using Quaratia.DocumentModel.Interaction;
 using Quaratia.DocumentModel.Saving;
 using Quaratia.International;
 using Quaratia.Linq;
+using System.Linq;
 
 namespace Quaratia.DocumentModel {
 

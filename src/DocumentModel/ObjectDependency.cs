@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using Quaratia.Linq;
+using System.Linq;
 using System.Runtime.InteropServices;
 using Quaratia.Platform.Controls;
 using System.Text.RegularExpressions;

@@ -441,7 +441,7 @@ namespace Quaratia.DocumentModel
                 ParentDocument.PageStyleSheet.GetPageStyle(MyStyle.BaseStyleProp.Value) == null)
             {
                 var match = ParentDocument.PageStyleSheet.GetPageStyleFromName(_TempStyleName);
-                StyleChain[StyleDefinitions.Base] = match == null ? StyleSheet.DEFAULT_STYLE_GUID : match.Id;
+                StyleChain[StyleDefinitions.BASE_STYLE] = match == null ? StyleSheet.DEFAULT_STYLE_GUID : match.Id;
             }
             // Runs after the base id may have been replaced, so the chain reflects the final base.
             StyleChain.SyncAll();

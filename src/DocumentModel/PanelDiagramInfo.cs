@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Quaratia.Linq;
+using System.Linq;
 using Quaratia.DocumentModel.Saving;
 
 namespace Quaratia.DocumentModel

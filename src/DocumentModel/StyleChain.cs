@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Quaratia.Constants;
 using Quaratia.Linq;
+using System.Linq;
 using Quaratia.Linq.Collections;
 using Quaratia.Platform;
 

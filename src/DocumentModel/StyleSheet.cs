@@ -8,6 +8,7 @@ using Quaratia.DocumentModel.Objects;
 using Quaratia.Platform;
 using Quaratia.International;
 using Quaratia.Linq;
+using System.Linq;
 using Quaratia.Linq.Collections;
 
 namespace Quaratia.DocumentModel

@@ -13,6 +13,7 @@ using Quaratia.Platform;
 using Quaratia.Platform.Drawing;
 using Quaratia.Platform.Controls;
 using Quaratia.Linq;
+using System.Linq;
 
 #endregion // Using Directives
 

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using Quaratia.Constants;
 using Quaratia.Platform.Drawing;
 using Quaratia.Linq;
+using System.Linq;
 using Quaratia.Lib.Misc;
 using Quaratia.Platform.Controls;
 

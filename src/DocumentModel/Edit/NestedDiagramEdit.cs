@@ -1,6 +1,7 @@
 using System.Runtime.InteropServices;
 using Quaratia.Linq.Collections;
 using Quaratia.Linq;
+using System.Linq;
 using System.Collections.Generic;
 
 namespace Quaratia.DocumentModel.Edit

@@ -6,6 +6,7 @@ namespace Quaratia.DocumentModel.Edit
 	using System.Windows.Forms;
 	using System.Runtime.InteropServices;
 	using Quaratia.Linq;
+	using System.Linq;
 	using Quaratia.Linq.Collections;
 	using mshtml;
 	using Quaratia.Platform.Drawing;

@@ -6,6 +6,7 @@ using Quaratia.DocumentModel;
 using Quaratia.DocumentModel.Undo;
 using Quaratia.DocumentModel.Saving;
 using Quaratia.Linq;
+using System.Linq;
 using Quaratia.Platform;
 using Quaratia.Platform.Expressions;
 using Quaratia.Linq.Collections;

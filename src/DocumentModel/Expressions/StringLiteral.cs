@@ -4,6 +4,7 @@ using System.Runtime.InteropServices;
 using System.Windows;
 
 using Quaratia.Linq;
+using System.Linq;
 using Quaratia.Linq.Collections;
 using Quaratia.DocumentModel.Expressions;
 using Quaratia.Platform.Expressions;

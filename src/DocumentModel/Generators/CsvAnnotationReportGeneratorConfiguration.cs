@@ -10,6 +10,7 @@ using Quaratia.DocumentModel.State;
 using Quaratia.DocumentModel.Storage;
 using Quaratia.ExceptionHandling;
 using Quaratia.Linq;
+using System.Linq;
 using Wintellect.PowerCollections;
 using Quaratia.DocumentModel.SpecGen;
 

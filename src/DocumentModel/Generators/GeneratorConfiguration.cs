@@ -6,6 +6,7 @@ using Quaratia.DocumentModel.Saving;
 using Quaratia.DocumentModel.SpecGen;
 
 using Quaratia.Linq;
+using System.Linq;
 
 namespace Quaratia.DocumentModel.Generators {
 	/// <summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Runtime.InteropServices;
 using Quaratia.Linq;
+using System.Linq;
 using Quaratia.DocumentModel.Saving;
 using Quaratia.DocumentModel.Geometry;
 using Quaratia.DocumentModel.Styling;

@@ -7,6 +7,7 @@ using System.Runtime.InteropServices;
 using Quaratia.DocumentModel.Objects;
 using Quaratia.DocumentModel.Saving;
 using Quaratia.Linq;
+using System.Linq;
 
 #endregion
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Quaratia.Linq;
+using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Quaratia.DocumentManagement;

@@ -7,6 +7,7 @@ using Quaratia.DocumentModel.Saving;
 using Quaratia.History.Edit;
 using Quaratia.International;
 using Quaratia.Linq;
+using System.Linq;
 
 namespace Quaratia.DocumentModel.Interaction
 { 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Quaratia.Linq;
+using System.Linq;
 using Quaratia.DocumentModel;
 using Quaratia.Drawing;
 using Quaratia.Platform.Drawing;

@@ -14,6 +14,7 @@ using Quaratia.DocumentModel.Objects;
 using Quaratia.DocumentModel.Saving;
 using Quaratia.International;
 using Quaratia.Linq;
+using System.Linq;
 using Quaratia.Linq.Collections;
 using Quaratia.Platform.Controls;
 using Quaratia.Platform.Drawing;

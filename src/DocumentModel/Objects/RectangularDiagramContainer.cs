@@ -4,6 +4,7 @@ using Quaratia.DocumentModel.Saving;
 using Quaratia.Platform;
 using Quaratia.Platform.Drawing;
 using Quaratia.Linq;
+using System.Linq;
 using System;
 using System.Collections.Generic;
 

@@ -8,6 +8,7 @@ using Quaratia.DocumentModel.Edit;
 using Quaratia.DocumentModel.Interaction;
 using Quaratia.International;
 using Quaratia.Linq;
+using System.Linq;
 using Quaratia.Platform.Drawing;
 using Quaratia.DocumentModel.Saving;
 

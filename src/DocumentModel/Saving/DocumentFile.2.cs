@@ -3,6 +3,7 @@ namespace Quaratia.DocumentModel.Saving
     using Quaratia.DocumentModel.Saving.Team;
     using Quaratia.International;
     using Quaratia.Linq;
+    using System.Linq;
     using Quaratia.Linq.Collections;
     using Quaratia.Platform;
     using Quaratia.Platform.Storage;

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 
 using Quaratia.IO;
 using Quaratia.Linq;
+using System.Linq;
 using Quaratia.DocumentModel.Saving.Packaging;
 using Quaratia.DocumentModel.Saving.Team;
 using Quaratia.Platform;

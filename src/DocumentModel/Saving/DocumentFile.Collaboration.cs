@@ -6,6 +6,7 @@ namespace Quaratia.DocumentModel.Saving
     using System.Runtime.InteropServices;
     using Quaratia.DocumentModel.Saving.Team;
     using Quaratia.Linq;
+    using System.Linq;
     using Quaratia.Platform.Storage.RevisionTracking;
     using System.Text.RegularExpressions;
     using Quaratia.Platform;

@@ -14,6 +14,7 @@ using Quaratia.DocumentModel.Saving.Packaging;
 using Quaratia.DocumentModel.Saving.Team;
 
 using Quaratia.Linq;
+using Enumerable = System.Linq.Enumerable;
 using Quaratia.Linq.Collections;
 
 namespace Quaratia.DocumentModel.Saving

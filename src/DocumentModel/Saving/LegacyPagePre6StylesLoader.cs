@@ -6,6 +6,7 @@ using Quaratia.DocumentModel.Saving.Packaging;
 using Quaratia.DocumentModel.Objects;
 using System.Runtime.InteropServices;
 using Quaratia.Linq;
+using System.Linq;
 
 namespace Quaratia.DocumentModel.Saving
 {

@@ -6,6 +6,7 @@ using System.Runtime.InteropServices;
 using Quaratia.DocumentModel.Drawing;
 using Quaratia.DocumentModel.Objects;
 using Quaratia.Linq;
+using System.Linq;
 using Quaratia.Platform;
 using Quaratia.Platform.Controls;
 using Quaratia.Platform.Drawing;

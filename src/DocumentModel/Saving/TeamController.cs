@@ -5,6 +5,7 @@ namespace Quaratia.DocumentModel.Saving
     using Quaratia.International;
     using Quaratia.IO;
     using Quaratia.Linq;
+    using System.Linq;
     using Quaratia.Linq.Collections;
     using Quaratia.Platform;
     using Quaratia.Platform.Storage;

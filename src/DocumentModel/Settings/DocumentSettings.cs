@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Quaratia.Linq;
+using System.Linq;
+using Enumerable = System.Linq.Enumerable;
 using Quaratia.Linq.Collections;
 using Quaratia.DocumentModel.Collections;
 using Quaratia.DocumentModel.Saving;

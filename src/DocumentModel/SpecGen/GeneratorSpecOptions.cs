@@ -10,6 +10,7 @@ using Quaratia;
 using Quaratia.DocumentModel.Saving;
 using Quaratia.International;
 using Quaratia.Linq;
+using System.Linq;
 using Quaratia.Linq.Collections;
 using Wintellect.PowerCollections;
 

@@ -1,5 +1,6 @@
 using Quaratia.Drawing;
 using Quaratia.Linq;
+using System.Linq;
 using Quaratia.Constants;
 
 namespace Quaratia.Platform.Win32 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using Quaratia.Platform.Drawing;
 using Quaratia.Linq;
+using System.Linq;
 
 namespace Quaratia.Platform.WindowlessControls
 {

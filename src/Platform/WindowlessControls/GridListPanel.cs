@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Quaratia.Linq;
+using System.Linq;
 using Wintellect.PowerCollections;
 using Quaratia.Constants;
 using Quaratia.Platform.Drawing;

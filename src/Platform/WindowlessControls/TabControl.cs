@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Quaratia.Platform.Drawing;
 using Quaratia.Platform.Theme;
 using Quaratia.Linq;
+using System.Linq;
 
 namespace Quaratia.Platform.WindowlessControls {
     class ClickEventArgs : EventArgs {

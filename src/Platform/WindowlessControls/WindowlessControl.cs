@@ -4,6 +4,7 @@ using Quaratia.Platform.Drawing;
 using Quaratia.Platform.Controls;
 
 using Quaratia.Linq;
+using System.Linq;
 using System.Diagnostics;
 using Quaratia.Linq.Collections;
 

@@ -5,6 +5,7 @@ using Quaratia.Platform.Drawing;
 using Quaratia.Platform.Component.Menus;
 using Quaratia.Constants;
 using Quaratia.Linq;
+using System.Linq;
 
 namespace Quaratia.Platform.WindowlessControls
 {

@@ -9,6 +9,7 @@ using Quaratia.Constants;
 using Quaratia.DocumentModel;
 using Quaratia.DocumentModel.Saving;
 using Quaratia.Linq;
+using System.Linq;
 using Quaratia.Platform.Drawing;
 using Quaratia.Platform.Theme;
 using Quaratia.Platform.Win32.WPF.RichTextServices;

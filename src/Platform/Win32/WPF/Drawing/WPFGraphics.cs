@@ -11,6 +11,7 @@ using Quaratia.Linq.Collections;
 using System.Windows.Media.Effects;
 using System.Windows.Media.Imaging;
 using Quaratia.Linq;
+using System.Linq;
 using Quaratia.Platform.Win32.WPF.RichTextServices;
 using System.Runtime.InteropServices;
 

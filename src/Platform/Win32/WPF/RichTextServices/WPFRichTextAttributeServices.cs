@@ -9,6 +9,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using Quaratia.Diagnostics;
 using Quaratia.Linq;
+using System.Linq;
 using Quaratia.Platform.Drawing;
 using Quaratia.Platform.RichTextServices;
 using Quaratia.Platform.Text;

@@ -13,6 +13,7 @@ using Quaratia.IO.AttributedString.TextRun;
 using Quaratia.IO.AttributedString;
 using System.Runtime.InteropServices;
 using Quaratia.Linq;
+using System.Linq;
 using Quaratia.Linq.Collections;
 
 namespace Quaratia.Platform.Win32.WPF.RichTextServices

@@ -8,6 +8,7 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using Quaratia.Constants;
 using Quaratia.Linq;
+using System.Linq;
 using Quaratia.Linq.Collections;
 using Quaratia.Platform.Controls;
 using Quaratia.Platform.Drawing;

@@ -7,6 +7,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using Quaratia.IO;
 using Quaratia.Linq;
+using System.Linq;
 using NSvn.Common;
 using NSvn.Core;
 using System.Threading;

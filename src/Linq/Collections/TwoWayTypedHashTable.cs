@@ -1,0 +1,6 @@
+namespace Quaratia.Linq.Collections
+{
+    public class TwoWayTypedHashTable<K, V> : TwoWayDictionary<K, V>
+    {
+    }
+}
