@@ -12,13 +12,13 @@ namespace Quaratia.Document
         {
             switch (arrow)
             {
-                case Quaratia.Platform.Drawing.ConnectorArrowStyle.CrowTerminator:
+                case Quaratia.Platform.Drawing.ConnectorArrowStyle.StickArrow:
                     return RPLineEnding.ReverseCrow;
-                case Quaratia.Platform.Drawing.ConnectorArrowStyle.FullFilledArrow:
+                case Quaratia.Platform.Drawing.ConnectorArrowStyle.FilledTriangle:
                     return RPLineEnding.FilledTriangle;
-                case Quaratia.Platform.Drawing.ConnectorArrowStyle.SkinnyArrow:
+                case Quaratia.Platform.Drawing.ConnectorArrowStyle.SkinnyTriangle:
                     return RPLineEnding.SkinnyTriangle;
-                case Quaratia.Platform.Drawing.ConnectorArrowStyle.DiamondArrow:
+                case Quaratia.Platform.Drawing.ConnectorArrowStyle.Diamond:
                     return RPLineEnding.Diamond;
                 default:
                     return RPLineEnding.None;

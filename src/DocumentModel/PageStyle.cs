@@ -101,13 +101,13 @@ namespace Quaratia.DocumentModel
         {
             switch (ImageRepeatProp.Value)
             {
-                case ImageRepeat.None:
+                case ImageRepeat.RepeatNone:
                     return "no-repeat";
-                case ImageRepeat.Repeat:
+                case ImageRepeat.RepeatBoth:
                     return "repeat";
-                case ImageRepeat.RepeatX:
+                case ImageRepeat.RepeatHorizontally:
                     return "repeat-x";
-                case ImageRepeat.RepeatY:
+                case ImageRepeat.RepeatVertically:
                     return "repeat-y";
                 default:
                     return "";
@@ -192,7 +192,7 @@ namespace Quaratia.DocumentModel
             AddProp(new StyleProp<HashedImageRef>(HashedImageRef.EmptyImage, StyleDefinitions.IMAGE, true));
             AddProp(new StyleProp<LayoutAlignment>(LayoutAlignment.Near, StyleDefinitions.IMAGE_HORIZONTAL_ALIGNMENT, true));
             AddProp(new StyleProp<LayoutAlignment>(LayoutAlignment.Near, StyleDefinitions.IMAGE_VERTICAL_ALIGNMENT, true));
-            AddProp(new StyleProp<ImageRepeat>(ImageRepeat.None, StyleDefinitions.IMAGE_REPEAT, true));            
+            AddProp(new StyleProp<ImageRepeat>(ImageRepeat.RepeatNone, StyleDefinitions.IMAGE_REPEAT, true));            
             AddProp(new StyleProp<float>(0, StyleDefinitions.SKETCH_FACTOR, true));
             AddProp(new StyleProp<ColorStyle>(ColorStyle.AppliedColor, StyleDefinitions.COLOR_STYLE, true));
             AddProp(new StyleProp<string>(SketchyGraphics.APPLIED_FONT_STRING, StyleDefinitions.FONT_NAME, true));

@@ -65,18 +65,18 @@ namespace Quaratia.DocumentModel.Objects
 			Connector.ConnectorModeStyle = connectorModeStyle;
 			Connector.CONNECTOR_STYLES.Add(ConnectorLineStyle.Solid, AxDashStyle.Solid);
 			SortedDictionary<ConnectorLineStyle, object> cONNECTORSTYLESs = Connector.CONNECTOR_STYLES;
-			ConnectorLineStyle connectorLineStyle = ConnectorLineStyle.Dash;
+			ConnectorLineStyle connectorLineStyle = ConnectorLineStyle.LongDashes;
 			float[] singleArray = new float[] { 17f, 8f };
 			cONNECTORSTYLESs.Add(connectorLineStyle, singleArray);
 			SortedDictionary<ConnectorLineStyle, object> cONNECTORSTYLESss = Connector.CONNECTOR_STYLES;
-			ConnectorLineStyle connectorLineStyle1 = ConnectorLineStyle.LongDash;
+			ConnectorLineStyle connectorLineStyle1 = ConnectorLineStyle.MediumDashes;
 			float[] singleArray1 = new float[] { 9f, 4f };
 			cONNECTORSTYLESss.Add(connectorLineStyle1, singleArray1);
-			Connector.CONNECTOR_STYLES.Add(ConnectorLineStyle.ShortDash, AxDashStyle.Dash);
+			Connector.CONNECTOR_STYLES.Add(ConnectorLineStyle.ShortDashes, AxDashStyle.Dash);
 			Connector.CONNECTOR_STYLES.Add(ConnectorLineStyle.DashDot, new float[] { 9f, 4f, 2f, 4f });
 			Connector.CONNECTOR_STYLES.Add(ConnectorLineStyle.DashDotDot, new float[] { 9f, 4f, 2f, 4f, 2f, 4f });
 			Connector.CONNECTOR_STYLES.Add(ConnectorLineStyle.LongDashShortDash, new float[] { 17f, 4f, 5f, 4f });
-			Connector.CONNECTOR_STYLES.Add(ConnectorLineStyle.Dot, AxDashStyle.Dot);
+			Connector.CONNECTOR_STYLES.Add(ConnectorLineStyle.Dots, AxDashStyle.Dot);
 		}
 
 		public Connector(PackageObject owner) : base(owner)

@@ -573,7 +573,7 @@ namespace Quaratia.Platform.Win32.WPF.Controls
                         // With the caret at the start, HorizontalAlignment reads a single
                         // alignment, falling back to Left. Every run is then given that alignment.
                         CaretPosition = Document.ContentStart;
-                        var alignment = HorizontalAlignment ?? AxStringAlignment.Left;
+                        var alignment = HorizontalAlignment ?? AxStringAlignment.Near;
                         foreach (var run in value.Runs)
                         {
                             run.HorizontalAlignment = alignment;

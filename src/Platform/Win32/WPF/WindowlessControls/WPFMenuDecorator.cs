@@ -83,8 +83,8 @@ namespace Quaratia.Platform.Win32.WPF.WindowlessControls
             _WPFMenu.SetValue(Grid.ColumnProperty, 0);
             _WPFMenu.SetValue(Grid.RowProperty, 0);
             GradientStopCollection gsc = new GradientStopCollection();
-            gsc.Add(new GradientStop(Color.FromRgb(231, 231, 231), 0));
-            gsc.Add(new GradientStop(Color.FromRgb(208, 208, 208), 1));
+            gsc.Add(new System.Windows.Media.GradientStop(Color.FromRgb(231, 231, 231), 0));
+            gsc.Add(new System.Windows.Media.GradientStop(Color.FromRgb(208, 208, 208), 1));
             _WPFMenu.Background = new LinearGradientBrush(gsc, 90);
             _ToolbarTray = new System.Windows.Controls.ToolBarTray();
             _ToolbarTray.SetValue(Grid.ColumnProperty, 0);

@@ -1,0 +1,8 @@
+namespace Quaratia.Platform.Drawing
+{
+    public enum AxDashCap
+    {
+        Flat = 0,
+        Round = 2,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Quaratia.Platform.Drawing
+{
+    public enum LineJoin
+    {
+        Miter = 0,
+        Bevel = 1,
+        Round = 2,
+        MiterClipped = 3,
+    }
+}

@@ -1,0 +1,9 @@
+namespace Quaratia.Platform.Drawing
+{
+    public enum MatrixOperationType
+    {
+        Rotate,
+        Translate,
+        Scale,
+    }
+}
