@@ -1,0 +1,8 @@
+namespace Quaratia.Platform
+{
+    internal interface IClipboard
+    {
+        IDataObjectProvider GetDataObject();
+        void SetDataObject(AxDataObject data);
+    }
+}

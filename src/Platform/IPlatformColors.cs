@@ -1,0 +1,12 @@
+using Quaratia.Platform.Drawing;
+
+namespace Quaratia.Platform
+{
+    /// <summary>
+    /// The platform's system colours.
+    /// </summary>
+    internal interface IPlatformColors
+    {
+        AxColor Control { get; }
+    }
+}
