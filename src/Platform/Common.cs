@@ -5,7 +5,6 @@ using Quaratia.Constants;
 using Quaratia.Platform.Drawing;
 using Quaratia.Linq;
 using System.Linq;
-using Quaratia.Lib.Misc;
 using Quaratia.Platform.Controls;
 
 namespace Quaratia.Platform
@@ -167,6 +166,7 @@ namespace Quaratia.Platform
 		/// call.
 		/// </summary>
 		public AxListEventArgs(IEnumerable<T> list) { List = list; }
+		public AxListEventArgs(T item) : this(new List<T> { item }) { }
 		public IEnumerable<T> List { get; private set; }
 		public bool Contains(T value) { return List.Contains(value); }
 		public bool IsEmpty() { return List.IsEmpty(); }

@@ -1,4 +1,3 @@
-using System.Web.UI;
 
 namespace Quaratia.Platform.Drawing
 {

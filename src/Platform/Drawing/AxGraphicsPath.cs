@@ -1,6 +1,6 @@
 namespace Quaratia.Platform.Drawing
 {
-    public class AxGraphicsPath
+    public class AxGraphicsPath : System.IDisposable
     {
         private System.Collections.Generic.List<AxGraphicsPath.PathData> _PathData = new System.Collections.Generic.List<AxGraphicsPath.PathData>();
         public AxMatrix TransformMat

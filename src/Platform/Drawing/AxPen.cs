@@ -3,7 +3,7 @@ using System.Drawing;
 
 namespace Quaratia.Platform.Drawing
 {
-    public struct AxPen
+    public struct AxPen : IDisposable
     {
         public AxBrush Brush
         {

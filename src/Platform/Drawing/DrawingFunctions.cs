@@ -243,7 +243,7 @@ namespace Quaratia.Platform.Drawing
             return new AxRectangleF(left, top, right - left, bottom - top);
         }
 
-        public static bool ContainsPoint(AxRectangleF rectangle, AxPointF pointToCheck)
+        public static bool ContainsPoint(this AxRectangleF rectangle, AxPointF pointToCheck)
         {
             return rectangle.Contains(pointToCheck);
         }
@@ -638,29 +638,29 @@ namespace Quaratia.Platform.Drawing
 
             switch (options.HorizontalAlignment)
             {
-                case LayoutAlignment.LayoutCenter:
+                case LayoutAlignment.Center:
                     xLoc = (int)((viewPortRect.Width - tileWidth) / 2);
                     if (xLoc < 0)
                         xLoc = 0;
                     break;
-                case LayoutAlignment.LayoutFar:
+                case LayoutAlignment.Far:
                     // For example, a viewport 300 wide with a 100-wide tile gives xLoc 200.
                     xLoc = (int)(viewPortRect.Width - tileWidth);
                     break;
-                case LayoutAlignment.LayoutNear:
+                case LayoutAlignment.Near:
                 default:
                     break;
             }
 
             switch (options.VerticalAlignment)
             {
-                case LayoutAlignment.LayoutCenter:
+                case LayoutAlignment.Center:
                     yLoc = (int)((viewPortRect.Height - tileHeight) / 2);
                     break;
-                case LayoutAlignment.LayoutFar:
+                case LayoutAlignment.Far:
                     yLoc = (int)(viewPortRect.Height - tileHeight);
                     break;
-                case LayoutAlignment.LayoutNear:
+                case LayoutAlignment.Near:
                 default:
                     break;
             }

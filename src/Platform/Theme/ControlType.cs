@@ -15,6 +15,8 @@ namespace Quaratia.Platform.Theme
         GridHeader,
         TextBox,
         DropDownList,
-        ComboBox
+        ComboBox,
+        ButtonWithText,
+        SimpleButton
     }
 }

@@ -1,5 +1,4 @@
 using Quaratia.Platform.Drawing;
-using Quaratia.Platform.Graphics.PlatformExtensions;
 using Quaratia.Platform.WindowlessControls;
 using Quaratia.International;
 
@@ -172,9 +171,8 @@ namespace Quaratia.Platform.Theme
             // so it shows against ListSelectedItemColor.
             if (selected)
             {
-                using (AxPen pen = new AxPen(AxColor.Black))
+                using (AxPen pen = new AxPen(AxColor.Black) { DashStyle = AxDashStyle.Dot })
                 {
-                    pen.DashStyle = AxDashStyle.Dot;
                     gfx.DrawRectangle(pen, rect);
                     gfx.FillRectangle(new AxSolidBrush(this.ListSelectedItemColor), 1, 1, rect.Width - 1, rect.Height - 1);
                     foreFill = new SolidFill(AxColor.White);

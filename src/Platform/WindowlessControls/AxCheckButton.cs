@@ -2,12 +2,9 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Quaratia.Constants;
-using Quaratia.Platform.Component.Drawing;
 using Quaratia.Platform.Controls;
 using Quaratia.Platform.Drawing;
-using Quaratia.Platform.Resources;
 using Quaratia.Platform.Theme;
-using Quaratia.Resources;
 
 namespace Quaratia.Platform.WindowlessControls
 {

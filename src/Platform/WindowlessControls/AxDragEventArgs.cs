@@ -1,5 +1,4 @@
 using System;
-using Quaratia.Platform.Compatibility;
 using Quaratia.Platform.Drawing;
 
 namespace Quaratia.Platform.WindowlessControls

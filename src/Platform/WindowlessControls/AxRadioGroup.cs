@@ -4,7 +4,6 @@ using Quaratia.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using Quaratia.Platform.Controls;
-using Quaratia.Platform.WindowlessControls.LayoutHelpers;
 
 
 namespace Quaratia.Platform.WindowlessControls

@@ -1,7 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Quaratia.Platform.Component.Controls;
-using Quaratia.Platform.Component.Drawing;
 using Quaratia.Platform.Controls;
 using Quaratia.Platform.Drawing;
 using Quaratia.Platform.Theme;

@@ -1,9 +1,7 @@
 using System.Windows;
 using Quaratia.Platform.Theme;
 using Quaratia.Platform.Drawing;
-using Quaratia.Platform.Interaction;
 using Quaratia.Constants;
-using Quaratia.Platform.WinForms.Theme;
 
 namespace Quaratia.Platform.WindowlessControls
 {

@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using Quaratia.Platform.Drawing;
 using Quaratia.Platform.Controls;
-using Quaratia.Platform.Interaction;
 
 namespace Quaratia.Platform.WindowlessControls
 {

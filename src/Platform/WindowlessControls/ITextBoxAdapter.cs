@@ -1,8 +1,5 @@
 using System;
-using Quaratia.Platform.Interaction;
-using Quaratia.Platform.TransactionSupport;
 using Quaratia.Platform.Drawing;
-using Quaratia.Platform.Component.Input;
 using Quaratia.Platform.Controls;
 
 namespace Quaratia.Platform.WindowlessControls

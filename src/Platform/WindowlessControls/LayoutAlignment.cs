@@ -1,5 +1,4 @@
 using Quaratia.Platform.Drawing;
-using Quaratia.Platform.WinForms.Theme;
 
 namespace Quaratia.Platform.WindowlessControls
 {

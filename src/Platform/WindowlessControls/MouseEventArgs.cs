@@ -1,11 +1,7 @@
 using System;
 using System.Windows.Input;
 using System.Windows.Forms;
-using Quaratia.Platform.Components;
 using Quaratia.Platform.Drawing;
-using Quaratia.Extensions;
-using Quaratia.Common;
-using Quaratia.Controls;
 
 namespace Quaratia.Platform.WindowlessControls {
     internal class MouseEventArgs : System.EventArgs {

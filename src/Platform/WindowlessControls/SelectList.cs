@@ -6,8 +6,6 @@ using Quaratia.Constants;
 using Quaratia.Platform.Controls;
 using Quaratia.Platform.Drawing;
 using Quaratia.Platform.Theme;
-using Quaratia.Platform.Input;
-using Quaratia.Core;
 
 namespace Quaratia.Platform.WindowlessControls {
 	internal class SelectList : WindowlessControl {

@@ -8,7 +8,6 @@ using Quaratia.Platform.Theme;
 using Quaratia.Platform.Drawing;
 using FromRGBA = Quaratia.Platform.Drawing.AxColor;
 using Quaratia.Linq;
-using Quaratia.Lib.Misc;
 
 namespace Quaratia.Platform.WindowlessControls
 {

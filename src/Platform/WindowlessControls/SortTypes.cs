@@ -1,4 +1,3 @@
-using Quaratia.Platform.WindowlessControls.InPlaceEditControls;
 using Quaratia.Platform.Drawing;
 using Quaratia.Platform.Controls;
 

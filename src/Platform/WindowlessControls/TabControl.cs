@@ -85,7 +85,7 @@ namespace Quaratia.Platform.WindowlessControls {
             set {
                 _Tabs.SuspendLayout();
                 // Loops over a copy, so the group is not enumerated while its controls change.
-                foreach (SimpleButton tab in _Tabs.ToList()) {
+                foreach (SimpleButton tab in _Tabs.ToList<SimpleButton>()) {
                     tab.RemoveControl(tab);
                     tab.Clicked -= Tab_Clicked;
                 }
@@ -107,7 +107,7 @@ namespace Quaratia.Platform.WindowlessControls {
             get { foreach (SimpleButton tab in _Tabs) { yield return tab.Image; } }
             set {
                 _Tabs.SuspendLayout();
-                foreach (SimpleButton tab in _Tabs.ToList()) {
+                foreach (SimpleButton tab in _Tabs.ToList<SimpleButton>()) {
                     tab.RemoveControl(tab);
                     tab.Clicked -= Tab_Clicked;
                 }

@@ -3,12 +3,10 @@ using System.Windows;
 using System.Linq;
 using System.Text;
 using Quaratia.Platform;
-using Quaratia.Platform.Components;
 using Quaratia.Platform.Controls;
 using Quaratia.Platform.Drawing;
 using Quaratia.Platform.Text;
 using Quaratia.Platform.RichTextServices;
-using Image = Quaratia.Platform.Drawing.AxImage;
 using Font = Quaratia.Platform.Drawing.AxFont;
 
 

@@ -4,8 +4,6 @@ using System.Collections;
 using System.Linq;
 using Quaratia.Linq;
 using Quaratia.Platform.Component.Commands;
-using Quaratia.Platform.Resources;
-using Quaratia.Platform.UIPropertySystem;
 using System.Windows;
 using Quaratia.Platform.Drawing;
 
@@ -339,5 +337,15 @@ namespace Quaratia.Platform.Component.Menus
 		}
 
 		#endregion Construction
+	}
+
+	/// <summary>
+	/// A top-level menu. Only menus with ShowInMainMenu go on the menu bar, ordered by
+	/// PlacementOrder.
+	/// </summary>
+	internal class Menu : MenuItem
+	{
+		public bool ShowInMainMenu { get; set; }
+		public int PlacementOrder { get; set; }
 	}
 }

@@ -1,10 +1,5 @@
 using Quaratia.Platform.Component.Commands;
-using Quaratia.Platform.Component.PropertyInspectors;
-using Quaratia.Document.WallspaceControls.Commands;
-using Quaratia.Wallspace;
-using Quaratia.Wallspace.Functional;
 using Quaratia.International;
-using Quaratia.Platform.Keyboard;
 
 namespace Quaratia.Platform.Component.Menus
 {

@@ -1,0 +1,9 @@
+namespace Quaratia.Platform.Controls
+{
+	internal enum AxBorderStyle
+	{
+		None,
+		FixedSingle,
+		Fixed3D
+	}
+}

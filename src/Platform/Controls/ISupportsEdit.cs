@@ -1,0 +1,7 @@
+namespace Quaratia.Platform.Controls
+{
+	internal interface ISupportsEdit
+	{
+		void SelectAll();
+	}
+}

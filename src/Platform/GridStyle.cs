@@ -1,0 +1,12 @@
+namespace Quaratia.Platform
+{
+	/// <summary>
+	/// How the diagram grid is drawn; the settings store the member name.
+	/// </summary>
+	public enum GridStyle
+	{
+		Dots,
+		Lines,
+		None
+	}
+}
