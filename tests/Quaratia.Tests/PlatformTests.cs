@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Moq;
 using Quaratia.Constants;
 using Quaratia.Platform;
 using Quaratia.Platform.Component.Commands;
 using Quaratia.Platform.Controls;
+using Quaratia.Platform.Storage;
 using Xunit;
 
 namespace Quaratia.Tests
@@ -72,6 +74,32 @@ namespace Quaratia.Tests
 
             change(StyleDefinitions.FONT_SIZE);
             Assert.Equal(new[] { StyleDefinitions.FONT_SIZE }, batches[1]);
+        }
+    
+        [Fact]
+        public void FileStorageKeepsStreamsAcrossSaveAndLoad()
+        {
+            var id = Guid.NewGuid();
+            var store = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            var storage = new AxFileStorage();
+            storage.Save(id, "Quaratia:Page", new MemoryStream(new byte[] { 1, 2, 3 }));
+            storage.SaveStorageTo(new AxUri(store));
+            File.WriteAllText(Path.Combine(store, "2.1.0.15.version"), "");
+            storage.CleanUp();
+
+            var loaded = new AxFileStorage();
+            string error;
+            Assert.Equal(new Version(2, 1, 0, 15), loaded.LoadStorage(new AxUri(store), out error));
+            Assert.Equal("Quaratia:Page", loaded.GetStorageInfo().Single().Value);
+            using (var stream = new MemoryStream())
+            using (var data = loaded.Get(id))
+            {
+                data.CopyTo(stream);
+                Assert.Equal(new byte[] { 1, 2, 3 }, stream.ToArray());
+            }
+            Assert.Null(loaded.Get(Guid.NewGuid()));
+            loaded.CleanUp();
+            Directory.Delete(store, true);
         }
     }
 }

@@ -190,16 +190,7 @@ namespace Quaratia.Platform.Storage
         {
             if (Directory.Exists(target))
                 Directory.Delete(target, true);
-            CopyDirectory(source, target);
-        }
-
-        private static void CopyDirectory(string source, string target)
-        {
-            Directory.CreateDirectory(target);
-            foreach (string file in Directory.GetFiles(source))
-                File.Copy(file, Path.Combine(target, Path.GetFileName(file)));
-            foreach (string folder in Directory.GetDirectories(source))
-                CopyDirectory(folder, Path.Combine(target, Path.GetFileName(folder)));
+            AxPlatform.CopyDirectory(source, target, null);
         }
     }
 }
