@@ -5,7 +5,7 @@ namespace Quaratia.Document
     internal static class RPLineEndingFunctions
     {
         /// <summary>
-        /// Maps connector arrow styles to line endings. CrowTerminator becomes ReverseCrow, and any
+        /// Maps connector arrow styles to line endings. StickArrow becomes ReverseCrow, and any
         /// style not listed gives None.
         /// </summary>
         public static RPLineEnding GetLineEnding(Quaratia.Platform.Drawing.ConnectorArrowStyle arrow)
