@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Quaratia.Legacy.Version3_1.DocumentModel.Serialization;
 using Quaratia.Legacy.Version3_1.DocumentModel.Saving;
 
 namespace Quaratia.Legacy.Version3_1.DocumentModel

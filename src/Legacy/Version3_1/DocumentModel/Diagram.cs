@@ -11,10 +11,8 @@ using Quaratia.Legacy.Version3_1.Collections;
 using Quaratia.Collections;
 using Quaratia.Legacy.Version3_1.Drawing;
 using Quaratia.Legacy.Version3_1.DocumentModel.DiagramEditor;
-using Quaratia.Legacy.Version3_1.DocumentModel.Layout;
 using Quaratia.Legacy.Version3_1.DocumentModel.Objects;
 using Quaratia.Legacy.Version3_1.DocumentModel.Saving;
-using Quaratia.Legacy.Version3_1.DocumentModel.Undo;
 
 namespace Quaratia.Legacy.Version3_1.DocumentModel
 {

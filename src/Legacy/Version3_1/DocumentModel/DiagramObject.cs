@@ -1468,8 +1468,8 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel {
 			
 			AssociatedContext.SaveEntry("annotation", new ObjectReference(annotation, AssociatedContext.DocumentContext)) ;
 
-			AssociatedContext.SaveEntry("size-width", new Scalar(ScalarType.Float, Size.Width.ToString(), AssociatedContext.DocumentContext)) ;
-			AssociatedContext.SaveEntry("size-height", new Scalar(ScalarType.Float, Size.Height.ToString(), AssociatedContext.DocumentContext)) ;
+			AssociatedContext.SaveEntry("size-width", new Scalar(ScalarType.Single, Size.Width.ToString(), AssociatedContext.DocumentContext)) ;
+			AssociatedContext.SaveEntry("size-height", new Scalar(ScalarType.Single, Size.Height.ToString(), AssociatedContext.DocumentContext)) ;
 			AssociatedContext.SaveEntry("is-locked", _IsLocked.ToString()) ;
 
 			// Saved through the Name getter, which may fill _Name from the annotation first.

@@ -3,6 +3,16 @@ using System;
 namespace Quaratia.Legacy.Version3_1.DocumentModel
 {
 	/// <summary>
+	/// The document's measurement units; stored by name (DiagramUnitsFunctions).
+	/// </summary>
+	internal enum DiagramUnits
+	{
+		Pixels,
+		Inches,
+		Centimeters
+	}
+
+	/// <summary>
 	/// The constructor takes left, right, top, bottom, in that order.
 	/// </summary>
 	internal struct MarginsF

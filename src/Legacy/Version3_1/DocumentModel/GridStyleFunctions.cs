@@ -2,6 +2,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
 {
 	using System;
 	using System.Runtime.InteropServices;
+	using Quaratia.Platform;
 
 	/// <summary>
 	/// Converts grid styles to and from their text names; each value maps to exactly one name, so

@@ -25,6 +25,8 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel {
 		protected internal Node(PersistableDocument doc) : this(doc, null) { }
 
 		public Node(PersistableDocument doc, Guid id) : base(doc, id) { }
+
+		private Node(PersistableDocument doc, Node parentNode) : this(doc, parentNode, parentNode == null ? 0 : parentNode.NumberChildren) { }
 		
 		private Node(PersistableDocument doc, Node parentNode, int index) : base(doc) {
 			if (parentNode != null) {

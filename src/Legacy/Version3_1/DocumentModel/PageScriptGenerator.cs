@@ -239,7 +239,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
             PageScriptGenerator._Page = p;
             StringWriter s = new StringWriter();
             PageScriptGenerator.AppendToSpec(tdoc, s, "Page_Each");
-            PropertyKey key = udoc.GetPropertyKey(p.PropertyIdentifier);
+            DocumentPropertyKey key = udoc.GetPropertyKey(p.PropertyIdentifier);
             string[] names = key.KeyNames;
             {
                 int i = 0;

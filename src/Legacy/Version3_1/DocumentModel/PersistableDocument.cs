@@ -443,6 +443,16 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
         /// This lookup has a side effect: an unknown identifier creates and stores a new key, so it
         /// never returns null.
         /// </summary>
+        /// <summary>
+        /// The key of a type's objects, named as their PropertyIdentifier is:
+        /// "Quaratia::DiagramObject" for DiagramObject.
+        /// </summary>
+        [ComVisible(true)]
+        public DocumentPropertyKey GetPropertyKey(Type type)
+        {
+            return GetPropertyKey("Quaratia::" + type.Name);
+        }
+
         [ComVisible(true)]
         public DocumentPropertyKey GetPropertyKey(string propertyIdentifier)
         {

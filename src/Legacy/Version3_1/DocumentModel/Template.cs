@@ -1,12 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
-using Quaratia.Legacy.Version3_1.DocumentModel.Browser;
-using Quaratia.Legacy.Version3_1.DocumentModel.Draw;
-using Quaratia.Legacy.Version3_1.DocumentModel.FileFormats;
-using Quaratia.Legacy.Version3_1.DocumentModel.FileFormats.Implementations;
 using Quaratia.Legacy.Version3_1.DocumentModel.Interaction;
 using Quaratia.Legacy.Version3_1.DocumentModel.Saving;
-using Quaratia.Legacy.Version3_1.DocumentModel.Styles;
 using Quaratia.Legacy.Version3_1.Libraries;
 
 namespace Quaratia.Legacy.Version3_1.DocumentModel

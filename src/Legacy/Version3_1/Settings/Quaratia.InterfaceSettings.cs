@@ -3,6 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using Quaratia.Legacy.Version3_1.DocumentModel;
+using Quaratia.Platform;
 using Microsoft.Win32;
 
 namespace Quaratia.Legacy.Version3_1.Settings

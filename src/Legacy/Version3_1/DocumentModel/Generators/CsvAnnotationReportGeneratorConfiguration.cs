@@ -7,10 +7,7 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 using Quaratia.Legacy.Version3_1.DocumentModel;
 using Quaratia.Legacy.Version3_1.DocumentModel.Edit;
-using Quaratia.Legacy.Version3_1.DocumentModel.Rendering;
 using Quaratia.Legacy.Version3_1.DocumentModel.Saving;
-using Quaratia.Legacy.Version3_1.DocumentModel.Topology;
-using Quaratia.Legacy.Version3_1.DocumentModel.Utility;
 using Quaratia.Legacy.Version3_1.DocumentModel.Generators;
 
 namespace Quaratia.Legacy.Version3_1.DocumentModel.Generators

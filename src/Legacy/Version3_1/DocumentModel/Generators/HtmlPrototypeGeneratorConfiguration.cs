@@ -2,11 +2,8 @@ using System;
 using System.Runtime.InteropServices;
 using System.Collections;
 using System.Xml.XPath;
-using Quaratia.Legacy.Version3_1.DocumentModel.Elements;
 using Quaratia.Legacy.Version3_1.DocumentModel.Interaction;
 using Quaratia.Legacy.Version3_1.DocumentModel.Saving;
-using Quaratia.Legacy.Version3_1.DocumentModel.SitemapGather;
-using Quaratia.Legacy.Version3_1.Managers;
 
 namespace Quaratia.Legacy.Version3_1.DocumentModel.Generators
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Runtime.InteropServices;
 using Quaratia.Legacy.Version3_1.DocumentModel.Saving;
 using Saveable = Quaratia.Legacy.Version3_1.DocumentModel.Saving.Saveable;
-using FileReference = Quaratia.Legacy.Version3_1.DocumentModel.Saving.FileReference;
 
 namespace Quaratia.Legacy.Version3_1.DocumentModel.Interaction
 {

@@ -1,9 +1,6 @@
 using System;
 
-using Quaratia.Legacy.Version3_1.Utilities;
 
-using Quaratia.Legacy.Version3_1.DocumentModel.HtmlTranslators;
-using Quaratia.Legacy.Version3_1.Services.HtmlTranslation;
 
 namespace Quaratia.Legacy.Version3_1.DocumentModel.Interaction
 {

@@ -31,7 +31,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 			{
 				Render((HtmlRenderingContext)ctx.Context);
 			}
-			else if(ctx.Type == DiagramRenderType.GdiPlus)
+			else if(ctx.Type == DiagramRenderType.Graphics)
 			{
 				Render((Graphics)ctx.Context);
 			}
@@ -51,7 +51,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 		[ComVisible(true)]
 		public override void RenderMove(DiagramRenderingContext ctx)
 		{
-			if(ctx.Type == DiagramRenderType.GdiPlus)
+			if(ctx.Type == DiagramRenderType.Graphics)
 				RenderMove((Graphics)ctx.Context);
 		}
 

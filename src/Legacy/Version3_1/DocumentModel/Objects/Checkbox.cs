@@ -4,9 +4,7 @@ using System.Windows.Forms;
 using System.Drawing.Drawing2D;
 using Quaratia.Legacy.Version3_1.Drawing;
 using Quaratia.Legacy.Version3_1.DocumentModel.Saving;
-using Quaratia.Legacy.Version3_1.Drawing.Decorations;
 using Quaratia.Legacy.Version3_1.DocumentModel.DiagramEditor;
-using Quaratia.Legacy.Version3_1.DocumentModel.Serialize;
 using Quaratia.Legacy.Version3_1.DocumentModel.Interaction;
 
 namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
@@ -36,7 +34,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 		/// </summary>
 		public override void Render( DiagramRenderingContext ctx )
 		{
-			if( ctx.Type == DiagramRenderType.Image )
+			if( ctx.Type == DiagramRenderType.Graphics )
 			{
 				Render( (Graphics)ctx.Context );
 			}
@@ -53,7 +51,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 
 		public override void RenderMove( DiagramRenderingContext ctx )
 		{
-			if( ctx.Type == DiagramRenderType.Image )
+			if( ctx.Type == DiagramRenderType.Graphics )
 			{
 				RenderMove( (Graphics)ctx.Context );
 			}

@@ -8,7 +8,6 @@ using Quaratia.Legacy.Version3_1.Drawing;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using Quaratia.Legacy.Version3_1.Services;
 
 namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 {
@@ -27,7 +26,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
         {
             // Render types other than GDI and HTML draw nothing here, but base.Render still runs
             // for them.
-            if(ctx.Type == DiagramRenderType.GDI)
+            if(ctx.Type == DiagramRenderType.Graphics)
                 Render((Graphics)ctx.Context);
             else if(ctx.Type == DiagramRenderType.Html)
                 Render((HtmlRenderingContext)ctx.Context);
@@ -56,7 +55,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
         {
             // Only GDI is handled. The widget is drawn at MovedRectangle, so a drag shows it at
             // its new position.
-            if(ctx.Type == DiagramRenderType.GDI)
+            if(ctx.Type == DiagramRenderType.Graphics)
                 RenderMove((Graphics)ctx.Context);
         }
 

@@ -4,7 +4,6 @@ using System.Drawing.Text;
 using System.Text;
 
 using Quaratia.Legacy.Version3_1.DocumentModel.Saving;
-using Quaratia.Legacy.Version3_1.DocumentModel.DocumentGenerator;
 using Quaratia.Legacy.Version3_1.DocumentModel.DiagramEditor;
 using Quaratia.Legacy.Version3_1.Drawing;
 
@@ -51,7 +50,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
         public override void Render( DiagramRenderingContext ctx )
 		{
 			// Only GDI and HTML targets are drawn; any other render type produces no output.
-			if ( ctx.Type == DiagramRenderType.Gdi )
+			if ( ctx.Type == DiagramRenderType.Graphics )
 			{
 				Render( (Graphics) ctx.Context );
 			}
@@ -120,7 +119,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 		[System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public override void RenderMove( DiagramRenderingContext ctx )
 		{
-			if ( ctx.Type == DiagramRenderType.Gdi )
+			if ( ctx.Type == DiagramRenderType.Graphics )
 			{
 				RenderMove( (Graphics) ctx.Context );
 			}

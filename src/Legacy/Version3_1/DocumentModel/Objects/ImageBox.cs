@@ -5,15 +5,11 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Resources;
 using System.Windows.Forms;
-using Quaratia.Legacy.Version3_1.DocumentModel.Style;
-using Quaratia.Legacy.Version3_1.DocumentModel.PropertyGridInterop;
 using Quaratia.Legacy.Version3_1.DocumentModel.Edit;
 using System.ComponentModel;
 using Quaratia.Legacy.Version3_1.DocumentModel.Saving;
 using Quaratia.Legacy.Version3_1.Drawing;
 using Quaratia.Legacy.Version3_1.DocumentModel.DiagramEditor;
-using Quaratia.Legacy.Version3_1.HtmlDocumentation;
-using Quaratia.Legacy.Version3_1.Exceptions;
 
 namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 {
@@ -129,7 +125,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 
         public override void Render(DiagramRenderingContext ctx)
 		{
-			if( ctx.Type == DiagramRenderType.Gdip )
+			if( ctx.Type == DiagramRenderType.Graphics )
 			{
 				this.Render((Graphics)ctx.Context);
 			}
@@ -217,7 +213,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 
         public override void RenderMove(DiagramRenderingContext ctx)
 		{
-			if( ctx.Type == DiagramRenderType.Gdip )
+			if( ctx.Type == DiagramRenderType.Graphics )
 			{
 				RenderMove((Graphics)ctx.Context);
 			}

@@ -7,7 +7,6 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
 using Quaratia.Legacy.Version3_1.DocumentModel.DiagramEditor;
-using Quaratia.Legacy.Version3_1.DocumentModel.Util;
 using Quaratia.Legacy.Version3_1.Drawing;
 
 using DrawingUtil = Quaratia.Legacy.Version3_1.Drawing.DrawingFunctions;
@@ -48,7 +47,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects {
 		[ComVisible(true)]
 		public override void Render(DiagramRenderingContext ctx) {
 
-			if (ctx.Type == DiagramRenderType.GdiPlus) {
+			if (ctx.Type == DiagramRenderType.Graphics) {
 				Render((Graphics) ctx.Context);
 			}
 			else if (ctx.Type == DiagramRenderType.Html) {
@@ -81,7 +80,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects {
 		[ComVisible(true)]
 		public override void RenderMove(DiagramRenderingContext ctx) {
 
-			if (ctx.Type == DiagramRenderType.GdiPlus) {
+			if (ctx.Type == DiagramRenderType.Graphics) {
 				RenderMove((Graphics) ctx.Context);
 			}
 		}

@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 
 using Quaratia.Legacy.Version3_1.Drawing;
-using Quaratia.Legacy.Version3_1.Graphing;
 using Quaratia.Legacy.Version3_1.DocumentModel.DiagramEditor;
 using Quaratia.Legacy.Version3_1.DocumentModel.Saving;
 using Quaratia.Legacy.Version3_1.DocumentModel.Edit;

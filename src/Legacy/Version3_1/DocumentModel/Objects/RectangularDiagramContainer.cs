@@ -2,12 +2,9 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using Quaratia.Legacy.Version3_1.Drawing;
-using Quaratia.Legacy.Version3_1.DocumentModel.Events;
 using Quaratia.Legacy.Version3_1.DocumentModel.Saving;
 using Quaratia.Legacy.Version3_1.Collections;
 using Quaratia.Collections;
-using Quaratia.Legacy.Version3_1.DocumentModel.Dialogs;
-using Quaratia.Legacy.Version3_1.DocumentModel.Actions;
 
 namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects {
     /// <summary>

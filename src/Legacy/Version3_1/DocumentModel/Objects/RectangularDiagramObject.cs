@@ -364,7 +364,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
         private void Render(Graphics gfx, RectangleF rect)
         {
             // A border is drawn only for objects whose TextEditCapabilities include Shape.
-            if((TextEditCapabilities & Objects.TextEditCapabilities.Shape) > 0)
+            if((TextEditCapabilities & Version3_1.TextEditCapabilities.Shape) > 0)
             {
                 // A negative BorderWidth means no border is drawn; 0 gives a one-pixel line.
                 if(this.BorderWidth < 0) return;

@@ -6,7 +6,6 @@ using System.Drawing.Drawing2D;
 using Quaratia.Legacy.Version3_1.Drawing;
 using Quaratia.Legacy.Version3_1.DocumentModel.DiagramEditor;
 using Quaratia.Legacy.Version3_1.DocumentModel.Saving;
-using Quaratia.Legacy.Version3_1.DocumentModel.Serialization;
 
 namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 {
@@ -122,7 +121,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 			// ReferenceMode is on only while this object draws.
 			ctx.ReferenceMode = true;
 
-			if (ctx.Type == DiagramRenderType.Draft)
+			if (ctx.Type == DiagramRenderType.Graphics)
 				Render(ctx, Rectangle);
 			else if (ctx.Type == DiagramRenderType.Html)
 			{
@@ -140,7 +139,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 
 		public override void RenderMove(DiagramRenderingContext ctx)
 		{
-			if (ctx.Type == DiagramRenderType.Draft)
+			if (ctx.Type == DiagramRenderType.Graphics)
 				Render(ctx, MovedRectangle);
 		}
 

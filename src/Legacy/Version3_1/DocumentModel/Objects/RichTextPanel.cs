@@ -4,17 +4,11 @@ using System.Web;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
-using Quaratia.Legacy.Version3_1.DocumentModel.Style;
-using Quaratia.Legacy.Version3_1.DocumentModel.Annotation;
-using Quaratia.Legacy.Version3_1.DocumentModel.PropertyGridInterop;
 using Quaratia.Legacy.Version3_1.DocumentModel.Edit;
 using Quaratia.Legacy.Version3_1.DocumentModel.Saving;
 using Quaratia.Legacy.Version3_1;
-using Quaratia.Legacy.Version3_1.MiscUI;
 using Quaratia.Legacy.Version3_1.DocumentModel.DiagramEditor;
 using Quaratia.Legacy.Version3_1.Drawing;
-using Quaratia.Legacy.Version3_1.UI.Utilities;
-using Quaratia.Legacy.Version3_1.HtmlDocumentation;
 using System.Xml.Serialization;
 
 namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
@@ -50,7 +44,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
     [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public override void Render(DiagramRenderingContext ctx)
 		{
-			if( ctx.Type == DiagramRenderType.Gdip )
+			if( ctx.Type == DiagramRenderType.Graphics )
 			{
 				this.Render((Graphics)ctx.Context);
 			}
@@ -152,7 +146,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
         public override void RenderMove(DiagramRenderingContext ctx)
 		{
 			// Only GDI+ gets a move preview; other render types draw nothing while moving.
-			if( ctx.Type == DiagramRenderType.Gdip )
+			if( ctx.Type == DiagramRenderType.Graphics )
 			{
 				RenderMove((Graphics)ctx.Context);
 			}

@@ -10,7 +10,7 @@ using Quaratia.Legacy.Version3_1.DocumentModel.DiagramEditor;
 using Quaratia.Legacy.Version3_1.DocumentModel.Edit;
 using Quaratia.Legacy.Version3_1.DocumentModel.Saving;
 using Quaratia.Legacy.Version3_1.Drawing;
-using Quaratia.Legacy.Version3_1.Tools;
+using Quaratia.Tools;
 
 namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 {
@@ -56,8 +56,8 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 			private int _Index;
 			private RowColumnEditAction _Action;
 
-			private ArrayList2D _TableCellsBefore;
-			private ArrayList2D _TableCellsAfter;
+			private ArrayList2D<object> _TableCellsBefore;
+			private ArrayList2D<object> _TableCellsAfter;
 			private ArrayList _RowHeightsBefore;
 			private ArrayList _RowHeightsAfter;
 			private ArrayList _ColumnWidthsBefore;
@@ -99,7 +99,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 			/// <summary>
 			/// Normalize the diagram object collection so it only contains the specified array.
 			/// </summary>
-			private void SetDiagramObjects(ArrayList2D l)
+			private void SetDiagramObjects(ArrayList2D<object> l)
 			{
 				// Set updated list of table cells
 				DiagramObjectCollection newCollection=new DiagramObjectCollection();
@@ -137,7 +137,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 			{
 				// The before state is captured ahead of the action so RollBack can restore the
 				// exact grid, sizes and cell objects.
-				_TableCellsBefore=(ArrayList2D)EditedTable._TableCells.Clone();
+				_TableCellsBefore=(ArrayList2D<object>)EditedTable._TableCells.Clone();
 				_RowHeightsBefore=(ArrayList)EditedTable._RowHeights.Clone();
 				_ColumnWidthsBefore=(ArrayList)EditedTable._ColumnWidths.Clone();
 				_SizeBefore=EditedTable.Size;
@@ -180,7 +180,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 				}
 
 				_SizeAfter=EditedTable.Size;
-				_TableCellsAfter=(ArrayList2D)EditedTable._TableCells.Clone();
+				_TableCellsAfter=(ArrayList2D<object>)EditedTable._TableCells.Clone();
 				_RowHeightsAfter=(ArrayList)EditedTable._RowHeights.Clone();
 				_ColumnWidthsAfter=(ArrayList)EditedTable._ColumnWidths.Clone();
 			}
@@ -189,7 +189,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 			{
 				// Each restore assigns a fresh clone, so later edits to the live lists cannot
 				// change the stored snapshot that a further undo or redo needs.
-				EditedTable._TableCells=(ArrayList2D)_TableCellsAfter.Clone();
+				EditedTable._TableCells=(ArrayList2D<object>)_TableCellsAfter.Clone();
 				EditedTable._RowHeights=(ArrayList)_RowHeightsAfter.Clone();
 				EditedTable._ColumnWidths=(ArrayList)_ColumnWidthsAfter.Clone();
 				// Suppressed because the restored lists already hold the final sizes; OnResized
@@ -231,7 +231,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 			[ComVisible(true)]
 			public override void RollBack()
 			{
-				EditedTable._TableCells=(ArrayList2D)_TableCellsBefore.Clone();
+				EditedTable._TableCells=(ArrayList2D<object>)_TableCellsBefore.Clone();
 				EditedTable._RowHeights=(ArrayList)_RowHeightsBefore.Clone();
 				EditedTable._ColumnWidths=(ArrayList)_ColumnWidthsBefore.Clone();
 				EditedTable._SuppressResizeHandler=true;
@@ -509,7 +509,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 
 		private bool _SuppressResizeHandler = false;
 		private bool _SuppressRowMinHeightCheck=false;
-		private ArrayList2D _TableCells;
+		private ArrayList2D<object> _TableCells;
 		private ArrayList _RowHeights;
 		private ArrayList _ColumnWidths;
 
@@ -527,7 +527,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 
 			// A new table starts as one cell whose row height and column width equal the whole
 			// table size.
-			_TableCells=new ArrayList2D(1, 1);
+			_TableCells=new ArrayList2D<object>(1, 1);
 
 			TableCell c=new TableCell(ContainingDocument);
 			_TableCells[0, 0]=c;
@@ -579,7 +579,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 			// Listen for measurement unit changes.
 			newDoc.MeasurementUnitsChanged+=new MeasurementUnitsChangedEventHandler(t.Document_MeasurementUnitsChanged);
 
-			t._TableCells=new ArrayList2D(Rows, Columns);
+			t._TableCells=new ArrayList2D<object>(Rows, Columns);
 
 			for(int row=0; row<Rows; row++)
 			{
@@ -1615,7 +1615,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 		{
 			// Grid lines are drawn only for normal rendering; HTML output writes a positioning
 			// element and the cells.
-			if(ctx.Type==DiagramRenderType.Normal)
+			if(ctx.Type==DiagramRenderType.Graphics)
 			{
 				Render((Graphics)ctx.Context);
 			}
@@ -1712,7 +1712,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 		[ComVisible(true)]
 		public override void RenderMove(DiagramRenderingContext ctx)
 		{
-			if(ctx.Type==DiagramRenderType.Normal)
+			if(ctx.Type==DiagramRenderType.Graphics)
 			{
 				RenderMove((Graphics)ctx.Context);
 			}
@@ -1810,7 +1810,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 			int cols=(int)((Scalar)AssociatedContext.GetEntry("columns")).Value;
 
 			// Load cells
-			_TableCells=new ArrayList2D(rows, cols);
+			_TableCells=new ArrayList2D<object>(rows, cols);
 			OrderedList cells=(OrderedList)AssociatedContext.GetEntry("cells");
 			int curRow=0;
 			int curCol=0;

@@ -7,10 +7,8 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-using Quaratia.Legacy.Version3_1.DocumentModel.Data.PersistableDocument;
 using Quaratia.Legacy.Version3_1.DocumentModel.DiagramEditor;
 using Quaratia.Legacy.Version3_1.Drawing;
-using Quaratia.Legacy.Version3_1.Utilities;
 
 namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 {
@@ -46,7 +44,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 
         public override void Render(DiagramRenderingContext ctx)
         {
-            if (ctx.Type == DiagramRenderType.Gdi)
+            if (ctx.Type == DiagramRenderType.Graphics)
                 Render((Graphics)ctx.Context);
             else if (ctx.Type == DiagramRenderType.Html)
                 Render((HtmlRenderingContext)ctx.Context);
@@ -74,7 +72,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
         /// </summary>
         public override void RenderMove(DiagramRenderingContext ctx)
         {
-            if (ctx.Type != DiagramRenderType.Gdi)
+            if (ctx.Type != DiagramRenderType.Graphics)
                 return;
 
             RenderMove((Graphics)ctx.Context);

@@ -57,7 +57,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 		[ComVisible(true)]		
         public override void Render(DiagramRenderingContext ctx)
 		{
-			if (ctx.Type == DiagramRenderType.Drawing )
+			if (ctx.Type == DiagramRenderType.Graphics )
 			{
 				Render( (Graphics)ctx.Context);
 			}
@@ -87,7 +87,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 		{
 			// Only graphics contexts get a move preview; other render types draw nothing while
 			// moving.
-			if( ctx.Type == DiagramRenderType.Drawing )
+			if( ctx.Type == DiagramRenderType.Graphics )
 				RenderMove(  (Graphics)ctx.Context );
 		}
 		

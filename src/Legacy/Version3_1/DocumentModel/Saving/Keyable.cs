@@ -1,5 +1,4 @@
 using System;
-using Quaratia.DocumentModel.Saving;
 using System.Runtime.InteropServices;
 
 namespace Quaratia.Legacy.Version3_1.DocumentModel.Saving

@@ -1,0 +1,11 @@
+using System;
+
+namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
+{
+	/// <summary>
+	/// Raised by Table.OnRowInserted; it carries no data.
+	/// </summary>
+	internal class RowEventArgs : EventArgs
+	{
+	}
+}

@@ -1,0 +1,4 @@
+namespace Quaratia.Legacy.Version3_1.Libraries
+{
+	internal delegate void ElementEventHandler(object sender, ElementEventArgs e);
+}
