@@ -149,7 +149,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
             }
             finally
             {
-                IDisposable disposable = (IDisposable)enumerator as System.IDisposable;
+                IDisposable disposable = enumerator as System.IDisposable;
                 if (disposable != null) disposable.Dispose();
             }
         }
@@ -178,7 +178,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
                 }
                 finally
                 {
-                    IDisposable disposable = (IDisposable)enumerator as System.IDisposable;
+                    IDisposable disposable = enumerator as System.IDisposable;
                     if (disposable != null) disposable.Dispose();
                 }
             }
@@ -198,7 +198,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
                 }
                 finally
                 {
-                    IDisposable disposable = (IDisposable)enumerator as System.IDisposable;
+                    IDisposable disposable = enumerator as System.IDisposable;
                     if (disposable != null) disposable.Dispose();
                 }
             }
@@ -225,7 +225,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
                     }
                     finally
                     {
-                        IDisposable disposable = (IDisposable)enumerator as System.IDisposable;
+                        IDisposable disposable = enumerator as System.IDisposable;
                         if (disposable != null) disposable.Dispose();
                     }
                 }
@@ -288,7 +288,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
             }
             finally
             {
-                IDisposable disposable = (IDisposable)enumerator as System.IDisposable;
+                IDisposable disposable = enumerator as System.IDisposable;
                 if (disposable != null) disposable.Dispose();
             }
             {

@@ -107,7 +107,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
             }
             finally
             {
-                IDisposable disposable = (IDisposable)enumerator as System.IDisposable;
+                IDisposable disposable = enumerator as System.IDisposable;
                 if (disposable != null) disposable.Dispose();
             }
             return ((PersistableObject[])(results.ToArray(typeof(PersistableObject))));

@@ -34,9 +34,10 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Saving
 		private const int WeakObjectReferenceTag = 20;
 
 		/// <summary>
-		/// The version files are saved as: the model the conversion stages bring a document to.
+		/// The version files are saved as. Before 3.2 a file has no root ids: the document is the
+		/// object typed "Quaratia:DesignDocument".
 		/// </summary>
-		private static readonly Version SaveVersion = new Version(3, 5, 0, 0);
+		private static readonly Version SaveVersion = new Version(3, 1, 0, 0);
 
 		private Version _DocumentVersion;
 		private Stream _Data;
@@ -224,11 +225,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Saving
 				output.Write(bytes.Length);
 				output.Write(bytes);
 			}
-			output.Write(RootObjectIdTag);
-			output.Write(Document.UniqueIdentifier.ToByteArray());
-			// No package id is kept for the document; an empty one is given a new id on load.
-			output.Write(RootObjectPackageIdTag);
-			output.Write(Guid.Empty.ToByteArray());
 			output.Write(objects.GetBuffer(), 0, (int)objects.Length);
 			output.Flush();
 		}
