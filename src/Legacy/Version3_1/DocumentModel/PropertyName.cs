@@ -35,7 +35,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
 		public Guid PropertyNameId
 		{
 			get { return _PropertyNameId; }
-			set { _PropertyNameId = value; }
 		}
 
 		[ComVisible(true)]

@@ -106,23 +106,10 @@ namespace Quaratia.Legacy.Version3_1.Drawing
 		}
 
 		[ComVisible(true)]
-		public bool IsEmpty
-		{
-			[ComVisible(true)]
-			get { return _InnerRectangle.IsEmpty; }
-		}
-
-		[ComVisible(true)]
 		public static DualRectangle Empty
 		{
 			[ComVisible(true)]
 			get { return RectangleF.Empty; }
-		}
-
-		[ComVisible(true)]
-		public override string ToString()
-		{
-			return _InnerRectangle.ToString();
 		}
 
 		[ComVisible(true)]

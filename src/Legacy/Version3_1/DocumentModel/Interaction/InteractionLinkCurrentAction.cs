@@ -1,4 +1,5 @@
 using System;
+using Style = Quaratia.Legacy.Version3_1.DocumentModel.Style;
 
 namespace Quaratia.Legacy.Version3_1.DocumentModel.Interaction
 {

@@ -5,6 +5,7 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Resources;
 using System.Windows.Forms;
+using Style = Quaratia.Legacy.Version3_1.DocumentModel.Style;
 using Quaratia.Legacy.Version3_1.DocumentModel.Edit;
 using System.ComponentModel;
 using Quaratia.Legacy.Version3_1.DocumentModel.Saving;

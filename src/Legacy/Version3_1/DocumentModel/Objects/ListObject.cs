@@ -5,6 +5,7 @@ using Quaratia.Legacy.Version3_1.Drawing;
 using Quaratia.Legacy.Version3_1.DocumentModel.DiagramEditor;
 using Quaratia.Legacy.Version3_1.DocumentModel.Edit;
 using Quaratia.Legacy.Version3_1.DocumentModel.Saving;
+using Style = Quaratia.Legacy.Version3_1.DocumentModel.Style;
 using Quaratia.Legacy.Version3_1.Editors;
 using System.ComponentModel;
 using System.Windows.Forms;

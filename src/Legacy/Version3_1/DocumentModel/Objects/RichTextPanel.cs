@@ -4,6 +4,8 @@ using System.Web;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
+using Style = Quaratia.Legacy.Version3_1.DocumentModel.Style;
+using Annotation = Quaratia.Legacy.Version3_1.DocumentModel.Annotation;
 using Quaratia.Legacy.Version3_1.DocumentModel.Edit;
 using Quaratia.Legacy.Version3_1.DocumentModel.Saving;
 using Quaratia.Legacy.Version3_1;

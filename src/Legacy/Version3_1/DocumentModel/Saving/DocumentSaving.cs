@@ -40,6 +40,11 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Saving
 			{
 				return false;
 			}
+			catch (IOException)
+			{
+				// What some runtimes throw for data that is not gzip.
+				return false;
+			}
 			finally
 			{
 				s.Seek(0, SeekOrigin.Begin);
