@@ -7,7 +7,8 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
 {
 	/// <summary>
 	/// One package of the converted document: the page, master or generator configuration it
-	/// holds, its name and a preview image.
+	/// holds (saved as "package-id", a reference the current model reads as the package's id),
+	/// its name and a preview image.
 	/// </summary>
 	internal class PackageInfo : PersistableObject
 	{
@@ -48,7 +49,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
 		[ComVisible(true)]
 		public override void CommitObjectData()
 		{
-			AssociatedContext.SaveEntry("package", new ObjectReference(_Package, AssociatedContext.DocumentContext));
+			AssociatedContext.SaveEntry("package-id", new ObjectReference(_Package, AssociatedContext.DocumentContext));
 			AssociatedContext.SaveEntry("package-name", new Scalar(_PackageName, AssociatedContext.DocumentContext));
 			AssociatedContext.SaveEntry("preview", new BinaryData(_Preview, AssociatedContext.DocumentContext));
 		}
@@ -56,7 +57,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
 		[ComVisible(true)]
 		public override void LoadObjectData()
 		{
-			_Package = ((ObjectReference)AssociatedContext.GetEntry("package")).ReferredObject;
+			_Package = ((ObjectReference)AssociatedContext.GetEntry("package-id")).ReferredObject;
 			_PackageName = (string)((Scalar)AssociatedContext.GetEntry("package-name")).Value;
 			_Preview = ((BinaryData)AssociatedContext.GetEntry("preview")).Data;
 		}

@@ -3,17 +3,12 @@ using System;
 namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 {
 	/// <summary>
-	/// A rich text panel used as a hyperlink; it is drawn and saved like the panel, under its own
-	/// type name.
+	/// A 3.1 rich text hyperlink. It is a rich text panel whose link lives in its interactions,
+	/// so it is drawn, styled and saved as a RichTextPanel.
 	/// </summary>
 	internal class RichTextHyperlink : RichTextPanel
 	{
 		public RichTextHyperlink( PersistableDocument doc, Guid id ) : base( doc, id )
 		{}
-
-		public override string TypeName
-		{
-			get { return "Quaratia:DiagramObject:RichTextHyperlink"; }
-		}
 	}
 }
