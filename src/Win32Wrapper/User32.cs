@@ -2,6 +2,8 @@ using System;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using RECT = Utils.Win32.RECT;
+using MSG = Utils.Win32.Message;
 
 namespace Quaratia.Win32Wrapper
 {

@@ -1,4 +1,3 @@
-using Quaratia.Drawing;
 using Quaratia.Linq;
 using System.Linq;
 using Quaratia.Constants;

@@ -4,7 +4,6 @@ using Quaratia.Constants;
 using Quaratia.International;
 using Quaratia.Platform;
 using Quaratia.Platform.Drawing;
-using Quaratia.Platform.Html;
 
 namespace Quaratia.Platform.Win32
 {

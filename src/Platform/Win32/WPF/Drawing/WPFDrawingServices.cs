@@ -2,7 +2,6 @@ namespace Quaratia.Platform.Win32.WPF.Drawing {
 using System;
 using System.Collections.Generic;
 using Wintellect.PowerCollections;
-using Quaratia.Drawing;
 using Quaratia.Platform.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Media;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
 using Quaratia.Platform.Drawing;
-using Quaratia.Implicit;
 using Quaratia.Platform.Win32.WPF;
 using Quaratia.Platform.Win32.WPF.Drawing;
 using System.Windows.Shapes;

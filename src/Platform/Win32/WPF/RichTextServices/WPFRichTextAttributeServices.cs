@@ -15,6 +15,7 @@ using Quaratia.Platform.RichTextServices;
 using Quaratia.Platform.Text;
 using Quaratia.Linq.Collections;
 using Run = System.Windows.Documents.Run;
+using Paragraph = System.Windows.Documents.Paragraph;
 
 #endregion
 

@@ -9,8 +9,6 @@ using Quaratia.Platform.Drawing;
 using Quaratia.Platform.RichTextServices;
 using Quaratia.Platform.Win32.WPF;
 using Quaratia.Platform.Win32.WPF.Controls;
-using Quaratia.IO.AttributedString.TextRun;
-using Quaratia.IO.AttributedString;
 using System.Runtime.InteropServices;
 using Quaratia.Linq;
 using System.Linq;

@@ -7,10 +7,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Runtime.InteropServices;
 using AxTranslateTransform = System.Windows.Media.TranslateTransform;
-using Quaratia.UI;
-using Quaratia.Media;
-using Quaratia.Platform.WindowlessControls.Events;
-using Quaratia.UI.Diagnostics;
 
 namespace Quaratia.Platform.Win32.WPF.WindowlessControls
 {

@@ -1,11 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using Quaratia.Util;
-using Quaratia.EditorApplication.Controls;
-using Quaratia.EditorApplication.Utility;
 using System.Windows.Controls.Primitives;
-using Quaratia.EditorApplication.NativeWrapper.Controls;
 using Quaratia.Platform.WindowlessControls;
 using Quaratia.Platform.Drawing;
 
@@ -78,6 +74,17 @@ namespace Quaratia.Platform.Win32.WPF.WindowlessControls {
 			}
 		}
 		public void OnAdded() { }
+		/// <summary>
+		/// The colour the control shows through: the container's first opaque fill up the parents.
+		/// </summary>
+		public AxColor BackColor {
+			get {
+				return GetBackColorOfControl(NativeControlContainer);
+			}
+			set {
+				Element.SetValue(System.Windows.Controls.Control.BackgroundProperty, new System.Windows.Media.SolidColorBrush(value.ToWPFColor()));
+			}
+		}
 		/// <summary>
 		/// Walks up the parent chain to find the first non-transparent solid fill and falls back to
 		/// white at the root; the fill is expected to be a SolidFill.

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Quaratia.Platform.Drawing;
 using Quaratia.Platform.WindowlessControls;
-using Quaratia.Platform.Wrappers;
 using Quaratia.Platform.Win32.WPF.Controls;
 using System.Runtime.InteropServices;
 
