@@ -58,7 +58,7 @@ namespace Quaratia.Platform.Win32 {
 		public static Quaratia.Platform.Drawing.AxFont ToAxFont(this System.Drawing.Font f) {
 			// Size is taken in points rather than in the font's own unit, so a 16-pixel font at 96
 			// DPI arrives as 12.
-			return new Quaratia.Platform.Drawing.AxFont(f.Name, f.SizeInPoints, f.Style);
+			return new Quaratia.Platform.Drawing.AxFont(f.Name, f.SizeInPoints, (Quaratia.Platform.Drawing.AxFontStyle)f.Style);
 		}
 		#endregion
 		#region AxBitmap
@@ -111,7 +111,7 @@ public static Quaratia.Platform.Win32.Drawing.W32Image ToAxImage(this System.Dra
 		public static AxKeyEventArgs ToAxKeyEventArgs(this System.Windows.Forms.KeyEventArgs w32ke) {
 			// KeyData carries the key code together with its modifier bits, so Shift, Ctrl and Alt
 			// survive the conversion.
-			AxKeyEventArgs akea = new AxKeyEventArgs(w32ke.KeyData);
+			AxKeyEventArgs akea = new AxKeyEventArgs((AxKeys)w32ke.KeyData);
 			return akea;
 		}
 		#endregion
@@ -249,7 +249,7 @@ public static Quaratia.Platform.Win32.Drawing.W32Image ToAxImage(this System.Dra
 			astrf.Alignment = (Quaratia.Platform.Drawing.AxStringAlignment)(int)strf.Alignment;
 			// FormatFlags is assigned without a cast, so AxStringFormat keeps the System.Drawing
 			// flag type here.
-			astrf.FormatFlags = strf.FormatFlags;
+			astrf.FormatFlags = (Quaratia.Platform.Drawing.AxStringFormatFlags)strf.FormatFlags;
 			astrf.LineAlignment = (Quaratia.Platform.Drawing.AxStringAlignment)(int)strf.LineAlignment;
 			astrf.Trimming = (Quaratia.Platform.Drawing.AxStringTrimming)(int)strf.Trimming;
 			return astrf;
@@ -349,7 +349,7 @@ public static Quaratia.Platform.Win32.Drawing.W32Image ToAxImage(this System.Dra
 		{
 			// The last argument is always 0, so nothing of the source event beyond button, clicks,
 			// location and delta is carried over.
-			Quaratia.Platform.WindowlessControls.MouseEventArgs re = new Quaratia.Platform.WindowlessControls.MouseEventArgs(e.Button, e.Clicks, e.Location.X, e.Location.Y, e.Delta, 0);
+			Quaratia.Platform.WindowlessControls.MouseEventArgs re = new Quaratia.Platform.WindowlessControls.MouseEventArgs((Quaratia.Platform.WindowlessControls.AxMouseButtons)e.Button, e.Clicks, e.Location.X, e.Location.Y, e.Delta, 0);
 			return re;
 		}
 		#endregion

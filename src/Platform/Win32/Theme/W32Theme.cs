@@ -16,7 +16,7 @@ namespace Quaratia.Platform.Win32.Theme
 		{
 			_GridListPanelRowColors.Add(AxColor.White);
 			// The two colours alternate by row.
-			_GridListPanelRowColors.Add(AxColor.FromArgb(0xffedf3fe));
+			_GridListPanelRowColors.Add(AxColor.FromArgb(unchecked((int)0xffedf3fe)));
 		}
 
 		[ComVisible(true)]
@@ -42,7 +42,7 @@ namespace Quaratia.Platform.Win32.Theme
 
 
 		[ComVisible(true)]
-		public override AxColor GridListBorderColor { [ComVisible(true)] get { return AxColor.FromArgb(0xffd5d5d5); } }
+		public override AxColor GridListBorderColor { [ComVisible(true)] get { return AxColor.FromArgb(unchecked((int)0xffd5d5d5)); } }
 
 		[ComVisible(true)]
 		public override void DrawGridListPanelRows(IGraphics gfx, AxRectangleF targetRect, float rowHeight)

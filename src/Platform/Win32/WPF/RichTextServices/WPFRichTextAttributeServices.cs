@@ -16,6 +16,8 @@ using Quaratia.Platform.Text;
 using Quaratia.Linq.Collections;
 using Run = System.Windows.Documents.Run;
 using Paragraph = System.Windows.Documents.Paragraph;
+using Block = System.Windows.Documents.Block;
+using List = System.Windows.Documents.List;
 
 #endregion
 

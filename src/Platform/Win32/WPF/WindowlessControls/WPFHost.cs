@@ -21,6 +21,7 @@ using Cursor = System.Windows.Input.Cursor;
 using Cursors = System.Windows.Input.Cursors;
 using Image = System.Windows.Controls.Image;
 using MouseEventArgs = Quaratia.Platform.WindowlessControls.MouseEventArgs;
+using MouseEventHandler = System.Windows.Input.MouseEventHandler;
 using Panel = System.Windows.Controls.Panel;
 
 namespace Quaratia.Platform.Win32.WPF.WindowlessControls
@@ -147,7 +148,7 @@ namespace Quaratia.Platform.Win32.WPF.WindowlessControls
             DoHost_DragOver(e);
             ResumeInvalidate();
 
-            wpfEvent.Effects = e.Effect;
+            wpfEvent.Effects = (DragDropEffects)e.Effect;
             wpfEvent.Handled = e.Handled;
         }
 
@@ -171,7 +172,7 @@ namespace Quaratia.Platform.Win32.WPF.WindowlessControls
             DoHost_DragDrop(e);
             ResumeInvalidate();
 
-            wpfEvent.Effects = e.Effect;
+            wpfEvent.Effects = (DragDropEffects)e.Effect;
             // A drop is always marked handled, whatever the controls did with it.
             wpfEvent.Handled = true;
         }
@@ -184,7 +185,7 @@ namespace Quaratia.Platform.Win32.WPF.WindowlessControls
         {
             Point point = wpfEvent.GetPosition(HostPanel);
             point = HostPanel.PointToScreen(point);
-            return new AxDragEventArgs(wpfEvent.Data.ToAxDataObject(), wpfEvent.AllowedEffects, wpfEvent.Effects, (float) point.X, (float) point.Y);
+            return new AxDragEventArgs(wpfEvent.Data.ToAxDataObject(), (AxDragDropEffects)wpfEvent.AllowedEffects, (AxDragDropEffects)wpfEvent.Effects, (float) point.X, (float) point.Y);
         }
 
         void Host_MouseWheel(object sender, MouseWheelEventArgs wpfEvent)
@@ -1126,7 +1127,7 @@ namespace Quaratia.Platform.Win32.WPF.WindowlessControls
             // updates show during the drag. When the handler's own ResumeInvalidate runs later,
             // the guard against going below zero absorbs it.
             ResumeInvalidate();
-            return DragDrop.DoDragDrop(HostPanel, data.ToWPFDataObject(), effects);
+            return (AxDragDropEffects)DragDrop.DoDragDrop(HostPanel, data.ToWPFDataObject(), (DragDropEffects)effects);
         }
 
         [ComVisible(true)]
