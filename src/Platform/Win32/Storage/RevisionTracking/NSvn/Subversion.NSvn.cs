@@ -1,19 +1,13 @@
 using System;
-using Quaratia.Command;
 using Quaratia.IO;
 using Quaratia.Linq;
-using Quaratia.EditorApplication.Application;
-using Quaratia.IUserInterfaces;
 using Quaratia.Platform.Win32.Storage.RevisionTracking.NSvn;
-using Quaratia.Util;
 using NSvn;
 using NSvn.Common;
 using NSvn.Core;
 using LogMessageEventArgs = NSvn.Core.LogMessageEventArgs;
 using SVNNodeKind = NSvn.Common.NodeKind;
 using SVNStatus = NSvn.Core.Status;
-using SVNStatusKind = NSvn.Common.StatusKind;
-using Quaratia.Util.Exceptions;
 
 namespace Quaratia.Platform.Win32.Storage.RevisionTracking.NSvn {
 	class LogMessageHandler {
