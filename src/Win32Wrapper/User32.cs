@@ -75,6 +75,17 @@ namespace Quaratia.Win32Wrapper
 		uint fWinINI
 		);
 
+		/// <summary>
+		/// For the actions that take their value in pvParam itself, such as SPI_SETFONTSMOOTHINGTYPE.
+		/// </summary>
+		[DllImport( "User32.dll", CharSet=CharSet.Auto)]
+		public static extern bool SystemParametersInfo(
+		uint uiAction,
+		uint uiParam,
+		IntPtr pvParam,
+		uint fWinINI
+		);
+
 		#endregion
 		
 		#region "drawing function" member functions

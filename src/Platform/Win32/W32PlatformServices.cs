@@ -144,7 +144,7 @@ namespace Quaratia.Platform.Win32
 			AxColor resultColor;
 			if (ColorFunctions.ShowColorDialog(startColor, out resultColor))
 			{
-				AxColor result = AxColor.FromArgb(startColor.A, resultColor);
+				AxColor result = AxColor.FromArgb(startColor.A, resultColor.R, resultColor.G, resultColor.B);
 				return result;
 			}
 
@@ -293,7 +293,7 @@ namespace Quaratia.Platform.Win32
 				aDialog.Title = info.Title;
 			}
 
-			AxDialogResult result = aDialog.ShowDialog();
+			AxDialogResult result = (AxDialogResult)aDialog.ShowDialog();
 			// FileName and FilterIndex are copied back whatever the result, so callers must check
 			// the result before using them.
 			info.FileName = aDialog.FileName;
@@ -326,7 +326,7 @@ namespace Quaratia.Platform.Win32
 			                              };
 			dialog.FileOk += callback;
 
-			AxDialogResult result = dialog.ShowDialog();
+			AxDialogResult result = (AxDialogResult)dialog.ShowDialog();
 			dialog.Dispose();
 			return result;
 		}
@@ -335,7 +335,7 @@ namespace Quaratia.Platform.Win32
 		{
 			FolderBrowserDialog dialog = new FolderBrowserDialog();
 			dialog.Description = info.Description;
-			AxDialogResult result = dialog.ShowDialog();
+			AxDialogResult result = (AxDialogResult)dialog.ShowDialog();
 			info.FolderName = dialog.SelectedPath;
 
 			return result;
