@@ -29,7 +29,7 @@ namespace Quaratia.Platform.Win32.WPF.Controls
             if (_contentLoaded)
                 return;
             _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/Platform.Win32;component/wpf/controls/wpfrolloverlist.xaml", System.UriKind.Relative);
+            System.Uri resourceLocater = new System.Uri("/Quaratia;component/platform/win32/wpf/controls/wpfrolloverlist.xaml", System.UriKind.Relative);
             System.Windows.Application.LoadComponent(this, resourceLocater);
         }
 
