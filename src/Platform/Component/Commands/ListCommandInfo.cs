@@ -34,6 +34,14 @@ namespace Quaratia.Platform.Component.Commands
             }
         }
 
+        /// <summary>
+        /// The position of Value among Items, -1 when it is none of them.
+        /// </summary>
+        public int SelectedIndex
+        {
+            get { return Array.IndexOf(_Items, Value as string); }
+        }
+
         public IEnumerable<string> SortedItems
         {
             get { return _Items.OrderBy(item => item).ToArray(); }

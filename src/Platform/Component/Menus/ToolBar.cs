@@ -9,5 +9,10 @@ namespace Quaratia.Platform.Component.Menus
 		public bool ShowDX { get; set; }
 		public int DockRow { get; set; }
 		public int DockCol { get; set; }
+		/// <summary>
+		/// Pressed by a toolbar's lists when an entry is taken, to give the focus back to the
+		/// application window.
+		/// </summary>
+		public Commands.ButtonCommandInfo StupidFocusHackCommandInfo { get; set; }
 	}
 }
