@@ -26,9 +26,9 @@ namespace Quaratia.Platform.Win32.WPF.Effects
         {
             PixelShader pixelShader = new PixelShader();
 
-            // Relative pack URI into the Platform.Win32 assembly; the compiled shader must be a
-            // resource there, or loading the shader fails.
-            pixelShader.UriSource = new Uri("/Platform.Win32;component/ColorMatrix.ps", UriKind.Relative);
+            // Relative pack URI into this assembly; the compiled shader must be a resource there
+            // (Platform/Win32/WPF/Effects/ColorMatrix.ps), or loading the shader fails.
+            pixelShader.UriSource = new Uri("/Quaratia;component/platform/win32/wpf/effects/colormatrix.ps", UriKind.Relative);
 
             // The shader is assigned before the values are pushed so they reach this shader.
             this.PixelShader = pixelShader;
