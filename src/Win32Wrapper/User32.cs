@@ -2,6 +2,8 @@ using System;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using RECT = Utils.Win32.RECT;
+using MSG = Utils.Win32.Message;
 
 namespace Quaratia.Win32Wrapper
 {
@@ -70,6 +72,17 @@ namespace Quaratia.Win32Wrapper
 		uint uiAction,
 		uint uiParam,
 		ref int bRetValue,
+		uint fWinINI
+		);
+
+		/// <summary>
+		/// For the actions that take their value in pvParam itself, such as SPI_SETFONTSMOOTHINGTYPE.
+		/// </summary>
+		[DllImport( "User32.dll", CharSet=CharSet.Auto)]
+		public static extern bool SystemParametersInfo(
+		uint uiAction,
+		uint uiParam,
+		IntPtr pvParam,
 		uint fWinINI
 		);
 

@@ -15,6 +15,9 @@ using Quaratia.Platform.RichTextServices;
 using Quaratia.Platform.Text;
 using Quaratia.Linq.Collections;
 using Run = System.Windows.Documents.Run;
+using Paragraph = System.Windows.Documents.Paragraph;
+using Block = System.Windows.Documents.Block;
+using List = System.Windows.Documents.List;
 
 #endregion
 
