@@ -12,6 +12,7 @@ using Xunit;
 
 namespace Quaratia.Tests
 {
+    [Collection("Platform")]
     public class PlatformTests
     {
         [Fact]
