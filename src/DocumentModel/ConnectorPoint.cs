@@ -3,7 +3,6 @@ using System.Xml.Serialization;
 using System.Runtime.InteropServices;
 
 using mshtml;
-using Quaratia.DocumentModel.Util;
 using Quaratia.DocumentModel.Objects;
 using Quaratia.Platform.Drawing;
 

@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Quaratia.DocumentModel.Saving;
-using Quaratia.DocumentModel.App;
 using Quaratia.DocumentModel.Objects;
 using Wintellect.PowerCollections;
-using Quaratia.Data.DataSource;
-using Quaratia.DocumentModel.NPlugin;
 using System.Runtime.InteropServices;
 
 namespace Quaratia.DocumentModel

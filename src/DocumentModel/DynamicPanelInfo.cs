@@ -4,9 +4,7 @@ using System.Text;
 using Quaratia.Linq;
 using System.Linq;
 using Quaratia.DocumentModel;
-using Quaratia.DocumentModel.Implementation;
 using Quaratia.DocumentModel.Saving;
-using Quaratia.DocumentModel.Builders;
 using Quaratia.DocumentModel.DiagramEditor;
 using System.Runtime.InteropServices;
 

@@ -1,5 +1,4 @@
 using System;
-using Quaratia.Validation;
 using Quaratia.DocumentModel.Saving;
 using System.Runtime.InteropServices;
 

@@ -7,7 +7,6 @@ namespace Quaratia.DocumentModel
 
   using Quaratia.DocumentModel.Interaction;
   using Quaratia.DocumentModel.Saving;
-  using Quaratia.DocumentModel.Spot;
   using Quaratia.Platform;
   using Quaratia.Platform.Drawing;
 

@@ -7,11 +7,7 @@ using System.Windows.Forms;
 using System.Windows;
 using Quaratia.DocumentModel.Saving;
 using Quaratia.DocumentModel;
-using Quaratia.RP.Core;
-using Quaratia.Definitions;
 using Quaratia.DocumentModel.Edit;
-using Quaratia.Panel;
-using Quaratia.Panel.DocumentManagement.HtmlParsing.HtmlAttributeParsing;
 using Quaratia.International;
 
 namespace Quaratia.DocumentModel

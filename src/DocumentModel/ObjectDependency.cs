@@ -9,7 +9,6 @@ using System.Text.RegularExpressions;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 using System.Collections;
-using System.Web.Script.Serialization;
 
 namespace Quaratia.DocumentModel
 {

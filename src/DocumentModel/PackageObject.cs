@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Quaratia.DocumentModel.Saving;
-using Quaratia.Matching;
-using Quaratia.Matching.Expressions;
 using System.Runtime.InteropServices;
 
 namespace Quaratia.DocumentModel

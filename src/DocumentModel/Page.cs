@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Runtime.InteropServices;
 using Quaratia.Platform.Controls;
-using System.Web.Script.Serialization;
 
 namespace Quaratia.DocumentModel
 {

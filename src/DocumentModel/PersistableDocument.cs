@@ -2,13 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using Quaratia.DocumentModel.Exceptions;
-using Quaratia.DocumentModel.ExternalInterfaces;
-using Quaratia.DocumentModel.Import;
 using Quaratia.DocumentModel.Saving;
-using Quaratia.DocumentModel.Saving.Exceptions;
 
-using Quaratia.Util;
 
 using Wintellect.PowerCollections;
 

@@ -7,8 +7,6 @@ using Quaratia.DocumentModel.DiagramEditor;
 using Quaratia.DocumentModel.SpecGen;
 using Quaratia.DocumentModel.Generators;
 
-using NSvn.Core;
-using NSvn.Common;
 
 
 using Saveable = Quaratia.DocumentModel.Saving.Saveable;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using Quaratia.International;
 using Quaratia.DocumentModel.Saving;
-using Quaratia.Data.DataBinding;
-using Quaratia.DocumentModel.VectorShapes;
 using System.Runtime.InteropServices;
 
 namespace Quaratia.DocumentModel.Expressions

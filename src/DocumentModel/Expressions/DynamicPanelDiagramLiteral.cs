@@ -1,9 +1,7 @@
 using System;
 using Quaratia.DocumentModel.Expressions;
 using Quaratia.DocumentModel.Objects;
-using Quaratia.DocumentModel.Repeaters;
 using Quaratia.DocumentModel.Saving;
-using Quaratia.DocumentModel.State;
 using Wintellect.PowerCollections;
 using System.Collections.Generic;
 

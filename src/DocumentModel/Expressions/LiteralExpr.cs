@@ -1,14 +1,8 @@
 using System;
 using System.Security.Cryptography;
 using Quaratia.Collections;
-using Quaratia.DocumentModel.Exporting;
-using Quaratia.DocumentModel.Interactions;
 using Quaratia.DocumentModel.Objects;
-using Quaratia.DocumentModel.Properties;
-using Quaratia.DocumentModel.Repeaters;
 using Quaratia.DocumentModel.Saving;
-using Quaratia.DocumentModel.State;
-using Quaratia.DocumentModel.Storage;
 using Wintellect.PowerCollections;
 
 namespace Quaratia.DocumentModel.Expressions

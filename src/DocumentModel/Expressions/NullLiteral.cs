@@ -1,12 +1,8 @@
 using System;
 using Quaratia.DocumentModel.Saving;
-using Quaratia.DocumentModel.Widgets;
 using System.Runtime.InteropServices;
-using Quaratia.DocumentModel.Exceptions;
-using Quaratia.DocumentModel.Attributes;
 using Quaratia.International;
 using Quaratia.DocumentModel.Generators;
-using Quaratia.Generators;
 
 namespace Quaratia.DocumentModel.Expressions
 {

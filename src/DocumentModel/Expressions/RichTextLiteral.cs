@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
 using Quaratia.DocumentModel;
-using Quaratia.DocumentModel.Undo;
 using Quaratia.DocumentModel.Saving;
 using Quaratia.Linq;
 using System.Linq;
 using Quaratia.Platform;
-using Quaratia.Platform.Expressions;
 using Quaratia.Linq.Collections;
 
 namespace Quaratia.DocumentModel.Expressions

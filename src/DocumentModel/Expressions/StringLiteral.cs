@@ -7,10 +7,8 @@ using Quaratia.Linq;
 using System.Linq;
 using Quaratia.Linq.Collections;
 using Quaratia.DocumentModel.Expressions;
-using Quaratia.Platform.Expressions;
 using Quaratia.Platform;
 using Quaratia.DocumentModel.Saving;
-using Quaratia.DocumentModel.Undo;
 
 namespace Quaratia.DocumentModel.Expressions
 {

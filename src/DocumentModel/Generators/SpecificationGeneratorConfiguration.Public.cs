@@ -5,10 +5,8 @@ namespace Quaratia.DocumentModel.Generators {
     using System.Text;
     using System.Diagnostics.CodeAnalysis;
     using System.Runtime.InteropServices;
-    using Quaratia.DocumentModel.Annotations;
     using Quaratia.DocumentModel.Saving;
     using Quaratia.DocumentModel.SpecGen;
-    using Quaratia.DocumentModel.UI;
     
     
     /// <summary>

@@ -3,8 +3,6 @@ using System.Text;
 using System.Runtime.InteropServices;
 using System.IO;
 using Quaratia.DocumentModel.Saving;
-using Quaratia.DocumentModel.Image;
-using Quaratia.DocumentModel.Widgets;
 using Quaratia.International;
 
 namespace Quaratia.DocumentModel.Generators

@@ -1,9 +1,7 @@
 using System;
 using System.Text;
 using System.Runtime.InteropServices;
-using Quaratia.DocumentModel.Widgets;
 using Quaratia.DocumentModel.Generators;
-using Quaratia.Generators;
 using Quaratia.DocumentModel.Expressions;
 using Quaratia.International;
 

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using System.Text;
 using Quaratia.DocumentModel.Objects;
-using Quaratia.History.Edit;
 using Quaratia.International;
 
 namespace Quaratia.DocumentModel.Interaction

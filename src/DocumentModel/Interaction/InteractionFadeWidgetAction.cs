@@ -5,15 +5,8 @@ using System.Runtime.InteropServices;
 using Quaratia.Linq;
 using System.Linq;
 using Quaratia.DocumentModel.Saving;
-using Quaratia.DocumentModel.Geometry;
-using Quaratia.DocumentModel.Styling;
-using Quaratia.DocumentModel.Focus;
-using Quaratia.DocumentModel.Scripting.FormLinks;
-using Quaratia.DocumentModel.Scripting;
 using Quaratia.DocumentModel.Annotation.Views;
 using Quaratia.DocumentModel.Annotation;
-using Quaratia.DocumentModel.Modes;
-using Quaratia.DocumentModel.Typography;
 
 
 namespace Quaratia.DocumentModel.Interaction

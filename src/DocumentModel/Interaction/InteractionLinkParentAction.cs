@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 
-using Quaratia.Utilities;
 using Quaratia.International;
 using System.Runtime.InteropServices;
 

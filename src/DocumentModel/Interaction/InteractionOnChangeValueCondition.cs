@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using Quaratia.DocumentModel.App;
 using Quaratia.International;
 using Quaratia.DocumentModel.Saving;
 using System.Runtime.InteropServices;

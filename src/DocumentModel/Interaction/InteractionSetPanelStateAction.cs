@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using System.Text;
 using Quaratia.DocumentModel.Objects;
 using Quaratia.DocumentModel.Saving;
-using Quaratia.History.Edit;
 using Quaratia.International;
 using Quaratia.Linq;
 using System.Linq;

@@ -2,7 +2,6 @@ using System.Runtime.InteropServices;
 using Quaratia.DocumentModel.DiagramEditor;
 using Quaratia.Platform.Controls;
 using Quaratia.Platform.Drawing;
-using Quaratia.Platform.ViewModels.Interaction;
 using Quaratia.DocumentModel.Interaction;
 
 namespace Quaratia.DocumentModel.Objects

@@ -7,7 +7,6 @@ using System.Runtime.InteropServices;
 using System.Text;
 using Quaratia.Drawing;
 using Quaratia.DocumentModel;
-using Quaratia.DocumentModel.Builders;
 using Quaratia.DocumentModel.DiagramEditor;
 using Quaratia.DocumentModel.Interaction;
 using Quaratia.DocumentModel.Objects;

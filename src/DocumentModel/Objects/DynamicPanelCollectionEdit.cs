@@ -1,8 +1,6 @@
 using System.Collections;
 using Quaratia.DocumentModel.Edit;
-using Quaratia.DocumentModel.Description;
 using mshtml;
-using Quaratia.DocumentModel.Utility;
 
 namespace Quaratia.DocumentModel.Objects
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Quaratia.DocumentModel.Edit;
-using Quaratia.DocumentModel.Description;
 using mshtml;
 using Wintellect.PowerCollections;
 

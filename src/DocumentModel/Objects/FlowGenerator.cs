@@ -6,7 +6,6 @@ namespace Quaratia.DocumentModel.Objects
     using System.Runtime.InteropServices;
     using Quaratia;
     using Quaratia.Constants;
-    using Quaratia.Drawing;
     using Quaratia.Platform;
     using Quaratia.Platform.Drawing;
 

@@ -7,10 +7,8 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
 using Quaratia.DocumentModel.DiagramEditor;
-using Quaratia.UI.Controls;
 using Quaratia.Platform.Drawing;
 using Quaratia.DocumentModel.Saving;
-using Quaratia.DocumentModel.Visitors;
 
 #endregion
 

@@ -3,11 +3,8 @@ using System.Runtime.InteropServices;
 
 using Quaratia.DocumentModel.DiagramEditor;
 using Quaratia.DocumentModel.Saving;
-using Quaratia.DocumentModel.Spot;
-using Quaratia.Drawing;
 using Quaratia.Platform;
 using Quaratia.Platform.Drawing;
-using Quaratia.SvgRendering;
 
 
 

@@ -7,7 +7,6 @@ using Quaratia.International;
 using Quaratia.DocumentModel.Interaction;
 using Quaratia.DocumentModel.DiagramEditor;
 using Quaratia.DocumentModel.Saving;
-using Quaratia.DocumentModel.Loading;
 using Quaratia.Platform.Controls;
 using Quaratia.Platform.Drawing;
 

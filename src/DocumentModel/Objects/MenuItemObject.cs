@@ -1,6 +1,5 @@
 using System;
 using Quaratia.DocumentModel.DiagramEditor;
-using Quaratia.DocumentModel.Styles;
 using Quaratia.Platform.Drawing;
 
 namespace Quaratia.DocumentModel.Objects

@@ -2,12 +2,10 @@ using System;
 using System.Runtime.InteropServices;
 using System.Text;
 using Quaratia.DocumentModel.DiagramEditor;
-using Quaratia.DocumentModel.Exceptions;
 using Quaratia.International;
 using Quaratia.Platform;
 using Quaratia.Platform.Controls;
 using Quaratia.Platform.Drawing;
-using Quaratia.Platform.ViewModels.Interaction;
 using Quaratia.Platform.WindowlessControls;
 
 namespace Quaratia.DocumentModel.Objects

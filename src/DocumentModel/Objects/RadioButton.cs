@@ -4,7 +4,6 @@ using System.Linq;
 using Quaratia.DocumentModel.DiagramEditor;
 using Quaratia.DocumentModel.Interaction;
 using Quaratia.DocumentModel.Saving;
-using Quaratia.Drawing;
 using Quaratia.Platform.Drawing;
 using Quaratia.Platform.Controls;
 using System.Runtime.InteropServices;

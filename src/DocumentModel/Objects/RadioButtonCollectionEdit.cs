@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Quaratia.Edit.Edits;
 using Quaratia.DocumentModel.DiagramEditor;
 using Quaratia.DocumentModel.Edit;
 using System.Runtime.InteropServices;

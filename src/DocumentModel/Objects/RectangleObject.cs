@@ -6,7 +6,6 @@ using System.Runtime.InteropServices;
 using Quaratia.Platform.Drawing;
 using Quaratia.DocumentModel.DiagramEditor;
 using Quaratia.DocumentModel.Interaction;
-using Quaratia.DocumentModel.Core;
 
 namespace Quaratia.DocumentModel.Objects {
     /// <summary>

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
-using System.Web.UI;
 using Quaratia.DocumentModel.DiagramEditor;
 using Quaratia.International;
 using Quaratia.Linq;

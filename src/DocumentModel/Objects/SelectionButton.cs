@@ -5,7 +5,6 @@ using Quaratia.Platform;
 using Quaratia.Platform.Controls;
 using Quaratia.Platform.Drawing;
 using Quaratia.DocumentModel.Saving;
-using Quaratia.HTMLGeneration;
 
 namespace Quaratia.DocumentModel.Objects
 {

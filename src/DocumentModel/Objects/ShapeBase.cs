@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Xml.Serialization;
 using Quaratia.DocumentModel.Interaction;
 using Quaratia.DocumentModel.Saving;
-using Quaratia.DocumentModel.Loading;
 using Quaratia.Platform.Drawing;
 
 namespace Quaratia.DocumentModel.Objects

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using Quaratia.Platform.Drawing;
 
-using Quaratia.Platform.Drawing.Animation;
 using Quaratia.Platform.Controls;
 using Linq = Quaratia.Linq;
 using Quaratia.Linq.Collections;
@@ -17,7 +16,6 @@ using Quaratia.Tools;
 using Quaratia.Drawing;
 
 using Quaratia.DocumentModel.Objects;
-using Quaratia.Document;
 
 namespace Quaratia.DocumentModel.Objects {
 	internal class Table : RectangularDiagramContainer {

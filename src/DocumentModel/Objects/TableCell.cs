@@ -5,7 +5,6 @@ namespace Quaratia.DocumentModel.Objects
     using System.Drawing;
     using System.Runtime.InteropServices;
     using Quaratia;
-    using Quaratia.Classes.Plugins.InvokeMethodPlugin;
     using Quaratia.Constants;
     using Quaratia.DocumentModel;
     using Quaratia.DocumentModel.DiagramEditor;
@@ -14,10 +13,8 @@ namespace Quaratia.DocumentModel.Objects
     using Quaratia.Drawing;
     using Quaratia.International;
     using Quaratia.Platform;
-    using Quaratia.Platform.ComInterop;
     using Quaratia.Platform.Controls;
     using Quaratia.Platform.Drawing;
-    using Quaratia.Platform.ExceptionHandling;
     using Quaratia.Support;
 
     internal class TableCell : RectangleObjectBase

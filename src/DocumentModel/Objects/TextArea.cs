@@ -5,7 +5,6 @@ using System.Text;
 using Quaratia.DocumentModel.DiagramEditor;
 using Quaratia.DocumentModel.Interaction;
 using Quaratia.DocumentModel.Saving;
-using Quaratia.Drawing;
 using Quaratia.Platform.Drawing;
 using Quaratia.Platform.Controls;
 using System.Runtime.InteropServices;

@@ -8,14 +8,11 @@ using Quaratia.DocumentModel.Drawing;
 using Quaratia.DocumentModel.DiagramEditor;
 using Quaratia.DocumentModel.Edit;
 using Quaratia.DocumentModel.Interaction;
-using Quaratia.DocumentModel.Data;
-using Quaratia.DocumentModel.Exporting;
 
 using Quaratia;
 using Quaratia.International;
 
 using Quaratia.Platform.Drawing;
-using Quaratia.Platform.Data;
 
 namespace Quaratia.DocumentModel.Objects
 {

@@ -4,7 +4,6 @@ namespace Quaratia.DocumentModel.Saving
     using Quaratia.DocumentModel.Edit;
     using Quaratia.DocumentModel.Interaction;
     using Quaratia.DocumentModel.Objects;
-    using Quaratia.DocumentModel.Saving.TeamProject;
 
     /// <summary>
     /// Event handler type for document change events.

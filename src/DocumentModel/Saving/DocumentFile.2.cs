@@ -7,7 +7,6 @@ namespace Quaratia.DocumentModel.Saving
     using Quaratia.Linq.Collections;
     using Quaratia.Platform;
     using Quaratia.Platform.Storage;
-    using Quaratia.Platform.Storage.IO;
     using Quaratia.Platform.Storage.RevisionTracking;
     using System;
     using System.Collections.Generic;

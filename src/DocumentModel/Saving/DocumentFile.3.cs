@@ -15,7 +15,6 @@ using System.Collections;
 using Wintellect.PowerCollections;
 
 using System.Windows.Markup;
-using Quaratia.Platform.Xaml;
 
 using System.Runtime.InteropServices;
 

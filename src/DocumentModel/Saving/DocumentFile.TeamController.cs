@@ -6,16 +6,10 @@ namespace Quaratia.DocumentModel.Saving
     using Quaratia.Platform;
     using Quaratia.DocumentModel;
     using Quaratia.DocumentModel.Saving.Team;
-    using Quaratia.Net;
-    using Quaratia.DocumentModel.Generation;
     using System.IO;
-    using Quaratia.Log;
     using Quaratia.Linq;
     using System.Linq;
     using Wintellect.PowerCollections;
-    using NSvn.Core;
-    using NSvn.Common;
-    using Quaratia.DocumentModel.Saving.Dependencies;
 
     public partial class DocumentFile
     {

@@ -2,7 +2,6 @@ using Quaratia.DocumentModel.Saving;
 using Quaratia.DocumentModel.Edit;
 using Quaratia.DocumentModel.Interaction;
 using Quaratia.DocumentModel.Objects;
-using Quaratia.DocumentModel.Saving.TeamProject;
 
 namespace Quaratia.DocumentModel.Saving
 {

@@ -5,7 +5,6 @@ using Quaratia.Linq;
 using System.Linq;
 using Enumerable = System.Linq.Enumerable;
 using Quaratia.Linq.Collections;
-using Quaratia.DocumentModel.Collections;
 using Quaratia.DocumentModel.Saving;
 using Wintellect.PowerCollections;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Quaratia.DocumentModel;
-using Quaratia.DocumentModel.Xml;
 using Quaratia.DocumentModel.Settings;
 
 using Wintellect.PowerCollections;
