@@ -420,7 +420,7 @@ namespace Quaratia.DocumentModel
         public void ApplyCurrentTransform(IGraphics gfx)
         {
             gfx.ScaleTransform(Magnification, Magnification);
-            Drawing.UnitFunctions.SetMeasurementPageUnits(gfx, ParentDocument.MeasurementUnits);
+            Quaratia.Drawing.UnitFunctions.SetMeasurementPageUnits(gfx, ParentDocument.MeasurementUnits);
         }
 
 		/// <summary>
@@ -659,7 +659,7 @@ namespace Quaratia.DocumentModel
 		{
 			AxRectangleF diagramBounds = Bounds;
 
-			diagramBounds = Drawing.UnitFunctions.Convert(DiagramUnits.Pixels, ParentDocument.MeasurementUnits, diagramBounds);
+			diagramBounds = Quaratia.Drawing.UnitFunctions.Convert(DiagramUnits.Pixels, ParentDocument.MeasurementUnits, diagramBounds);
 
 			float width = offsetZero ? diagramBounds.Width + 5 : diagramBounds.Right;
 			float height = offsetZero ? diagramBounds.Height + 5 : diagramBounds.Bottom;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using Quaratia.DocumentModel.Loading;
+using Quaratia.DocumentModel.Objects;
 using Quaratia.DocumentModel.Saving;
 using Quaratia.Linq.Collections;
 using Quaratia.Platform;

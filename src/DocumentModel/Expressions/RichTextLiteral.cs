@@ -116,7 +116,7 @@ namespace Quaratia.DocumentModel.Expressions
                 {
                     // Renames one run at a time and changes _Value in place, so a later read sees
                     // text that has already been rewritten.
-                    run.Text = Expressions.Evaluater.refractor(run.Text, ParentDocument.GlobalVariableSet, refractor);
+                    run.Text = Evaluater.refractor(run.Text, ParentDocument.GlobalVariableSet, refractor);
                 }
                 return _Value;
             }
@@ -151,7 +151,7 @@ namespace Quaratia.DocumentModel.Expressions
             _Identifiers.Clear();
             // Uses the plain text, so formatting inside a run does not affect which variables are
             // found.
-            _Identifiers.AddRange(from variable in Expressions.Evaluater.getVariableSet(_Value.PlainText, ParentDocument.GlobalVariableSet)
+            _Identifiers.AddRange(from variable in Evaluater.getVariableSet(_Value.PlainText, ParentDocument.GlobalVariableSet)
                                   select new TextVariableIdentifier(Owner, new GlobalVariableLiteral(Owner, (GlobalVariable)variable)));
         }
 
@@ -159,7 +159,7 @@ namespace Quaratia.DocumentModel.Expressions
         public static IEnumerable<string> GetVariablesInRichText(AxAttributedString value, GlobalVariableSet varSet)
         {
 
-            return from variable in Expressions.Evaluater.getVariableSet(value.PlainText, varSet) select variable.Name;          
+            return from variable in Evaluater.getVariableSet(value.PlainText, varSet) select variable.Name;          
         }
 
         #endregion

@@ -119,7 +119,7 @@ namespace Quaratia.DocumentModel.Expressions
             }
             // Returns a rewritten copy; _Value itself changes only when the result is assigned
             // back, as OnLoadComplete does.
-            return Expressions.Evaluater.refractor(_Value, ParentDocument.GlobalVariableSet, refractor);
+            return Evaluater.refractor(_Value, ParentDocument.GlobalVariableSet, refractor);
         }
 
         /// <summary>
@@ -148,7 +148,7 @@ namespace Quaratia.DocumentModel.Expressions
         {
             // Clearing first stops a repeated scan from adding duplicates.
             _Identifiers.Clear();
-            foreach (var varname in Expressions.Evaluater.getVariableSet(_Value, ParentDocument.GlobalVariableSet))
+            foreach (var varname in Evaluater.getVariableSet(_Value, ParentDocument.GlobalVariableSet))
             {
                 _Identifiers.Add(new TextVariableIdentifier(Owner, new GlobalVariableLiteral(Owner, (GlobalVariable)varname)));
             }
@@ -157,7 +157,7 @@ namespace Quaratia.DocumentModel.Expressions
         [ComVisible(true)]
         public static IEnumerable<string> GetVariablesInText(string value, GlobalVariableSet varSet)
         {
-            foreach (var varname in Expressions.Evaluater.getVariableSet(value, varSet))
+            foreach (var varname in Evaluater.getVariableSet(value, varSet))
             {
                 yield return ((GlobalVariable)varname).Name;
             }

@@ -5,8 +5,6 @@ using System.Runtime.InteropServices;
 using Quaratia.Linq;
 using System.Linq;
 using Quaratia.DocumentModel.Saving;
-using Quaratia.DocumentModel.Annotation.Views;
-using Quaratia.DocumentModel.Annotation;
 
 
 namespace Quaratia.DocumentModel.Interaction

@@ -8,7 +8,7 @@ using Quaratia.DocumentModel.Saving;
 namespace Quaratia.DocumentModel.Interaction
 {
 	///<summary></summary>
-    public class InteractionTarget : Quaratia.DocumentModel.Saving.PersistableObject
+    public class InteractionTarget : Quaratia.DocumentModel.PersistableObject
     {
         ///<summary></summary>
         public event EventHandler TargetUpdated;

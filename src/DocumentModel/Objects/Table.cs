@@ -879,7 +879,7 @@ namespace Quaratia.DocumentModel.Objects {
 		}
 
 		private string GetBaseStylesNoBorderOffsetNoLocation( AxRectangleF refOffsetRect, string positionType ) {
-			string unitName = Drawing.UnitFunctions.HtmlUnits( this.ParentDocument.MeasurementUnits );
+			string unitName = Quaratia.Drawing.UnitFunctions.HtmlUnits( this.ParentDocument.MeasurementUnits );
 			// The image is 3 units larger on each side plus _HTML_OFFSET, and -3 aligns its
 			// drawing origin with the table's corner. For example, a 200x100 table gives a 209x109
 			// image.
@@ -925,7 +925,7 @@ namespace Quaratia.DocumentModel.Objects {
 		}
 
 		[System.Runtime.InteropServices.ComVisible(true)]public string GetTableOffsetStyles( AxRectangleF refOffsetRect ) {
-			string unitName = Drawing.UnitFunctions.HtmlUnits( this.ParentDocument.MeasurementUnits );
+			string unitName = Quaratia.Drawing.UnitFunctions.HtmlUnits( this.ParentDocument.MeasurementUnits );
 			return System.String.Format( DiagramObject._BaseCulture, "position:absolute; left:{0}{4}; top:{1}{4}; width:{2}{4}; height:{3}{4}",
 
 										 RoundSingle( Rectangle.Left + refOffsetRect.Left ),
