@@ -11,6 +11,12 @@ namespace Quaratia.DocumentModel.Objects
         Horizontal = 0,
 
         [ComVisible(true)]
-        Vertical = 1
+        Vertical = 1,
+
+        /// <summary>
+        /// Neither axis-aligned: the endpoints differ in both X and Y.
+        /// </summary>
+        [ComVisible(true)]
+        Degenerate = 2
     }
 }

@@ -1,0 +1,170 @@
+using System.Collections;
+using System.Runtime.InteropServices;
+using Quaratia.DocumentModel.Objects;
+using Quaratia.Platform.Drawing;
+
+namespace Quaratia.DocumentModel.Edit
+{
+	/// <summary>
+	/// Records one edit of objects on a diagram so it can be applied, undone and redone. The
+	/// objects are copied at construction; Commit applies the action to them and RollBack
+	/// reverses it.
+	/// </summary>
+	[ComVisible(true)]
+	internal class DiagramEdit : DocumentEdit
+	{
+		private readonly DiagramEditAction _Action;
+		private readonly Diagram _Diagram;
+		private readonly DiagramObjectCollection _Objects;
+		private AxSizeF _MovementOffset;
+		private Hashtable _RollbackInfo;
+
+		public DiagramEdit(DiagramEditAction action, Diagram diagram, DiagramObjectCollection objects)
+		{
+			_Action = action;
+			_Diagram = diagram;
+			_Objects = (DiagramObjectCollection)objects.ShallowCopy();
+		}
+
+		[ComVisible(true)]
+		public DiagramEditAction Action
+		{
+			get { return _Action; }
+		}
+
+		[ComVisible(true)]
+		public Diagram Diagram
+		{
+			get { return _Diagram; }
+		}
+
+		[ComVisible(true)]
+		public DiagramObjectCollection Objects
+		{
+			get { return _Objects; }
+		}
+
+		/// <summary>
+		/// The offset a Move commit applies; RollBack applies it negated.
+		/// </summary>
+		[ComVisible(true)]
+		public AxSizeF MovementOffset
+		{
+			get { return _MovementOffset; }
+			set { _MovementOffset = value; }
+		}
+
+		[ComVisible(true)]
+		public override void Commit()
+		{
+			switch (_Action)
+			{
+				case DiagramEditAction.Delete:
+					// Both group maps are captured before removal, so undo restores the groups.
+					SaveGroups();
+					_Diagram.DiagramObjects.RemoveRange(_Objects);
+					break;
+				case DiagramEditAction.Add:
+					_Diagram.DiagramObjects.AddRange(_Objects);
+					break;
+				case DiagramEditAction.Move:
+					foreach (DiagramObject obj in _Objects)
+						obj.Move(_MovementOffset, _Objects);
+					break;
+				case DiagramEditAction.Group:
+					SaveGroups();
+					_Diagram.Group(_Objects);
+					break;
+				case DiagramEditAction.Ungroup:
+					SaveGroups();
+					_Diagram.UnGroup(_Objects);
+					break;
+				case DiagramEditAction.LockObjects:
+				case DiagramEditAction.UnlockObjects:
+					SetLocked(_Action == DiagramEditAction.LockObjects);
+					break;
+				case DiagramEditAction.SetAsBackground:
+				case DiagramEditAction.UnsetAsBackground:
+					SetBackground(_Action == DiagramEditAction.SetAsBackground);
+					break;
+			}
+			base.Commit();
+		}
+
+		[ComVisible(true)]
+		public override void RollBack()
+		{
+			switch (_Action)
+			{
+				case DiagramEditAction.Delete:
+					_Diagram.DiagramObjects.AddRange(_Objects);
+					RestoreGroups();
+					break;
+				case DiagramEditAction.Add:
+					_Diagram.DiagramObjects.RemoveRange(_Objects);
+					break;
+				case DiagramEditAction.Move:
+					foreach (DiagramObject obj in _Objects)
+						obj.Move(new AxSizeF(-_MovementOffset.Width, -_MovementOffset.Height), _Objects);
+					break;
+				case DiagramEditAction.Group:
+				case DiagramEditAction.Ungroup:
+					RestoreGroups();
+					break;
+				case DiagramEditAction.LockObjects:
+				case DiagramEditAction.UnlockObjects:
+				case DiagramEditAction.SetAsBackground:
+				case DiagramEditAction.UnsetAsBackground:
+					// Each object gets back the value it had before the commit.
+					foreach (DiagramObject obj in _Objects)
+					{
+						if (!_RollbackInfo.ContainsKey(obj)) continue;
+						if (_Action == DiagramEditAction.LockObjects || _Action == DiagramEditAction.UnlockObjects)
+							obj.IsLocked = (bool)_RollbackInfo[obj];
+						else
+							((ReferenceDiagramObject)obj).IsBackground = (bool)_RollbackInfo[obj];
+					}
+					break;
+			}
+			base.RollBack();
+		}
+
+		private void SaveGroups()
+		{
+			_RollbackInfo = new Hashtable();
+			_RollbackInfo["ObjectsToGroupId"] = _Diagram.CopyOfObjectsToGroupId;
+			_RollbackInfo["GroupIdToObjects"] = _Diagram.CopyOfGroupIdToObjects;
+		}
+
+		private void RestoreGroups()
+		{
+			_Diagram.ObjectsToGroupId = (Hashtable)_RollbackInfo["ObjectsToGroupId"];
+			_Diagram.GroupIdToObjects = (Hashtable)_RollbackInfo["GroupIdToObjects"];
+		}
+
+		private void SetLocked(bool locked)
+		{
+			_RollbackInfo = new Hashtable();
+			foreach (DiagramObject obj in _Objects)
+			{
+				_RollbackInfo[obj] = obj.IsLocked;
+				obj.IsLocked = locked;
+			}
+		}
+
+		/// <summary>
+		/// Only master references can be a background; other objects are left alone.
+		/// </summary>
+		private void SetBackground(bool background)
+		{
+			_RollbackInfo = new Hashtable();
+			foreach (DiagramObject obj in _Objects)
+			{
+				ReferenceDiagramObject reference = obj as ReferenceDiagramObject;
+				if (reference == null) continue;
+				_RollbackInfo[obj] = reference.IsBackground;
+				reference.IsBackground = background;
+			}
+		}
+	}
+}
