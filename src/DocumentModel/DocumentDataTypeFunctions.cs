@@ -6,13 +6,9 @@ namespace Quaratia.DocumentModel
     /// Maps each DocumentDataType to and from its stored name, which is identical to the member
     /// name. Matching is exact and case-sensitive; an unknown value or name throws.
     /// </summary>
-    internal class DocumentDataTypeFunctions
+    internal static class DocumentDataTypeFunctions
     {
-        private DocumentDataTypeFunctions()
-        {
-        }
-
-        public static string GetString(DocumentDataType d)
+        public static string GetString(this DocumentDataType d)
         {
             switch (d)
             {

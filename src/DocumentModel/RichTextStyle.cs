@@ -34,5 +34,22 @@ namespace Quaratia.DocumentModel
             AddProp(new StyleProp<float>(0, StyleDefinitions.LINE_SPACING, true));
             AddProp(new StyleProp<bool>(false, StyleDefinitions.BULLETED_LIST, true));
         }
+
+        /// <summary>
+        /// The text style as CSS declarations for a span: font, size, weight, slant, underline and
+        /// colour. Only a solid fore-ground fill gives a colour.
+        /// </summary>
+        public string ToHtml(bool usePointForUnit, float dpi)
+        {
+            string html = "font-family:'" + FontName + "';" +
+                "font-size:" + FontSize.GetHtmlFontSize(usePointForUnit, dpi) + ";" +
+                "font-weight:" + (Bold ? "bold" : "normal") + ";" +
+                "font-style:" + (Italic ? "italic" : "normal") + ";" +
+                "text-decoration:" + (Underline ? "underline" : "none") + ";";
+            var solidFill = ForeGroundFill as SolidFill;
+            if (solidFill != null)
+                html += string.Format("color:#{0:X2}{1:X2}{2:X2};", solidFill.Color.R, solidFill.Color.G, solidFill.Color.B);
+            return html;
+        }
     }
 }

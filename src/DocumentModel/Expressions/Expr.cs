@@ -107,10 +107,10 @@ namespace Quaratia.DocumentModel.Expressions {
 
 			//Add operator
 			switch(this.Operation) {
-				case BinaryOp.And: javaScriptString.Append(" && ");   break;
-				case BinaryOp.Or: javaScriptString.Append(" || ");   break;
+				case BinaryOp.LogicalAnd: javaScriptString.Append(" && ");   break;
+				case BinaryOp.LogicalOr: javaScriptString.Append(" || ");   break;
 				case BinaryOp.Equals: javaScriptString.Append(" == "); break;
-				case BinaryOp.NotEqual: javaScriptString.Append(" != "); break;
+				case BinaryOp.NotEquals: javaScriptString.Append(" != "); break;
 				case BinaryOp.GreaterThan: javaScriptString.Append(" > "); break;
 				case BinaryOp.LessThan: javaScriptString.Append(" < "); break;
 				case BinaryOp.GreaterThanEqualTo: javaScriptString.Append(" >= "); break;

@@ -50,7 +50,7 @@ namespace Quaratia.DocumentModel.Expressions
 
                 switch (bexp.Operation)
                 {
-                    case BinaryOp.And:
+                    case BinaryOp.LogicalAnd:
                         if (withBreaks)
                         {
                             result += Local.GetString("\n     and ");
@@ -61,7 +61,7 @@ namespace Quaratia.DocumentModel.Expressions
                         }
                         
                         break;
-                    case BinaryOp.Or:
+                    case BinaryOp.LogicalOr:
                         if (withBreaks)
                         {
                             result += Local.GetString("\n     or ");
@@ -71,10 +71,10 @@ namespace Quaratia.DocumentModel.Expressions
                             result += Local.GetString(" or ");
                         }
                         break;
-                    case BinaryOp.Equal:
+                    case BinaryOp.Equals:
                         result += Local.GetString(" equals ");
                         break;
-                    case BinaryOp.NotEqual:
+                    case BinaryOp.NotEquals:
                         result += Local.GetString(" does not equal ");
                         break;
                     case BinaryOp.GreaterThan:
@@ -83,10 +83,10 @@ namespace Quaratia.DocumentModel.Expressions
                     case BinaryOp.LessThan:
                         result += Local.GetString(" is less than ");
                         break;
-                    case BinaryOp.GreaterOrEqual:
+                    case BinaryOp.GreaterThanEqualTo:
                         result += Local.GetString(" is greater or equals ");
                         break;
-                    case BinaryOp.LessOrEqual:
+                    case BinaryOp.LessThanEqualTo:
                         result += Local.GetString(" is less or equals ");
                         break;
                 }

@@ -32,7 +32,7 @@ namespace Quaratia.DocumentModel.Objects {
         [System.Runtime.InteropServices.ComVisible(true)]
         public override void Render(DiagramRenderingContext ctx) {
             // Other render types draw nothing here but still reach the base render.
-            if (ctx.Type == DiagramRenderType.Native)
+            if (ctx.Type == DiagramRenderType.Graphics)
                 Render((IGraphics)ctx.Context);
             else if (ctx.Type == DiagramRenderType.Html)
                 Render((HtmlRenderingContext)ctx.Context);

@@ -946,13 +946,13 @@ namespace Quaratia.DocumentModel.Objects
         {
             switch (cDir)
             {
-                case ConnectorPointDirection.North:
+                case ConnectorPointDirection.Up:
                     return Direction.Up;
-                case ConnectorPointDirection.South:
+                case ConnectorPointDirection.Down:
                     return Direction.Down;
-                case ConnectorPointDirection.East:
+                case ConnectorPointDirection.Right:
                     return Direction.Right;
-                case ConnectorPointDirection.West:
+                case ConnectorPointDirection.Left:
                     return Direction.Left;
                 case ConnectorPointDirection.None:
                     return Direction.None;

@@ -151,7 +151,7 @@ namespace Quaratia.DocumentModel.Objects
         [ComVisible(true)]
         public override void Render(DiagramRenderingContext ctx)
         {
-            if (ctx.Type == DiagramRenderType.Device)
+            if (ctx.Type == DiagramRenderType.Graphics)
                 Render(ctx, Rectangle);
             else if (ctx.Type == DiagramRenderType.Html)
                 Render((HtmlRenderingContext)ctx.Context);
@@ -554,7 +554,7 @@ namespace Quaratia.DocumentModel.Objects
             if (AssociatedContext.PackageContext.SavedVersion < new Version(6, 0, 2, 0))
             {
                 var value = ((Scalar)AssociatedContext.GetEntry("scrollbars")).Value.ToString();
-                _Scrollbars = value == "auto" ? PanelScrollbars.Both : PanelScrollbars.None;
+                _Scrollbars = value == "auto" ? PanelScrollbars.BothAsNeeded : PanelScrollbars.None;
             }
             else
             {

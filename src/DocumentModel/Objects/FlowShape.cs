@@ -124,7 +124,7 @@ namespace Quaratia.DocumentModel.Objects {
         #region rendering
         [ComVisible(true)]
         public override void Render(DiagramRenderingContext ctx){
-            if( ctx.Type == DiagramRenderType.Gdi)
+            if( ctx.Type == DiagramRenderType.Graphics)
                 Render( (IGraphics)ctx.Context);
             else if( ctx.Type == DiagramRenderType.Html)
                 base.Render( (HtmlRenderingContext)ctx.Context);

@@ -114,7 +114,7 @@ namespace Quaratia.DocumentModel.Objects
 		{
 			switch (ctx.Type)
 			{
-				case DiagramRenderType.Vector:
+				case DiagramRenderType.Graphics:
 					Render((IGraphics)ctx.Context);
 					break;
 				case DiagramRenderType.Html:

@@ -77,7 +77,7 @@ namespace Quaratia.DocumentModel.Objects
         [ComVisible(true)]
         public override void Render(DiagramRenderingContext ctx)
         {
-            if (ctx.Type == DiagramRenderType.PlainText)
+            if (ctx.Type == DiagramRenderType.Graphics)
             {
 				// The tint is drawn on the backing graphics rather than on the context itself.
 				IGraphics gfx = ((IGraphics)ctx.Context).BackingGraphics;

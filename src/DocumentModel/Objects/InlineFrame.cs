@@ -64,7 +64,7 @@ namespace Quaratia.DocumentModel.Objects
         {
             // Drawing paints the frame, and Html writes the IFRAME markup. base.Render runs after
             // either one, and also for any other render type.
-            if (ctx.Type == DiagramRenderType.Drawing)
+            if (ctx.Type == DiagramRenderType.Graphics)
 			{
 				Render(ctx, Rectangle);
 			}

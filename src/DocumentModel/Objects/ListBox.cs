@@ -67,9 +67,9 @@ namespace Quaratia.DocumentModel.Objects
 		[ComVisible(true)]
 		public override void Render(DiagramRenderingContext ctx)
 		{
-			// Plain-text rendering draws onto the graphics context and HTML rendering writes
+			// Graphics rendering draws onto the graphics context and HTML rendering writes
 			// markup. base.Render runs afterwards for every render type.
-			if (ctx.Type == DiagramRenderType.PlainText)
+			if (ctx.Type == DiagramRenderType.Graphics)
 				this.Render((IGraphics)ctx.Context, ctx.RenderPlainText);	
 			else if (ctx.Type == DiagramRenderType.Html)
 				this.Render((HtmlRenderingContext)ctx.Context);

@@ -38,7 +38,7 @@ namespace Quaratia.DocumentModel.Objects
         public override void Render(DiagramRenderingContext ctx)
         {
             // Other render types get only the base rendering.
-            if (ctx.Type == DiagramRenderType.SchematicSpace)
+            if (ctx.Type == DiagramRenderType.Graphics)
             {
                 Render((IGraphics)ctx.Context);
             }

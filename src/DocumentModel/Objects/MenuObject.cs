@@ -236,7 +236,7 @@ namespace Quaratia.DocumentModel.Objects
         {
             switch (ctx.Type)
             {
-                case DiagramRenderType.Image:
+                case DiagramRenderType.Graphics:
                     Render((IGraphics)ctx.Context);
                     break;
 
@@ -284,7 +284,7 @@ namespace Quaratia.DocumentModel.Objects
             hrc.Html.AppendFormat(style);
             AppendImageCss(hrc, fileNameOnly, imgPath, "");
 
-            AppendCss(hrc, "." + fileNameOnly, GetBaseStylesNoBorderOffset(hrc.ReferenceOffset, hrc.PositionType));
+            RectangleObjectBase.AppendCss(hrc, "." + fileNameOnly, GetBaseStylesNoBorderOffset(hrc.ReferenceOffset, hrc.PositionType));
 
             style = String.Format(@"
 <IMG id={0} src=""resources/images/transparent.gif"" style=""{1}"">

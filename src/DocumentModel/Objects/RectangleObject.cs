@@ -38,7 +38,7 @@ namespace Quaratia.DocumentModel.Objects {
         [ComVisible(true)]
         public override void Render(DiagramRenderingContext ctx) {
             switch (ctx.Type) {
-                case DiagramRenderType.Canvas:
+                case DiagramRenderType.Graphics:
                     Render((IGraphics) ctx.Context);
                     break;
                 case DiagramRenderType.Html:

@@ -364,7 +364,7 @@ namespace Quaratia.DocumentModel.Objects
             else
                 ctx.ReferenceMode = true;
 
-            if (ctx.Type == DiagramRenderType.GDI)
+            if (ctx.Type == DiagramRenderType.Graphics)
                 Render(ctx, this.Rectangle, ctx.MaskReferenceObjects);
             else if (ctx.Type == DiagramRenderType.Html)
             {

@@ -287,7 +287,7 @@ namespace Quaratia.DocumentModel.Objects
         [ComVisible(true)]
         public override void Render(DiagramRenderingContext ctx)
         {
-            if (ctx.Type == DiagramRenderType.SchematicSpace)
+            if (ctx.Type == DiagramRenderType.Graphics)
             {
                 Render((IGraphics)ctx.Context, Rectangle);
             }

@@ -199,7 +199,7 @@ namespace Quaratia.DocumentModel.Objects {
 		}
 
 		[System.Runtime.InteropServices.ComVisible(true)]public float GetMinimumRowHeight( int index ) {
-			return Linq.Enumerable.Max( Linq.Enumerable.Select<TableCell, float>( _TableCells.GetRow( index ), cell => cell.GetMinCellHeight() ) );
+			return System.Linq.Enumerable.Max( System.Linq.Enumerable.Select<TableCell, float>( _TableCells.GetRow( index ), cell => cell.GetMinCellHeight() ) );
 		}
 
 		[System.Runtime.InteropServices.ComVisible(true)]public float GetMinimumNoWrapColumnWidth( int index ) {
@@ -321,7 +321,7 @@ namespace Quaratia.DocumentModel.Objects {
 		public void DeleteRow( int index ) {
             // The cells are collected while they are still in the grid, so they can be removed
             // from DiagramObjects after the resize.
-            DiagramObjectCollection delList = new DiagramObjectCollection(Linq.Enumerable.Cast<DiagramObject>(_TableCells.GetRow(index)));
+            DiagramObjectCollection delList = new DiagramObjectCollection(System.Linq.Enumerable.Cast<DiagramObject>(_TableCells.GetRow(index)));
 			_TableCells.RemoveRow( index );
 			_RowHeights.RemoveAt( index );
 			UpdateTableCells();
@@ -366,7 +366,7 @@ namespace Quaratia.DocumentModel.Objects {
 
 		[System.Runtime.InteropServices.ComVisible(true)]
 		public void DeleteColumn( int index ) {
-            DiagramObjectCollection delList = new DiagramObjectCollection(Linq.Enumerable.Cast<DiagramObject>(_TableCells.GetColumn(index)));
+            DiagramObjectCollection delList = new DiagramObjectCollection(System.Linq.Enumerable.Cast<DiagramObject>(_TableCells.GetColumn(index)));
                 UpdateTableCells();
 			_TableCells.RemoveColumn( index );
 			_ColumnWidths.RemoveAt( index );
@@ -378,7 +378,7 @@ namespace Quaratia.DocumentModel.Objects {
 		}
 
 		private void SetSizeFromRowsAndCols() {
-			SetSize( new AxSizeF( Linq.Enumerable.Sum( _ColumnWidths ), Linq.Enumerable.Sum( _RowHeights ) ) );
+			SetSize( new AxSizeF( System.Linq.Enumerable.Sum( _ColumnWidths ), System.Linq.Enumerable.Sum( _RowHeights ) ) );
 		}
 
 		/// <summary>
@@ -748,7 +748,7 @@ namespace Quaratia.DocumentModel.Objects {
 
 		[System.Runtime.InteropServices.ComVisible(true)]public override WidgetStyle Style {
 			get {
-				return Linq.Enumerable.Cast<DiagramObject>( AllTableCells ).CombineStyleProperties();
+				return System.Linq.Enumerable.Cast<DiagramObject>( AllTableCells ).CombineStyleProperties();
 			}
 			set {
 				// Setting the style applies it to every cell. Reading it combines the cells'
@@ -760,7 +760,7 @@ namespace Quaratia.DocumentModel.Objects {
 		[System.Runtime.InteropServices.ComVisible(true)]public void CompositeEdit_Committed( object sender, EventArgs e ) {
 			// The heights before growing rows to their minimum are saved per edit, so a rollback
 			// can put them back without recomputing.
-			_ComositeEditToRowHeights[( CompositeEdit ) sender] = Linq.Enumerable.ToList( RowHeights );
+			_ComositeEditToRowHeights[( CompositeEdit ) sender] = System.Linq.Enumerable.ToList( RowHeights );
 			UpdateRowHeightsToMinimum();
 			OnCompositeStyleEditApplied( EventArgs.Empty );
 		}
@@ -823,7 +823,7 @@ namespace Quaratia.DocumentModel.Objects {
 		static float _HTML_OFFSET = 3;
 		private void Render( HtmlRenderingContext hrc ) {
 			hrc.Html.AppendFormat( "\n<DIV id={0} class=\"{0};\">\n", hrc.CurrentScriptObjectId );
-			AppendCss( hrc, "#" + hrc.CurrentScriptObjectId, GetTableOffsetStyles( hrc.ReferenceOffset ) );
+			RectangleObjectBase.AppendCss( hrc, "#" + hrc.CurrentScriptObjectId, GetTableOffsetStyles( hrc.ReferenceOffset ) );
 
 			bool anyStates = false;
 			for( int row = 0; row < Rows; row++ ) {
@@ -853,7 +853,7 @@ namespace Quaratia.DocumentModel.Objects {
 
 				hrc.Html.AppendFormat( String.Format( "\r\n<DIV id={0} class=\"{0}\"></DIV>\r\n", objImageId ) );
 				AppendImageCss( hrc, objImageId, objImagePath, "" );
-				AppendCss( hrc, "." + objImageId, GetBaseStylesNoBorderOffsetNoLocation( hrc.ReferenceOffset, hrc.PositionType ) );
+				RectangleObjectBase.AppendCss( hrc, "." + objImageId, GetBaseStylesNoBorderOffsetNoLocation( hrc.ReferenceOffset, hrc.PositionType ) );
 			}
 			hrc.Html.Append( "\r\n</DIV>\r\n" );
 

@@ -199,11 +199,11 @@ namespace Quaratia.DocumentModel.Objects
             // An empty change list is treated as "everything changed". A BASE_STYLE change can
             // alter the inherited width or fill, so it also rederives the per-side values before
             // the base handler runs.
-            if (e.IsEmpty<StyleDefinitions>() || (e.Contains(StyleDefinitions.BORDER_WIDTH) || e.Contains(StyleDefinitions.BASE_STYLE)))
+            if (e.IsEmpty() || (e.Contains(StyleDefinitions.BORDER_WIDTH) || e.Contains(StyleDefinitions.BASE_STYLE)))
             {
                 this.SetBorderWidths();
             }
-            if (e.IsEmpty<StyleDefinitions>() || (e.Contains(StyleDefinitions.BORDER_FILL) || e.Contains(StyleDefinitions.BASE_STYLE)))
+            if (e.IsEmpty() || (e.Contains(StyleDefinitions.BORDER_FILL) || e.Contains(StyleDefinitions.BASE_STYLE)))
             {
                 this.SetBorderFills();
             }

@@ -168,7 +168,7 @@ namespace Quaratia.DocumentModel.Objects
 
 		private static readonly InteractionEventType[] SUPPORTED_EVENT_TYPES = new InteractionEventType[]
 		{
-			InteractionEventType.OnMouseClick,
+			InteractionEventType.OnClick,
 			InteractionEventType.OnKeyUp,
 			InteractionEventType.OnFocus,
 			InteractionEventType.OnLostFocus,
@@ -199,7 +199,7 @@ namespace Quaratia.DocumentModel.Objects
 		{
 			// Other render types draw no field background. base.Render runs in every case and
 			// after the background, so its output lands on top.
-			if (ctx.Type == DiagramRenderType.Svg)
+			if (ctx.Type == DiagramRenderType.Graphics)
 			{
 				Render(ctx.Context as IGraphics);
 			}

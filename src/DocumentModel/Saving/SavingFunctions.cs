@@ -176,7 +176,7 @@ namespace Quaratia.DocumentModel.Saving
 
         #region Rectangles, used for preserverCorners
         [ComVisible(true)]
-        public static KeyedDictionary GetKeyedDictionaryFromRectangle(AxRectangleF rect)
+        public static KeyedDictionary GetKeyedDictionaryFromRectangle(this AxRectangleF rect)
         {
             var dict = new KeyedDictionary();
             // Left and Top are stored under "X" and "Y". The loader passes them back as the
@@ -190,7 +190,7 @@ namespace Quaratia.DocumentModel.Saving
         }
 
         [ComVisible(true)]
-        public static AxRectangleF LoadRectangleFromKeyedDictionary(KeyedDictionary dict)
+        public static AxRectangleF LoadRectangleFromKeyedDictionary(this KeyedDictionary dict)
         {
             return new AxRectangleF((float)dict["X"], (float)dict["Y"], (float)dict["Width"], (float)dict["Height"]);
         }
@@ -338,7 +338,7 @@ namespace Quaratia.DocumentModel.Saving
         }
 
         [ComVisible(true)]
-        public static OrderedList GetRunListFromAttributedString(AxAttributedString attributedString)
+        public static OrderedList GetRunListFromAttributedString(this AxAttributedString attributedString)
         {
             var runList = new OrderedList();
 
@@ -367,7 +367,7 @@ namespace Quaratia.DocumentModel.Saving
         }
 
         [ComVisible(true)]
-        public static AxAttributedString GetAttributedStringFromRunList(IEnumerable<Saveable> list)
+        public static AxAttributedString GetAttributedStringFromRunList(this IEnumerable<Saveable> list)
         {
             var result = new AxAttributedString(list.Cast<KeyedDictionary>().Select(runDict => GetTextRunFromKeyedDictionary(runDict)));
             // Bulleted list attributes are fixed only after the whole string has been built from

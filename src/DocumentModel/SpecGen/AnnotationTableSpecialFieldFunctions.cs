@@ -103,7 +103,7 @@ namespace Quaratia.DocumentModel.SpecGen
         /// switch to another.
         /// </summary>
         [ComVisibleAttribute(true)]
-        public static AnnotationTableSpecialField GetEnumFromFriendlyName(string name)
+        public static AnnotationTableSpecialField GetEnumFromFriendlyName(this string name)
         {
             // The checks run in order and the first match wins. If two translations ever come out
             // identical, the earlier field in this list always takes the match.
@@ -169,7 +169,7 @@ namespace Quaratia.DocumentModel.SpecGen
         /// must stay identical to those above, or the display-name round trip breaks.
         /// </summary>
         [ComVisibleAttribute(true)]
-        public static string GetFriendlyName(AnnotationTableSpecialField field)
+        public static string GetFriendlyName(this AnnotationTableSpecialField field)
         {
             switch (field)
             {
@@ -210,7 +210,7 @@ namespace Quaratia.DocumentModel.SpecGen
         /// read the same in both schemes.
         /// </summary>
         [ComVisibleAttribute(true)]
-        public static AnnotationTableSpecialField GetEnumFromLegacyName(string name)
+        public static AnnotationTableSpecialField GetEnumFromLegacyName(this string name)
         {
             switch (name)
             {
@@ -250,7 +250,7 @@ namespace Quaratia.DocumentModel.SpecGen
         /// uses as keys before translation.
         /// </summary>
         [ComVisibleAttribute(true)]
-        public static string GetLegacyName(AnnotationTableSpecialField field)
+        public static string GetLegacyName(this AnnotationTableSpecialField field)
         {
             switch (field)
             {
