@@ -115,7 +115,7 @@ namespace Quaratia.DocumentModel
             {
                 // Buckets line up by index only because both lists were ordered by the same key;
                 // each pair is then compared member by member.
-                if (!IsSameObjectDependencies(thisDeps[i].Group, otherDeps[i].Group))
+                if (!IsSameObjectDependencies(thisDeps[i], otherDeps[i]))
                     return false;
             }
 

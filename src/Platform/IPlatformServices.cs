@@ -37,6 +37,7 @@ namespace Quaratia.Platform
         void ShowModalDebugWindow(string defaultText, params object[] args);
         IStorageProvider CreateStorageProvider(bool lockingEnabled);
         AxDialogResult ShowCommonDialog(CommonDialogInfo info);
+        bool LockDocument(string documentName);
         bool LockTeamFolder(string documentName);
         void ReleaseDocument(string documentName);
         ITimer GetTimer();

@@ -226,7 +226,7 @@ namespace Quaratia.DocumentModel.Saving
                 this._DocumentFile.CleanUpStorage();
                 this.CopyVersionFile();
                 this.CreatePackageFilePlaceHolders();
-                this.CopyDirectory(this._DocumentFile._TempDirectory, this._WorkingDirUri.LocalPath, false, false);
+                CopyDirectory(this._DocumentFile._TempDirectory, this._WorkingDirUri.LocalPath, false, false);
                 this.Repository.Add(this._WorkingDirUri, true);
                 this.Repository.Commit(this._WorkingDirUri, string.Format(Local.GetString("Shared Project {0} first check in"), projectName));
                 // The local store folder is created after the first commit so it is never added to
@@ -273,7 +273,7 @@ namespace Quaratia.DocumentModel.Saving
                 };
                 this.PopulateTeamPathProperties(localPath, repoPath);
                 this.Repository.GetWorkingCopy(this._ProviderUri, this._WorkingDirUri);
-                this.CopyDirectory(this._WorkingDirUri.LocalPath + SEP + "DesignDocument", this._LocalStoreUri.LocalPath + SEP + "DesignDocument", false, false);
+                CopyDirectory(this._WorkingDirUri.LocalPath + SEP + "DesignDocument", this._LocalStoreUri.LocalPath + SEP + "DesignDocument", false, false);
                 // The copy into the local store runs first; creating the folder afterwards only
                 // covers the case where nothing was copied.
                 Directory.CreateDirectory(this._LocalStoreUri.LocalPath);

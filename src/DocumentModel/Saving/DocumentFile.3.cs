@@ -68,7 +68,7 @@ namespace Quaratia.DocumentModel.Saving
             [ComVisible(true)]
             public IEnumerable<Team.TeamPackageInfo> GetCheckedOutPackageInfo()
             {
-                return _DocumentFile.Project.TeamController.GetCheckedOutPackages();
+                return GetTeamPackageInfo(GetCheckedOutDeletablePackages(_DocumentFile.Document));
             }
 
             [ComVisible(true)]

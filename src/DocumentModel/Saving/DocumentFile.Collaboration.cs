@@ -56,7 +56,7 @@ namespace Quaratia.DocumentModel.Saving
                 // A conflict on the design document is always settled by taking the incoming
                 // repository revision over the working copy, then marking it resolved so later
                 // operations are not blocked.
-                IEnumerable<RepositoryItemInfo> ddStatus = Repository.GetStatus(new AxUri(_WorkingDirUri.LocalPath + SEP + "DesignDocument"));
+                IEnumerable<RepositoryItemInfo> ddStatus = Repository.GetStatus(new AxUri(_WorkingDirUri.LocalPath + SEP + "DesignDocument"), false);
                 foreach (RepositoryItemInfo ddStat in ddStatus)
                 {
                     if (ddStat.Conflicted)
@@ -109,7 +109,7 @@ namespace Quaratia.DocumentModel.Saving
                 // The whole working directory is updated, not only the design document.
                 Repository.UpdateWorkingCopy(_WorkingDirUri, _WorkingDirUri);
 
-                IEnumerable<RepositoryItemInfo> ddStatus = Repository.GetStatus(new AxUri(_WorkingDirUri.LocalPath + SEP + "DesignDocument"));
+                IEnumerable<RepositoryItemInfo> ddStatus = Repository.GetStatus(new AxUri(_WorkingDirUri.LocalPath + SEP + "DesignDocument"), false);
                 foreach (RepositoryItemInfo ddStat in ddStatus)
                 {
                     if (ddStat.Conflicted)

@@ -63,7 +63,7 @@ namespace Quaratia.DocumentModel.Saving
                     // every reference in the group.
                     if (!alreadyLoaded.TryGetValue(grp.Key, out depCtx))
                     { 
-                        var pkgRef = Enumerable.First(grp.Group);
+                        var pkgRef = Enumerable.First(grp);
                         depCtx = LoadSinglePackageContext(pkgRef.ReferredPackageId, pkgRef.ReferredPackageTypeName);
                         if (depCtx != null)
                         { 
@@ -81,7 +81,7 @@ namespace Quaratia.DocumentModel.Saving
                     // Every reference in the group is recorded, even when depCtx is null because
                     // the stream was missing. So pkgRefsToCtx can hold pairs whose context is null
                     // in this mode.
-                    foreach (var pkgRef in grp.Group)
+                    foreach (var pkgRef in grp)
                     {
                         pkgRefsToCtx.Add(new Pair<PackageReference, PackagePersistenceContext>(pkgRef, depCtx));
                     }
