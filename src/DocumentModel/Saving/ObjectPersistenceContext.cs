@@ -287,6 +287,9 @@ public class ObjectPersistenceContext : KeyedDictionary, IComparable
       case "Quaratia:GuidePasteData":
         this.PersistedObject = new GuidePasteData(owner, uid);
         return;
+      case "Quaratia:ClipboardData":
+        this.PersistedObject = new ClipboardData(uid, rootObjectPackageId);
+        return;
       case "Quaratia:DiagramObject:Checkbox":
         this.PersistedObject = new Checkbox(owner, uid);
         return;
