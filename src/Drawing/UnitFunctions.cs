@@ -8,13 +8,10 @@ namespace Quaratia.Drawing
     /// Converts measurements between the document units. Pixels are device-independent, 96 to the
     /// inch, as the model's sizes and fonts are.
     /// </summary>
-    class UnitFunctions
+    static class UnitFunctions
     {
         private const float PIXELS_PER_INCH = 96f;
         private const float CENTIMETERS_PER_INCH = 2.54f;
-
-        private UnitFunctions()
-        { }
 
         /// <summary>
         /// Converts a measurement in src units into dest units. For example, 2 inches are 192
@@ -47,7 +44,7 @@ namespace Quaratia.Drawing
         /// <summary>
         /// The CSS unit name of the units: "px", "in" or "cm".
         /// </summary>
-        public static string HtmlUnits(DiagramUnits du)
+        public static string HtmlUnits(this DiagramUnits du)
         {
             if (du.Equals(DiagramUnits.Pixels))
                 return "px";

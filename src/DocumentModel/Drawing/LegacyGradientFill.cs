@@ -7,6 +7,8 @@ namespace Quaratia.DocumentModel.Drawing
 {
     abstract class LegacyGradientFill:LegacyFill
     {
+        protected LegacyGradientFill(PackageObject owner, Guid id) : base(owner, id) { }
+
         [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public void AddStop(LegacyGradientStop stop) { _Stops.Add(stop); }
 

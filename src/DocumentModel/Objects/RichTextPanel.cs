@@ -8,6 +8,7 @@ using System.Runtime.InteropServices;
 using Quaratia.DocumentModel;
 using Quaratia.DocumentModel.DiagramEditor;
 using Quaratia.DocumentModel.Interaction;
+using Quaratia.Drawing;
 using Quaratia.International;
 using Quaratia.Platform;
 using Quaratia.Platform.Drawing;

@@ -205,6 +205,17 @@ namespace Quaratia.DocumentModel.SpecGen
         }
 
         /// <summary>
+        /// Turns a special field's key, such as "PageMasterId", into its friendly name. Any other
+        /// text, such as a name that is already friendly, is returned as it is.
+        /// </summary>
+        [ComVisibleAttribute(true)]
+        public static string IdentToLabel(this string name)
+        {
+            AnnotationTableSpecialField field = GetEnum(name);
+            return (int)field == -1 ? name : field.GetFriendlyName();
+        }
+
+        /// <summary>
         /// Legacy names are the untranslated display keys, for example "Page/Master Id", which
         /// differs from the internal key "PageMasterId". "Footnote", "Label" and "Interactions"
         /// read the same in both schemes.
