@@ -272,7 +272,7 @@ namespace Quaratia.DocumentModel.Objects
         {
             String fileNameOnly = hrc.CurrentScriptObjectId + "_menu";
             bool hrefIsChanged;
-            string imgPath = GetImagePath(hrc, hrc.ResourcePath, fileNameOnly, ".png", true, "menu", out hrefIsChanged);
+            string imgPath = RectangleObjectBase.GetImagePath(hrc, hrc.ResourcePath, fileNameOnly, ".png", true, "menu", out hrefIsChanged);
             if (!hrefIsChanged)
             {
                 SaveImageToFile(hrc.FullResourcePath, fileNameOnly, hrc.PageStyle);
@@ -282,7 +282,7 @@ namespace Quaratia.DocumentModel.Objects
 <DIV id={0} class=""{0}""></DIV>
 ", fileNameOnly);
             hrc.Html.AppendFormat(style);
-            AppendImageCss(hrc, fileNameOnly, imgPath, "");
+            RectangleObjectBase.AppendImageCss(hrc, fileNameOnly, imgPath, "");
 
             RectangleObjectBase.AppendCss(hrc, "." + fileNameOnly, GetBaseStylesNoBorderOffset(hrc.ReferenceOffset, hrc.PositionType));
 

@@ -844,7 +844,7 @@ namespace Quaratia.DocumentModel.Objects {
 				hrc.ParentRenderedImage = true;
 				var objImageId = hrc.CurrentScriptObjectId + "_table";
 				bool imageCached;
-				var objImagePath = GetImagePath( hrc, hrc.ResourcePath, objImageId, ".png", true, "table", out imageCached );
+				var objImagePath = RectangleObjectBase.GetImagePath( hrc, hrc.ResourcePath, objImageId, ".png", true, "table", out imageCached );
 
 				// The file is written only when no cached image exists under this id.
 				if( !imageCached ) {
@@ -852,7 +852,7 @@ namespace Quaratia.DocumentModel.Objects {
 				}
 
 				hrc.Html.AppendFormat( String.Format( "\r\n<DIV id={0} class=\"{0}\"></DIV>\r\n", objImageId ) );
-				AppendImageCss( hrc, objImageId, objImagePath, "" );
+				RectangleObjectBase.AppendImageCss( hrc, objImageId, objImagePath, "" );
 				RectangleObjectBase.AppendCss( hrc, "." + objImageId, GetBaseStylesNoBorderOffsetNoLocation( hrc.ReferenceOffset, hrc.PositionType ) );
 			}
 			hrc.Html.Append( "\r\n</DIV>\r\n" );
