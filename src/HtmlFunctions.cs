@@ -6,18 +6,14 @@ namespace Quaratia
     /// <summary>
     /// Turns plain text into HTML for the generated prototype pages.
     /// </summary>
-    class HtmlFunctions
+    static class HtmlFunctions
     {
-        private HtmlFunctions()
-        {
-        }
-
         /// <summary>
         /// Encodes the HTML special characters (&amp;, &lt;, &gt;, quotes) and turns each line
         /// break (CRLF, CR or LF) into a &lt;br&gt;. For example, "a &lt; b\r\nc" gives
         /// "a &amp;lt; b&lt;br&gt;c".
         /// </summary>
-        public static string GetHtmlFromText(string text)
+        public static string GetHtmlFromText(this string text)
         {
             return WebUtility.HtmlEncode(text).Replace("\r\n", "\n").Replace("\r", "\n").Replace("\n", "<br>");
         }
@@ -26,7 +22,7 @@ namespace Quaratia
         /// As GetHtmlFromText, with every space written as &amp;nbsp; so runs of spaces are not
         /// collapsed.
         /// </summary>
-        public static string GetHtmlFromTextPreserveSpaces(string text)
+        public static string GetHtmlFromTextPreserveSpaces(this string text)
         {
             return GetHtmlFromText(text).Replace(" ", "&nbsp;");
         }
@@ -35,7 +31,7 @@ namespace Quaratia
         /// As GetHtmlFromText, for HTML that is put into a quoted JavaScript string: backslashes
         /// are doubled. Quotes are already encoded as entities, and no line break is left.
         /// </summary>
-        public static string GetHtmlFromTextForJavaScript(string text)
+        public static string GetHtmlFromTextForJavaScript(this string text)
         {
             return GetHtmlFromText(text.Replace("\\", "\\\\"));
         }
