@@ -40,6 +40,16 @@ namespace Quaratia.DocumentModel
 		public const float FOOTNOTE_HEIGHT = 14;
 
 		/// <summary>
+		/// The thumbnail alignments RenderThumbnail takes: a page is fitted whole from the top,
+		/// a widget library item is fitted at its largest scale and centred.
+		/// </summary>
+		public static class PageViewMode
+		{
+			public const int fitAtAll = 0;
+			public const int fitAtLargestScale = 1;
+		}
+
+		/// <summary>
 		/// The order matters: an object's index plus one is its footnote number. Users can reorder
 		/// the list through SetAnnLinkListIndex and RenumberAnnotation, so any rebuild must keep
 		/// the existing positions.

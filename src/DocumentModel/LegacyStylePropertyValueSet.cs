@@ -76,6 +76,37 @@ namespace Quaratia.DocumentModel
 			return null;
 		}
 
+		/// <summary>
+		/// Writes the values back in the form LoadObjectData reads for the current version.
+		/// </summary>
+		[ComVisibleAttribute(true)]
+		public override void CommitObjectData()
+		{
+			KeyedDictionary td = new KeyedDictionary();
+			foreach (var pair in _PropertyToValue)
+				td.SaveEntry(new Scalar((int)pair.Key), GetSaveableForValue(pair.Value));
+			AssociatedContext.SaveEntry("properties-to-values", td);
+		}
+
+		private static Saveable GetSaveableForValue(Object val)
+		{
+			if (val is Fill)
+				return SavingFunctions.GetFillKeyedDictionary((Fill)val);
+			if (val is AxStringAlignment)
+				return new Scalar(AlignmentFunctions.GetString((AxStringAlignment)val));
+			if (val is ConnectorLineStyle)
+				return new Scalar((int)(ConnectorLineStyle)val);
+			if (val is ArrowPair)
+			{
+				var pair = (ArrowPair)val;
+				var list = new OrderedList();
+				list.Add(new Scalar((int)pair.First));
+				list.Add(new Scalar((int)pair.Second));
+				return list;
+			}
+			return new Scalar(val);
+		}
+
 		[ComVisibleAttribute(true)]
 		public override void LoadObjectData()
 		{

@@ -13,6 +13,11 @@ namespace Quaratia.Platform.Controls
 		/// Null stands for an indeterminate value.
 		/// </summary>
 		object ValueAsObject { get; set; }
+		/// <summary>
+		/// Writes the value into the run's matching text property; a null value writes this
+		/// property's own value.
+		/// </summary>
+		void ApplyValue(TextRun run, object value);
 	}
 
 	public interface IStyleProp<T> : IStyleProp
