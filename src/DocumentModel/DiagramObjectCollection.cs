@@ -136,6 +136,16 @@ namespace Quaratia.DocumentModel
         }
 
         /// <summary>
+        /// The bounds of the objects' sizing rectangles.
+        /// </summary>
+        [ComVisible(true)]
+        public AxRectangleF SizingRectangle
+        {
+            [ComVisible(true)]
+            get { return DrawingFunctions.GetBoundingRectangle(this.Select(o => o.SizingRectangle)); }
+        }
+
+        /// <summary>
         /// The bounds of the objects shown in the editor.
         /// </summary>
         [ComVisible(true)]

@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
+using Quaratia.Platform;
+using Quaratia.Platform.Drawing;
 
 namespace Quaratia.DocumentModel
 {
@@ -32,10 +34,30 @@ namespace Quaratia.DocumentModel
         public Stream ImageBinaryStream { [ComVisible(true)] get; private set; }
 
         [ComVisible(true)]
-        public string ImageFileExtension { [ComVisible(true)] get; private set; }
+        public string ImageFileExtension { [ComVisible(true)] get; [ComVisible(true)] set; }
 
         [ComVisible(true)]
         public string ImageHash { [ComVisible(true)] get; private set; }
+
+        private IImage _DisplayImage;
+
+        /// <summary>
+        /// The image decoded from the stream on first use; null for the empty image.
+        /// </summary>
+        [ComVisible(true)]
+        public IImage DisplayImage
+        {
+            [ComVisible(true)]
+            get
+            {
+                if (_DisplayImage == null && ImageBinaryStream != null)
+                {
+                    ImageBinaryStream.Seek(0, SeekOrigin.Begin);
+                    _DisplayImage = AxPlatform.DrawingServices.ImageFromStream(ImageBinaryStream);
+                }
+                return _DisplayImage;
+            }
+        }
 
         [ComVisible(true)]
         public bool IsEmpty()

@@ -10,6 +10,11 @@ namespace Quaratia.DocumentModel
     {
         DiagramObjectCollection DiagramObjects { get; }
 
+        /// <summary>
+        /// True when the container is painted over its children rather than under them.
+        /// </summary>
+        bool DelayRender { get; }
+
         void ApplyCurrentTransform(IGraphics gfx);
     }
 }

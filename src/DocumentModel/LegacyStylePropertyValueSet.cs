@@ -38,9 +38,9 @@ namespace Quaratia.DocumentModel
 		{
 			switch (prop)
 			{
-				case LegacyStyleProperty.FillColor:
-				case LegacyStyleProperty.BorderFillColor:
-				case LegacyStyleProperty.RolloverBorderColor:
+				case LegacyStyleProperty.Fill:
+				case LegacyStyleProperty.BorderFill:
+				case LegacyStyleProperty.ForeGroundFill:
 				   // Convert color to fill, up to 4.7 stored only colors in styles
 					if(AssociatedContext.PackageContext.SavedVersion < new Version(4,8))
 					{
@@ -55,20 +55,19 @@ namespace Quaratia.DocumentModel
 						return val;
 					}
 					return SavingFunctions.LoadFillFromKeyedDictionary((KeyedDictionary) val);
-				case LegacyStyleProperty.FontType:
+				case LegacyStyleProperty.FontName:
 				case LegacyStyleProperty.FontSize:
-				case LegacyStyleProperty.FontDecoration:
-				case LegacyStyleProperty.FontColor:
-				case LegacyStyleProperty.CornerRadii:
+				case LegacyStyleProperty.Bold:
+				case LegacyStyleProperty.Italic:
+				case LegacyStyleProperty.Underline:
 				case LegacyStyleProperty.BorderWidth:
-				case LegacyStyleProperty.ShadowDropping:
 					return ((Scalar)val).Value;
 				case LegacyStyleProperty.HorizontalAlignment:
 				case LegacyStyleProperty.VerticalAlignment:
 					return AlignmentFunctions.GetStringAlignment(((Scalar) val).Value.ToString());
-				case LegacyStyleProperty.ConnectorStyle:
+				case LegacyStyleProperty.LinePattern:
 					return (ConnectorLineStyle)((Scalar) val).Value;
-				case LegacyStyleProperty.ConnectorArrows:
+				case LegacyStyleProperty.LineEnds:
 					var p = (OrderedList) val;
 					ArrowPair p2 = new ArrowPair{First = (ConnectorArrowStyle)((Scalar) p[0]).Value, Second =(ConnectorArrowStyle)((Scalar) p[1]).Value};
 					return p2;

@@ -95,6 +95,16 @@ namespace Quaratia.DocumentModel {
             }
         }
 
+        /// <summary>
+        /// Master for a master package, Page for any other.
+        /// </summary>
+        [ComVisible(true)]
+        public PackageType PackageType {
+            get {
+                return PackageTypeName == "Quaratia:Master" ? PackageType.Master : PackageType.Page;
+            }
+        }
+
         [ComVisible(true)]
         public DiagramType DiagramType {
             get {

@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using Quaratia.DocumentModel.Saving;
+using Quaratia.Platform.Controls;
 
 namespace Quaratia.DocumentModel
 {

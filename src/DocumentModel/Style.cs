@@ -142,6 +142,33 @@ namespace Quaratia.DocumentModel
             return _Props.TryGetValue(name, out prop) ? prop : null;
         }
 
+        /// <summary>
+        /// Drops the properties whose value is mixed, so the style holds only determinate ones.
+        /// </summary>
+        [ComVisible(true)]
+        public void RemoveIndeterminiteProps()
+        {
+            RemoveProps(p => p.Indeterminate);
+        }
+
+        /// <summary>
+        /// Drops the properties that are not set on this style.
+        /// </summary>
+        [ComVisible(true)]
+        public void RemoveNonOverriddenProps()
+        {
+            RemoveProps(p => !p.Overridden);
+        }
+
+        private void RemoveProps(Func<StyleProp, bool> which)
+        {
+            foreach (var prop in _Props.Values.Where(which).ToList())
+            {
+                prop.Changed -= Prop_Changed;
+                _Props.Remove(prop.Name);
+            }
+        }
+
         private void Prop_Changed(object sender, AxStylePropEventArgs e)
         {
             if (PropertyChanged != null) PropertyChanged(this, e);
