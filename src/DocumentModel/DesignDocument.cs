@@ -306,6 +306,16 @@ namespace Quaratia.DocumentModel
             set { _TempStoreName = value; }
         }
 
+        /// <summary>
+        /// The document's name in its own package info, which Name does not read.
+        /// </summary>
+        [ComVisible(true)]
+        public string BaseName
+        {
+            [ComVisible(true)]
+            get { return base.Name; }
+        }
+
 
         private bool IsNameCollision(string newID, Hashtable ht)
         {

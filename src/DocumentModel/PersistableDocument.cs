@@ -278,6 +278,12 @@ namespace Quaratia.DocumentModel
         }
 
         [ComVisibleAttribute(true)]
+        public bool IsPackageExists(Guid pkgId)
+        {
+            return GetPackageInfo(pkgId) != null;
+        }
+
+        [ComVisibleAttribute(true)]
         public IEnumerable<PackageInfo> GetAllPackageInfos()
         {
             // Enumeration order is unspecified.
