@@ -281,6 +281,15 @@ namespace Quaratia.DocumentModel.Saving
                 
             } // UpdateTeamPackageInfos
 
+            /// <summary>
+            /// A state the provider could not name is taken as a local change, so the package can
+            /// still be checked in.
+            /// </summary>
+            private static RepositoryItemState NormalizeSVNState(RepositoryItemState state)
+            {
+                return state == RepositoryItemState.Invalid ? RepositoryItemState.Modified : state;
+            }
+
             [ComVisible(true)]
             public IEnumerable<TeamPackageInfo> GetSharedProjectStatus(out IEnumerable<PackageInfo> newFromRepo,
                 out IEnumerable<PackageInfo> deletedFromRepo, out IEnumerable<PackageInfo> deletedLocally)

@@ -259,6 +259,15 @@ namespace Quaratia.DocumentModel.Saving
                 return newParent;
             }
             /// <summary>
+            /// The packages deleted locally since the reference copy that the working copy still
+            /// holds.
+            /// </summary>
+            private IEnumerable<PackageInfo> GetEffectiveDeletedPackageInfos(DesignDocument refDDoc, DesignDocument localDDoc, DesignDocument workingDDoc)
+            {
+                return refDDoc.GetAllPackageInfos().Where(pkg => !localDDoc.IsPackageExists(pkg.PackageId) && workingDDoc.IsPackageExists(pkg.PackageId)).ToList();
+            }
+
+            /// <summary>
             /// Syncs local design document with repo design doc
             /// <para>THIS SHOULD BE USED FOR COMMIT SYNC ONLY, NOT UPDATES</para>
             /// </summary>

@@ -156,7 +156,7 @@ namespace Quaratia.DocumentModel.Saving {
                     // Only a PackageReference sitting directly under a string key is paired with
                     // that key; every other reference gets a null key. Null references and
                     // duplicates are kept, unlike in StronglyDependentPackageRefs.
-                    if (cur != null && cur.Type == Scalar.ScalarType.String && val is PackageReference) { 
+                    if (cur != null && cur.Type == ScalarType.String && val is PackageReference) { 
                         // if it has a string key and the value is a PackageReference, we want to add the pair.
                         pkgRefs.Add(new AxPair<string, PackageReference>((string)cur, (PackageReference)val));
                     } else {

@@ -347,6 +347,31 @@ namespace Quaratia.DocumentModel.Saving
                 }
             }
 
+            /// <summary>
+            /// The packages above the page or master in its tree, nearest first; master folders
+            /// are skipped.
+            /// </summary>
+            private IEnumerable<Guid> GetAllParentPackageIds(Guid pkgId)
+            {
+                List<Guid> parentIds = new List<Guid>();
+                TreeMap map = _DocumentFile.Document.Sitemap;
+                Node node = map.GetNodeFromValueId(pkgId);
+                if (node == null)
+                {
+                    map = _DocumentFile.Document.MasterMap;
+                    node = map.GetNodeFromValueId(pkgId);
+                }
+                if (node == null)
+                    return parentIds;
+                for (Node parent = node.ParentNode; !parent.IsRootNode; parent = parent.ParentNode)
+                {
+                    Guid parentId = map.GetObjectAsGuidFromNode(parent);
+                    if (_DocumentFile.Document.GetPackageInfo(parentId) != null)
+                        parentIds.Add(parentId);
+                }
+                return parentIds;
+            }
+
             private void AddDependentPagesAndMasters(Guid pkgId, Set<Guid> allDepIds)
             {
                 PackageInfo pkgInfo = _DocumentFile.Document.GetPackageInfo(pkgId);

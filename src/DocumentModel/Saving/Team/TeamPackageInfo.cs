@@ -12,6 +12,8 @@ namespace Quaratia.DocumentModel.Saving.Team
 
         private bool _IsUnsafeCheckOut;
 
+        private PackageType _PackageType;
+
         [ComVisible(true)]
         public bool IsModified
         {
@@ -132,6 +134,15 @@ namespace Quaratia.DocumentModel.Saving.Team
                 // a local lock or for a package not yet in the repository.
                 return !IsCheckOut && !IsNew;
             }
+        }
+
+        [ComVisible(true)]
+        public PackageType PackageType
+        {
+            [ComVisible(true)]
+            get { return _PackageType; }
+            [ComVisible(true)]
+            set { _PackageType = value; }
         }
 
         [ComVisible(true)]
