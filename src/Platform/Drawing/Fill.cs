@@ -1,10 +1,13 @@
 namespace Quaratia.Platform.Drawing
 {
     /// <summary>
-    /// How an area is painted; a fill turns into a brush for a given rectangle.
+    /// How an area is painted; a fill turns into a brush for a given rectangle. Fills compare by
+    /// value, and a style property holding one copies it through Clone.
     /// </summary>
-    public abstract class Fill
+    public abstract class Fill : System.ICloneable
     {
+        public abstract object Clone();
+
         public abstract AxBrush GetBrush(AxRectangleF rect);
 
         /// <summary>

@@ -24,5 +24,22 @@ namespace Quaratia.Platform.Drawing
         {
             get { return Stops.All(stop => stop.StopColor.A == 0); }
         }
+
+        public override object Clone()
+        {
+            return new LinearGradientFill { FillAngle = FillAngle, Stops = Stops.Select(stop => stop.DeepCopy()).ToList() };
+        }
+
+        public override bool Equals(object obj)
+        {
+            var other = obj as LinearGradientFill;
+            return other != null && FillAngle == other.FillAngle &&
+                   Stops.Select(stop => new { stop.OffsetFraction, stop.StopColor }).SequenceEqual(other.Stops.Select(stop => new { stop.OffsetFraction, stop.StopColor }));
+        }
+
+        public override int GetHashCode()
+        {
+            return FillAngle.GetHashCode();
+        }
     }
 }

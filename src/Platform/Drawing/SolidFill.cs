@@ -23,5 +23,21 @@ namespace Quaratia.Platform.Drawing
         {
             get { return Color.A == 0; }
         }
+
+        public override object Clone()
+        {
+            return new SolidFill(Color);
+        }
+
+        public override bool Equals(object obj)
+        {
+            var other = obj as SolidFill;
+            return other != null && Color.Equals(other.Color);
+        }
+
+        public override int GetHashCode()
+        {
+            return Color.GetHashCode();
+        }
     }
 }
