@@ -8,5 +8,7 @@ namespace Quaratia.Platform
     internal interface IPlatformColors
     {
         AxColor Control { get; }
+        AxColor GrayText { get; }
+        AxColor HighlightText { get; }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Quaratia.Platform;
 using Quaratia.Platform.Drawing;
 using System.Drawing;
 using Quaratia.DocumentModel.Saving;
@@ -115,7 +116,7 @@ namespace Quaratia.DocumentModel.Objects {
             #endregion
 
             if (Selected) {
-                var pen = Disabled ? new AxPen(AxPlatformColors.GrayText, 2) : new AxPen(AxColor.FromArgb(100, 100, 100), 2);
+                var pen = Disabled ? new AxPen(AxPlatform.PlatformColors.GrayText, 2) : new AxPen(AxColor.FromArgb(100, 100, 100), 2);
 
                 // Two strokes form the tick: (2, h/2-1) to (w/2-1, h-3), then up to (w-2, 3). For
                 // a 12x12 box this gives (2,5), (5,9), (10,3).

@@ -5,6 +5,7 @@ using Quaratia.Linq;
 using System.Linq;
 using Quaratia.DocumentModel;
 using Quaratia.Drawing;
+using Quaratia.Platform;
 using Quaratia.Platform.Drawing;
 using Quaratia.Platform.Controls;
 using Quaratia.DocumentModel.Interaction;
@@ -162,7 +163,7 @@ namespace Quaratia.DocumentModel.Objects
 		/// <param name="buttonWidth">The width of the selection button.</param>
 		private void DrawComboBoxText(IGraphics gfx, AxRectangleF r, int buttonWidth)
 		{
-			AxBrush brush = Disabled ? new AxSolidBrush( AxPlatformColors.GrayText ) : ForeGroundFill.GetBrush( r );
+			AxBrush brush = Disabled ? new AxSolidBrush( AxPlatform.PlatformColors.GrayText ) : ForeGroundFill.GetBrush( r );
 
 			// Only the first selected option is drawn. With none selected, only the border and
 			// button appear.

@@ -122,13 +122,13 @@ namespace Quaratia.DocumentModel.Objects
 			// light gray instead of Fill.
 			if (this.Disabled == true)
 			{
-				foreBrush = new AxSolidBrush(AxPlatformColors.GrayText);
-				textBrush = new AxSolidBrush(AxPlatformColors.GrayText);
+				foreBrush = new AxSolidBrush(AxPlatform.PlatformColors.GrayText);
+				textBrush = new AxSolidBrush(AxPlatform.PlatformColors.GrayText);
 			}
 			else
 			{
 				foreBrush = this.ForeGroundFill.GetBrush(rect);
-				textBrush = new AxSolidBrush(AxPlatformColors.HighlightText);
+				textBrush = new AxSolidBrush(AxPlatform.PlatformColors.HighlightText);
 			}
 
 			gfx.FillRectangle((AxBrush)AxBrushes.White, rect);

@@ -72,7 +72,7 @@ TextEditCapabilities.HorizontalAlignRight | TextEditCapabilities.StyleName;
         // Only the plain text and the first run's style are kept. Any other per-run formatting is
         // dropped.
         Text = value.PlainText;
-        Style = value.FirstRunStyle;
+        Style = (WidgetStyle)value.FirstRunStyle;
       }
     }
 
@@ -216,7 +216,7 @@ TextEditCapabilities.HorizontalAlignRight | TextEditCapabilities.StyleName;
         gfx.DrawString(
           MaskText ? GetMaskedText(Text.Length) : Text,
           Font,
-          Disabled ? new AxSolidBrush(AxPlatformColors.GrayText) : ForeGroundFill.GetBrush(rect),
+          Disabled ? new AxSolidBrush(AxPlatform.PlatformColors.GrayText) : ForeGroundFill.GetBrush(rect),
           alignedRect,
           stringFormat);
         gfx.Restore(gfxState);

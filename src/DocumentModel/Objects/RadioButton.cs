@@ -4,6 +4,7 @@ using System.Linq;
 using Quaratia.DocumentModel.DiagramEditor;
 using Quaratia.DocumentModel.Interaction;
 using Quaratia.DocumentModel.Saving;
+using Quaratia.Platform;
 using Quaratia.Platform.Drawing;
 using Quaratia.Platform.Controls;
 using System.Runtime.InteropServices;
@@ -209,7 +210,7 @@ namespace Quaratia.DocumentModel.Objects
 
 			if( Selected )
 			{
-				AxSolidBrush brush = ( Disabled ? new AxSolidBrush( AxPlatformColors.GrayText ) : new AxSolidBrush( AxColor.FromArgb( 100, 100, 100 ) ) );
+				AxSolidBrush brush = ( Disabled ? new AxSolidBrush( AxPlatform.PlatformColors.GrayText ) : new AxSolidBrush( AxColor.FromArgb( 100, 100, 100 ) ) );
 				path = new AxGraphicsPath();
 				// The dot is inset 3 units on every side, so an 11-wide circle gets a 5-wide dot.
 				path.AddEllipse( selectionBox.X + 3, selectionBox.Y + 3, selectionBox.Width - 6, selectionBox.Height - 6 );

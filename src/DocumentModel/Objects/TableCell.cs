@@ -286,7 +286,7 @@ namespace Quaratia.DocumentModel.Objects
             // An empty cell never pushes its borders onto neighbouring cells.
             if (!this.IsEmpty)
             {
-                DiagramObject parent = base.Parent;
+                IDiagramObjectContainer parent = base.Parent;
                 Table table = parent as Table;
                 if (table != null)
                 {
@@ -331,7 +331,7 @@ namespace Quaratia.DocumentModel.Objects
         {
             if (!this.IsEmpty)
             {
-                DiagramObject parent = base.Parent;
+                IDiagramObjectContainer parent = base.Parent;
                 Table table = parent as Table;
                 if (table != null)
                 {

@@ -30,6 +30,14 @@ namespace Quaratia.Platform.Drawing
         }
 
         /// <summary>
+        /// The base colour with its alpha replaced.
+        /// </summary>
+        public static AxColor FromArgb(int alpha, AxColor baseColor)
+        {
+            return FromArgb(alpha, baseColor.R, baseColor.G, baseColor.B);
+        }
+
+        /// <summary>
         /// Packed as 0xAARRGGBB, the same form ToArgb gives back.
         /// </summary>
         public static AxColor FromArgb(int argb)
