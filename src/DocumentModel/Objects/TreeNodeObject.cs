@@ -63,12 +63,13 @@ namespace Quaratia.DocumentModel.Objects
 			: base(owner)
 		{
 			ButtonShape button = new ButtonShape(owner, Local.GetString("New Node"));
-			button.IsContained = true;
 			button.CanBeSelected = false;
 			button.AllowMove = false;
-			button.SetSize(new AxSizeF(NODE_WIDTH, NODE_HEIGHT));
+			// Contained only once it has this node as its parent, whose style it then shares, so
+			// its text takes that style.
 			DiagramObjects.Add(button);
-			// The button shares this node's style from here on, so its text takes that style.
+			button.IsContained = true;
+			button.SetSize(new AxSizeF(NODE_WIDTH, NODE_HEIGHT));
 			button.SyncRichTextToStyle();
 
 			ImageBox icon = new ImageBox(owner);
