@@ -452,12 +452,12 @@ namespace Quaratia.DocumentModel.Generators {
 
         void InitializeElementFields() {
             var fieldSetPropertyKey = ParentDocument.DiagramObjectAnnotationFieldSet.PropertyKey;
-            InitializeFields(_AnnotationPropertyNameSelectObjects, fieldSetPropertyKey);
+            InitializeFields(_AnnotationPropertyNameSelectObjects, fieldSetPropertyKey, new AnnotationTableSpecialField[] { });
         }
 
         void InitializeNotesPropertyNames() {
             var fieldSetPropertyKey = CurrentDocument.PageFragmentAnnotationFieldSet.PropertyKey;
-            InitializeFields(_NotesPropertyNameSelectObjects, fieldSetPropertyKey);
+            InitializeFields(_NotesPropertyNameSelectObjects, fieldSetPropertyKey, new AnnotationTableSpecialField[] { });
         }
 
         [ComVisible(true)]
