@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Quaratia.DocumentModel.Loading;
 using Quaratia.DocumentModel.Objects;
 using Quaratia.DocumentModel.Saving;
 using Quaratia.Linq.Collections;
