@@ -571,6 +571,7 @@ namespace Quaratia.DocumentModel.Saving
 
             private void WriteBuff(Stream data)
             {
+                Data.Seek(0, SeekOrigin.Begin);
                 Data.CopyTo(data);
             }
 
