@@ -123,8 +123,8 @@ namespace Quaratia.DocumentModel.Saving
         }
 
         /// <summary>
-        /// Opens the file into a new temporary storage and loads the document from it. On failure
-        /// the open document and its storage are kept.
+        /// Opens the file into a new temporary storage, which replaces the one in use, and loads the
+        /// document from it. On failure the open document and its storage are kept.
         /// </summary>
         [ComVisible(true)]
         public bool Load(string fileName, out string errorMessage)
@@ -143,6 +143,7 @@ namespace Quaratia.DocumentModel.Saving
                 return false;
 
             ReleaseFileLock();
+            _TempStorage.CleanUp();
             _TempStorage = storage;
             _FileName = fileName;
             _SavedVersion = savedVersion;
