@@ -47,7 +47,7 @@ namespace Quaratia.DocumentModel.Settings
         private List<Guid> _CollapsedPageIds = new List<Guid>();
         private List<Guid> _CollapsedMasterAndFolderIds = new List<Guid>();
         private List<AxPair<Guid, Guid>> _OpenTabs = new List<AxPair<Guid, Guid>>( /*capacity*/0);
-        private AxPair<Guid, Guid> _SelectedTabPkgObjId;
+        private AxPair<Guid, Guid> _SelectedTabPkgObjId = new AxPair<Guid, Guid>();
 
         private MultiDictionary<Pair<Guid, Guid>, Guid> _NotVisibleDiagramObjects = new MultiDictionary<Pair<Guid, Guid>, Guid>();
         private MultiDictionary<Pair<Guid, Guid>, String> _NotVisibleQuaratiaTypes = new MultiDictionary<Pair<Guid, Guid>, string>();
