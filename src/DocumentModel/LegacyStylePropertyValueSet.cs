@@ -38,9 +38,9 @@ namespace Quaratia.DocumentModel
 		{
 			switch (prop)
 			{
-				case LegacyStyleProperty.FillColor:
-				case LegacyStyleProperty.BorderFillColor:
-				case LegacyStyleProperty.RolloverBorderColor:
+				case LegacyStyleProperty.Fill:
+				case LegacyStyleProperty.BorderFill:
+				case LegacyStyleProperty.ForeGroundFill:
 				   // Convert color to fill, up to 4.7 stored only colors in styles
 					if(AssociatedContext.PackageContext.SavedVersion < new Version(4,8))
 					{
@@ -55,25 +55,55 @@ namespace Quaratia.DocumentModel
 						return val;
 					}
 					return SavingFunctions.LoadFillFromKeyedDictionary((KeyedDictionary) val);
-				case LegacyStyleProperty.FontType:
+				case LegacyStyleProperty.FontName:
 				case LegacyStyleProperty.FontSize:
-				case LegacyStyleProperty.FontDecoration:
-				case LegacyStyleProperty.FontColor:
-				case LegacyStyleProperty.CornerRadii:
+				case LegacyStyleProperty.Bold:
+				case LegacyStyleProperty.Italic:
+				case LegacyStyleProperty.Underline:
 				case LegacyStyleProperty.BorderWidth:
-				case LegacyStyleProperty.ShadowDropping:
 					return ((Scalar)val).Value;
 				case LegacyStyleProperty.HorizontalAlignment:
 				case LegacyStyleProperty.VerticalAlignment:
 					return AlignmentFunctions.GetStringAlignment(((Scalar) val).Value.ToString());
-				case LegacyStyleProperty.ConnectorStyle:
+				case LegacyStyleProperty.LinePattern:
 					return (ConnectorLineStyle)((Scalar) val).Value;
-				case LegacyStyleProperty.ConnectorArrows:
+				case LegacyStyleProperty.LineEnds:
 					var p = (OrderedList) val;
 					ArrowPair p2 = new ArrowPair{First = (ConnectorArrowStyle)((Scalar) p[0]).Value, Second =(ConnectorArrowStyle)((Scalar) p[1]).Value};
 					return p2;
 			}
 			return null;
+		}
+
+		/// <summary>
+		/// Writes the values back in the form LoadObjectData reads for the current version.
+		/// </summary>
+		[ComVisibleAttribute(true)]
+		public override void CommitObjectData()
+		{
+			KeyedDictionary td = new KeyedDictionary();
+			foreach (var pair in _PropertyToValue)
+				td.SaveEntry(new Scalar((int)pair.Key), GetSaveableForValue(pair.Value));
+			AssociatedContext.SaveEntry("properties-to-values", td);
+		}
+
+		private static Saveable GetSaveableForValue(Object val)
+		{
+			if (val is Fill)
+				return SavingFunctions.GetFillKeyedDictionary((Fill)val);
+			if (val is AxStringAlignment)
+				return new Scalar(AlignmentFunctions.GetString((AxStringAlignment)val));
+			if (val is ConnectorLineStyle)
+				return new Scalar((int)(ConnectorLineStyle)val);
+			if (val is ArrowPair)
+			{
+				var pair = (ArrowPair)val;
+				var list = new OrderedList();
+				list.Add(new Scalar((int)pair.First));
+				list.Add(new Scalar((int)pair.Second));
+				return list;
+			}
+			return new Scalar(val);
 		}
 
 		[ComVisibleAttribute(true)]

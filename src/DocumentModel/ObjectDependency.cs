@@ -9,7 +9,6 @@ using System.Text.RegularExpressions;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 using System.Collections;
-using System.Web.Script.Serialization;
 
 namespace Quaratia.DocumentModel
 {
@@ -116,7 +115,7 @@ namespace Quaratia.DocumentModel
             {
                 // Buckets line up by index only because both lists were ordered by the same key;
                 // each pair is then compared member by member.
-                if (!IsSameObjectDependencies(thisDeps[i].Group, otherDeps[i].Group))
+                if (!IsSameObjectDependencies(thisDeps[i], otherDeps[i]))
                     return false;
             }
 

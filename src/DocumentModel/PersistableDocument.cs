@@ -2,13 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using Quaratia.DocumentModel.Exceptions;
-using Quaratia.DocumentModel.ExternalInterfaces;
-using Quaratia.DocumentModel.Import;
 using Quaratia.DocumentModel.Saving;
-using Quaratia.DocumentModel.Saving.Exceptions;
 
-using Quaratia.Util;
 
 using Wintellect.PowerCollections;
 
@@ -280,6 +275,12 @@ namespace Quaratia.DocumentModel
         {
             // The Hashtable indexer returns null for an unknown id, so callers must handle null.
             return (PackageInfo)_PkgIdToPkgInfo[pkgId];
+        }
+
+        [ComVisibleAttribute(true)]
+        public bool IsPackageExists(Guid pkgId)
+        {
+            return GetPackageInfo(pkgId) != null;
         }
 
         [ComVisibleAttribute(true)]

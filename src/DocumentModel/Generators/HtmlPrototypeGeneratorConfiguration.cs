@@ -5,10 +5,7 @@ using System.Text;
 using System.Web;
 using System.Runtime.InteropServices;
 using Quaratia.DocumentModel.Saving;
-using Quaratia.Utility;
 using Quaratia.Collections;
-using Quaratia.DocumentModel.HtmlRendering;
-using Quaratia.Rendering.Rendering.Style;
 using mshtml;
 using Quaratia.DocumentModel.SpecGen;
 using Quaratia.Platform;
@@ -455,12 +452,12 @@ namespace Quaratia.DocumentModel.Generators {
 
         void InitializeElementFields() {
             var fieldSetPropertyKey = ParentDocument.DiagramObjectAnnotationFieldSet.PropertyKey;
-            InitializeFields(_AnnotationPropertyNameSelectObjects, fieldSetPropertyKey);
+            InitializeFields(_AnnotationPropertyNameSelectObjects, fieldSetPropertyKey, new AnnotationTableSpecialField[] { });
         }
 
         void InitializeNotesPropertyNames() {
             var fieldSetPropertyKey = CurrentDocument.PageFragmentAnnotationFieldSet.PropertyKey;
-            InitializeFields(_NotesPropertyNameSelectObjects, fieldSetPropertyKey);
+            InitializeFields(_NotesPropertyNameSelectObjects, fieldSetPropertyKey, new AnnotationTableSpecialField[] { });
         }
 
         [ComVisible(true)]

@@ -7,10 +7,8 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
 using Quaratia.DocumentModel.DiagramEditor;
-using Quaratia.UI.Controls;
 using Quaratia.Platform.Drawing;
 using Quaratia.DocumentModel.Saving;
-using Quaratia.DocumentModel.Visitors;
 
 #endregion
 
@@ -126,7 +124,7 @@ namespace Quaratia.DocumentModel.Objects {
         #region rendering
         [ComVisible(true)]
         public override void Render(DiagramRenderingContext ctx){
-            if( ctx.Type == DiagramRenderType.Gdi)
+            if( ctx.Type == DiagramRenderType.Graphics)
                 Render( (IGraphics)ctx.Context);
             else if( ctx.Type == DiagramRenderType.Html)
                 base.Render( (HtmlRenderingContext)ctx.Context);

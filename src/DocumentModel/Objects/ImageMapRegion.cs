@@ -6,9 +6,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using Quaratia.DocumentModel;
-using Quaratia.DocumentModel.Implementation;
 using Quaratia.DocumentModel.Saving;
-using Quaratia.DocumentModel.Builders;
 using Quaratia.DocumentModel.DiagramEditor;
 using Quaratia.Platform;
 using Quaratia.DocumentModel.Interaction;
@@ -79,7 +77,7 @@ namespace Quaratia.DocumentModel.Objects
         [ComVisible(true)]
         public override void Render(DiagramRenderingContext ctx)
         {
-            if (ctx.Type == DiagramRenderType.PlainText)
+            if (ctx.Type == DiagramRenderType.Graphics)
             {
 				// The tint is drawn on the backing graphics rather than on the context itself.
 				IGraphics gfx = ((IGraphics)ctx.Context).BackingGraphics;

@@ -2,12 +2,10 @@ using System;
 using System.Runtime.InteropServices;
 using System.Text;
 using Quaratia.DocumentModel.DiagramEditor;
-using Quaratia.DocumentModel.Exceptions;
 using Quaratia.International;
 using Quaratia.Platform;
 using Quaratia.Platform.Controls;
 using Quaratia.Platform.Drawing;
-using Quaratia.Platform.ViewModels.Interaction;
 using Quaratia.Platform.WindowlessControls;
 
 namespace Quaratia.DocumentModel.Objects
@@ -74,7 +72,7 @@ TextEditCapabilities.HorizontalAlignRight | TextEditCapabilities.StyleName;
         // Only the plain text and the first run's style are kept. Any other per-run formatting is
         // dropped.
         Text = value.PlainText;
-        Style = value.FirstRunStyle;
+        Style = (WidgetStyle)value.FirstRunStyle;
       }
     }
 
@@ -218,7 +216,7 @@ TextEditCapabilities.HorizontalAlignRight | TextEditCapabilities.StyleName;
         gfx.DrawString(
           MaskText ? GetMaskedText(Text.Length) : Text,
           Font,
-          Disabled ? new AxSolidBrush(AxPlatformColors.GrayText) : ForeGroundFill.GetBrush(rect),
+          Disabled ? new AxSolidBrush(AxPlatform.PlatformColors.GrayText) : ForeGroundFill.GetBrush(rect),
           alignedRect,
           stringFormat);
         gfx.Restore(gfxState);

@@ -6,7 +6,6 @@ using System.Runtime.InteropServices;
 using Quaratia.Platform.Drawing;
 using Quaratia.DocumentModel.DiagramEditor;
 using Quaratia.DocumentModel.Interaction;
-using Quaratia.DocumentModel.Core;
 
 namespace Quaratia.DocumentModel.Objects {
     /// <summary>
@@ -39,7 +38,7 @@ namespace Quaratia.DocumentModel.Objects {
         [ComVisible(true)]
         public override void Render(DiagramRenderingContext ctx) {
             switch (ctx.Type) {
-                case DiagramRenderType.Canvas:
+                case DiagramRenderType.Graphics:
                     Render((IGraphics) ctx.Context);
                     break;
                 case DiagramRenderType.Html:

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using Quaratia.Platform.Drawing;
 
-using Quaratia.Platform.Drawing.Animation;
 using Quaratia.Platform.Controls;
 using Linq = Quaratia.Linq;
 using Quaratia.Linq.Collections;
@@ -17,7 +16,6 @@ using Quaratia.Tools;
 using Quaratia.Drawing;
 
 using Quaratia.DocumentModel.Objects;
-using Quaratia.Document;
 
 namespace Quaratia.DocumentModel.Objects {
 	internal class Table : RectangularDiagramContainer {
@@ -201,7 +199,7 @@ namespace Quaratia.DocumentModel.Objects {
 		}
 
 		[System.Runtime.InteropServices.ComVisible(true)]public float GetMinimumRowHeight( int index ) {
-			return Linq.Enumerable.Max( Linq.Enumerable.Select<TableCell, float>( _TableCells.GetRow( index ), cell => cell.GetMinCellHeight() ) );
+			return System.Linq.Enumerable.Max( System.Linq.Enumerable.Select<TableCell, float>( _TableCells.GetRow( index ), cell => cell.GetMinCellHeight() ) );
 		}
 
 		[System.Runtime.InteropServices.ComVisible(true)]public float GetMinimumNoWrapColumnWidth( int index ) {
@@ -323,7 +321,7 @@ namespace Quaratia.DocumentModel.Objects {
 		public void DeleteRow( int index ) {
             // The cells are collected while they are still in the grid, so they can be removed
             // from DiagramObjects after the resize.
-            DiagramObjectCollection delList = new DiagramObjectCollection(Linq.Enumerable.Cast<DiagramObject>(_TableCells.GetRow(index)));
+            DiagramObjectCollection delList = new DiagramObjectCollection(System.Linq.Enumerable.Cast<DiagramObject>(_TableCells.GetRow(index)));
 			_TableCells.RemoveRow( index );
 			_RowHeights.RemoveAt( index );
 			UpdateTableCells();
@@ -368,7 +366,7 @@ namespace Quaratia.DocumentModel.Objects {
 
 		[System.Runtime.InteropServices.ComVisible(true)]
 		public void DeleteColumn( int index ) {
-            DiagramObjectCollection delList = new DiagramObjectCollection(Linq.Enumerable.Cast<DiagramObject>(_TableCells.GetColumn(index)));
+            DiagramObjectCollection delList = new DiagramObjectCollection(System.Linq.Enumerable.Cast<DiagramObject>(_TableCells.GetColumn(index)));
                 UpdateTableCells();
 			_TableCells.RemoveColumn( index );
 			_ColumnWidths.RemoveAt( index );
@@ -380,7 +378,7 @@ namespace Quaratia.DocumentModel.Objects {
 		}
 
 		private void SetSizeFromRowsAndCols() {
-			SetSize( new AxSizeF( Linq.Enumerable.Sum( _ColumnWidths ), Linq.Enumerable.Sum( _RowHeights ) ) );
+			SetSize( new AxSizeF( System.Linq.Enumerable.Sum( _ColumnWidths ), System.Linq.Enumerable.Sum( _RowHeights ) ) );
 		}
 
 		/// <summary>
@@ -750,7 +748,7 @@ namespace Quaratia.DocumentModel.Objects {
 
 		[System.Runtime.InteropServices.ComVisible(true)]public override WidgetStyle Style {
 			get {
-				return Linq.Enumerable.Cast<DiagramObject>( AllTableCells ).CombineStyleProperties();
+				return System.Linq.Enumerable.Cast<DiagramObject>( AllTableCells ).CombineStyleProperties();
 			}
 			set {
 				// Setting the style applies it to every cell. Reading it combines the cells'
@@ -762,7 +760,7 @@ namespace Quaratia.DocumentModel.Objects {
 		[System.Runtime.InteropServices.ComVisible(true)]public void CompositeEdit_Committed( object sender, EventArgs e ) {
 			// The heights before growing rows to their minimum are saved per edit, so a rollback
 			// can put them back without recomputing.
-			_ComositeEditToRowHeights[( CompositeEdit ) sender] = Linq.Enumerable.ToList( RowHeights );
+			_ComositeEditToRowHeights[( CompositeEdit ) sender] = System.Linq.Enumerable.ToList( RowHeights );
 			UpdateRowHeightsToMinimum();
 			OnCompositeStyleEditApplied( EventArgs.Empty );
 		}
@@ -825,7 +823,7 @@ namespace Quaratia.DocumentModel.Objects {
 		static float _HTML_OFFSET = 3;
 		private void Render( HtmlRenderingContext hrc ) {
 			hrc.Html.AppendFormat( "\n<DIV id={0} class=\"{0};\">\n", hrc.CurrentScriptObjectId );
-			AppendCss( hrc, "#" + hrc.CurrentScriptObjectId, GetTableOffsetStyles( hrc.ReferenceOffset ) );
+			RectangleObjectBase.AppendCss( hrc, "#" + hrc.CurrentScriptObjectId, GetTableOffsetStyles( hrc.ReferenceOffset ) );
 
 			bool anyStates = false;
 			for( int row = 0; row < Rows; row++ ) {
@@ -846,7 +844,7 @@ namespace Quaratia.DocumentModel.Objects {
 				hrc.ParentRenderedImage = true;
 				var objImageId = hrc.CurrentScriptObjectId + "_table";
 				bool imageCached;
-				var objImagePath = GetImagePath( hrc, hrc.ResourcePath, objImageId, ".png", true, "table", out imageCached );
+				var objImagePath = RectangleObjectBase.GetImagePath( hrc, hrc.ResourcePath, objImageId, ".png", true, "table", out imageCached );
 
 				// The file is written only when no cached image exists under this id.
 				if( !imageCached ) {
@@ -854,8 +852,8 @@ namespace Quaratia.DocumentModel.Objects {
 				}
 
 				hrc.Html.AppendFormat( String.Format( "\r\n<DIV id={0} class=\"{0}\"></DIV>\r\n", objImageId ) );
-				AppendImageCss( hrc, objImageId, objImagePath, "" );
-				AppendCss( hrc, "." + objImageId, GetBaseStylesNoBorderOffsetNoLocation( hrc.ReferenceOffset, hrc.PositionType ) );
+				RectangleObjectBase.AppendImageCss( hrc, objImageId, objImagePath, "" );
+				RectangleObjectBase.AppendCss( hrc, "." + objImageId, GetBaseStylesNoBorderOffsetNoLocation( hrc.ReferenceOffset, hrc.PositionType ) );
 			}
 			hrc.Html.Append( "\r\n</DIV>\r\n" );
 
@@ -881,7 +879,7 @@ namespace Quaratia.DocumentModel.Objects {
 		}
 
 		private string GetBaseStylesNoBorderOffsetNoLocation( AxRectangleF refOffsetRect, string positionType ) {
-			string unitName = Drawing.UnitFunctions.HtmlUnits( this.ParentDocument.MeasurementUnits );
+			string unitName = Quaratia.Drawing.UnitFunctions.HtmlUnits( this.ParentDocument.MeasurementUnits );
 			// The image is 3 units larger on each side plus _HTML_OFFSET, and -3 aligns its
 			// drawing origin with the table's corner. For example, a 200x100 table gives a 209x109
 			// image.
@@ -927,7 +925,7 @@ namespace Quaratia.DocumentModel.Objects {
 		}
 
 		[System.Runtime.InteropServices.ComVisible(true)]public string GetTableOffsetStyles( AxRectangleF refOffsetRect ) {
-			string unitName = Drawing.UnitFunctions.HtmlUnits( this.ParentDocument.MeasurementUnits );
+			string unitName = Quaratia.Drawing.UnitFunctions.HtmlUnits( this.ParentDocument.MeasurementUnits );
 			return System.String.Format( DiagramObject._BaseCulture, "position:absolute; left:{0}{4}; top:{1}{4}; width:{2}{4}; height:{3}{4}",
 
 										 RoundSingle( Rectangle.Left + refOffsetRect.Left ),

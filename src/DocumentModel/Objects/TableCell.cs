@@ -5,7 +5,6 @@ namespace Quaratia.DocumentModel.Objects
     using System.Drawing;
     using System.Runtime.InteropServices;
     using Quaratia;
-    using Quaratia.Classes.Plugins.InvokeMethodPlugin;
     using Quaratia.Constants;
     using Quaratia.DocumentModel;
     using Quaratia.DocumentModel.DiagramEditor;
@@ -14,10 +13,8 @@ namespace Quaratia.DocumentModel.Objects
     using Quaratia.Drawing;
     using Quaratia.International;
     using Quaratia.Platform;
-    using Quaratia.Platform.ComInterop;
     using Quaratia.Platform.Controls;
     using Quaratia.Platform.Drawing;
-    using Quaratia.Platform.ExceptionHandling;
     using Quaratia.Support;
 
     internal class TableCell : RectangleObjectBase
@@ -202,11 +199,11 @@ namespace Quaratia.DocumentModel.Objects
             // An empty change list is treated as "everything changed". A BASE_STYLE change can
             // alter the inherited width or fill, so it also rederives the per-side values before
             // the base handler runs.
-            if (e.IsEmpty<StyleDefinitions>() || (e.Contains(StyleDefinitions.BORDER_WIDTH) || e.Contains(StyleDefinitions.BASE_STYLE)))
+            if (e.IsEmpty() || (e.Contains(StyleDefinitions.BORDER_WIDTH) || e.Contains(StyleDefinitions.BASE_STYLE)))
             {
                 this.SetBorderWidths();
             }
-            if (e.IsEmpty<StyleDefinitions>() || (e.Contains(StyleDefinitions.BORDER_FILL) || e.Contains(StyleDefinitions.BASE_STYLE)))
+            if (e.IsEmpty() || (e.Contains(StyleDefinitions.BORDER_FILL) || e.Contains(StyleDefinitions.BASE_STYLE)))
             {
                 this.SetBorderFills();
             }
@@ -289,7 +286,7 @@ namespace Quaratia.DocumentModel.Objects
             // An empty cell never pushes its borders onto neighbouring cells.
             if (!this.IsEmpty)
             {
-                DiagramObject parent = base.Parent;
+                IDiagramObjectContainer parent = base.Parent;
                 Table table = parent as Table;
                 if (table != null)
                 {
@@ -334,7 +331,7 @@ namespace Quaratia.DocumentModel.Objects
         {
             if (!this.IsEmpty)
             {
-                DiagramObject parent = base.Parent;
+                IDiagramObjectContainer parent = base.Parent;
                 Table table = parent as Table;
                 if (table != null)
                 {

@@ -15,7 +15,6 @@ using System.Collections;
 using Wintellect.PowerCollections;
 
 using System.Windows.Markup;
-using Quaratia.Platform.Xaml;
 
 using System.Runtime.InteropServices;
 
@@ -69,7 +68,7 @@ namespace Quaratia.DocumentModel.Saving
             [ComVisible(true)]
             public IEnumerable<Team.TeamPackageInfo> GetCheckedOutPackageInfo()
             {
-                return _DocumentFile.Project.TeamController.GetCheckedOutPackages();
+                return GetTeamPackageInfo(GetCheckedOutDeletablePackages(_DocumentFile.Document));
             }
 
             [ComVisible(true)]

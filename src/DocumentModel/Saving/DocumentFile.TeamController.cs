@@ -6,16 +6,10 @@ namespace Quaratia.DocumentModel.Saving
     using Quaratia.Platform;
     using Quaratia.DocumentModel;
     using Quaratia.DocumentModel.Saving.Team;
-    using Quaratia.Net;
-    using Quaratia.DocumentModel.Generation;
     using System.IO;
-    using Quaratia.Log;
     using Quaratia.Linq;
     using System.Linq;
     using Wintellect.PowerCollections;
-    using NSvn.Core;
-    using NSvn.Common;
-    using Quaratia.DocumentModel.Saving.Dependencies;
 
     public partial class DocumentFile
     {
@@ -264,6 +258,15 @@ namespace Quaratia.DocumentModel.Saving
                 }
                 return newParent;
             }
+            /// <summary>
+            /// The packages deleted locally since the reference copy that the working copy still
+            /// holds.
+            /// </summary>
+            private IEnumerable<PackageInfo> GetEffectiveDeletedPackageInfos(DesignDocument refDDoc, DesignDocument localDDoc, DesignDocument workingDDoc)
+            {
+                return refDDoc.GetAllPackageInfos().Where(pkg => !localDDoc.IsPackageExists(pkg.PackageId) && workingDDoc.IsPackageExists(pkg.PackageId)).ToList();
+            }
+
             /// <summary>
             /// Syncs local design document with repo design doc
             /// <para>THIS SHOULD BE USED FOR COMMIT SYNC ONLY, NOT UPDATES</para>

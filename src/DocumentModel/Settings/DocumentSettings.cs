@@ -5,7 +5,6 @@ using Quaratia.Linq;
 using System.Linq;
 using Enumerable = System.Linq.Enumerable;
 using Quaratia.Linq.Collections;
-using Quaratia.DocumentModel.Collections;
 using Quaratia.DocumentModel.Saving;
 using Wintellect.PowerCollections;
 
@@ -48,7 +47,7 @@ namespace Quaratia.DocumentModel.Settings
         private List<Guid> _CollapsedPageIds = new List<Guid>();
         private List<Guid> _CollapsedMasterAndFolderIds = new List<Guid>();
         private List<AxPair<Guid, Guid>> _OpenTabs = new List<AxPair<Guid, Guid>>( /*capacity*/0);
-        private AxPair<Guid, Guid> _SelectedTabPkgObjId;
+        private AxPair<Guid, Guid> _SelectedTabPkgObjId = new AxPair<Guid, Guid>();
 
         private MultiDictionary<Pair<Guid, Guid>, Guid> _NotVisibleDiagramObjects = new MultiDictionary<Pair<Guid, Guid>, Guid>();
         private MultiDictionary<Pair<Guid, Guid>, String> _NotVisibleQuaratiaTypes = new MultiDictionary<Pair<Guid, Guid>, string>();
