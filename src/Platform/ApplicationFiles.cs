@@ -94,10 +94,10 @@ namespace Quaratia.Platform
         {
             try
             {
-                // The instance folder goes first, then the lock is released; if deletion throws,
-                // the unlock and root removal are skipped.
-                Directory.Delete(RunningInstanceTemporaryPath, true);
+                // The lock is released first, as a folder locked against sharing can't be
+                // deleted; if deletion throws, the root removal is skipped.
                 UnlockInstanceTempFolder();
+                Directory.Delete(RunningInstanceTemporaryPath, true);
 
                 // The shared root is removed only when no other instance or file remains in it.
                 if (Directory.GetFileSystemEntries(AppTemporaryPath).Length == 0)

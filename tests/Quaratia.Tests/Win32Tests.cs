@@ -1,16 +1,20 @@
 using System;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Moq;
-using Moq.Protected;
 using Quaratia.Platform;
 using Quaratia.Platform.Drawing;
+using Quaratia.Platform.Storage.RevisionTracking;
 using Quaratia.Platform.Win32;
 using Quaratia.Platform.Win32.Drawing;
+using Quaratia.Platform.Win32.Storage.RevisionTracking.NSvn;
 using Quaratia.Platform.WindowlessControls;
+using Quaratia.Win32Wrapper;
 using Xunit;
 
 namespace Quaratia.Tests
@@ -48,39 +52,33 @@ namespace Quaratia.Tests
                 settings.Remove(key);
         }
 
-        /// <summary>
-        /// The folder rules of ApplicationFiles; W32ApplicationFiles adds the kernel32 lock and
-        /// short path, which Mono doesn't have, so the platform's part is mocked here.
-        /// </summary>
         [Fact]
-        public void TemporaryFoldersAreMadeSweptAndCleared()
+        public void TemporaryFoldersAreMadeLockedSweptAndCleared()
         {
-            var temp = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-            var files = new Mock<ApplicationFiles> { CallBase = true };
-            files.Protected().Setup<string>("GetTempPath").Returns(temp);
-            files.Object.Initialize();
-            var root = files.Object.AppTemporaryPath;
-            var instance = files.Object.RunningInstanceTemporaryPath;
-            Assert.Equal(Path.Combine(temp, "Quaratia-6") + Path.DirectorySeparatorChar, root);
+            var files = new W32ApplicationFiles();
+            files.Initialize();
+            var root = files.AppTemporaryPath;
+            var instance = files.RunningInstanceTemporaryPath;
+            Assert.True(Directory.Exists(files.AppIPCPath));
+            Assert.Equal(Path.Combine(Path.GetTempPath(), "Quaratia-6") + Path.DirectorySeparatorChar, root);
             Assert.Equal(root, Path.GetDirectoryName(instance) + Path.DirectorySeparatorChar);
-            files.Verify(f => f.LockInstanceTempFolder(), Times.Once());
+            Assert.Equal(new IntPtr(-1), Kernel32.CreateFile(instance, EFileAccess.GenericRead, EFileShare.Read,
+                IntPtr.Zero, ECreationDisposition.OpenExisting, EFileAttributes.BackupSemantics, IntPtr.Zero));
 
-            var stale = Directory.CreateDirectory(root + "stale").FullName;
+            var stale = Directory.CreateDirectory(root + Guid.NewGuid().ToString("N")).FullName;
             var cache = Directory.CreateDirectory(root + "cache").FullName;
-            File.WriteAllText(root + "stale.txt", "");
-            foreach (var path in new[] { stale, cache, root + "stale.txt" })
+            var staleFile = root + Guid.NewGuid().ToString("N") + ".tmp";
+            File.WriteAllText(staleFile, "");
+            foreach (var path in new[] { stale, cache, staleFile })
                 Directory.SetLastWriteTime(path, DateTime.Now.AddDays(-16));
-            files.Object.PerformMaintenance();
+            files.PerformMaintenance();
             Assert.False(Directory.Exists(stale));
-            Assert.False(File.Exists(root + "stale.txt"));
+            Assert.False(File.Exists(staleFile));
             Assert.True(Directory.Exists(cache));
             Assert.True(Directory.Exists(instance));
 
-            Directory.Delete(cache);
-            files.Object.Cleanup();
-            files.Verify(f => f.UnlockInstanceTempFolder(), Times.Once());
-            Assert.False(Directory.Exists(root));
-            Directory.Delete(temp);
+            files.Cleanup();
+            Assert.False(Directory.Exists(instance));
         }
 
         [Fact]
@@ -111,6 +109,48 @@ namespace Quaratia.Tests
             Assert.Equal(14, W32ImageListContainer.PageTreeImageList.Images.Count);
             Assert.Equal("Colour Picker.png", W32ImageListContainer.TextEditImageList.Images.Keys[19]);
             Assert.Equal(7, W32ImageListContainer.ServerIconModifiers.Images.IndexOfKey("repoLock.png"));
+        }
+
+        /// <summary>A local repository made by svnadmin, two working copies of it.</summary>
+        [Fact]
+        public void SubversionProviderSharesChangesLocksAndReverts()
+        {
+            var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
+            var repo = new AxUri("file://" + Path.Combine(dir, "repo"));
+            Process.Start("svnadmin", "create " + repo.LocalPath).WaitForExit();
+            var svn = new NSvnProvider();
+            var one = Path.Combine(dir, "one");
+            var two = Path.Combine(dir, "two");
+            var pageOne = new AxUri(Path.Combine(one, "pkg", "page.rp"));
+            var pageTwo = new AxUri(Path.Combine(two, "pkg", "page.rp"));
+
+            svn.GetWorkingCopy(repo, new AxUri(one));
+            Directory.CreateDirectory(Path.Combine(one, "pkg"));
+            File.WriteAllText(pageOne.LocalPath, "v1");
+            svn.Add(new AxUri(Path.Combine(one, "pkg")), true);
+            Assert.Equal(RepositoryItemState.New, svn.GetSingleStatus(pageOne, false).LocalState);
+            svn.Commit(new AxUri(one), "first");
+            svn.GetWorkingCopy(repo, new AxUri(two));
+            File.WriteAllText(pageOne.LocalPath, "v2");
+            Assert.Equal(RepositoryItemState.Modified, svn.GetSingleStatus(pageOne, false).LocalState);
+            svn.Commit(new AxUri(one), "second");
+            svn.UpdateWorkingCopy(new AxUri(two), new AxUri(two));
+            Assert.Equal("v2", File.ReadAllText(pageTwo.LocalPath));
+
+            svn.Lock(pageTwo, "editing");
+            var locked = svn.GetSingleStatus(pageOne, true);
+            Assert.True(locked.Locked);
+            Assert.Equal(RepositoryLockType.External, locked.LockInfo.LockType);
+            Assert.Equal("editing", locked.LockInfo.Comment);
+            Assert.Equal(RepositoryLockType.Local, svn.GetSingleStatus(pageTwo, true).LockInfo.LockType);
+            svn.Unlock(pageTwo, false);
+            Assert.False(svn.GetSingleStatus(pageOne, true).Locked);
+
+            File.WriteAllText(pageTwo.LocalPath, "changed");
+            svn.Revert(pageTwo);
+            Assert.Equal("v2", File.ReadAllText(pageTwo.LocalPath));
+            Assert.Equal(new[] { "second", "first" }, svn.GetHistory(repo).Select(h => h.Message).ToArray());
+            Directory.Delete(dir, true);
         }
     }
 }
