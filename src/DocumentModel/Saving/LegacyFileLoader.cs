@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
 using ICSharpCode.SharpZipLib.GZip;
-using Quaratia.Platform.AxPlatform;
+using Quaratia.Platform;
 
 namespace Quaratia.DocumentModel.Saving
 {

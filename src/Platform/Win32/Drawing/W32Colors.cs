@@ -9,5 +9,15 @@ namespace Quaratia.Platform.Win32.Drawing
 		{
 			get { return PlatformConverter.ToAxColor(System.Drawing.SystemColors.Control); }
 		}
+
+		public Quaratia.Platform.Drawing.AxColor GrayText
+		{
+			get { return PlatformConverter.ToAxColor(System.Drawing.SystemColors.GrayText); }
+		}
+
+		public Quaratia.Platform.Drawing.AxColor HighlightText
+		{
+			get { return PlatformConverter.ToAxColor(System.Drawing.SystemColors.HighlightText); }
+		}
 	}
 }
