@@ -323,10 +323,10 @@ namespace Quaratia.DocumentModel.Saving
                         {
                             pinfo.PackageType = PackageType.Page;
                         }
-                        else
+                        else if (_DocumentFile.Document.IsPackageExists(pkgGuid))
                         {
-                            // Any non-page package found on disk must exist in the document; a
-                            // missing one makes GetPackageInfo's result unusable here.
+                            // The document settings, kept beside the packages, have no package
+                            // info, as UpdateTeamPackageInfos allows for.
                             pinfo.PackageType = _DocumentFile.Document.GetPackageInfo(pkgGuid).PackageType;
                         }
                         tpil.Add(pinfo);

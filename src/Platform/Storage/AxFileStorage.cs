@@ -3,12 +3,14 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Quaratia.DocumentModel.Saving;
 
 namespace Quaratia.Platform.Storage
 {
     /// <summary>
-    /// A store kept as a folder: each stream is a file named by its ID, inside a folder named by
-    /// its category (escaped, so "Quaratia:DesignDocument" becomes "Quaratia%3ADesignDocument").
+    /// A store kept as a folder, laid out as DocumentFile.GetPackageZipPath names a package's file
+    /// and the team project's working copy holds it: "Quaratia:Page" streams in "Page", each as
+    /// "&lt;id&gt;\&lt;id&gt;.rppkg".
     /// All reads and writes go to TempDirectory; Save mirrors it to Location, replacing what was
     /// there. A store's version is the name of its "*.version" header file, as in 2.1.0.15.version;
     /// a store without one counts as written by this build.
@@ -81,9 +83,9 @@ namespace Quaratia.Platform.Storage
 
         public Stream Create(Guid dataId, string category)
         {
-            string folder = Path.Combine(TempDirectory, Uri.EscapeDataString(category));
-            Directory.CreateDirectory(folder);
-            return new FileStream(Path.Combine(folder, dataId.ToString()), FileMode.Create, FileAccess.ReadWrite,
+            string path = Path.Combine(TempDirectory, DocumentFile.GetPackageZipPath(dataId, category));
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            return new FileStream(path, FileMode.Create, FileAccess.ReadWrite,
                                   LockingEnabled ? FileShare.None : FileShare.ReadWrite);
         }
 
@@ -95,11 +97,11 @@ namespace Quaratia.Platform.Storage
 
         public IEnumerable<KeyValuePair<Guid, Stream>> Get(string category)
         {
-            string folder = Path.Combine(TempDirectory, Uri.EscapeDataString(category));
+            string folder = Path.Combine(TempDirectory, category.Substring(category.IndexOf(':') + 1));
             if (!Directory.Exists(folder))
                 return Enumerable.Empty<KeyValuePair<Guid, Stream>>();
-            return Directory.GetFiles(folder).Select(path =>
-                new KeyValuePair<Guid, Stream>(new Guid(Path.GetFileName(path)), OpenRead(path)));
+            return Directory.GetFiles(folder, "*.rppkg", SearchOption.AllDirectories).Select(path =>
+                new KeyValuePair<Guid, Stream>(new Guid(Path.GetFileNameWithoutExtension(path)), OpenRead(path)));
         }
 
         public IEnumerable<KeyValuePair<Guid, Stream>> Get(IEnumerable<string> categories)
@@ -123,9 +125,9 @@ namespace Quaratia.Platform.Storage
         public IEnumerable<KeyValuePair<Guid, string>> GetStorageInfo()
         {
             return from folder in Directory.GetDirectories(TempDirectory)
-                   from path in Directory.GetFiles(folder)
-                   select new KeyValuePair<Guid, string>(new Guid(Path.GetFileName(path)),
-                                                         Uri.UnescapeDataString(Path.GetFileName(folder)));
+                   from path in Directory.GetFiles(folder, "*.rppkg", SearchOption.AllDirectories)
+                   select new KeyValuePair<Guid, string>(new Guid(Path.GetFileNameWithoutExtension(path)),
+                                                         "Quaratia:" + Path.GetFileName(folder));
         }
 
         public void DeleteStorage()
@@ -155,7 +157,7 @@ namespace Quaratia.Platform.Storage
 
         private IEnumerable<string> Find(Guid dataId)
         {
-            return Directory.GetFiles(TempDirectory, dataId.ToString(), SearchOption.AllDirectories);
+            return Directory.GetFiles(TempDirectory, dataId.ToString("N") + ".rppkg", SearchOption.AllDirectories);
         }
 
         private Stream OpenRead(string path)

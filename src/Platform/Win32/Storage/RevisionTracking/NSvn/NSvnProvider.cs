@@ -1048,8 +1048,8 @@ namespace Quaratia.Platform.Win32.Storage.RevisionTracking.NSvn
             // Create the dav/ and db/transactions subdirectories
             // Must be empty directory, but must be there for the repository to be activated
             // NOTE : These directories can be changed, via configuration, but it is easiest to leave them at their default location
-            Directory.CreateDirectory(localPath + @"\dav");
-            Directory.CreateDirectory(localPath + @"\db\transactions");
+            Directory.CreateDirectory(localPath + SEP + "dav");
+            Directory.CreateDirectory(localPath + SEP + "db" + SEP + "transactions");
         }
 
         protected delegate void RunDelegate();
