@@ -8,7 +8,7 @@ using System.Runtime.InteropServices;
 namespace Quaratia.Platform.Win32.WPF.WindowlessControls
 {
     ///<summary>A WPF text area adapter. Encapsulates a WPFRichTextBox.</summary>
-    internal class WPFScrollableTextBoxAdapter : WPFRichTextBoxAdapter, IScrollableTextBoxAdapter
+    internal class WPFScrollableTextBoxAdapter : WPFRichTextBoxAdapter, IScrollableTextBoxAdapter, ITextAreaAdapter
     {
         ///<summary>Initializes a new instance of the WPFScrollableTextBoxAdapter class. Encapsulates the
         ///specified WPFRichTextBox.</summary>
