@@ -17,14 +17,15 @@ namespace Quaratia.Tests
     [Collection("Platform")]
     public class DiagramDrawingTests
     {
-        /// <summary>The platform with its rich text measured as 40x12, as WPF would give.</summary>
-        private static Mock<IPlatformServices> Register()
+        /// <summary>The platform with its rich text measured as 40x12, as WPF would give; the texts drawn go to drawn.</summary>
+        private static Mock<IPlatformServices> Register(List<string> drawn = null)
         {
             var platform = ModelPlatform.Register();
             platform.Setup(p => p.GetRichTextGraphics(It.IsAny<AxAttributedString>())).Returns((AxAttributedString s) => {
                 var text = new Mock<RichTextGraphics> { CallBase = true };
                 text.Protected().Setup<AxSizeF>("GetFullSizeImplementation").Returns(new AxSizeF(40, 12));
                 text.Protected().Setup<AxSizeF>("GetSizeImplementation", ItExpr.IsAny<float>()).Returns(new AxSizeF(40, 12));
+                text.Setup(t => t.DrawRichText(It.IsAny<IGraphics>(), It.IsAny<AxRectangleF>())).Callback(() => drawn?.Add(s.PlainText));
                 text.Object.AttributedString = s;
                 return text.Object;
             });
@@ -98,6 +99,48 @@ namespace Quaratia.Tests
             Assert.Equal(new[] { "Home>Page 1", "Home>Page 2", "Page 2>Page 2a", "Home>Page 3" },
                 flow.OfType<Connector>().Select(c => text(c.StartDiagramObject) + ">" + text(c.EndDiagramObject)));
             Assert.All(flow.OfType<Connector>(), c => Assert.Equal("bottom left", c.StartConnectorName + " " + c.EndConnectorName));
+        }
+
+        [Fact]
+        public void PageIsDrawnIntoABitmap()
+        {
+            var drawn = new List<string>();
+            var platform = Register(drawn);
+            var page = NewPage();
+            var button = new ButtonShape(page, "OK") { Location = new AxPointF(50, 40) };
+            button.SetSize(new AxSizeF(100, 50));
+            page.Diagram.DiagramObjects.Add(button);
+            var red = AxColor.FromArgb(255, 0, 0);
+            button.BorderFill = new SolidFill(red);
+            var line = new HorizontalLine(page) { Location = new AxPointF(200, 40) };
+            line.SetSize(new AxSizeF(80, 30));
+            page.Diagram.DiagramObjects.Add(line);
+
+            var drawing = Mock.Get(platform.Object.DrawingServices);
+            var screen = new Mock<IGraphics> { DefaultValue = DefaultValue.Mock };
+            var bitmap = new Mock<IGraphics> { DefaultValue = DefaultValue.Mock };
+            foreach (var g in new[] { screen, bitmap }) {
+                g.SetupProperty(x => x.PageScale, 1f);
+                g.Setup(x => x.ClipBounds).Returns(new AxRectangleF(-1000, -1000, 5000, 5000));
+            }
+            var image = Mock.Of<IImage>();
+            drawing.Setup(d => d.GetPlatformGraphics()).Returns(screen.Object);
+            drawing.Setup(d => d.GetFastBitmap(It.IsAny<IntPtr>(), It.IsAny<int>(), It.IsAny<int>())).Returns(new Wintellect.PowerCollections.Pair<IntPtr, IGraphics>(new IntPtr(7), bitmap.Object));
+            drawing.Setup(d => d.GetBitmapFromFastBitmap(new IntPtr(7))).Returns(image);
+
+            Assert.Same(image, page.Diagram.RenderBitmap(true, false));
+
+            // the widgets' bounds (50,40)-(280,90), a pixel more each way, white under them
+            drawing.Verify(d => d.GetFastBitmap(It.IsAny<IntPtr>(), 231, 51));
+            bitmap.Verify(g => g.FillRectangle(It.Is<AxBrush>(b => ((AxSolidBrush)b).Color == AxColor.White), 0, 0, 231, 51));
+            bitmap.Verify(g => g.TranslateTransform(-50, -40));
+            // the button's outline in its border colour, its text, the line across the middle
+            bitmap.Verify(g => g.DrawPath(It.Is<AxPen>(pen => ((AxSolidBrush)pen.Brush).Color == red), It.IsAny<AxGraphicsPath>()));
+            Assert.Equal(new[] { "OK" }, drawn);
+            bitmap.Verify(g => g.TranslateTransform(200, 55));
+            bitmap.Verify(g => g.DrawLine(It.IsAny<AxPen>(), 0, 0, 81, 0));
+            drawing.Verify(d => d.ReleaseFastBitmap(new IntPtr(7)));
+            screen.Verify(g => g.ReleaseHdc(It.IsAny<IntPtr>()));
         }
     }
 }
