@@ -99,6 +99,12 @@ namespace Quaratia.Tests
             Assert.Equal(new[] { "Home>Page 1", "Home>Page 2", "Page 2>Page 2a", "Home>Page 3" },
                 flow.OfType<Connector>().Select(c => text(c.StartDiagramObject) + ">" + text(c.EndDiagramObject)));
             Assert.All(flow.OfType<Connector>(), c => Assert.Equal("bottom left", c.StartConnectorName + " " + c.EndConnectorName));
+
+            // CenterOfChildren: leaves side by side, each parent centred over its first and last child
+            flow = new FlowGenerator { Style = FlowStyle.CenterOfChildren }.GenerateTreeFlowToDiagram(home, sitemap, page);
+            Assert.Equal(new[] { "Home 135,25", "Page 1 25,45", "Page 2 135,45", "Page 2a 135,65", "Page 3 245,45" },
+                flow.OfType<FlowShape>().Select(f => text(f) + " " + f.Location.X + "," + f.Location.Y));
+            Assert.All(flow.OfType<Connector>(), c => Assert.Equal("bottom top", c.StartConnectorName + " " + c.EndConnectorName));
         }
 
         [Fact]
