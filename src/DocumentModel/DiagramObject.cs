@@ -655,6 +655,8 @@ namespace Quaratia.DocumentModel
                     yield return baseStyle.Name;
                 foreach (WidgetStyle st in StateStyles)
                 {
+                    // A state without a style holds null in the list.
+                    if (st == null) continue;
                     Style stateBaseStyle = st.BaseStyle;
                     if (stateBaseStyle != null)
                         yield return stateBaseStyle.Name;

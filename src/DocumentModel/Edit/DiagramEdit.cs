@@ -71,6 +71,15 @@ namespace Quaratia.DocumentModel.Edit
 					foreach (DiagramObject obj in _Objects)
 						obj.Move(_MovementOffset, _Objects);
 					break;
+				case DiagramEditAction.Resize:
+					// The offset is the drag of the lower right resize box: each size grows by it.
+					_RollbackInfo = new Hashtable();
+					foreach (RectangularDiagramObject obj in _Objects)
+					{
+						_RollbackInfo[obj] = obj.Size;
+						obj.SetSize(new AxSizeF(obj.Size.Width + _MovementOffset.Width, obj.Size.Height + _MovementOffset.Height));
+					}
+					break;
 				case DiagramEditAction.Group:
 					SaveGroups();
 					_Diagram.Group(_Objects);
@@ -106,6 +115,10 @@ namespace Quaratia.DocumentModel.Edit
 				case DiagramEditAction.Move:
 					foreach (DiagramObject obj in _Objects)
 						obj.Move(new AxSizeF(-_MovementOffset.Width, -_MovementOffset.Height), _Objects);
+					break;
+				case DiagramEditAction.Resize:
+					foreach (RectangularDiagramObject obj in _Objects)
+						obj.SetSize((AxSizeF)_RollbackInfo[obj]);
 					break;
 				case DiagramEditAction.Group:
 				case DiagramEditAction.Ungroup:
