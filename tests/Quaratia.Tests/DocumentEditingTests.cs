@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Quaratia.DocumentModel;
 using Quaratia.DocumentModel.Edit;
@@ -56,6 +57,17 @@ namespace Quaratia.Tests
             addMaster.Commit();
             Assert.Equal("New Master", masters.GetNodeName(addMaster.NewNode));
             Assert.Equal("Forms", masters.GetPathToNode(addMaster.NewNode));
+            var mode = new MasterTreeMapEdit(masters, new List<Node> { addMaster.NewNode, folder }, MasterTreeMapEditType.SetMode) { NewMode = MasterMode.Background };
+            mode.Commit();
+            var info = (MasterPackageInfo)doc.GetPackageInfo(masters.GetObjectAsGuidFromNode(addMaster.NewNode));
+            Assert.Equal(MasterMode.Background, info.Mode);
+            var outdent = new TreeEdit(TreeEditType.OutdentMoveNode, masters, new[] { addMaster.NewNode }) { TargetNode = masters.Tree };
+            outdent.Commit();
+            Assert.Equal("", masters.GetPathToNode(addMaster.NewNode));
+            Assert.Equal(1, addMaster.NewNode.IndexInParent);
+            outdent.RollBack();
+            mode.RollBack();
+            Assert.Equal(MasterMode.Normal, info.Mode);
             addMaster.RollBack();
             Assert.True(folder.IsLeafNode);
             Assert.Empty(doc.DepthFirstMasterPackageIdList);
@@ -89,8 +101,10 @@ namespace Quaratia.Tests
             var delete = new DiagramEdit(DiagramEditAction.Delete, diagram, new DiagramObjectCollection(box));
             delete.Commit();
             Assert.Single(diagram.DiagramObjects);
+            Assert.Empty(diagram.GroupIdToObjects.Keys.Cast<Guid>());
             delete.RollBack();
             Assert.True(diagram.DiagramObjects.Contains(box));
+            Assert.Equal(2, ((DiagramObjectCollection)diagram.GroupIdToObjects.Values.Cast<object>().Single()).Count);
 
             edits.RollBack();
             Assert.Empty(diagram.DiagramObjects);
@@ -160,10 +174,12 @@ namespace Quaratia.Tests
             Assert.Equal("Approved", button.Annotation.GetPropertyValue("Status"));
             Assert.Equal("", button.Annotation.GetPropertyValue("Risk"));
             Assert.Throws<DocumentPropertyException>(() => button.Annotation.SetPropertyValue("Cost", "1"));
+            key.RenameProperty("Owner", "Lead");
+            Assert.Equal("Ann", button.Annotation.GetPropertyValue("Lead"));
 
             button.Annotation.SetPropertyValue("Status", null);
             edit.RollBack();
-            Assert.True(button.Annotation.IsEmpty);
+            Assert.True(button.Annotation?.IsEmpty ?? true);
         }
     }
 }

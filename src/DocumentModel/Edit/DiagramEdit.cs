@@ -72,9 +72,9 @@ namespace Quaratia.DocumentModel.Edit
 						obj.Move(_MovementOffset, _Objects);
 					break;
 				case DiagramEditAction.Resize:
-					// The offset is the drag of the lower right resize box: each size grows by it.
+					// The offset is the drag of the lower right resize box: each rectangular object grows by it.
 					_RollbackInfo = new Hashtable();
-					foreach (RectangularDiagramObject obj in _Objects)
+					foreach (RectangularDiagramObject obj in _Objects.GetObjectsOfType<RectangularDiagramObject>())
 					{
 						_RollbackInfo[obj] = obj.Size;
 						obj.SetSize(new AxSizeF(obj.Size.Width + _MovementOffset.Width, obj.Size.Height + _MovementOffset.Height));
@@ -117,7 +117,7 @@ namespace Quaratia.DocumentModel.Edit
 						obj.Move(new AxSizeF(-_MovementOffset.Width, -_MovementOffset.Height), _Objects);
 					break;
 				case DiagramEditAction.Resize:
-					foreach (RectangularDiagramObject obj in _Objects)
+					foreach (RectangularDiagramObject obj in _Objects.GetObjectsOfType<RectangularDiagramObject>())
 						obj.SetSize((AxSizeF)_RollbackInfo[obj]);
 					break;
 				case DiagramEditAction.Group:
