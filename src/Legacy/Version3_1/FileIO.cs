@@ -59,7 +59,7 @@ namespace Quaratia.Legacy.Version3_1 {
         [ComVisible(true)]
         public static void LoadTemplate() {
             // The template is loaded from the startup folder with no template of its own.
-            _DocTemplate = DocumentSaving.LoadDesignDocument(Application.StartupPath + @"\Legacy\LegacyTemplate.rp", (PersistableDocument)null);
+            _DocTemplate = DocumentSaving.LoadDesignDocument(Path.Combine(Application.StartupPath, "Legacy", "LegacyTemplate.rp"), (PersistableDocument)null);
         }
     }
 }

@@ -510,11 +510,19 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
 			// Draw metafile onto bitmap
 			int adjust = (int)( 1 / newScale ) * 4;
 			DualRectangle r = new DualRectangle( 0, 0, maxRight + adjust, maxBottom + adjust );
+			// libgdiplus (Mono) records no metafile content and can't draw part of one: the
+			// thumbnail stays white there.
+			try
+			{
 			gfx.DrawImage( tempFile, 
 					new Rectangle( 0, 0, (int)newSize.Width, (int)newSize.Height ),
 					r,
 					GraphicsUnit.Pixel
 				);
+			}
+			catch ( NotImplementedException )
+			{
+			}
 			
 			// Cleanup
 			gfx.Dispose();

@@ -1,0 +1,118 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Xml;
+using System.Xml.Linq;
+using Quaratia.Legacy.Version3_1;
+using Quaratia.Legacy.Version3_1.DocumentModel;
+using Quaratia.Legacy.Version3_1.DocumentModel.Objects;
+using Quaratia.Legacy.Version3_1.DocumentModel.Saving;
+using Xunit;
+
+namespace Quaratia.Tests
+{
+    /// <summary>The older 3.1 model's jobs, each through its own entry point.</summary>
+    [Collection("Legacy")]
+    public class LegacyTests
+    {
+        // A 2.0 XML document in the shape XmlDocumentLoadingContext reads: one page "Home" holding
+        // a button "Send order" with its annotation, plus the sitemap, prototype, report and libraries.
+        static XElement S(string v) { return new XElement("Scalar", new XAttribute("Type", "String"), new XAttribute("Value", v)); }
+        static XElement I(int v) { return new XElement("Scalar", new XAttribute("Type", "Integer"), new XAttribute("Value", v)); }
+        static XElement F(float v) { return new XElement("Scalar", new XAttribute("Type", "Single"), new XAttribute("Value", v)); }
+        static XElement R(Guid id) { return new XElement("Reference", new XAttribute("UniqueIdentifier", id)); }
+        static XElement L(params XElement[] items) { return new XElement("List", items); }
+        static XElement[] Entries(object[] kv)
+        {
+            return Enumerable.Range(0, kv.Length / 2).Select(i => new XElement("Entry",
+                new XElement("Key", kv[2 * i] is string ? S((string)kv[2 * i]) : kv[2 * i]),
+                new XElement("Value", kv[2 * i + 1] is string ? S((string)kv[2 * i + 1]) : kv[2 * i + 1]))).ToArray();
+        }
+        static XElement D(params object[] kv) { return new XElement("Dictionary", Entries(kv)); }
+        static XElement Obj(Guid id, string type, params object[] kv)
+        {
+            return new XElement("Object", new XAttribute("UniqueIdentifier", id), new XAttribute("TypeName", "Quaratia:" + type), Entries(kv));
+        }
+
+        static readonly Guid Doc = Guid.NewGuid(), Map = Guid.NewGuid(), Tree = Guid.NewGuid(), Node = Guid.NewGuid(),
+            Page = Guid.NewGuid(), Diagram = Guid.NewGuid(), Ok = Guid.NewGuid(), Ann = Guid.NewGuid(),
+            Key = Guid.NewGuid(), Proto = Guid.NewGuid(), Rep = Guid.NewGuid(), Lib1 = Guid.NewGuid(), Lib2 = Guid.NewGuid();
+        static readonly Guid[] Boxes = Enumerable.Range(0, 4).Select(i => Guid.NewGuid()).ToArray();
+        static readonly string[] Corners = { "TopLeft", "TopRight", "BottomLeft", "BottomRight" };
+
+        internal static XmlDocument Version2Document()
+        {
+            var objects = new XElement("ObjectList",
+                Obj(Doc, "DesignDocument", "annotations", D(R(Ok), R(Ann)), "property-keys", D("Quaratia::DiagramObject", R(Key)), "measurement-units", "Pixels",
+                    "sitemap", R(Map), "prototype", R(Proto), "report", R(Rep), "template-library", R(Lib1), "reference-library", R(Lib2)),
+                Obj(Map, "Sitemap", "node-table", D(R(Node), R(Page)), "tree", R(Tree)),
+                Obj(Tree, "Tree", "children", L(R(Node))),
+                Obj(Node, "Node", "children", L(), "parent-node", R(Tree), "tree", R(Tree)),
+                Obj(Page, "Page", "diagram", R(Diagram), "allow-templates", "True", "name", "Home"),
+                Obj(Diagram, "Diagram", "allow-templates", "True", "diagram-objects", L(R(Ok)), "group-id-to-objects", D(),
+                    "object-to-group-ids", D(), "ann-link-list", L()),
+                Obj(Ok, "DiagramObject:Button", "location-x", F(10), "location-y", F(20), "border-color", I(Color.Black.ToArgb()),
+                    "fill-color", I(Color.White.ToArgb()), "font-name", "Arial", "font-size", F(10), "font-bold", "True",
+                    "font-italic", "False", "font-underline", "False", "fore-color", I(Color.Black.ToArgb()), "border-width", F(1),
+                    "vertical-alignment", "Center", "horizontal-alignment", "Center", "resize-boxes", L(Boxes.Select(R).ToArray()),
+                    "parent", R(Diagram), "links", L(), "text-value", "Send order", "wordwrap", "False"),
+                Obj(Ann, "Annotation", "name", "Submit", "label", "submit button", "annotated-object", R(Ok), "values", D()),
+                Obj(Key, "PropertyKey", "propertykey-type", "Quaratia::DiagramObject", "propertykey-items", L(), "name-index", D()),
+                Obj(Proto, "Prototype", "destination-folder", "", "show-annotations", "True", "link-style", "DisplayMultipleTargetsOnly",
+                    "design-document", R(Doc), "element-fields", L()),
+                Obj(Rep, "Report", "report-path", "", "number-docs", I(0), "element-table-fields", L()),
+                Obj(Lib1, "Library", "name", "Templates", "library-elements", L(), "elements", D()),
+                Obj(Lib2, "Library", "name", "References", "library-elements", L(), "elements", D()));
+            for (int i = 0; i < 4; i++)
+                objects.Add(Obj(Boxes[i], "ResizeBox", "offset-width", F(i % 2 * 80), "offset-height", F(i / 2 * 25), "name", Corners[i],
+                    "position", Corners[i], "allowed-movement-freedom", "LeftRight,UpDown", "allow-user-move", "True"));
+            var xml = new XmlDocument();
+            xml.LoadXml(new XElement("DesignDocument", objects).ToString());
+            return xml;
+        }
+
+        [Fact]
+        public void Version2XmlDocumentLoadsItsPagesWidgetsAndAnnotations()
+        {
+            var template = new DesignDocument();
+            var doc = new XmlDocumentLoadingContext(Version2Document(), template).Load();
+
+            Page home = doc.Sitemap.GetPage(doc.Sitemap.Tree.All.Single());
+            Assert.Equal("Home", home.Name);
+            var ok = (Button)home.Diagram.DiagramObjects.Cast<DiagramObject>().Single();
+            Assert.Equal("Send order", ok.Text);
+            Assert.Equal(new PointF(10, 20), (PointF)ok.Location);
+            Assert.Equal("Submit", doc.GetAnnotation(ok).NameOld);
+            Assert.Equal("submit button", ok.Name);
+        }
+
+        [Fact]
+        public void Version3DocumentsAreReadWithTheTemplateStylesAndSavedAsGzip()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string src = Path.Combine(dir, "old.xml"), target = Path.Combine(dir, "new.rp");
+            Version2Document().Save(src);
+            // FileIO loads its template so from the program folder (here the test host's).
+            var template = DocumentSaving.LoadDesignDocument(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Legacy", "LegacyTemplate.rp"), null);
+
+            var doc = DocumentSaving.LoadDesignDocument(src, template);
+            Style button = doc.GetDefaultStyle("Quaratia:DiagramObject:Button");
+            Assert.NotSame(template.GetDefaultStyle("Quaratia:DiagramObject:Button"), button);
+            Assert.Equal(template.GetDefaultStyle("Quaratia:DiagramObject:Button").FontName, button.FontName);
+            ApplicationFiles.Initialize();
+            doc.ConvertFor35Stage1();
+            doc.ConvertFor35Stage2();
+            DocumentSaving.Save(doc, target);
+            ApplicationFiles.Cleanup();
+
+            Assert.True(FileIO.IsLegacyFile(src));
+            Assert.True(FileIO.IsLegacyFile(target));
+            using (var saved = new StreamReader(new GZipStream(File.OpenRead(target), CompressionMode.Decompress)))
+                Assert.Contains("Send order", saved.ReadToEnd());
+            Assert.False(FileIO.IsLegacyFile(typeof(LegacyTests).Assembly.Location));
+        }
+    }
+}
