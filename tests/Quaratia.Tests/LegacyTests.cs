@@ -1,15 +1,23 @@
 using System;
+using System.Collections;
 using System.Drawing;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
+using System.Windows.Forms;
+using Moq;
 using Quaratia.Legacy.Version3_1;
 using Quaratia.Legacy.Version3_1.DocumentModel;
+using Quaratia.Legacy.Version3_1.DocumentModel.DiagramEditor;
+using Quaratia.Legacy.Version3_1.DocumentModel.Edit;
 using Quaratia.Legacy.Version3_1.DocumentModel.Objects;
+using Quaratia.Legacy.Version3_1.DocumentModel.Objects.EditorDialogs;
 using Quaratia.Legacy.Version3_1.DocumentModel.Saving;
 using Xunit;
+using Button = Quaratia.Legacy.Version3_1.DocumentModel.Objects.Button;
+using ListBox = Quaratia.Legacy.Version3_1.DocumentModel.Objects.ListBox;
 
 namespace Quaratia.Tests
 {
@@ -113,6 +121,88 @@ namespace Quaratia.Tests
             using (var saved = new StreamReader(new GZipStream(File.OpenRead(target), CompressionMode.Decompress)))
                 Assert.Contains("Send order", saved.ReadToEnd());
             Assert.False(FileIO.IsLegacyFile(typeof(LegacyTests).Assembly.Location));
+        }
+
+        static T Place<T>(T obj, float x, float y, float width, float height) where T : DiagramObject
+        {
+            obj.Location = new PointF(x, y);
+            obj.ResizeBoxes[ResizeBoxPosition.BottomRight].MoveBox(new SizeF(width, height), ResizeBoxMovementFreedom.LeftRight | ResizeBoxMovementFreedom.UpDown);
+            obj.Resize();
+            return obj;
+        }
+
+        [Fact]
+        public void WidgetsRenderWithGdiPlus()
+        {
+            var doc = new DesignDocument();
+            var rect = Place(new RectangleObject(doc), 10, 10, 40, 30);
+            rect.FillColor = Color.Red;
+            var button = Place(new Button(doc), 60, 10, 50, 20);
+            using (var bmp = new Bitmap(120, 60))
+            {
+                using (var gfx = Graphics.FromImage(bmp))
+                {
+                    gfx.Clear(Color.White);
+                    var ctx = new DiagramRenderingContext(gfx, DiagramRenderType.Graphics);
+                    rect.Render(ctx);
+                    button.Render(ctx);
+                }
+                Assert.Equal(Color.Red.ToArgb(), bmp.GetPixel(30, 25).ToArgb());
+                Assert.Equal(Color.Black.ToArgb(), bmp.GetPixel(10, 25).ToArgb());
+                Assert.NotEqual(Color.White.ToArgb(), bmp.GetPixel(64, 14).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), bmp.GetPixel(55, 50).ToArgb());
+            }
+        }
+
+        /// <summary>Each timer tick answers the dialog on top, in turn; a click that opens another
+        /// dialog is posted, so the tick returns before that dialog's loop starts.</summary>
+        static void Answer(Form dialog, params Action<Form>[] steps)
+        {
+            int step = 0, ticks = 0;
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (sender, e) => {
+                Form top = Application.OpenForms.Cast<Form>().Last();
+                if (step < steps.Length && top.Visible)
+                    top.BeginInvoke(steps[step++], top);
+                else if (++ticks > 100)
+                    dialog.Close();
+            };
+            timer.Start();
+            dialog.ShowDialog();
+            timer.Dispose();
+        }
+
+        static Control Find(Form form, string name) { return form.Controls.Find(name, true).Single(); }
+        static void Click(Form form, string name) { ((IButtonControl)Find(form, name)).PerformClick(); }
+
+        [Fact]
+        public void EditorsTakeASelectionAndGiveItBack()
+        {
+            var doc = new DesignDocument();
+            var list = new ListBox(doc);
+            list.Options = new ArrayList { new SelectObject(doc, "Red", true), new SelectObject(doc, "Green", false) };
+            var editor = new Mock<IDiagramEditor>();
+            editor.Setup(e => e.ApplyEdit(It.IsAny<DocumentEdit>())).Callback<DocumentEdit>(edit => edit.Commit());
+            EditMode mode;
+
+            var dropdown = (Form)list.GetEditor(editor.Object, out mode);
+            Assert.Equal(EditMode.ModalDialog, mode);
+            Answer(dropdown,
+                f => { var checks = (CheckedListBox)Find(f, "CheckList"); checks.SetItemChecked(1, true); checks.SelectedIndex = 0; Click(f, "EditButton"); },
+                f => { Assert.IsType<SelectItemEditor>(f); Find(f, "NameTextBox").Text = "Crimson"; Click(f, "OKButton"); },
+                f => Click(f, "AddListButton"),
+                f => { Assert.IsType<SelectAddItemsEditor>(f); Find(f, "ListTextBox").Text = "Blue\r\nWhite"; Click(f, "OKButton"); },
+                f => f.AcceptButton.PerformClick());
+            Assert.Equal(new[] { "Crimson", "Blue", "White", "Green" }, list.Options.Cast<SelectObject>().Select(o => o.TextValue));
+            Assert.Equal(new[] { true, false, false, true }, list.Options.Cast<SelectObject>().Select(o => o.Selected));
+
+            var button = new Button(doc);
+            doc.Sitemap.GetPage(doc.Sitemap.Tree.All[0]).Diagram.DiagramObjects.Add(button);
+            var panel = (Control)button.GetEditor(editor.Object, out mode);
+            Assert.Equal(EditMode.InPlace, mode);
+            panel.Controls.OfType<TextBoxBase>().Single().Text = "Send";
+            button.SaveAndCloseEditor();
+            Assert.Equal("Send", button.Text);
         }
     }
 }
