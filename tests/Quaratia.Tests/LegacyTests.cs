@@ -25,8 +25,8 @@ namespace Quaratia.Tests
     [Collection("Legacy")]
     public class LegacyTests
     {
-        // A 2.0 XML document in the shape XmlDocumentLoadingContext reads: one page "Home" holding
-        // a button "Send order" with its annotation, plus the sitemap, prototype, report and libraries.
+        // A 2.0 XML document in the shape XmlDocumentLoadingContext reads: "Shop", one page "Home"
+        // holding a button "Send order" with its annotation, plus the sitemap, prototype, report and libraries.
         static XElement S(string v) { return new XElement("Scalar", new XAttribute("Type", "String"), new XAttribute("Value", v)); }
         static XElement I(int v) { return new XElement("Scalar", new XAttribute("Type", "Integer"), new XAttribute("Value", v)); }
         static XElement F(float v) { return new XElement("Scalar", new XAttribute("Type", "Single"), new XAttribute("Value", v)); }
@@ -45,7 +45,7 @@ namespace Quaratia.Tests
         }
 
         static readonly Guid Doc = Guid.NewGuid(), Map = Guid.NewGuid(), Tree = Guid.NewGuid(), Node = Guid.NewGuid(),
-            Page = Guid.NewGuid(), Diagram = Guid.NewGuid(), Ok = Guid.NewGuid(), Ann = Guid.NewGuid(),
+            Page = Guid.NewGuid(), Diagram = Guid.NewGuid(), Ok = Guid.NewGuid(), Ann = Guid.NewGuid(), DocAnn = Guid.NewGuid(),
             Key = Guid.NewGuid(), Proto = Guid.NewGuid(), Rep = Guid.NewGuid(), Lib1 = Guid.NewGuid(), Lib2 = Guid.NewGuid();
         static readonly Guid[] Boxes = Enumerable.Range(0, 4).Select(i => Guid.NewGuid()).ToArray();
         static readonly string[] Corners = { "TopLeft", "TopRight", "BottomLeft", "BottomRight" };
@@ -53,7 +53,7 @@ namespace Quaratia.Tests
         internal static XmlDocument Version2Document()
         {
             var objects = new XElement("ObjectList",
-                Obj(Doc, "DesignDocument", "annotations", D(R(Ok), R(Ann)), "property-keys", D("Quaratia::DiagramObject", R(Key)), "measurement-units", "Pixels",
+                Obj(Doc, "DesignDocument", "annotations", D(R(Ok), R(Ann), R(Doc), R(DocAnn)), "property-keys", D("Quaratia::DiagramObject", R(Key)), "measurement-units", "Pixels",
                     "sitemap", R(Map), "prototype", R(Proto), "report", R(Rep), "template-library", R(Lib1), "reference-library", R(Lib2)),
                 Obj(Map, "Sitemap", "node-table", D(R(Node), R(Page)), "tree", R(Tree)),
                 Obj(Tree, "Tree", "children", L(R(Node))),
@@ -67,6 +67,7 @@ namespace Quaratia.Tests
                     "vertical-alignment", "Center", "horizontal-alignment", "Center", "resize-boxes", L(Boxes.Select(R).ToArray()),
                     "parent", R(Diagram), "links", L(), "text-value", "Send order", "wordwrap", "False"),
                 Obj(Ann, "Annotation", "name", "Submit", "label", "submit button", "annotated-object", R(Ok), "values", D()),
+                Obj(DocAnn, "Annotation", "name", "Shop", "label", "", "annotated-object", R(Doc), "values", D()),
                 Obj(Key, "PropertyKey", "propertykey-type", "Quaratia::DiagramObject", "propertykey-items", L(), "name-index", D()),
                 Obj(Proto, "Prototype", "destination-folder", "", "show-annotations", "True", "link-style", "DisplayMultipleTargetsOnly",
                     "design-document", R(Doc), "element-fields", L()),
@@ -87,6 +88,7 @@ namespace Quaratia.Tests
             var template = new DesignDocument();
             var doc = new XmlDocumentLoadingContext(Version2Document(), template).Load();
 
+            Assert.Equal("Shop", doc.Name);
             Page home = doc.Sitemap.GetPage(doc.Sitemap.Tree.All.Single());
             Assert.Equal("Home", home.Name);
             var ok = (Button)home.Diagram.DiagramObjects.Cast<DiagramObject>().Single();
@@ -203,6 +205,43 @@ namespace Quaratia.Tests
             panel.Controls.OfType<TextBoxBase>().Single().Text = "Send";
             button.SaveAndCloseEditor();
             Assert.Equal("Send", button.Text);
+        }
+
+        [Fact]
+        public void PrototypeRendersThePagesHtmlAndScripts()
+        {
+            var doc = new XmlDocumentLoadingContext(Version2Document(), new DesignDocument()).Load();
+            Page home = doc.Sitemap.GetPage(doc.Sitemap.Tree.All.Single());
+            var button = (Button)home.Diagram.DiagramObjects[0];
+            button.AddLink().AddTarget().Hyperlink = "page://" + home.PageFragmentIdentifier;
+
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var prototype = doc.Prototype;
+            prototype.DestinationFolder = dir;
+            // The settings come from the program folder: here the test's, not the test host's
+            // (GUIguidePrototype.xml, read from there directly, is left out with the guidelines).
+            prototype.ShowGuidelines = false;
+            string settings = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DefaultSettings", "Prototype_Files");
+            foreach (var field in new[] { "FrameTemplate.html", "PrototypeTemplate.xml", "Resources" })
+                typeof(Prototype).GetField("_" + Path.GetFileNameWithoutExtension(field) + (field == "Resources" ? "Folder" : "Path"),
+                    System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(prototype, Path.Combine(settings, field));
+            // Render ends by opening the start page in the browser, or (here) by telling that none could.
+            var host = new Form();
+            Form message = null;
+            Exception error = null;
+            Answer(host, f => { try { prototype.Render(); } catch (Exception e) { error = e; } }, f => { message = f; f.Close(); }, f => f.Close());
+            Assert.Null(error);
+            Assert.IsAssignableFrom<Form>(message);
+            Assert.NotSame(host, message);
+
+            Assert.Contains("Home.html", File.ReadAllText(Path.Combine(dir, "Shop_Start.html")));
+            Assert.Contains("<A href=\"Home.html\" target=\"mainFrame\">", File.ReadAllText(Path.Combine(dir, "SiteTree.html")));
+            Assert.True(File.Exists(Path.Combine(dir, "Resources", "doc.gif")));
+            Assert.Contains("value=\"Send order\"", File.ReadAllText(Path.Combine(dir, "Home.html")));
+            string script = File.ReadAllText(Path.Combine(dir, "Home_files", "ubiquity_script.js"));
+            Assert.Contains("var u0 = document.getElementById(\"u0\");", script);
+            Assert.Contains("u0.onclick = function() { UbiquityOpen(\"Home.html\", \"\"); return false; };", script);
         }
     }
 }

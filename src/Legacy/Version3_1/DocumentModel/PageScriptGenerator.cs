@@ -272,7 +272,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
                 }
                 finally
                 {
-                    IDisposable disposable = (IDisposable)templateEnum as System.IDisposable;
+                    IDisposable disposable = templateEnum as System.IDisposable;
                     if (disposable != null) disposable.Dispose();
                 }
             }
@@ -336,7 +336,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
                             }
                             finally
                             {
-                                IDisposable disposable = (IDisposable)fieldEnum as System.IDisposable;
+                                IDisposable disposable = fieldEnum as System.IDisposable;
                                 if (disposable != null) disposable.Dispose();
                             }
                             PageScriptGenerator.KeyName = "";
@@ -389,7 +389,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
                 }
                 finally
                 {
-                    IDisposable disposable = (IDisposable)scrNamesEnum as System.IDisposable;
+                    IDisposable disposable = scrNamesEnum as System.IDisposable;
                     if (disposable != null) disposable.Dispose();
                 }
             }

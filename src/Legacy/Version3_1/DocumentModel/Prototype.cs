@@ -18,9 +18,9 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
 	internal class Prototype : PersistableObject
 	{
 		private string _DestinationFolder = "";
-		private string _FrameTemplatePath = ApplicationFiles.SettingsPath + "\\Prototype_Files\\FrameTemplate.html";
-		private string _PrototypeTemplatePath = ApplicationFiles.SettingsPath + "\\Prototype_Files\\PrototypeTemplate.xml";
-		private string _ResourcesFolder = ApplicationFiles.SettingsPath + "\\Prototype_Files\\Resources";
+		private string _FrameTemplatePath = Path.Combine( ApplicationFiles.SettingsPath, "Prototype_Files", "FrameTemplate.html" );
+		private string _PrototypeTemplatePath = Path.Combine( ApplicationFiles.SettingsPath, "Prototype_Files", "PrototypeTemplate.xml" );
+		private string _ResourcesFolder = Path.Combine( ApplicationFiles.SettingsPath, "Prototype_Files", "Resources" );
 		private ArrayList _ElementFields = new ArrayList();
 		private bool _ShowAnnotations = true;
 		private PrototypeLinkStyle _LinkStyle = PrototypeLinkStyle.DisplayMultipleTargetsOnly;
@@ -398,7 +398,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
 
 		private void CopyPrototypeResources()
 		{
-			string pageResourcesPath = _DestinationFolder + @"\Resources";
+			string pageResourcesPath = _DestinationFolder + "/Resources";
 
 			if ( !Directory.Exists( pageResourcesPath ) )
 				Directory.CreateDirectory( pageResourcesPath );
@@ -406,7 +406,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
 			string[] files = Directory.GetFiles( _ResourcesFolder );
 			foreach( string filename in files )
 			{
-				string actualFilename = filename.Substring( filename.LastIndexOf( "\\" ), filename.Length - filename.LastIndexOf( "\\" ) );
+				string actualFilename = filename.Substring( filename.LastIndexOf( Path.DirectorySeparatorChar ), filename.Length - filename.LastIndexOf( Path.DirectorySeparatorChar ) );
 				File.Copy( filename, pageResourcesPath + actualFilename, true );
 				File.SetAttributes( pageResourcesPath + actualFilename, FileAttributes.Normal );
 			}
@@ -503,7 +503,7 @@ document.body.innerHTML = """"
 		<TD WIDTH=""30"" nowrap>&nbsp;</TD>";
 
 				html += @"
-		<TD nowrap><A href=""" + pageName + @""".html"" target=""mainFrame""><IMG SRC=""Resources/doc.gif"" align=absMiddle border=0><SPAN id=""" + htmlDisplayName + @""">" + pageName + @"</SPAN></A><DIV id=""" + pageNode.UniqueIdentifierForScript + @""">";
+		<TD nowrap><A href=""" + pageName + @".html"" target=""mainFrame""><IMG SRC=""Resources/doc.gif"" align=absMiddle border=0><SPAN id=""" + htmlDisplayName + @""">" + pageName + @"</SPAN></A><DIV id=""" + pageNode.UniqueIdentifierForScript + @""">";
 			}
 			else 
 			{
@@ -512,7 +512,7 @@ document.body.innerHTML = """"
 		<TD WIDTH=""13"" nowrap>&nbsp;</TD>";
 
 				html += @"
-		<TD nowrap><A onClick=""ToggleDiv(this, '" + pageNode.UniqueIdentifierForScript + @"')""><IMG SRC=""Resources/minus.gif""></A>&nbsp;&nbsp;<A href=""" + pageName + @""".html"" target=""mainFrame""><IMG SRC=""Resources/doc.gif"" align=absMiddle border=0><SPAN id=""" + htmlDisplayName + @""">" + pageName + @"</SPAN></A><DIV id=""" + pageNode.UniqueIdentifierForScript + @""">";
+		<TD nowrap><A onClick=""ToggleDiv(this, '" + pageNode.UniqueIdentifierForScript + @"')""><IMG SRC=""Resources/minus.gif""></A>&nbsp;&nbsp;<A href=""" + pageName + @".html"" target=""mainFrame""><IMG SRC=""Resources/doc.gif"" align=absMiddle border=0><SPAN id=""" + htmlDisplayName + @""">" + pageName + @"</SPAN></A><DIV id=""" + pageNode.UniqueIdentifierForScript + @""">";
 
 				Node[] nodes = pageNode.Children;
 				foreach( Node n in nodes )
@@ -615,7 +615,7 @@ function highlight(id)
 		{
 			XmlDocument dom = new XmlDocument();
 			dom.XmlResolver = null;
-			dom.Load( System.Windows.Forms.Application.StartupPath + "\\GUIguidePrototype.xml" );
+			dom.Load( Path.Combine( System.Windows.Forms.Application.StartupPath, "GUIguidePrototype.xml" ) );
 			XmlElement help = (XmlElement)dom.GetElementsByTagName("Help")[0];
 			XmlNodeList categories = help.GetElementsByTagName("Category");
 
