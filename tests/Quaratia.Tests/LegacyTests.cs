@@ -105,13 +105,13 @@ namespace Quaratia.Tests
             Directory.CreateDirectory(dir);
             string src = Path.Combine(dir, "old.xml"), target = Path.Combine(dir, "new.rp");
             Version2Document().Save(src);
-            // FileIO loads its template so from the program folder (here the test host's).
+            // FileIO loads the same template from the program folder, which here is the test host's.
             var template = DocumentSaving.LoadDesignDocument(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Legacy", "LegacyTemplate.rp"), null);
 
             var doc = DocumentSaving.LoadDesignDocument(src, template);
             Style button = doc.GetDefaultStyle("Quaratia:DiagramObject:Button");
             Assert.NotSame(template.GetDefaultStyle("Quaratia:DiagramObject:Button"), button);
-            Assert.Equal(template.GetDefaultStyle("Quaratia:DiagramObject:Button").FontName, button.FontName);
+            Assert.Equal(StringAlignment.Center, button.HorizontalAlignment);
             ApplicationFiles.Initialize();
             doc.ConvertFor35Stage1();
             doc.ConvertFor35Stage2();
@@ -202,8 +202,14 @@ namespace Quaratia.Tests
             doc.Sitemap.GetPage(doc.Sitemap.Tree.All[0]).Diagram.DiagramObjects.Add(button);
             var panel = (Control)button.GetEditor(editor.Object, out mode);
             Assert.Equal(EditMode.InPlace, mode);
-            panel.Controls.OfType<TextBoxBase>().Single().Text = "Send";
-            button.SaveAndCloseEditor();
+            using (var form = new Form())
+            {
+                // The diagram editor shows the editor over the widget, and hiding it saves the text.
+                form.Controls.Add(panel);
+                form.Show();
+                panel.Controls.OfType<TextBoxBase>().Single().Text = "Send";
+                panel.Visible = false;
+            }
             Assert.Equal("Send", button.Text);
         }
 
