@@ -123,6 +123,7 @@ namespace Quaratia.Tests
             using (var saved = new StreamReader(new GZipStream(File.OpenRead(target), CompressionMode.Decompress)))
                 Assert.Contains("Send order", saved.ReadToEnd());
             Assert.False(FileIO.IsLegacyFile(typeof(LegacyTests).Assembly.Location));
+            Directory.Delete(dir, true);
         }
 
         static T Place<T>(T obj, float x, float y, float width, float height) where T : DiagramObject
@@ -248,6 +249,7 @@ namespace Quaratia.Tests
             string script = File.ReadAllText(Path.Combine(dir, "Home_files", "ubiquity_script.js"));
             Assert.Contains("var u0 = document.getElementById(\"u0\");", script);
             Assert.Contains("u0.onclick = function() { UbiquityOpen(\"Home.html\", \"\"); return false; };", script);
+            Directory.Delete(dir, true);
         }
     }
 }
