@@ -115,6 +115,7 @@ namespace Quaratia.Document {
 	public enum RPTreeMapNodeType {
 		Folder = 0,
 		PackageHandle = 1,
+		None = 2,
 	}
 }
 

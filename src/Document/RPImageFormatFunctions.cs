@@ -1,4 +1,3 @@
-using Quaratia.Document.Columns;
 using Quaratia.DocumentModel;
 using System;
 using Quaratia.DocumentModel.Objects;

@@ -24,7 +24,7 @@ namespace Quaratia.Document
                     InteractionTreeMap i = this.GetObjectTypedAs<InteractionTreeMap>();
                     _Events = new List<RPEvent>();
 
-                    foreach (Interaction.InteractionEvent ie in i.GetEvents())
+                    foreach (DocumentModel.Interaction.InteractionEvent ie in i.GetEvents())
                     {
                         _Events.Add(new RPEvent(ie, this));
                     }

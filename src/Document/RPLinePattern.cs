@@ -2,22 +2,6 @@ using Quaratia.Platform.Drawing;
 
 namespace Quaratia.Document
     {
-    /// <summary>
-    /// None is also what any unmapped connector line style turns into.
-    /// </summary>
-    public enum RPLinePattern
-        {
-        Solid,
-        Dot,
-        MediumDash,
-        ShortDash,
-        LongDash,
-        DashDot,
-        DashDotDot,
-        LongDashShortDash,
-        None
-        }
-
     internal static class RPLinePatternFunctions
         {
         /// <summary>

@@ -4,11 +4,11 @@ using Quaratia.Linq;
 using System.Linq;
 using Quaratia.DocumentModel.Interaction;
 using Quaratia.DocumentModel;
+using Quaratia.Platform;
 using Quaratia.Platform.Drawing;
 using Quaratia.DocumentModel.Objects;
 using Quaratia.DocumentModel.SpecGen;
 using Quaratia.DocumentModel.Expressions;
-using Quaratia.DocumentModel.Resources.Drawing;
 
 namespace Quaratia.Document
 {
@@ -37,11 +37,11 @@ namespace Quaratia.Document
 
             d.ShowFootnotes = false;
             return d.RenderBitmap(
-                renderBackAndForeground: false,
-                useScripting: true,
-                useBackgroundStyles: !options.DisableBackgroundStyles,
-                useSketchOptions: !options.DisableSketchOptions,
-                pageStyle: this._CurrentPageFragment.Style);
+                offsetZero: false,
+                forReport: true,
+                applyBackground: !options.DisableBackgroundStyles,
+                applySketch: !options.DisableSketchOptions,
+                style: this._CurrentPageFragment.Style);
         }
 
         /// <summary>

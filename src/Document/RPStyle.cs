@@ -1,5 +1,4 @@
 using Quaratia.DocumentModel;
-using Quaratia.Javascript;
 using Quaratia.Platform.Drawing;
 
 namespace Quaratia.Document

@@ -445,7 +445,7 @@ namespace Quaratia.Document
             DiagramObject obj = this.GetObjectTypedAs<DiagramObject>();
             if (obj is Quaratia.DocumentModel.Objects.RectangularDiagramObject)
             {
-                var image = DrawingFunctions.RenderObjectBitmap((Quaratia.DocumentModel.Objects.RectangularDiagramObject)obj, showFootnotes);
+                var image = Utils.DrawingFunctions.RenderObjectBitmap((Quaratia.DocumentModel.Objects.RectangularDiagramObject)obj, showFootnotes);
                 savingFunc(image);
                 // The rendered image belongs to this method and is disposed once saved.
                 image.Dispose();

@@ -14,7 +14,6 @@ using Quaratia.Platform;
 using D = Quaratia.DocumentModel;
 using Quaratia.Linq;
 using System.Linq;
-using Quaratia.Utilities;
 
 namespace Quaratia.Document
     {
@@ -68,7 +67,7 @@ namespace Quaratia.Document
             // This HDC stays in use until the fast bitmap is released. It is freed only after
             // that.
             IntPtr hdc = gfx.GetHdc();
-            Pair<IntPtr, IGraphics> fastBitmap = AxPlatform.DrawingServices.GetFastBitmap(hdc, bitmapSize.Width, bitmapSize.Height);
+            Wintellect.PowerCollections.Pair<IntPtr, IGraphics> fastBitmap = AxPlatform.DrawingServices.GetFastBitmap(hdc, bitmapSize.Width, bitmapSize.Height);
             IGraphics bmpGfx = fastBitmap.Second;
             AxBrush bgBrush = new AxSolidBrush(AxColor.White);
             AxPen whitePen = new AxPen(bgBrush);

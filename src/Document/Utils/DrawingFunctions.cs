@@ -29,7 +29,7 @@ namespace Quaratia.Document.Utils
             // Shifts drawing so the object's location lands at the bitmap origin.
             g.TranslateTransform(-dObj.Location.X, -dObj.Location.Y);
 
-            var renderContext = new DiagramRenderingContext(g, DiagramRenderType.Graphics, false);
+            var renderContext = new DiagramRenderingContext(g, DiagramRenderType.Graphics, false, false, false, false, false);
             dObj.Render(renderContext);
 
             g.Dispose();

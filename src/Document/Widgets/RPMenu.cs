@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using Quaratia.Document.Columns;
-using Quaratia.Document.Selection;
-using Quaratia.Document.Undo;
 using Quaratia.DocumentModel;
 using Quaratia.DocumentModel.Objects;
 using Quaratia.Platform.Drawing;

@@ -1,7 +1,5 @@
-using Quaratia.DocumentModel.PersistableTypes;
 using Quaratia.DocumentModel.Objects;
 using Quaratia.DocumentModel;
-using Quaratia.DocumentModel.Configuration;
 using Quaratia.Platform.Drawing;
 using Quaratia.Platform.Win32;
 using Quaratia.Document.Utils;
@@ -170,7 +168,7 @@ namespace Quaratia.Document.Widgets
                 bsCopy.SetStateStyle(bsCopy[StyleState.MouseOver], null);
                 dgm.DiagramObjects.Add(bsCopy);
 
-                var rslt = DrawingFunctions.RenderObjectBitmap(bsCopy, false);
+                var rslt = Utils.DrawingFunctions.RenderObjectBitmap(bsCopy, false);
                 // The temporary diagram is disposed after rendering, but the returned bitmap is
                 // kept.
                 dgm.Dispose();

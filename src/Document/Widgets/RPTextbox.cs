@@ -1,5 +1,4 @@
 using Quaratia.DocumentModel.Objects;
-using Quaratia.DocumentModel.Configuration;
 
 namespace Quaratia.Document.Widgets
 {
