@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Quaratia.Document;
+using Quaratia.Document.Widgets;
+using Quaratia.DocumentModel;
+using Quaratia.DocumentModel.Expressions;
+using Quaratia.DocumentModel.Interaction;
+using Quaratia.DocumentModel.Objects;
+using Quaratia.DocumentModel.SpecGen;
+using Quaratia.Linq.Collections;
+using Quaratia.Platform;
+using Quaratia.Platform.Drawing;
+using Xunit;
+
+namespace Quaratia.Tests
+{
+    /// <summary>
+    /// The object API over documents made by the model. The wrappers are built as RPDocument builds
+    /// them, but without it: its static constructor registers the WPF platform.
+    /// </summary>
+    [Collection("Platform")]
+    public class ObjectApiTests
+    {
+        private static T Add<T>(Diagram diagram, T widget, string name, float x, float y) where T : RectangularDiagramObject
+        {
+            widget.Name = name;
+            widget.Location = new AxPointF(x, y);
+            widget.SetSize(new AxSizeF(100, 30));
+            diagram.DiagramObjects.Add(widget);
+            return widget;
+        }
+
+        [Fact]
+        public void APagesWidgetsAndNotesAreWalkedThroughTheWrappers()
+        {
+            ModelPlatform.Register();
+            var doc = new DesignDocument();
+            var page = new Page(doc);
+            var button = Add(page.Diagram, new Button(page) { Text = "Send" }, "Send", 10, 20);
+            Add(page.Diagram, new TextBox(page) { Text = "me@example.org" }, "Email", 10, 60);
+            var shape = Add(page.Diagram, new ButtonShape(page, "Box") { ButtonShapeType = ButtonShapeType.Rounded }, "Box", 200, 20);
+            var panel = Add(page.Diagram, new DynamicPanel(page), "Panel", 200, 100);
+            Add(panel.GetPanelDiagram(0), new TextBox(page) { Text = "inside" }, "Inner", 0, 0);
+            button.Annotate();
+            button.Annotation.SetPropertyValue("Description", "Sends the form");
+            page.Annotation.SetPropertyValue("Default", new AxAttributedString("The start page"));
+
+            var rpPage = new RPPage(page, null);
+            var widgets = rpPage.Diagram.Widgets.ToList();
+
+            Assert.Equal(new[] { typeof(RPButton), typeof(RPTextbox), typeof(RPShape), typeof(RPDynamicPanel) }, widgets.Select(w => w.GetType()));
+            Assert.Equal(new[] { "Send", "Email", "Box", "Panel" }, widgets.Select(w => w.Name));
+            Assert.Equal(new[] { "Send", "me@example.org" }, widgets.OfType<RPTextWidget>().Select(w => w.Text));
+            Assert.Equal(RPShapeType.RoundedRectangle, ((RPShape)widgets[2]).ShapeType);
+            Assert.Equal(new RPRectangle(10, 60, 100, 30), widgets[1].Rectangle);
+            var state = Assert.Single(((RPDynamicPanel)widgets[3]).PanelStates);
+            var inner = (RPTextbox)Assert.Single(state.Widgets);
+            Assert.Equal("inside", inner.Text);
+
+            Assert.True(widgets[0].IsAnnotated);
+            Assert.False(widgets[1].IsAnnotated);
+            Assert.Contains("Description", widgets[0].Annotation.PropertyNames);
+            Assert.Equal("Sends the form", widgets[0].Annotation.GetPropertyValue("Description"));
+            Assert.True(widgets[0].Annotation.IsPropertyEmpty("Status"));
+            Assert.Equal("The start page", rpPage.NotesAnnotation.GetPropertyValue("Default"));
+        }
+        [Fact]
+        public void InteractionsAreReadWithTheirEventsAndDescriptions()
+        {
+            ModelPlatform.Register();
+            var doc = new DesignDocument();
+            var page = new Page(doc);
+            var button = Add(page.Diagram, new ButtonShape(page, "Go"), "Go", 0, 0);
+            var panel = Add(page.Diagram, new DynamicPanel(page), "Panel A", 0, 50);
+            button.RepairInteractionMap();
+            var map = button.InteractionMap;
+            var onClick = map.GetEventNode(InteractionEventType.OnClick);
+            var case1 = map.AddNode(null, onClick, 0, new InteractionCase(page) { Description = "Case 1" }, new AxSet<string>());
+            var link = new InteractionLinkCurrentAction(page);
+            link.Target.TargetType = InteractionTargetType.WebUrl;
+            link.Target.Hyperlink = "http://example.org";
+            map.AddNode(null, case1, 0, link);
+            var onMouseOver = map.GetEventNode(InteractionEventType.OnMouseOver);
+            var case2 = map.AddNode(null, onMouseOver, 0, new InteractionCase(page) { Description = "Case 1" }, new AxSet<string>());
+            var hide = new InteractionFadeWidgetAction(page) { FadeActionType = FadeActionType.Hide };
+            hide.AddWidgetPathToFadeInfoAssociation(new DiagramObjectPath(page, new List<Guid>(), panel.UniqueIdentifier));
+            map.AddNode(null, case2, 0, hide);
+
+            var widgets = new RPPage(page, null).Diagram.Widgets.ToList();
+
+            Assert.False(widgets[1].HasInteraction);
+            Assert.True(widgets[0].HasInteraction);
+            var events = widgets[0].Interaction.Events.ToList();
+            Assert.Equal(new[] { RPEventType.OnClick, RPEventType.OnMouseOver, RPEventType.OnMouseOut }, events.Select(e => e.EventType).ToArray());
+            Assert.Equal(new[] { "OnClick", "OnMouseEnter", "OnMouseOut" }, events.Select(e => e.EventName).ToArray());
+            Assert.Equal("OnClick:\n  Case 1:\n    Open http://example.org in Current Window", events[0].EventDescription);
+            Assert.Equal(
+                "OnClick:\n  Case 1:\n    Open http://example.org in Current Window\n\n" +
+                "OnMouseEnter:\n  Case 1:\n    Hide Panel A",
+                widgets[0].Interaction.InteractionDescription);
+        }
+    }
+}
