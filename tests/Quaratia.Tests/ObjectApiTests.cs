@@ -100,5 +100,47 @@ namespace Quaratia.Tests
                 "OnMouseEnter:\n  Case 1:\n    Hide Panel A",
                 widgets[0].Interaction.InteractionDescription);
         }
+        [Fact]
+        public void PrepareDiagramAppliesThePagesOnPageLoadActions()
+        {
+            ModelPlatform.Register();
+            var doc = new DesignDocument();
+            var page = new Page(doc);
+            page.SetPackageId((Guid)doc.Sitemap.GetObjectFromNode(doc.Sitemap.Tree.Children[0]));
+            var tabs = Add(page.Diagram, new DynamicPanel(page) { Visible = false }, "Tabs", 0, 0);
+            var second = new PanelDiagram(page) { Name = "Second" };
+            tabs.AddPanelDiagram(second);
+            var popup = Add(page.Diagram, new DynamicPanel(page), "Popup", 0, 100);
+            var title = Add(page.Diagram, new TextBox(page), "Title", 200, 0);
+            var agree = Add(page.Diagram, new Checkbox(page), "Agree", 200, 50);
+            var color = Add(page.Diagram, new ComboBox(page), "Color", 200, 100);
+            color.Options.Add(new SelectObject(page, "Red", true));
+            color.Options.Add(new SelectObject(page, "Blue", false));
+            Func<DiagramObject, DiagramObjectPath> path = o => new DiagramObjectPath(page, new List<Guid>(), o.UniqueIdentifier);
+
+            var map = page.InteractionMap;
+            var onLoad = map.AddNode(null, map.GetEventNode(InteractionEventType.OnPageLoad), 0, new InteractionCase(page) { Description = "Case 1" }, new AxSet<string>());
+            var setState = new InteractionSetPanelStateAction(page);
+            setState.AddPanelPathToDiagramAssociation(path(tabs));
+            setState.SetPanelPathToDiagramAssociation(path(tabs), second.UniqueIdentifier);
+            map.AddNode(null, onLoad, 0, setState);
+            var hide = new InteractionFadeWidgetAction(page) { FadeActionType = FadeActionType.Hide };
+            hide.AddWidgetPathToFadeInfoAssociation(path(popup));
+            map.AddNode(null, onLoad, 1, hide);
+            var set = new InteractionExprAction(page);
+            set.Action.AddSubExpression(new FCall(page, BuiltInFunctions.SET_FORM_TEXT, new DiagramObjectPathLiteral(page, path(title)), new StringLiteral(page, "Welcome to [[PageName]]")));
+            set.Action.AddSubExpression(new FCall(page, BuiltInFunctions.SET_CHECK_STATE, new DiagramObjectPathLiteral(page, path(agree)), new BooleanLiteral(page, true)));
+            set.Action.AddSubExpression(new FCall(page, BuiltInFunctions.SET_SELECTED_OPTION, new DiagramObjectPathLiteral(page, path(color)), new StringLiteral(page, "Blue")));
+            map.AddNode(null, onLoad, 2, set);
+
+            new RPScreenshotRenderer().PrepareDiagram(new RPPage(page, null).Diagram, new GeneratorSpecOptions(page), true, new List<Guid>());
+
+            Assert.True(tabs.Visible);
+            Assert.Same(second, tabs.GetPanelDiagram(0));
+            Assert.False(popup.Visible);
+            Assert.Equal("Welcome to Home", title.Text);
+            Assert.True(agree.Selected);
+            Assert.Equal(new[] { false, true }, color.Options.Select(o => o.Selected).ToArray());
+        }
     }
 }
