@@ -142,5 +142,25 @@ namespace Quaratia.Tests
             Assert.True(agree.Selected);
             Assert.Equal(new[] { false, true }, color.Options.Select(o => o.Selected).ToArray());
         }
+        [Fact]
+        public void TheSitemapAndMasterTreesAreWalkedToTheirPackages()
+        {
+            ModelPlatform.Register();
+            var doc = new DesignDocument();
+            var masterId = Guid.NewGuid();
+            doc.MasterMap.AddNode(null, doc.MasterMap.GetPath("Forms", true), 0, masterId);
+
+            var home = Assert.Single(new RPTreeMap(doc.Sitemap).RootNodes);
+            var pages = home.ChildNodes.ToList();
+            Assert.Equal(RPTreeMapNodeType.PackageHandle, home.NodeType);
+            Assert.Equal(3, pages.Count);
+            Assert.Equal(new RPPackageHandle((Guid)doc.Sitemap.GetObjectFromNode(doc.Sitemap.Tree.Children[0].Children[1])), pages[1].NodeValue);
+            var forms = Assert.Single(new RPTreeMap(doc.MasterMap).RootNodes);
+            Assert.Equal(RPTreeMapNodeType.Folder, forms.NodeType);
+            Assert.Equal("Forms", forms.NodeValue);
+            var master = Assert.Single(forms.ChildNodes);
+            Assert.Equal(RPTreeMapNodeType.PackageHandle, master.NodeType);
+            Assert.Equal(new RPPackageHandle(masterId), master.NodeValue);
+        }
     }
 }
