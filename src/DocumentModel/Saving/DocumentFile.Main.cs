@@ -205,23 +205,31 @@ namespace Quaratia.DocumentModel.Saving
         public void SavePackage(PackageObject pkg)
         {
             PackagePersistenceContext context = new PackagePersistenceContext(pkg);
+            Stream pkgStrm = OpenStore(context, pkg.PackageId, pkg.TypeName);
             Dictionary<ObjectDependency, object> dependentCache;
             context.SaveObjectData(out dependentCache);
             DebugCheckPackage(context, pkg);
             PackageInfo info = _Document.GetPackageInfo(pkg.PackageId);
             if (info != null)
                 info.Dependencies = dependentCache.Keys;
-            SaveContext(context, pkg.PackageId, pkg.TypeName);
+            SaveContext(context, pkgStrm);
         }
 
-        private void SaveContext(PackagePersistenceContext context, Guid id, string typeName)
+        /// <summary>
+        /// The store is the context's before its objects are saved, as a page writes its
+        /// "thumbnail" part into it while it saves.
+        /// </summary>
+        private Stream OpenStore(PackagePersistenceContext context, Guid id, string typeName)
         {
-            MultiStore store = new MultiStore(_TempStorage.Create(id, typeName), PackageStoreAccessMode.Write);
-            context.PackageStore = store;
-            Stream pkgStrm = store.CreatePart("package");
+            context.PackageStore = new MultiStore(_TempStorage.Create(id, typeName), PackageStoreAccessMode.Write);
+            return context.PackageStore.CreatePart("package");
+        }
+
+        private void SaveContext(PackagePersistenceContext context, Stream pkgStrm)
+        {
             BinaryPersistenceIO.Save(context, pkgStrm);
             pkgStrm.Close();
-            store.Close();
+            context.PackageStore.Close();
         }
 
         /// <summary>
@@ -232,8 +240,9 @@ namespace Quaratia.DocumentModel.Saving
             foreach (PackageObject pkg in GetMemoryRetainedPackages())
                 SavePackage(pkg);
             PackagePersistenceContext context = new PackagePersistenceContext(DocumentSettings);
+            Stream pkgStrm = OpenStore(context, DocumentSettings.DOCUMENT_SETTINGS_GUID, DocumentSettings.TypeName);
             context.SaveObjectData();
-            SaveContext(context, DocumentSettings.DOCUMENT_SETTINGS_GUID, DocumentSettings.TypeName);
+            SaveContext(context, pkgStrm);
         }
 
         internal void LoadFromTempStorage(DocumentChangeAction action, bool markAsDirty, bool isBusy)

@@ -106,13 +106,13 @@ namespace Quaratia.DocumentModel.Settings
         /// <param name="owner">The owner.</param>
         public PrintSettings (PackageObject owner) : base(owner)
         {
-            // Defaults are zero margins, zero paper sizes with null names, portrait, and full size
+            // Defaults are zero margins, zero paper sizes with empty names, portrait, and full size
             // at 100 percent. The id constructor sets none of these, so Margins, PaperSize and
             // PaperSource stay null until LoadObjectData runs. An instance built that way must be
             // loaded before it is committed.
             Margins = new PrintSettings.AxMargins();
-            PaperSize = new PrintSettings.AxPaperSize();
-            PaperSource = new PrintSettings.AxPaperSource();
+            PaperSize = new PrintSettings.AxPaperSize() { PaperName = "" };
+            PaperSource = new PrintSettings.AxPaperSource() { SourceName = "" };
             Landscape = false;
             ScaleType = PrintScaleType.FullSize;
             ScalePercentage = 100;
