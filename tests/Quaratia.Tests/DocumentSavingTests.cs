@@ -29,8 +29,11 @@ namespace Quaratia.Tests
             Assert.Equal(new[] { "Page 1", "Page 2", "Page 3" }, home.Children.Select(n => doc.Sitemap.GetNodeName(n)));
             Assert.Equal(4, doc.DepthFirstPagePackageIdList.Length);
             Assert.Equal(0, doc.MasterMap.Tree.NumberChildren);
-            Assert.NotNull(doc.StyleSheet);
-            Assert.NotNull(doc.PageStyleSheet);
+            Assert.NotNull(doc.StyleSheet.GetDefaultStyle("Quaratia:DiagramObject:ButtonShape"));
+            Assert.NotNull(doc.PageStyleSheet.DefaultPageStyle);
+            DocumentPropertyKey fields = doc.DiagramObjectAnnotationFieldSet.PropertyKey;
+            Assert.Equal(new[] { "Description", "Status", "Benefit", "Effort", "Risk", "Stability", "Target Release", "Assigned To" }, fields.KeyNames);
+            Assert.Equal(new[] { "Proposed", "Approved", "Incorporated" }, fields.GetPropertySelectListItems("Status"));
             Assert.Equal(new[] { "OnLoadVariable" }, doc.GlobalVariableSet.GlobalVariableNames);
             Assert.Equal(3, doc.GeneratorConfigPackageIds.Count());
         }
@@ -42,6 +45,7 @@ namespace Quaratia.Tests
             // saving a page draws its thumbnail
             IGraphics gfx = new Mock<IGraphics>().Object;
             Mock.Get(platform.Object.DrawingServices).Setup(d => d.CreateBitmapWithGraphics(It.IsAny<float>(), It.IsAny<float>(), out gfx)).Returns(() => new Mock<IImage>().Object);
+            Mock.Get(platform.Object.DrawingServices).Setup(d => d.GetDiagramPreview(It.IsAny<IImage>(), It.IsAny<Stream>())).Callback((IImage image, Stream s) => s.Write(new byte[9000], 0, 9000));
             var file = new DocumentFile();
             DesignDocument.CreateBlankDesignDocument(file, DesignDocumentType.Standard);
             DesignDocument doc = file.Document;
@@ -52,7 +56,6 @@ namespace Quaratia.Tests
             var box = new ButtonShape(page) { Name = "Box", Location = new AxPointF(10, 20) };
             box.SetSize(new AxSizeF(120, 40));
             var heading = new WidgetStyle(doc.StyleSheet, false, "Heading");
-            heading.ItalicProp.ValueAsObject = true;
             doc.StyleSheet.AddCustomStyle(heading);
             var style = WidgetStyle.GetNonOverriddenStyle(page);
             style.BoldProp.ValueAsObject = true;
@@ -71,6 +74,7 @@ namespace Quaratia.Tests
             file.SavePackage(page);
 
             string path = SaveAs(file);
+            Mock.Get(platform.Object.DrawingServices).Verify(d => d.GetDiagramPreview(It.IsAny<IImage>(), It.IsAny<Stream>()), Times.Once());
 
             DocumentFile loaded = LoadFrom(path);
             DesignDocument doc2 = loaded.Document;
