@@ -158,6 +158,25 @@ namespace Quaratia.Tests
             Assert.False(csv.ShowScreenshot);
         }
 
+        [Fact]
+        public void ALoadThatFailsOrIsCancelledKeepsTheOpenDocument()
+        {
+            ModelPlatform.Register();
+            var file = new DocumentFile();
+            DesignDocument.CreateBlankDesignDocument(file, DesignDocumentType.Standard);
+            DesignDocument doc = file.Document;
+            string path = SaveAs(file);
+            string error;
+
+            Assert.False(file.Load(path + "-missing", out error));
+            Assert.NotNull(error);
+            file.BeforeFileLoaded += (sender, e) => { e.Cancel = true; e.CancelMessage = "in use"; };
+            Assert.False(file.Load(path, out error));
+            Assert.Equal("in use", error);
+            Assert.Same(doc, file.Document);
+            Assert.Equal(path, file.FileName);
+        }
+
         private static GeneratorConfiguration LoadConfig(DocumentFile file, Guid id)
         {
             return (GeneratorConfiguration)file.LoadPackage(id, file.Document.GetPackageInfo(id).PackageTypeName);
