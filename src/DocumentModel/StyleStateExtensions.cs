@@ -52,7 +52,7 @@ namespace Quaratia.DocumentModel
                 case StyleState.Disabled:
                     return "_disabled";
                 default:
-                    return "";
+                    return "_original";
             }
         }
 

@@ -5,8 +5,11 @@ using Quaratia.DocumentModel.Expressions;
 using Quaratia.DocumentModel.Interaction;
 using Quaratia.DocumentModel.Objects;
 using Quaratia.DocumentModel.DiagramEditor;
+using Moq;
 using Quaratia.Linq.Collections;
 using Quaratia.Platform;
+using Quaratia.Platform.Drawing;
+using Quaratia.Platform.RichTextServices;
 using Xunit;
 
 namespace Quaratia.Tests
@@ -80,7 +83,7 @@ namespace Quaratia.Tests
             // the style retriever is set at start-up as the object API does
             AxAttributedString.StyleRetriever = new RichTextStyleRetriever();
             Evaluater.createNewMyParser(doc.GlobalVariableSet);
-            Expr.Context = new HtmlRenderingContext { DocumentDPI = 96 };
+            Expr.Context = new HtmlRenderingContext { DocumentDPI = (int)doc.DocumentBaseDPI };
             try
             {
                 Assert.Equal("(GetGlobalVariableLength('$Answer')) > Number('' + ('Hi') + ', ' + (GetGlobalVariableValue('$Answer')) + '!')", condition.GetJavaScript());
@@ -89,7 +92,7 @@ namespace Quaratia.Tests
                 Assert.Equal("[[greeting]], [[Reply]]!", text.LiteralTextValue);
                 Assert.Equal("[[Reply]] x", rich.LiteralTextValue);
                 Assert.Equal("(GetGlobalVariableLength('$Reply')) > Number('' + ('Hi') + ', ' + (GetGlobalVariableValue('$Reply')) + '!')", condition.GetJavaScript());
-                Assert.Equal("'<p style=\"text-align:left;\"><span style=\"font-family:\\'Arial\\';font-size:13.33px;font-weight:normal;font-style:normal;" +
+                Assert.Equal("'<p style=\"text-align:left;\"><span style=\"font-family:\\'Arial\\';font-size:10px;font-weight:normal;font-style:normal;" +
                     "text-decoration:none;color:#000000;\">' + (GetGlobalVariableValue('$Reply')) + ' x</span></p>'", rich.GetJavaScript());
             }
             finally
@@ -97,6 +100,53 @@ namespace Quaratia.Tests
                 Expr.Context = null;
                 Evaluater.createNewMyParser(null);
             }
+        }
+        [Fact]
+        public void APageRendersItsWidgetsToHtmlAndCss()
+        {
+            // the platform (WPF) measures rich text, a line 16 high, and gives the shape's bitmap
+            var platform = ModelPlatform.Register();
+            var text = new Mock<RichTextGraphics>();
+            text.Setup(g => g.GetRichTextHeight(It.IsAny<float>())).Returns((float width) => new AxSizeF(width, 16));
+            platform.Setup(p => p.GetRichTextGraphics(It.IsAny<AxAttributedString>())).Returns(text.Object);
+            var image = new Mock<IImage>();
+            IGraphics gfx = new Mock<IGraphics> { DefaultValue = DefaultValue.Mock }.Object;
+            platform.Setup(p => p.DrawingServices.CreateBitmapWithGraphics(106, 46, out gfx)).Returns(image.Object);
+            AxAttributedString.StyleRetriever = new RichTextStyleRetriever();
+            var doc = new DesignDocument();
+            var page = new Page(doc);
+            var box = new RectangleObject(page) { Name = "Box", Location = new AxPointF(10, 20) };
+            var field = new TextBox(page) { Text = "Your name", Location = new AxPointF(10, 80) };
+            var button = new Button(page) { Text = "Send", Location = new AxPointF(170, 80) };
+            var check = new Checkbox(page) { Text = "Agree", Location = new AxPointF(10, 120) };
+            box.SetSize(new AxSizeF(100, 40));
+            field.SetSize(new AxSizeF(150, 25));
+            button.SetSize(new AxSizeF(60, 25));
+            check.SetSize(new AxSizeF(100, 16));
+            page.Diagram.DiagramObjects.Add(box);
+            page.Diagram.DiagramObjects.Add(field);
+            page.Diagram.DiagramObjects.Add(button);
+            page.Diagram.DiagramObjects.Add(check);
+
+            var hrc = new HtmlRenderingContext { PageStyle = page.Style, DocumentDPI = (int)doc.DocumentBaseDPI, ResourcePath = "files/page_1", FullResourcePath = "out/files/page_1" };
+            page.Diagram.RenderHtml(hrc);
+
+            string html = hrc.Html.ToString(), css = hrc.Css.ToString();
+            // the shape: its bitmap saved under the class its image DIV carries, a transparent overlay on top
+            Assert.Contains("<DIV id=\"u0_img\" class=\"u0_original\"></DIV>", html);
+            Assert.Contains(".u0_original {\n    background-image: url('../files/page_1/u0_original.png');\n}", css);
+            image.Verify(i => i.Save("out/files/page_1/u0_original.png", AxImageFormat.Png));
+            Assert.Contains("<IMG id=u0 src=\"resources/images/transparent.gif\" class=\"u0\"", html);
+            Assert.Contains(".u0_container {\n    position:absolute;\n    left:10px;\n    top:20px;\n    width:100px;\n    height:40px;\n}", css);
+            // the form widgets and their styles
+            Assert.Contains("<INPUT id=u2 type=text value=\"Your name\" class=\"u2\"", html);
+            Assert.Contains(".u2 {\r\n    position:absolute;\r\n    left:10px;\r\n    top:80px;\r\n    width:150px;\r\n    height:25px;", css);
+            Assert.Contains("font-family:'Arial';\r\n    font-size: 13px;\r\n    color:#000000;", css);
+            Assert.Contains("<INPUT id=u3 type=submit class=\"u3\" value=\"Send\"", html);
+            Assert.Contains("<DIV id=u4container style=\"position:absolute; left:10px; top:120px; width:100px; height:16px;", html);
+            Assert.Contains("<LABEL for=u4>", html);
+            Assert.Contains("font-size:13px;font-weight:normal;font-style:normal;text-decoration:none;color:#333333;\">Agree</span>", html);
+            Assert.Contains("<INPUT id=u4 style=\"position:absolute; left:-3px; top:-2px;\" type=checkbox value=checkbox", html);
         }
     }
 }
