@@ -35,8 +35,8 @@ namespace Quaratia.Tests
             var onClick = map.GetEventNode(InteractionEventType.OnClick);
             var case1 = map.AddNode(null, onClick, 0, new InteractionCase(page) { Description = "Case 1" }, names);
             var link = new InteractionLinkCurrentAction(page);
-            link.Target.TargetType = InteractionTargetType.WebUrl;
-            link.Target.Hyperlink = "http://example.org";
+            link.Target.TargetType = InteractionTargetType.Page;
+            link.Target.TargetPagePackageId = doc.DepthFirstPagePackageIdList[2];
             map.AddNode(null, case1, 0, link);
             var hide = new InteractionFadeWidgetAction(page) { FadeActionType = FadeActionType.Hide };
             hide.AddWidgetPathToFadeInfoAssociation(new DiagramObjectPath(page, new List<Guid>(), panel.UniqueIdentifier));
@@ -58,12 +58,13 @@ namespace Quaratia.Tests
             Assert.Equal(
                 "OnClick:\n" +
                 "  Case 1\n (If True):\n" +
-                "    Open http://example.org in Current Window\n" +
+                "    Open Page 2 in Current Window\n" +
                 "    Hide Panel A\n" +
                 "  Case 2\n (Else If value of variable Answer equals \"yes\"):\n" +
                 "    Set value of variable Answer equal to \"no\"",
                 map.GetFullEventDescription(map.GetEvent(InteractionEventType.OnClick)));
         }
+
         [Fact]
         public void ExpressionsGiveJavaScriptAndFollowAGlobalVariableRename()
         {
@@ -88,6 +89,10 @@ namespace Quaratia.Tests
             {
                 Assert.Equal("(GetGlobalVariableLength('$Answer')) > Number('' + ('Hi') + ', ' + (GetGlobalVariableValue('$Answer')) + '!')", condition.GetJavaScript());
 
+                variable.Name = "Final";
+                Assert.Equal("[[greeting]], [[Final]]!", text.LiteralTextValue);
+                Assert.Equal("[[Final]] x", rich.LiteralTextValue);
+                // a second rename (the rich text is rewritten in place)
                 variable.Name = "Reply";
                 Assert.Equal("[[greeting]], [[Reply]]!", text.LiteralTextValue);
                 Assert.Equal("[[Reply]] x", rich.LiteralTextValue);
@@ -101,6 +106,7 @@ namespace Quaratia.Tests
                 Evaluater.createNewMyParser(null);
             }
         }
+
         [Fact]
         public void APageRendersItsWidgetsToHtmlAndCss()
         {
@@ -147,6 +153,36 @@ namespace Quaratia.Tests
             Assert.Contains("<LABEL for=u4>", html);
             Assert.Contains("font-size:13px;font-weight:normal;font-style:normal;text-decoration:none;color:#333333;\">Agree</span>", html);
             Assert.Contains("<INPUT id=u4 style=\"position:absolute; left:-3px; top:-2px;\" type=checkbox value=checkbox", html);
+        }
+
+        [Fact]
+        public void AWidgetWithOneLinkOnClickIsAnAnchorToThePageAndWithMoreActionsAnImageInput()
+        {
+            ModelPlatform.Register();
+            AxAttributedString.StyleRetriever = new RichTextStyleRetriever();
+            var doc = new DesignDocument();
+            var page = new Page(doc);
+            var box = new RectangleObject(page) { Location = new AxPointF(10, 20) };
+            box.SetSize(new AxSizeF(100, 40));
+            page.Diagram.DiagramObjects.Add(box);
+            box.RepairInteractionMap();
+            var map = box.InteractionMap;
+            var caseNode = map.AddNode(null, map.GetEventNode(InteractionEventType.OnClick), 0, new InteractionCase(page) { Description = "Case 1" }, new AxSet<string>());
+            var link = new InteractionLinkNewTabAction(page);
+            link.Target.TargetType = InteractionTargetType.Page;
+            link.Target.TargetPagePackageId = doc.DepthFirstPagePackageIdList[2];
+            map.AddNode(null, caseNode, 0, link);
+
+            var hrc = new HtmlRenderingContext { PageStyle = page.Style, DocumentDPI = (int)doc.DocumentBaseDPI, AllowBasicLinksInHtml = true };
+            hrc.PageIdToPageFileName[doc.DepthFirstPagePackageIdList[2]] = "page_2";
+            page.Diagram.RenderHtml(hrc);
+            Assert.Contains("<a href=\"page_2.html\" target=\"_blank\">\r\n<IMG id=u0 src=\"resources/images/transparent.gif\"", hrc.Html.ToString());
+
+            map.AddNode(null, caseNode, 1, new InteractionCloseCurrentAction(page));
+            hrc = new HtmlRenderingContext { PageStyle = page.Style, DocumentDPI = (int)doc.DocumentBaseDPI, AllowBasicLinksInHtml = true };
+            page.Diagram.RenderHtml(hrc);
+            Assert.DoesNotContain("<a href", hrc.Html.ToString());
+            Assert.Contains("<INPUT type=\"image\" id=u0 src=\"resources/images/transparent.gif\"", hrc.Html.ToString());
         }
     }
 }

@@ -110,6 +110,7 @@ namespace Quaratia.DocumentModel.Expressions
                     if (variable != null && ident.CurrentName != variable.Name)
                     {
                         refractor.AddItemToRefactor(ident.CurrentName, variable.Name);
+                        ident.CurrentName = variable.Name;
                     }
                 }
                 foreach (var run in _Value.Runs)
