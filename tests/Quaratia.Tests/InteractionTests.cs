@@ -23,8 +23,8 @@ namespace Quaratia.Tests
             ModelPlatform.Register();
             var doc = new DesignDocument();
             var page = new Page(doc);
-            var box = new RectangleObject(page) { Name = "Box" };
-            var panel = new RectangleObject(page) { Name = "Panel A" };
+            var box = new ButtonShape(page) { Name = "Box" };
+            var panel = new ButtonShape(page) { Name = "Panel A" };
             page.Diagram.DiagramObjects.Add(box);
             page.Diagram.DiagramObjects.Add(panel);
             box.RepairInteractionMap();
@@ -121,7 +121,7 @@ namespace Quaratia.Tests
             AxAttributedString.StyleRetriever = new RichTextStyleRetriever();
             var doc = new DesignDocument();
             var page = new Page(doc);
-            var box = new RectangleObject(page) { Name = "Box", Location = new AxPointF(10, 20) };
+            var box = new ButtonShape(page) { Name = "Box", Location = new AxPointF(10, 20) };
             var field = new TextBox(page) { Text = "Your name", Location = new AxPointF(10, 80) };
             var button = new Button(page) { Text = "Send", Location = new AxPointF(170, 80) };
             var check = new Checkbox(page) { Text = "Agree", Location = new AxPointF(10, 120) };
@@ -162,7 +162,7 @@ namespace Quaratia.Tests
             AxAttributedString.StyleRetriever = new RichTextStyleRetriever();
             var doc = new DesignDocument();
             var page = new Page(doc);
-            var box = new RectangleObject(page) { Location = new AxPointF(10, 20) };
+            var box = new ButtonShape(page) { Location = new AxPointF(10, 20) };
             box.SetSize(new AxSizeF(100, 40));
             page.Diagram.DiagramObjects.Add(box);
             box.RepairInteractionMap();
@@ -183,6 +183,27 @@ namespace Quaratia.Tests
             page.Diagram.RenderHtml(hrc);
             Assert.DoesNotContain("<a href", hrc.Html.ToString());
             Assert.Contains("<INPUT type=\"image\" id=u0 src=\"resources/images/transparent.gif\"", hrc.Html.ToString());
+        }
+        [Fact]
+        public void AShapesMouseOverStyleBecomesAScriptOfItsTextValuesAndHoverHandlers()
+        {
+            ModelPlatform.Register();
+            AxAttributedString.StyleRetriever = new RichTextStyleRetriever();
+            var doc = new DesignDocument();
+            var page = new Page(doc);
+            var box = new ButtonShape(page, "Go") { Location = new AxPointF(10, 20) };
+            box.SetSize(new AxSizeF(100, 40));
+            page.Diagram.DiagramObjects.Add(box);
+            var over = WidgetStyle.GetNonOverriddenStyle(page);
+            ((StyleProp<bool>)over.BoldProp).ValueOverridden = true;
+            ((StyleProp<Fill>)over.ForeGroundFillProp).ValueOverridden = new SolidFill(AxColor.FromArgb(255, 0, 0));
+            box[StyleState.MouseOver] = over;
+
+            var hrc = new HtmlRenderingContext { PageStyle = page.Style, DocumentDPI = (int)doc.DocumentBaseDPI, ResourcePath = "files/page_1" };
+            page.Diagram.RenderHtml(hrc);
+            Assert.Contains("var Jsonu0_mouseOver = {\"font-weight\":\"bold\",\n\"color\":\"#FF0000\",\n\"imgclass\":\"u0_mouseOver\"};", hrc.Html.ToString());
+            Assert.Contains("class=\"u0\" onmouseover=\"SetWidgetHover('u0',false);\" onmouseout=\"SetWidgetNotHover('u0',false);\"", hrc.Html.ToString());
+            Assert.Contains(".u0_mouseOver {\n    background-image: url('../files/page_1/u0_mouseOver.png');\n}", hrc.Css.ToString());
         }
     }
 }
