@@ -184,6 +184,7 @@ namespace Quaratia.Tests
             Assert.DoesNotContain("<a href", hrc.Html.ToString());
             Assert.Contains("<INPUT type=\"image\" id=u0 src=\"resources/images/transparent.gif\"", hrc.Html.ToString());
         }
+
         [Fact]
         public void AShapesMouseOverStyleBecomesAScriptOfItsTextValuesAndHoverHandlers()
         {
