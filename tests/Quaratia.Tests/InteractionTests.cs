@@ -50,6 +50,8 @@ namespace Quaratia.Tests
             var case2 = map.AddNode(null, onClick, 1, new InteractionCase(page) { Description = "Case 2", Condition = condition }, names);
             var set = new InteractionExprAction(page);
             set.Action.AddSubExpression(new FCall(page, BuiltInFunctions.SET_GLOBAL_VARIABLE, new GlobalVariableLiteral(page, variable), new StringLiteral(page, "no")));
+            set.Action.AddSubExpression(new FCall(page, BuiltInFunctions.SET_FORM_TEXT,
+                new DiagramObjectPathLiteral(page, new DiagramObjectPath(page, new List<Guid>(), panel.UniqueIdentifier)), new StringLiteral(page, "done")));
             map.AddNode(null, case2, 0, set);
 
             Assert.True(box.HasInteractions());
@@ -61,7 +63,7 @@ namespace Quaratia.Tests
                 "    Open Page 2 in Current Window\n" +
                 "    Hide Panel A\n" +
                 "  Case 2\n (Else If value of variable Answer equals \"yes\"):\n" +
-                "    Set value of variable Answer equal to \"no\"",
+                "    Set value of variable Answer equal to \"no\", and\n text on widget Panel A equal to \"done\"",
                 map.GetFullEventDescription(map.GetEvent(InteractionEventType.OnClick)));
         }
 
@@ -76,6 +78,11 @@ namespace Quaratia.Tests
             scope.AddLocalVariable(new LocalVariable("greeting", new StringLiteral(page, "Hi")));
             var text = new StringLiteral(page, "[[greeting]], [[Answer]]!", scope);
             var rich = new RichTextLiteral(page) { LiteralValue = new AxAttributedString("[[Answer]] x") };
+            var box = new ButtonShape(page);
+            page.Diagram.DiagramObjects.Add(box);
+            var setText = new Block(page);
+            setText.AddSubExpression(new FCall(page, BuiltInFunctions.SET_FORM_TEXT,
+                new DiagramObjectPathLiteral(page, new DiagramObjectPath(page, new List<Guid>(), box.UniqueIdentifier)), text));
             var condition = new BinaryExpr(page, BinaryOp.GreaterThan,
                 new FCall(page, BuiltInFunctions.GET_GLOBAL_VARIABLE_LENGTH, new GlobalVariableLiteral(page, variable)),
                 text);
@@ -84,10 +91,14 @@ namespace Quaratia.Tests
             // the style retriever is set at start-up as the object API does
             AxAttributedString.StyleRetriever = new RichTextStyleRetriever();
             Evaluater.createNewMyParser(doc.GlobalVariableSet);
-            Expr.Context = new HtmlRenderingContext { DocumentDPI = (int)doc.DocumentBaseDPI };
+            // the generator renders the page first, so the widgets have their script ids
+            Expr.Context = new HtmlRenderingContext { PageStyle = page.Style, DocumentDPI = (int)doc.DocumentBaseDPI };
+            Expr.RefChain = new List<Guid>();
             try
             {
+                page.Diagram.RenderHtml(Expr.Context);
                 Assert.Equal("(GetGlobalVariableLength('$Answer')) > Number('' + ('Hi') + ', ' + (GetGlobalVariableValue('$Answer')) + '!')", condition.GetJavaScript());
+                Assert.Equal("SetWidgetFormText('u0', '' + ('Hi') + ', ' + (GetGlobalVariableValue('$Answer')) + '!');\r\n", setText.GetJavaScript());
 
                 variable.Name = "Final";
                 Assert.Equal("[[greeting]], [[Final]]!", text.LiteralTextValue);
@@ -103,6 +114,7 @@ namespace Quaratia.Tests
             finally
             {
                 Expr.Context = null;
+                Expr.RefChain = null;
                 Evaluater.createNewMyParser(null);
             }
         }
