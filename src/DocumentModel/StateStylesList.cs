@@ -55,6 +55,27 @@ namespace Quaratia.DocumentModel
             return new StateStylesList(_Styles.Select(s => s == null ? null : (WidgetStyle)s.Copy(owner)));
         }
 
+        /// <summary>
+        /// Equal when each state holds no style on both sides, or styles with equal properties, so
+        /// a copy equals its list (a style property compares values through their Equals).
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            var other = obj as StateStylesList;
+            return other != null && _Styles.Zip(other._Styles, SameStyle).All(same => same);
+        }
+
+        private static bool SameStyle(WidgetStyle a, WidgetStyle b)
+        {
+            if (a == null || b == null) return a == b;
+            return a.Props.Count() == b.Props.Count() && a.Props.All(p => p.Equals(b.GetProp(p.Name)));
+        }
+
+        public override int GetHashCode()
+        {
+            return _Styles.Count(s => s != null);
+        }
+
         public IEnumerator<WidgetStyle> GetEnumerator()
         {
             return ((IEnumerable<WidgetStyle>)_Styles).GetEnumerator();

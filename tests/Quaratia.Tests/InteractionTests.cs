@@ -218,5 +218,27 @@ namespace Quaratia.Tests
             Assert.Contains("class=\"u0\" onmouseover=\"SetWidgetHover('u0',false);\" onmouseout=\"SetWidgetNotHover('u0',false);\"", hrc.Html.ToString());
             Assert.Contains(".u0_mouseOver {\n    background-image: url('../files/page_1/u0_mouseOver.png');\n}", hrc.Css.ToString());
         }
+
+        [Fact]
+        public void APageWithAMenuRendersItsItemsToHtml()
+        {
+            ModelPlatform.Register();
+            AxAttributedString.StyleRetriever = new RichTextStyleRetriever();
+            var doc = new DesignDocument();
+            var page = new Page(doc);
+            var menu = new MenuObject(page, MenuObjectOrientation.Horizontal) { Location = new AxPointF(10, 20) };
+            menu.ContainedTable.GetTableCell(0, 0).Text = "Home";
+            menu.ContainedTable.GetTableCell(0, 1).Text = "About";
+            page.Diagram.DiagramObjects.Add(menu);
+
+            var hrc = new HtmlRenderingContext { PageStyle = page.Style, DocumentDPI = (int)doc.DocumentBaseDPI, ResourcePath = "files/page_1" };
+            page.Diagram.RenderHtml(hrc);
+            // the menu's table sits inside its padding, its items side by side, each with its text
+            string html = hrc.Html.ToString();
+            Assert.Contains("<DIV id=u1container style=\"position:absolute; left:3px; top:3px;", html);
+            Assert.Contains(".u4_container {\n    position:absolute;\n    left:100px;\n    top:0px;", hrc.Css.ToString());
+            Assert.Contains("color:#333333;\">Home</span>", html);
+            Assert.Contains("color:#333333;\">About</span>", html);
+        }
     }
 }
