@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.IO.Compression;
@@ -16,13 +17,15 @@ using Quaratia.Legacy.Version3_1.DocumentModel.Objects;
 using Quaratia.Legacy.Version3_1.DocumentModel.Objects.EditorDialogs;
 using Quaratia.Legacy.Version3_1.DocumentModel.Saving;
 using Xunit;
+using Current = Quaratia.DocumentModel;
+using LegacyFileLoader = Quaratia.DocumentModel.Saving.LegacyFileLoader;
 using Button = Quaratia.Legacy.Version3_1.DocumentModel.Objects.Button;
 using ListBox = Quaratia.Legacy.Version3_1.DocumentModel.Objects.ListBox;
 
 namespace Quaratia.Tests
 {
     /// <summary>The older 3.1 model's jobs, each through its own entry point.</summary>
-    [Collection("Legacy")]
+    [Collection("Platform")]
     public class LegacyTests
     {
         // A 2.0 XML document in the shape XmlDocumentLoadingContext reads: "Shop", one page "Home"
@@ -50,7 +53,7 @@ namespace Quaratia.Tests
         static readonly Guid[] Boxes = Enumerable.Range(0, 4).Select(i => Guid.NewGuid()).ToArray();
         static readonly string[] Corners = { "TopLeft", "TopRight", "BottomLeft", "BottomRight" };
 
-        internal static XmlDocument Version2Document()
+        static XElement Objects()
         {
             var objects = new XElement("ObjectList",
                 Obj(Doc, "DesignDocument", "annotations", D(R(Ok), R(Ann), R(Doc), R(DocAnn)), "property-keys", D("Quaratia::DiagramObject", R(Key)), "measurement-units", "Pixels",
@@ -77,9 +80,55 @@ namespace Quaratia.Tests
             for (int i = 0; i < 4; i++)
                 objects.Add(Obj(Boxes[i], "ResizeBox", "offset-width", F(i % 2 * 80), "offset-height", F(i / 2 * 25), "name", Corners[i],
                     "position", Corners[i], "allowed-movement-freedom", "LeftRight,UpDown", "allow-user-move", "True"));
+            return objects;
+        }
+
+        internal static XmlDocument Version2Document()
+        {
             var xml = new XmlDocument();
-            xml.LoadXml(new XElement("DesignDocument", objects).ToString());
+            xml.LoadXml(new XElement("DesignDocument", Objects()).ToString());
             return xml;
+        }
+
+        // The same document as a 3.1 file, in the shape BinaryDocumentPersistenceContext reads: a gzip
+        // stream of Int32 tags, the version, the string table, each object (id, type name, dictionary).
+        // From 3.0 on the document keeps its name and styles and a widget its style overrides.
+        static void SaveVersion31Document(string file)
+        {
+            var objects = Objects();
+            XElement Of(Guid id) { return objects.Elements().Single(o => (Guid)o.Attribute("UniqueIdentifier") == id); }
+            Of(Doc).Add(Entries(new object[] { "name", "Shop", "custom-styles", D(), "default-styles", D() }));
+            Of(Ok).Add(Entries(new object[] { "style-overrides", D() }));
+            var strings = new List<string>();
+            var body = new MemoryStream();
+            var w = new BinaryWriter(body);
+            int Str(string s) { if (!strings.Contains(s)) strings.Add(s); return strings.IndexOf(s); }
+            void Dict(XElement d) { w.Write(1); w.Write(d.Elements("Entry").Count()); foreach (var e in d.Elements("Entry")) { Value(e.Element("Key")); Value(e.Element("Value")); } }
+            void Value(XElement v)
+            {
+                v = v.Elements().Single();
+                if (v.Name == "Dictionary") Dict(v);
+                else if (v.Name == "List") { w.Write(2); w.Write(v.Elements().Count()); foreach (var i in v.Elements()) Value(new XElement("Item", i)); }
+                else if (v.Name == "Reference") { w.Write(3); w.Write(((Guid)v.Attribute("UniqueIdentifier")).ToByteArray()); }
+                else if ((string)v.Attribute("Type") == "Integer") { w.Write(5); w.Write((int)v.Attribute("Value")); }
+                else if ((string)v.Attribute("Type") == "Single") { w.Write(7); w.Write((float)v.Attribute("Value")); }
+                else { w.Write(8); w.Write(Str((string)v.Attribute("Value"))); }
+            }
+            foreach (var o in objects.Elements())
+            {
+                w.Write(9); w.Write(((Guid)o.Attribute("UniqueIdentifier")).ToByteArray()); w.Write(Str((string)o.Attribute("TypeName"))); Dict(o);
+            }
+            w.Write(14);
+            using (var gz = new BinaryWriter(new GZipStream(File.Create(file), CompressionMode.Compress)))
+            {
+                foreach (int n in new[] { 13, 3, 1, 0, 0, 10, strings.Count }) gz.Write(n);
+                for (int i = 0; i < strings.Count; i++)
+                {
+                    byte[] bytes = System.Text.Encoding.UTF8.GetBytes(strings[i]);
+                    gz.Write(11); gz.Write(i); gz.Write(12); gz.Write(bytes.Length); gz.Write(bytes);
+                }
+                gz.Write(body.ToArray());
+            }
         }
 
         [Fact]
@@ -118,11 +167,61 @@ namespace Quaratia.Tests
             DocumentSaving.Save(doc, target);
             ApplicationFiles.Cleanup();
 
-            Assert.True(FileIO.IsLegacyFile(src));
-            Assert.True(FileIO.IsLegacyFile(target));
             using (var saved = new StreamReader(new GZipStream(File.OpenRead(target), CompressionMode.Decompress)))
                 Assert.Contains("Send order", saved.ReadToEnd());
-            Assert.False(FileIO.IsLegacyFile(typeof(LegacyTests).Assembly.Location));
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void OldDocumentsAreToldApartAndA31DocumentConvertsToTheCurrentModel()
+        {
+            var platform = ModelPlatform.Register();
+            // The model copies its files from the program folder: here the test's, not the test host's.
+            var real = platform.Object.ApplicationFiles;
+            var files = new Mock<Quaratia.Platform.IApplicationFiles>();
+            files.Setup(f => f.StartupPath).Returns(AppDomain.CurrentDomain.BaseDirectory);
+            files.Setup(f => f.AppTemporaryPath).Returns(real.AppTemporaryPath);
+            files.Setup(f => f.RunningInstanceTemporaryPath).Returns(real.RunningInstanceTemporaryPath);
+            platform.Setup(p => p.ApplicationFiles).Returns(files.Object);
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string xml = Path.Combine(dir, "old.xml"), old = Path.Combine(dir, "old.rp"), current = Path.Combine(dir, "new.rp");
+            Version2Document().Save(xml);
+            SaveVersion31Document(old);
+            // Step1 loads FileIO's template from the test host's folder: it is given the shipped one instead.
+            var template = DocumentSaving.LoadDesignDocument(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Legacy", "LegacyTemplate.rp"), null);
+            typeof(FileIO).GetField("_DocTemplate", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, template);
+
+            var loader = new LegacyFileLoader();
+            loader.Step1Prepare();
+            loader.Step2LoadLegacyFile(old);
+            loader.Step3DoConversionStages();
+            loader.Step4SaveFileTo();
+            loader.Step5LoadFileIntoMemory();
+            loader.Step6LoadContexts();
+            loader.Step7ProcessContexts();
+            Current.DesignDocument doc;
+            Current.PackageObject[] packages;
+            loader.Step8Finish(out doc, out packages);
+
+            var map = doc.Sitemap;
+            var home = map.Tree.Children.Single();
+            Assert.Equal("Home", map.GetNodeName(home));
+            var page = packages.OfType<Current.Page>().Single();
+            Assert.Equal(map.GetObjectFromNode(home), page.PackageId);
+            var ok = (Current.Objects.Button)page.Diagram.DiagramObjects.Cast<Current.DiagramObject>().Single();
+            Assert.Equal("Send order", ok.Text);
+            Assert.Equal("submit button", ok.Name);
+            Assert.Equal(new Quaratia.Platform.Drawing.AxPointF(10, 20), ok.Location);
+
+            var file = new Current.Saving.DocumentFile { FileName = current };
+            file.SetDocument(doc, Current.Saving.DocumentChangeAction.FileLoad, true, false);
+            file.Save();
+            Assert.True(LegacyFileLoader.IsLegacyFile(xml));
+            Assert.True(LegacyFileLoader.IsLegacyFile(old));
+            // A current document is kept as a folder of packages.
+            Assert.All(Directory.GetFiles(current, "*", SearchOption.AllDirectories), f => Assert.False(LegacyFileLoader.IsLegacyFile(f)));
+            Assert.False(LegacyFileLoader.IsLegacyFile(typeof(LegacyTests).Assembly.Location));
             Directory.Delete(dir, true);
         }
 

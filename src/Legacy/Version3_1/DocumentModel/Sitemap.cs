@@ -5,8 +5,8 @@ using Quaratia.Legacy.Version3_1.DocumentModel.Saving;
 namespace Quaratia.Legacy.Version3_1.DocumentModel
 {
 	/// <summary>
-	/// The 3.1 site map: a tree whose nodes each stand for a page. A node gets a new page the
-	/// first time its page is asked for.
+	/// The 3.1 site map: a tree whose nodes each stand for a page. A node below the root gets a
+	/// new page the first time its page is asked for; the root has none.
 	/// </summary>
 	internal class Sitemap : TreeMap
 	{
@@ -23,7 +23,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
 		public Page GetPage(Node node)
 		{
 			Page page = (Page)GetObjectFromNode(node);
-			if (page == null)
+			if (page == null && node != Tree)
 			{
 				page = new Page(ContainingDocument);
 				AssignObjectToNode(node, page);
