@@ -27,18 +27,6 @@ namespace Quaratia.DocumentModel.Edit
 		}
 
 		[ComVisible(true)]
-		public DiagramEditAction Action
-		{
-			get { return _Action; }
-		}
-
-		[ComVisible(true)]
-		public Diagram Diagram
-		{
-			get { return _Diagram; }
-		}
-
-		[ComVisible(true)]
 		public DiagramObjectCollection Objects
 		{
 			get { return _Objects; }
@@ -88,14 +76,6 @@ namespace Quaratia.DocumentModel.Edit
 					SaveGroups();
 					_Diagram.UnGroup(_Objects);
 					break;
-				case DiagramEditAction.LockObjects:
-				case DiagramEditAction.UnlockObjects:
-					SetLocked(_Action == DiagramEditAction.LockObjects);
-					break;
-				case DiagramEditAction.SetAsBackground:
-				case DiagramEditAction.UnsetAsBackground:
-					SetBackground(_Action == DiagramEditAction.SetAsBackground);
-					break;
 			}
 			base.Commit();
 		}
@@ -124,20 +104,6 @@ namespace Quaratia.DocumentModel.Edit
 				case DiagramEditAction.Ungroup:
 					RestoreGroups();
 					break;
-				case DiagramEditAction.LockObjects:
-				case DiagramEditAction.UnlockObjects:
-				case DiagramEditAction.SetAsBackground:
-				case DiagramEditAction.UnsetAsBackground:
-					// Each object gets back the value it had before the commit.
-					foreach (DiagramObject obj in _Objects)
-					{
-						if (!_RollbackInfo.ContainsKey(obj)) continue;
-						if (_Action == DiagramEditAction.LockObjects || _Action == DiagramEditAction.UnlockObjects)
-							obj.IsLocked = (bool)_RollbackInfo[obj];
-						else
-							((ReferenceDiagramObject)obj).IsBackground = (bool)_RollbackInfo[obj];
-					}
-					break;
 			}
 			base.RollBack();
 		}
@@ -153,31 +119,6 @@ namespace Quaratia.DocumentModel.Edit
 		{
 			_Diagram.ObjectsToGroupId = (Hashtable)_RollbackInfo["ObjectsToGroupId"];
 			_Diagram.GroupIdToObjects = (Hashtable)_RollbackInfo["GroupIdToObjects"];
-		}
-
-		private void SetLocked(bool locked)
-		{
-			_RollbackInfo = new Hashtable();
-			foreach (DiagramObject obj in _Objects)
-			{
-				_RollbackInfo[obj] = obj.IsLocked;
-				obj.IsLocked = locked;
-			}
-		}
-
-		/// <summary>
-		/// Only master references can be a background; other objects are left alone.
-		/// </summary>
-		private void SetBackground(bool background)
-		{
-			_RollbackInfo = new Hashtable();
-			foreach (DiagramObject obj in _Objects)
-			{
-				ReferenceDiagramObject reference = obj as ReferenceDiagramObject;
-				if (reference == null) continue;
-				_RollbackInfo[obj] = reference.IsBackground;
-				reference.IsBackground = background;
-			}
 		}
 	}
 }

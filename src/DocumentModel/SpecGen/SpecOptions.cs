@@ -58,10 +58,7 @@ namespace Quaratia.DocumentModel.SpecGen
 		public override void LoadObjectData()
 		{
 			base.LoadObjectData();
-			// A file without the entry keeps the empty path.
-			Scalar path = (Scalar)AssociatedContext.GetEntry("output-docx-file-path");
-			if (path != null)
-				_OutputDocxFilePath = (String)path.Value;
+			_OutputDocxFilePath = (String)((Scalar)AssociatedContext.GetEntry("output-docx-file-path")).Value;
 		}
 	}
 }
