@@ -125,7 +125,8 @@ namespace Quaratia.Tests
             var drawing = Mock.Get(platform.Object.DrawingServices);
             var screen = new Mock<IGraphics> { DefaultValue = DefaultValue.Mock };
             var bitmap = new Mock<IGraphics> { DefaultValue = DefaultValue.Mock };
-            foreach (var g in new[] { screen, bitmap }) {
+            foreach (var g in new[] { screen, bitmap })
+            {
                 g.SetupProperty(x => x.PageScale, 1f);
                 g.Setup(x => x.ClipBounds).Returns(new AxRectangleF(-1000, -1000, 5000, 5000));
             }

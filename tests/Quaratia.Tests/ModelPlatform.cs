@@ -16,7 +16,8 @@ namespace Quaratia.Tests
 
         public static Mock<IPlatformServices> Register()
         {
-            if (_Files == null) {
+            if (_Files == null)
+            {
                 _Files = new W32ApplicationFiles();
                 _Files.Initialize();
             }

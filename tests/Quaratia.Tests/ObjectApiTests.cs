@@ -65,6 +65,7 @@ namespace Quaratia.Tests
             Assert.True(widgets[0].Annotation.IsPropertyEmpty("Status"));
             Assert.Equal("The start page", rpPage.NotesAnnotation.GetPropertyValue("Default"));
         }
+
         [Fact]
         public void InteractionsAreReadWithTheirEventsAndDescriptions()
         {
@@ -100,6 +101,7 @@ namespace Quaratia.Tests
                 "OnMouseEnter:\n  Case 1:\n    Hide Panel A",
                 widgets[0].Interaction.InteractionDescription);
         }
+
         [Fact]
         public void PrepareDiagramAppliesThePagesOnPageLoadActions()
         {
@@ -142,6 +144,7 @@ namespace Quaratia.Tests
             Assert.True(agree.Selected);
             Assert.Equal(new[] { false, true }, color.Options.Select(o => o.Selected).ToArray());
         }
+
         [Fact]
         public void TheSitemapAndMasterTreesAreWalkedToTheirPackages()
         {
