@@ -1,4 +1,6 @@
-namespace Quaratia.Win32Wrapper
+using Win32Wrapper;
+
+namespace Win32Wrapper
 {
 	/// <summary>
 	/// The event handler that can abort the invokation of

@@ -247,8 +247,6 @@ public static Quaratia.Platform.Win32.Drawing.W32Image ToAxImage(this System.Dra
 			// Alignment, LineAlignment and Trimming are cast by numeric value, which holds only
 			// while the Ax enums keep the System.Drawing values.
 			astrf.Alignment = (Quaratia.Platform.Drawing.AxStringAlignment)(int)strf.Alignment;
-			// FormatFlags is assigned without a cast, so AxStringFormat keeps the System.Drawing
-			// flag type here.
 			astrf.FormatFlags = (Quaratia.Platform.Drawing.AxStringFormatFlags)strf.FormatFlags;
 			astrf.LineAlignment = (Quaratia.Platform.Drawing.AxStringAlignment)(int)strf.LineAlignment;
 			astrf.Trimming = (Quaratia.Platform.Drawing.AxStringTrimming)(int)strf.Trimming;

@@ -144,7 +144,7 @@ namespace Quaratia.Platform.Win32
 			AxColor resultColor;
 			if (ColorFunctions.ShowColorDialog(startColor, out resultColor))
 			{
-				AxColor result = AxColor.FromArgb(startColor.A, resultColor.R, resultColor.G, resultColor.B);
+				AxColor result = AxColor.FromArgb(startColor.A, resultColor);
 				return result;
 			}
 
