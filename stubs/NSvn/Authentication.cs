@@ -17,7 +17,6 @@ namespace NSvn.Core
 
     public class SslServerCertificateInfo
     {
-        public string Hostname { get; internal set; }
     }
 
     public class SimpleCredential

@@ -5,10 +5,9 @@ namespace Quaratia.Platform.Component.Commands
     /// </summary>
     internal class ButtonCommandInfo : CommandInfo
     {
-        public ButtonCommandInfo(CommandShortcut shortcut = null)
+        public ButtonCommandInfo()
             : base(CommandType.Button)
         {
-            Shortcut = shortcut;
         }
     }
 }

@@ -11,10 +11,9 @@ namespace Quaratia.Platform.Component.Commands
     {
         private IImage _Image;
 
-        public SplitButtonCommandInfo(IImage image = null)
+        public SplitButtonCommandInfo()
             : base(CommandType.SplitButton)
         {
-            _Image = image;
         }
 
         public IImage Image
