@@ -43,14 +43,7 @@ namespace Quaratia.Win32Wrapper
 		/// </summary>
 		public static string ToShortPathName(string pathName)
 		{
-			StringBuilder buffer = new StringBuilder(260);
-			uint length = GetShortPathName(pathName, buffer, (uint)buffer.Capacity);
-			if (length > buffer.Capacity)
-			{
-				buffer.Capacity = (int)length;
-				length = GetShortPathName(pathName, buffer, (uint)buffer.Capacity);
-			}
-			return length == 0 ? pathName : buffer.ToString();
+			return ConvertPathName(pathName, GetShortPathName);
 		}
 
 		/// <summary>
@@ -58,12 +51,17 @@ namespace Quaratia.Win32Wrapper
 		/// </summary>
 		public static string ToLongPathName(string pathName)
 		{
+			return ConvertPathName(pathName, GetLongPathName);
+		}
+
+		private static string ConvertPathName(string pathName, Func<string, StringBuilder, uint, uint> convert)
+		{
 			StringBuilder buffer = new StringBuilder(260);
-			uint length = GetLongPathName(pathName, buffer, (uint)buffer.Capacity);
+			uint length = convert(pathName, buffer, (uint)buffer.Capacity);
 			if (length > buffer.Capacity)
 			{
 				buffer.Capacity = (int)length;
-				length = GetLongPathName(pathName, buffer, (uint)buffer.Capacity);
+				length = convert(pathName, buffer, (uint)buffer.Capacity);
 			}
 			return length == 0 ? pathName : buffer.ToString();
 		}

@@ -29,7 +29,7 @@ namespace Quaratia.Platform.Win32.WPF.WindowlessControls
             textBox.MouseUp += (s, e) => { if (MouseUp != null) MouseUp(this, e.ToAxMouseEventArgs(e.GetPosition(textBox))); };
         }
 
-        private WPFRichTextBox _TextBox => (WPFRichTextBox)NativeControl;
+        private WPFRichTextBox _TextBox { get { return (WPFRichTextBox)NativeControl; } }
 
         public event EventHandler TextChanged;
         public event EventHandler<AxCancelEventArgs> BeforePaste;
