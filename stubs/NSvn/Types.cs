@@ -6,10 +6,8 @@ namespace NSvn.Common
 {
     public enum NodeKind
     {
-        None,
         File,
-        Dir,
-        Unknown
+        Dir
     }
 
     public enum Recurse
@@ -110,12 +108,6 @@ namespace NSvn.Core
 
     public class ProgressEventArgs : EventArgs
     {
-        public ProgressEventArgs(long progress, long total)
-        {
-            Progress = progress;
-            Total = total;
-        }
-
         public long Progress { get; private set; }
         public long Total { get; private set; }
     }
