@@ -101,7 +101,7 @@ namespace Quaratia.Platform.Win32.WPF.Drawing
         public WPFGraphics(DrawingContext drawingContext)
         {
             // Base state that CurrentGraphicState peeks when no Save is active.
-            _GraphicStates.Push(new WPFGraphicsState());
+            _GraphicStates.Push(new WPFGraphicsState{Graphics = this});
             _NativeObject = drawingContext;
         }
 
@@ -647,7 +647,7 @@ namespace Quaratia.Platform.Win32.WPF.Drawing
             // Returns the state that was current before the push. The new state gets clones of the
             // transform and clip, so changes made after Save do not touch the parent's objects.
             var cContext = _GraphicStates.Peek();
-            _GraphicStates.Push(new WPFGraphicsState{Transform = CurrentGraphicState.Transform.Clone(), Clip = CurrentGraphicState.Clip == null ? null : CurrentGraphicState.Clip.Clone()});
+            _GraphicStates.Push(new WPFGraphicsState{Graphics = this, Transform = CurrentGraphicState.Transform.Clone(), Clip = CurrentGraphicState.Clip == null ? null : CurrentGraphicState.Clip.Clone()});
             return cContext;
         }
 

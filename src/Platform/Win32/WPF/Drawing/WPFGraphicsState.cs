@@ -40,10 +40,16 @@ namespace Quaratia.Platform.Win32.WPF.Drawing
         }
 
         /// <summary>
-        /// The state holds no resources; WPFGraphics.Restore pops it.
+        /// The graphics whose Save stack holds this state.
+        /// </summary>
+        public WPFGraphics Graphics { get; set; }
+
+        /// <summary>
+        /// Restores the graphics, so that a using block around Save scopes what it changes.
         /// </summary>
         public void Dispose()
         {
+            Graphics.Restore(this);
         }
     }
 }
