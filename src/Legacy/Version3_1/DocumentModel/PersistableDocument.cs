@@ -440,10 +440,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
         }
 
         /// <summary>
-        /// This lookup has a side effect: an unknown identifier creates and stores a new key, so it
-        /// never returns null.
-        /// </summary>
-        /// <summary>
         /// The key of a type's objects, named as their PropertyIdentifier is:
         /// "Quaratia::DiagramObject" for DiagramObject.
         /// </summary>
@@ -453,6 +449,10 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
             return GetPropertyKey("Quaratia::" + type.Name);
         }
 
+        /// <summary>
+        /// This lookup has a side effect: an unknown identifier creates and stores a new key, so it
+        /// never returns null.
+        /// </summary>
         [ComVisible(true)]
         public DocumentPropertyKey GetPropertyKey(string propertyIdentifier)
         {

@@ -14,14 +14,14 @@ namespace Quaratia.Legacy.Version3_1.Drawing
 	class DrawingFunctions
 	{
 		/// <summary>
-		/// This is the horizontal dpi of the current CRT screen.
-		/// </summary>
-		/// <summary>
 		/// The pixel format of the bitmaps diagrams are rendered into: 32 bits with alpha, so
 		/// rendered images can keep transparent areas.
 		/// </summary>
 		public static readonly System.Drawing.Imaging.PixelFormat permanentPixelFormat = System.Drawing.Imaging.PixelFormat.Format32bppArgb;
 
+		/// <summary>
+		/// This is the horizontal dpi of the current CRT screen.
+		/// </summary>
 		static int _SCREEN_DPIX;
 
 		/// <summary>
