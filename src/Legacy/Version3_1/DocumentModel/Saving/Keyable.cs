@@ -1,4 +1,5 @@
 using System;
+using Quaratia.DocumentModel.Saving;
 using System.Runtime.InteropServices;
 
 namespace Quaratia.Legacy.Version3_1.DocumentModel.Saving
