@@ -15,7 +15,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
 		private int _NumberDocs = 1;
 		private ArrayList _ElementTableFields = new ArrayList();
 
-		public Report(PersistableDocument doc) : base(doc) { }
 		public Report(PersistableDocument doc, Guid id) : base(doc, id) { }
 
 		[ComVisible(true)]

@@ -13,7 +13,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.DiagramEditor
 		private object _Context;
 		private DiagramRenderType _Type;
 		private bool _MaskFixedObjects;
-		private bool _MaskHyperlinks;
 		private bool _MaskReferenceObjects;
 
 		public DiagramRenderingContext(object context, DiagramRenderType type)
@@ -27,7 +26,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.DiagramEditor
 			_Context = context;
 			_Type = type;
 			_MaskFixedObjects = maskFixedObjects;
-			_MaskHyperlinks = maskHyperlinks;
 			_MaskReferenceObjects = maskReferenceObjects;
 		}
 
@@ -50,13 +48,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.DiagramEditor
 		{
 			[ComVisible(true)]
 			get { return _MaskFixedObjects; }
-		}
-
-		[ComVisible(true)]
-		public bool MaskHyperlinks
-		{
-			[ComVisible(true)]
-			get { return _MaskHyperlinks; }
 		}
 
 		[ComVisible(true)]
