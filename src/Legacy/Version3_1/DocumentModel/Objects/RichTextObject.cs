@@ -68,9 +68,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 		public override void LoadObjectData()
 		{
 			base.LoadObjectData();
-			Scalar rtf = (Scalar)AssociatedContext.GetEntry("rtf");
-			if (rtf != null)
-				_Rtf = (string)rtf.Value;
+			_Rtf = (string)((Scalar)AssociatedContext.GetEntry("rtf")).Value;
 		}
 	}
 }

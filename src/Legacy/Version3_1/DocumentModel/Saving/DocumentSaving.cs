@@ -62,7 +62,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Saving
 				s.Seek(0, SeekOrigin.Begin);
 				XmlReaderSettings settings = new XmlReaderSettings();
 				settings.XmlResolver = null;
-				settings.DtdProcessing = DtdProcessing.Prohibit;
 				XmlReader reader = XmlReader.Create(s, settings);
 				reader.MoveToContent();
 				return reader.NodeType == XmlNodeType.Element && reader.Name == "DesignDocument";
