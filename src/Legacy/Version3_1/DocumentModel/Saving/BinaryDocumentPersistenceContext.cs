@@ -134,8 +134,6 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Saving
 			int id = reader.ReadInt32();
 			if (id < 0)
 				return null;
-			if (!_Strings.ContainsKey(id))
-				throw new InvalidOperationException("This is not a valid document file.");
 			return (string)_Strings[id];
 		}
 
@@ -272,12 +270,9 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Saving
 			{
 				Stream data = ((BinaryData)s).Data;
 				MemoryStream bytes = new MemoryStream();
-				if (data != null)
-				{
-					// The whole stream is written, wherever its position was left.
-					data.Seek(0, SeekOrigin.Begin);
-					data.CopyTo(bytes);
-				}
+				// The whole stream is written, wherever its position was left.
+				data.Seek(0, SeekOrigin.Begin);
+				data.CopyTo(bytes);
 				writer.Write(BinaryDataTag);
 				writer.Write((int)bytes.Length);
 				writer.Write(bytes.GetBuffer(), 0, (int)bytes.Length);
