@@ -34,8 +34,6 @@ namespace Quaratia.DocumentModel
         {
             [ComVisible(true)]
             get { return (DiagramObject)List[index]; }
-            [ComVisible(true)]
-            set { List[index] = value; }
         }
 
         [ComVisible(true)]

@@ -94,13 +94,11 @@ namespace Quaratia.DocumentModel
         }
 
         /// <summary>
-        /// True when every property is overridden; setting it sets Overridden on all of them.
+        /// Sets Overridden on every property.
         /// </summary>
         [ComVisible(true)]
         public bool Overrides
         {
-            [ComVisible(true)]
-            get { return _Props.Values.All(p => p.Overridden); }
             [ComVisible(true)]
             set
             {

@@ -127,15 +127,6 @@ namespace Quaratia.DocumentModel
             return dict;
         }
 
-        /// <summary>
-        /// True when the map holds no node below the root.
-        /// </summary>
-        [ComVisible(true)]
-        public bool IsEmpty()
-        {
-            return _Tree.IsLeafNode;
-        }
-
         #endregion
 
         #region Adding, removing and moving nodes

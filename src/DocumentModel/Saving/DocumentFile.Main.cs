@@ -71,8 +71,6 @@ namespace Quaratia.DocumentModel.Saving
         {
             [ComVisible(true)]
             get { return _HasUnsavedChanges; }
-            [ComVisible(true)]
-            set { _HasUnsavedChanges = value; }
         }
 
         /// <summary>
