@@ -5,6 +5,5 @@ namespace Quaratia.DocumentModel
     /// </summary>
     public interface INamedObject
     {
-        string Name { get; }
     }
 }
