@@ -117,8 +117,6 @@ namespace Quaratia.Tests
         public void WidgetAndPageStylesFollowTheirChains()
         {
             ModelPlatform.Register();
-            // as the program's startup (RPDocument) does
-            Quaratia.Platform.AxAttributedString.StyleRetriever = new RichTextStyleRetriever();
             var doc = new DesignDocument();
             var page = new Page(doc);
             var button = new ButtonShape(page, "OK");

@@ -87,9 +87,7 @@ namespace Quaratia.Tests
                 new FCall(page, BuiltInFunctions.GET_GLOBAL_VARIABLE_LENGTH, new GlobalVariableLiteral(page, variable)),
                 text);
 
-            // the prototype generator opens the document's variables as the global scope;
-            // the style retriever is set at start-up as the object API does
-            AxAttributedString.StyleRetriever = new RichTextStyleRetriever();
+            // the prototype generator opens the document's variables as the global scope
             Evaluater.createNewMyParser(doc.GlobalVariableSet);
             // the generator renders the page first, so the widgets have their script ids
             Expr.Context = new HtmlRenderingContext { PageStyle = page.Style, DocumentDPI = (int)doc.DocumentBaseDPI };
@@ -130,7 +128,6 @@ namespace Quaratia.Tests
             var image = new Mock<IImage>();
             IGraphics gfx = new Mock<IGraphics> { DefaultValue = DefaultValue.Mock }.Object;
             platform.Setup(p => p.DrawingServices.CreateBitmapWithGraphics(106, 46, out gfx)).Returns(image.Object);
-            AxAttributedString.StyleRetriever = new RichTextStyleRetriever();
             var doc = new DesignDocument();
             var page = new Page(doc);
             var box = new ButtonShape(page) { Name = "Box", Location = new AxPointF(10, 20) };
@@ -171,7 +168,6 @@ namespace Quaratia.Tests
         public void AWidgetWithOneLinkOnClickIsAnAnchorToThePageAndWithMoreActionsAnImageInput()
         {
             ModelPlatform.Register();
-            AxAttributedString.StyleRetriever = new RichTextStyleRetriever();
             var doc = new DesignDocument();
             var page = new Page(doc);
             var box = new ButtonShape(page) { Location = new AxPointF(10, 20) };
@@ -201,7 +197,6 @@ namespace Quaratia.Tests
         public void AShapesMouseOverStyleBecomesAScriptOfItsTextValuesAndHoverHandlers()
         {
             ModelPlatform.Register();
-            AxAttributedString.StyleRetriever = new RichTextStyleRetriever();
             var doc = new DesignDocument();
             var page = new Page(doc);
             var box = new ButtonShape(page, "Go") { Location = new AxPointF(10, 20) };
@@ -223,7 +218,6 @@ namespace Quaratia.Tests
         public void APageWithAMenuRendersItsItemsToHtml()
         {
             ModelPlatform.Register();
-            AxAttributedString.StyleRetriever = new RichTextStyleRetriever();
             var doc = new DesignDocument();
             var page = new Page(doc);
             var menu = new MenuObject(page, MenuObjectOrientation.Horizontal) { Location = new AxPointF(10, 20) };

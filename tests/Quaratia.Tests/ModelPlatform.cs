@@ -8,7 +8,8 @@ namespace Quaratia.Tests
 {
     /// <summary>
     /// The platform the model's tests register: the Win32 platform's own application files and
-    /// the file storage, with the rest (WPF drawing and rich text) mocked.
+    /// the file storage, with the rest (WPF drawing and rich text) mocked; and the rich-text style
+    /// retriever, as the program's start-up (RPDocument) sets it.
     /// </summary>
     internal static class ModelPlatform
     {
@@ -26,6 +27,7 @@ namespace Quaratia.Tests
             platform.Setup(p => p.CreateStorageProvider(It.IsAny<bool>())).Returns((bool locking) => new AxFileStorage { LockingEnabled = locking });
             platform.Setup(p => p.CreateLargeMemoryStream()).Returns(() => new MemoryStream());
             AxPlatform.RegisterPlatformServiceProvider(platform.Object);
+            AxAttributedString.StyleRetriever = new Quaratia.DocumentModel.RichTextStyleRetriever();
             return platform;
         }
     }
