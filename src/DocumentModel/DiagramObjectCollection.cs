@@ -79,6 +79,16 @@ namespace Quaratia.DocumentModel
                 Remove(obj);
         }
 
+        /// <summary>
+        /// Puts the objects held here in the given order, with no insert or removal events.
+        /// </summary>
+        internal void SetOrder(IEnumerable<DiagramObject> order)
+        {
+            var objects = order.ToList();
+            InnerList.Clear();
+            InnerList.AddRange(objects);
+        }
+
         [ComVisible(true)]
         public bool Contains(DiagramObject obj)
         {

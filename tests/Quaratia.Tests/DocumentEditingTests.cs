@@ -98,14 +98,33 @@ namespace Quaratia.Tests
             Assert.Equal("Submit", button.Name);
             Assert.Single(diagram.GroupIdToObjects.Keys.Cast<Guid>());
 
+            var note = new ButtonShape(page, "Note");
+            var field = new TextBox(page);
+            var more = new DiagramEdit(DiagramEditAction.Add, diagram, new DiagramObjectCollection(new DiagramObject[] { note, field }));
+            more.Commit();
+            var front = new DiagramEdit(DiagramEditAction.BringToFront, diagram, new DiagramObjectCollection(button));
+            front.Commit();
+            var backward = new DiagramEdit(DiagramEditAction.SendBackward, diagram, new DiagramObjectCollection(field));
+            backward.Commit();
+            Assert.Equal(new DiagramObject[] { box, field, note, button }, diagram.DiagramObjects);
+            var lockBoth = new DiagramEdit(DiagramEditAction.LockObjects, diagram, both);
+            lockBoth.Commit();
+            Assert.True(button.IsLocked && box.IsLocked && !note.IsLocked);
+            lockBoth.RollBack();
+            Assert.False(button.IsLocked || box.IsLocked);
+            backward.RollBack();
+            front.RollBack();
+            Assert.Equal(new DiagramObject[] { button, box, note, field }, diagram.DiagramObjects);
+
             var delete = new DiagramEdit(DiagramEditAction.Delete, diagram, new DiagramObjectCollection(box));
             delete.Commit();
-            Assert.Single(diagram.DiagramObjects);
+            Assert.Equal(3, diagram.DiagramObjects.Count);
             Assert.Empty(diagram.GroupIdToObjects.Keys.Cast<Guid>());
             delete.RollBack();
-            Assert.True(diagram.DiagramObjects.Contains(box));
+            Assert.Equal(new DiagramObject[] { button, box, note, field }, diagram.DiagramObjects);
             Assert.Equal(2, ((DiagramObjectCollection)diagram.GroupIdToObjects.Values.Cast<object>().Single()).Count);
 
+            more.RollBack();
             edits.RollBack();
             Assert.Empty(diagram.DiagramObjects);
             Assert.Equal(new AxRectangleF(10, 20, 100, 30), button.Rectangle);

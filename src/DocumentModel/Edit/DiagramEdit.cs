@@ -1,4 +1,6 @@
 using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.InteropServices;
 using Quaratia.DocumentModel.Objects;
 using Quaratia.Platform.Drawing;
@@ -48,8 +50,9 @@ namespace Quaratia.DocumentModel.Edit
 			switch (_Action)
 			{
 				case DiagramEditAction.Delete:
-					// Both group maps are captured before removal, so undo restores the groups.
+					// Both group maps and each object's place are captured before removal, so undo restores them.
 					SaveGroups();
+					_RollbackInfo["Indices"] = _Diagram.DiagramObjects.GetIndiciesOfObjects(_Objects);
 					_Diagram.DiagramObjects.RemoveRange(_Objects);
 					break;
 				case DiagramEditAction.Add:
@@ -76,6 +79,30 @@ namespace Quaratia.DocumentModel.Edit
 					SaveGroups();
 					_Diagram.UnGroup(_Objects);
 					break;
+				case DiagramEditAction.BringToFront:
+				case DiagramEditAction.SendToBack:
+				case DiagramEditAction.BringForward:
+				case DiagramEditAction.SendBackward:
+					CommitOrder();
+					break;
+				case DiagramEditAction.LockObjects:
+				case DiagramEditAction.UnlockObjects:
+					_RollbackInfo = new Hashtable();
+					foreach (DiagramObject obj in _Objects)
+					{
+						_RollbackInfo[obj] = obj.IsLocked;
+						obj.IsLocked = _Action == DiagramEditAction.LockObjects;
+					}
+					break;
+				case DiagramEditAction.SetAsBackground:
+				case DiagramEditAction.UnsetAsBackground:
+					_RollbackInfo = new Hashtable();
+					foreach (ReferenceDiagramObject obj in _Objects.GetObjectsOfType<ReferenceDiagramObject>())
+					{
+						_RollbackInfo[obj] = obj.IsBackground;
+						obj.IsBackground = _Action == DiagramEditAction.SetAsBackground;
+					}
+					break;
 			}
 			base.Commit();
 		}
@@ -86,7 +113,10 @@ namespace Quaratia.DocumentModel.Edit
 			switch (_Action)
 			{
 				case DiagramEditAction.Delete:
-					_Diagram.DiagramObjects.AddRange(_Objects);
+					// Put back lowest index first, so each object takes the place it had.
+					int[] indices = (int[])_RollbackInfo["Indices"];
+					foreach (int i in Enumerable.Range(0, indices.Length).OrderBy(k => indices[k]))
+						_Diagram.DiagramObjects.Insert(indices[i], _Objects[i]);
 					RestoreGroups();
 					break;
 				case DiagramEditAction.Add:
@@ -104,8 +134,55 @@ namespace Quaratia.DocumentModel.Edit
 				case DiagramEditAction.Ungroup:
 					RestoreGroups();
 					break;
+				case DiagramEditAction.BringToFront:
+				case DiagramEditAction.SendToBack:
+				case DiagramEditAction.BringForward:
+				case DiagramEditAction.SendBackward:
+					_Diagram.DiagramObjects.SetOrder((List<DiagramObject>)_RollbackInfo["DiagramObjects"]);
+					break;
+				case DiagramEditAction.LockObjects:
+				case DiagramEditAction.UnlockObjects:
+					foreach (DiagramObject obj in _Objects)
+						obj.IsLocked = (bool)_RollbackInfo[obj];
+					break;
+				case DiagramEditAction.SetAsBackground:
+				case DiagramEditAction.UnsetAsBackground:
+					foreach (ReferenceDiagramObject obj in _Objects.GetObjectsOfType<ReferenceDiagramObject>())
+						obj.IsBackground = (bool)_RollbackInfo[obj];
+					break;
 			}
 			base.RollBack();
+		}
+
+		/// <summary>
+		/// Changes the drawing order of the diagram's objects, keeping the order among the objects
+		/// moved; the whole order before is kept for undo.
+		/// </summary>
+		private void CommitOrder()
+		{
+			List<DiagramObject> order = _Diagram.DiagramObjects.ToList();
+			_RollbackInfo = new Hashtable();
+			_RollbackInfo["DiagramObjects"] = order.ToList();
+			List<DiagramObject> moved = order.Where(o => _Objects.Contains(o)).ToList();
+			List<DiagramObject> others = order.Where(o => !moved.Contains(o)).ToList();
+			if (_Action == DiagramEditAction.BringToFront)
+				order = others.Concat(moved).ToList();
+			else if (_Action == DiagramEditAction.SendToBack)
+				order = moved.Concat(others).ToList();
+			// One level: each object moves one place, over the next object that is not moved.
+			else if (_Action == DiagramEditAction.BringForward)
+			{
+				for (int i = order.Count - 2; i >= 0; i--)
+					if (moved.Contains(order[i]) && !moved.Contains(order[i + 1]))
+						order.Reverse(i, 2);
+			}
+			else
+			{
+				for (int i = 1; i < order.Count; i++)
+					if (moved.Contains(order[i]) && !moved.Contains(order[i - 1]))
+						order.Reverse(i - 1, 2);
+			}
+			_Diagram.DiagramObjects.SetOrder(order);
 		}
 
 		private void SaveGroups()
