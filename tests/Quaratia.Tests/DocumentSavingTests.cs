@@ -170,6 +170,10 @@ namespace Quaratia.Tests
 
             Assert.False(file.Load(path + "-missing", out error));
             Assert.NotNull(error);
+            string notes = Directory.CreateDirectory(path + "-notes").FullName;
+            File.WriteAllText(Path.Combine(notes, "notes.txt"), "not a document");
+            Assert.False(file.Load(notes, out error));
+            Assert.NotNull(error);
             file.BeforeFileLoaded += (sender, e) => { e.Cancel = true; e.CancelMessage = "in use"; };
             Assert.False(file.Load(path, out error));
             Assert.Equal("in use", error);

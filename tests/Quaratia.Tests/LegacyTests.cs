@@ -220,6 +220,7 @@ namespace Quaratia.Tests
             Assert.True(LegacyFileLoader.IsLegacyFile(xml));
             Assert.True(LegacyFileLoader.IsLegacyFile(old));
             // A current document is kept as a folder of packages.
+            Assert.False(LegacyFileLoader.IsLegacyFile(current));
             Assert.All(Directory.GetFiles(current, "*", SearchOption.AllDirectories), f => Assert.False(LegacyFileLoader.IsLegacyFile(f)));
             Assert.False(LegacyFileLoader.IsLegacyFile(typeof(LegacyTests).Assembly.Location));
             Directory.Delete(dir, true);
@@ -320,6 +321,8 @@ namespace Quaratia.Tests
             Page home = doc.Sitemap.GetPage(doc.Sitemap.Tree.All.Single());
             var button = (Button)home.Diagram.DiagramObjects[0];
             button.AddLink().AddTarget().Hyperlink = "page://" + home.PageFragmentIdentifier;
+            button.Text = "{Send} order";
+            home.Notes = "fresh {daily} bread";
 
             string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -344,7 +347,8 @@ namespace Quaratia.Tests
             Assert.Contains("Home.html", File.ReadAllText(Path.Combine(dir, "Shop_Start.html")));
             Assert.Contains("<A href=\"Home.html\" target=\"mainFrame\">", File.ReadAllText(Path.Combine(dir, "SiteTree.html")));
             Assert.True(File.Exists(Path.Combine(dir, "Resources", "doc.gif")));
-            Assert.Contains("value=\"Send order\"", File.ReadAllText(Path.Combine(dir, "Home.html")));
+            Assert.Contains("value=\"{Send} order\"", File.ReadAllText(Path.Combine(dir, "Home.html")));
+            Assert.Contains("fresh {daily} bread", File.ReadAllText(Path.Combine(dir, "Notes.html")));
             string script = File.ReadAllText(Path.Combine(dir, "Home_files", "ubiquity_script.js"));
             Assert.Contains("var u0 = document.getElementById(\"u0\");", script);
             Assert.Contains("u0.onclick = function() { UbiquityOpen(\"Home.html\", \"\"); return false; };", script);

@@ -78,6 +78,7 @@ namespace Quaratia.Tests
             two.EndOperations(true);
             Assert.Equal("Cart", PageName(fileTwo, page));
             Assert.False(two.GetTeamPackageInfo(page).IsExternalCheckOut);
+            Assert.Equal("Cart", two.GetProjectHistory().First().Message);
 
             // two checks the global variables out, adds one, reverts it and checks them back in
             var variables = fileTwo.Document.GlobalVariableSet.PackageId;

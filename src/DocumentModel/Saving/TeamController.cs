@@ -553,7 +553,7 @@ namespace Quaratia.DocumentModel.Saving
             [System.Runtime.InteropServices.ComVisible(true)]
             public IEnumerable<UriRevisionInfo> GetProjectHistory()
             {
-                return Repository.GetHistory(_WorkingDirUri);
+                return Repository.GetHistory(_ProviderUri);
             }
 
             [System.Runtime.InteropServices.ComVisible(true)]

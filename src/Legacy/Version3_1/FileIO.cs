@@ -18,6 +18,9 @@ namespace Quaratia.Legacy.Version3_1 {
 
         [ComVisible(true)]
         public static bool IsLegacyFile(string fileName) {
+            // A current document is kept as a folder.
+            if (Directory.Exists(fileName))
+                return false;
             // An exception from either check leaves the stream open.
             Stream fileStream = File.OpenRead(fileName);
             bool ret = DocumentSaving.IsUbiquityVersion3Document(fileStream) ||

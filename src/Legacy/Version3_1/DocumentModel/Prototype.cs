@@ -468,9 +468,7 @@ html += "<HTML><HEAD><meta http-equiv=\"content-type\" content=\"text-html; char
 						.Replace("\r\n", "<BR>")
 						.Replace("\"", "&quot;")
 						.Replace("  ", "&nbsp; ")
-						.Replace("  ", "&nbsp; ")
-						.Replace("{", "{{")
-						.Replace("}", "}}");
+						.Replace("  ", "&nbsp; ");
 					html += 
 @"
 case """+ page.Name.Replace(" ", "") +@""":

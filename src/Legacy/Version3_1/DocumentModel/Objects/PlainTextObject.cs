@@ -266,7 +266,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
             // double-space pass runs twice to catch odd runs. Example: three spaces become "&nbsp;
             // " and then "&nbsp;&nbsp; ".
             [ComVisibleAttribute(true)]
-            get { return Text.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;").Replace("\"", "&quot;").Replace("  ", "&nbsp; ").Replace("  ", "&nbsp; ").Replace("{", "{{").Replace("}", "}}"); }
+            get { return Text.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;").Replace("\"", "&quot;").Replace("  ", "&nbsp; ").Replace("  ", "&nbsp; "); }
         }
 
         [ComVisibleAttribute(true)]
