@@ -6,6 +6,7 @@ using Xunit;
 
 namespace Quaratia.Tests
 {
+    [Collection("Platform")]
     public class LocaleTests
     {
         private static Stream Text(string text)

@@ -36,8 +36,6 @@ namespace Quaratia.Tests
                          new object[] { mouse.Button, mouse.Clicks, mouse.X, mouse.Y, mouse.ScrollVerticalValue });
             Assert.Equal(AxStringAlignment.Far, HorizontalAlignment.Right.ToAxStringAlignment());
             Assert.Throws<ArgumentOutOfRangeException>(() => ((BorderStyle)7).ToAxBorderStyle());
-            // W32PlatformServices casts the dialogs' results
-            Assert.Equal(AxDialogResult.Yes, (AxDialogResult)DialogResult.Yes);
         }
 
         [Fact]

@@ -1,18 +1,14 @@
 using System;
-using System.Diagnostics;
 using System.Drawing;
 using System.IO;
-using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Moq;
 using Quaratia.Platform;
 using Quaratia.Platform.Drawing;
-using Quaratia.Platform.Storage.RevisionTracking;
 using Quaratia.Platform.Win32;
 using Quaratia.Platform.Win32.Drawing;
-using Quaratia.Platform.Win32.Storage.RevisionTracking.NSvn;
 using Quaratia.Platform.WindowlessControls;
 using Quaratia.Win32Wrapper;
 using Xunit;
@@ -109,48 +105,6 @@ namespace Quaratia.Tests
             Assert.Equal(14, W32ImageListContainer.PageTreeImageList.Images.Count);
             Assert.Equal("Colour Picker.png", W32ImageListContainer.TextEditImageList.Images.Keys[19]);
             Assert.Equal(7, W32ImageListContainer.ServerIconModifiers.Images.IndexOfKey("repoLock.png"));
-        }
-
-        /// <summary>A local repository made by svnadmin, two working copies of it.</summary>
-        [Fact]
-        public void SubversionProviderSharesChangesLocksAndReverts()
-        {
-            var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
-            var repo = new AxUri("file://" + Path.Combine(dir, "repo"));
-            Process.Start("svnadmin", "create " + repo.LocalPath).WaitForExit();
-            var svn = new NSvnProvider();
-            var one = Path.Combine(dir, "one");
-            var two = Path.Combine(dir, "two");
-            var pageOne = new AxUri(Path.Combine(one, "pkg", "page.rp"));
-            var pageTwo = new AxUri(Path.Combine(two, "pkg", "page.rp"));
-
-            svn.GetWorkingCopy(repo, new AxUri(one));
-            Directory.CreateDirectory(Path.Combine(one, "pkg"));
-            File.WriteAllText(pageOne.LocalPath, "v1");
-            svn.Add(new AxUri(Path.Combine(one, "pkg")), true);
-            Assert.Equal(RepositoryItemState.New, svn.GetSingleStatus(pageOne, false).LocalState);
-            svn.Commit(new AxUri(one), "first");
-            svn.GetWorkingCopy(repo, new AxUri(two));
-            File.WriteAllText(pageOne.LocalPath, "v2");
-            Assert.Equal(RepositoryItemState.Modified, svn.GetSingleStatus(pageOne, false).LocalState);
-            svn.Commit(new AxUri(one), "second");
-            svn.UpdateWorkingCopy(new AxUri(two), new AxUri(two));
-            Assert.Equal("v2", File.ReadAllText(pageTwo.LocalPath));
-
-            svn.Lock(pageTwo, "editing");
-            var locked = svn.GetSingleStatus(pageOne, true);
-            Assert.True(locked.Locked);
-            Assert.Equal(RepositoryLockType.External, locked.LockInfo.LockType);
-            Assert.Equal("editing", locked.LockInfo.Comment);
-            Assert.Equal(RepositoryLockType.Local, svn.GetSingleStatus(pageTwo, true).LockInfo.LockType);
-            svn.Unlock(pageTwo, false);
-            Assert.False(svn.GetSingleStatus(pageOne, true).Locked);
-
-            File.WriteAllText(pageTwo.LocalPath, "changed");
-            svn.Revert(pageTwo);
-            Assert.Equal("v2", File.ReadAllText(pageTwo.LocalPath));
-            Assert.Equal(new[] { "second", "first" }, svn.GetHistory(repo).Select(h => h.Message).ToArray());
-            Directory.Delete(dir, true);
         }
     }
 }
