@@ -82,11 +82,10 @@ namespace Quaratia.DocumentModel
         /// <summary>
         /// Puts the objects held here in the given order, with no insert or removal events.
         /// </summary>
-        internal void SetOrder(IEnumerable<DiagramObject> order)
+        internal void SetOrder(List<DiagramObject> order)
         {
-            var objects = order.ToList();
             InnerList.Clear();
-            InnerList.AddRange(objects);
+            InnerList.AddRange(order);
         }
 
         [ComVisible(true)]

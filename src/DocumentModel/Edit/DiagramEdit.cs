@@ -50,7 +50,8 @@ namespace Quaratia.DocumentModel.Edit
 			switch (_Action)
 			{
 				case DiagramEditAction.Delete:
-					// Both group maps and each object's place are captured before removal, so undo restores them.
+					// Both group maps and each object's index are captured before removal, so undo
+					// restores the groups and the places.
 					SaveGroups();
 					_RollbackInfo["Indices"] = _Diagram.DiagramObjects.GetIndiciesOfObjects(_Objects);
 					_Diagram.DiagramObjects.RemoveRange(_Objects);

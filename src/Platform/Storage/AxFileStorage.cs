@@ -13,7 +13,8 @@ namespace Quaratia.Platform.Storage
     /// "&lt;id&gt;\&lt;id&gt;.rppkg".
     /// All reads and writes go to TempDirectory; Save mirrors it to Location, replacing what was
     /// there. A store's version is the name of its "*.version" header file, as in 2.1.0.15.version;
-    /// a store without one counts as written by this build, and a folder without a package holds no document.
+    /// a store without one counts as written by this build. A folder without a package holds no
+    /// document.
     /// </summary>
     internal class AxFileStorage : IStorageProvider
     {
