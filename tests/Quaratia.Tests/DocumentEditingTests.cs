@@ -112,6 +112,12 @@ namespace Quaratia.Tests
             Assert.True(button.IsLocked && box.IsLocked && !note.IsLocked);
             lockBoth.RollBack();
             Assert.False(button.IsLocked || box.IsLocked);
+            var master = new ReferenceDiagramObject(page);
+            var background = new DiagramEdit(DiagramEditAction.SetAsBackground, diagram, new DiagramObjectCollection(new DiagramObject[] { button, master }));
+            background.Commit();
+            Assert.True(master.IsBackground);
+            background.RollBack();
+            Assert.False(master.IsBackground);
             backward.RollBack();
             front.RollBack();
             Assert.Equal(new DiagramObject[] { button, box, note, field }, diagram.DiagramObjects);
