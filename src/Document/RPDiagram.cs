@@ -112,17 +112,23 @@ namespace Quaratia.Document
             var oldFootnoteSetting = diag.ShowFootnotes;
             // Turn off footnotes if we don't want them.
             diag.ShowFootnotes = showFootnotes;
-            var image = diag.RenderBitmap(false, true, false, false);
-            savingFunc(image);
-            // Undo the last screen settings.
-            diag.ShowFootnotes = oldFootnoteSetting;
-            
-            // Undo the panel interactions.
-            if (previousPanelStates != null)
+            try
             {
-                // Panels are restored only after the image has been saved.
-                foreach (var pps in previousPanelStates)
-                    pps.Restore();
+                var image = diag.RenderBitmap(false, true, false, false);
+                savingFunc(image);
+            }
+            finally
+            {
+                // Undo the last screen settings.
+                diag.ShowFootnotes = oldFootnoteSetting;
+
+                // Undo the panel interactions.
+                if (previousPanelStates != null)
+                {
+                    // Panels are restored only after the save has been attempted.
+                    foreach (var pps in previousPanelStates)
+                        pps.Restore();
+                }
             }
         }
     }
