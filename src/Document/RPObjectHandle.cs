@@ -52,12 +52,12 @@ namespace Quaratia.Document
 
         public static bool operator ==(RPObjectHandle rph1, RPObjectHandle rph2)
         {
-            return rph1.Equals(rph2);
+            return ReferenceEquals(rph1, null) ? ReferenceEquals(rph2, null) : rph1.Equals(rph2);
         }
 
         public static bool operator !=(RPObjectHandle rph1, RPObjectHandle rph2)
         {
-            return !rph1.Equals(rph2);
+            return !(rph1 == rph2);
         }
     }
 }
