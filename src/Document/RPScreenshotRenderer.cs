@@ -107,11 +107,16 @@ namespace Quaratia.Document
         /// <summary>
         /// Collects the actions fired by the given ones. State changes trigger the panel's
         /// OnPanelStateChange, fades its OnShow or OnHide, moves its OnMove, and focus the widget's
-        /// OnFocus. It recurses on its own results so chains are followed, and it ends only when a
-        /// pass yields nothing. Example: A sets a panel state whose OnPanelStateChange holds fade
+        /// OnFocus. It recurses on its own results so chains are followed, and it ends when a
+        /// pass yields no action not seen before. Example: A sets a panel state whose OnPanelStateChange holds fade
         /// B, and B's panel's OnShow holds C; the result is [B, C].
         /// </summary>
         private List<InteractionAction> GetActionTriggeredActions(List<InteractionAction> actionsToApply)
+        {
+            return GetActionTriggeredActions(actionsToApply, new HashSet<InteractionAction>(actionsToApply));
+        }
+
+        private List<InteractionAction> GetActionTriggeredActions(List<InteractionAction> actionsToApply, HashSet<InteractionAction> seen)
         {
             var retList = new List<InteractionAction>();
             foreach (var action in actionsToApply)
@@ -210,7 +215,9 @@ namespace Quaratia.Document
             }
             if (retList.Count > 0)
             {
-                retList.AddRange(GetActionTriggeredActions(retList));
+                var fresh = retList.FindAll(a => seen.Add(a));
+                if (fresh.Count > 0)
+                    retList.AddRange(GetActionTriggeredActions(fresh, seen));
             }
 
             return retList;
@@ -537,7 +544,7 @@ namespace Quaratia.Document
                     RPDiagramPackage package = _RPDocument.LoadPackage(new RPPackageHandle(pId)) as RPDiagramPackage;
                     Page p = package.GetObjectTypedAs<Page>();
                     if (alreadyPrepared.Contains(p.Diagram.UniqueIdentifier))
-                        break;
+                        continue;
                     frame.PageForRender = p;
                     PrepareDiagram(p.Diagram, options, true, new List<Guid>(alreadyPrepared));
                 }
@@ -575,7 +582,7 @@ namespace Quaratia.Document
                         RPDiagramPackage package = _RPDocument.LoadPackage(new RPPackageHandle(pId)) as RPDiagramPackage;
                         Page p = package.GetObjectTypedAs<Page>();
                         if (alreadyPrepared.Contains(p.Diagram.UniqueIdentifier))
-                            break;
+                            continue;
                         frame.PageForRender = p;
                         PrepareDiagram(p.Diagram, options, true, new List<Guid>(alreadyPrepared));
                     }
