@@ -55,6 +55,8 @@ namespace Quaratia.Document
             foreach (var dObj in d.DiagramObjects)
             {
                 var wWrapper = RPWidget.GetWrappedObject(dObj);
+                if (wWrapper == null)
+                    continue;
                 // Each wrapper records this diagram as its parent.
                 wWrapper.SetParent(this);
                 _Widgets.Add(wWrapper);

@@ -344,6 +344,8 @@ namespace Quaratia.Document
                 foreach (DiagramObject childObject in container.DiagramObjects)
                 {
                     RPWidget wrapper = RPWidget.GetWrappedObject(childObject);
+                    if (wrapper == null)
+                        continue;
                     wrapper.SetParent(this);
                     _Widgets.Add(wrapper);
                 }
