@@ -54,9 +54,9 @@ namespace Quaratia.Document
             // This 1x1 bitmap is used only for its graphics: to map bounds to device space and to
             // supply the HDC for the fast bitmap.
             IImage gfxBitmap = AxPlatform.DrawingServices.CreateBitmapWithGraphics(1, 1, out gfx);
-            // Bounds are mapped before magnification is applied to gfx.
-            AxRectangle boundDevice = GetRectangle(boundRect, gfx);
+            // Bounds are mapped after magnification is applied to gfx.
             ApplyCurrentTransform(gfx, parentDiagram);
+            AxRectangle boundDevice = GetRectangle(boundRect, gfx);
             // One extra pixel each way, so a far edge that the integer cast can cut off still fits
             // in the bitmap.
             boundDevice.Width++;
@@ -97,12 +97,13 @@ namespace Quaratia.Document
                 DiagramObject parent = dobj.Parent as DiagramObject;
                 // A child object is drawn relative to its parent. The transform is replaced by the
                 // parent's offset inside the bounds, plus half a footnote down, and restored
-                // afterwards. Magnification is not part of this transform.
+                // afterwards. Magnification is applied again before the offset.
                 if (parent != null)
                     {
                     gfxState = bmpGfx.Save();
                     AxPointF locationInDoc = parent.LocationInDiagram - boundRect.Location;
                     bmpGfx.ResetTransform();
+                    ApplyCurrentTransform(bmpGfx, parentDiagram);
                     bmpGfx.TranslateTransform(locationInDoc.X, locationInDoc.Y + footnoteSize.Height / 2f);
                     }
 
