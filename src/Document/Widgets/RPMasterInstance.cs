@@ -73,7 +73,7 @@ namespace Quaratia.Document.Widgets
             {
                 // Duplicates are matched by PackageHandle and the first occurrence is kept.
                 // Instances of masters X, Y, X return [X, Y].
-                if(!uniqueIDs.Contains(instance.Master.PackageHandle))
+                if(instance.Master != null && !uniqueIDs.Contains(instance.Master.PackageHandle))
                 {
                     retValue.Add(instance.Master);
                     uniqueIDs.Add(instance.Master.PackageHandle);
