@@ -271,8 +271,16 @@ namespace Quaratia.DocumentModel
                     SetPackageInfo(info);
 
                     //update sitemap linkage
-                    Node n = Sitemap.GetNodeFromObject(oldPackageId);
-                    Sitemap.AssignObjectToNode(n, info.PackageId);
+                    if (info.PackageTypeName.Equals("Quaratia:Master"))
+                    {
+                        Node mn = MasterMap.GetNodeFromObject(oldPackageId);
+                        MasterMap.AssignObjectToNode(mn, info.PackageId);
+                    }
+                    else
+                    {
+                        Node n = Sitemap.GetNodeFromObject(oldPackageId);
+                        Sitemap.AssignObjectToNode(n, info.PackageId);
+                    }
                 }
             }
             // This is raised once, after every page and master id has been replaced.

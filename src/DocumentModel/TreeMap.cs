@@ -50,13 +50,12 @@ namespace Quaratia.DocumentModel
         #region Node-object mapping
 
         /// <summary>
-        /// Maps a node to an object; a node already mapped keeps its object.
+        /// Maps a node to an object, in place of any object it was mapped to.
         /// </summary>
         [ComVisible(true)]
         public virtual void AssignObjectToNode(Node node, object obj)
         {
-            if (!_NodeTable.ContainsKey(node) || _NodeTable[node] == null)
-                _NodeTable[node] = obj;
+            _NodeTable[node] = obj;
         }
 
         /// <summary>
