@@ -546,6 +546,7 @@ namespace Quaratia.DocumentModel
             AxSize bitmapSize = offsetZero ? new AxSize(deviceBounds.Width, deviceBounds.Height) : new AxSize(deviceBounds.Right, deviceBounds.Bottom);
 			
             bitmapSize.Width = Math.Max(bitmapSize.Width, 1);
+            bitmapSize.Height = Math.Max(bitmapSize.Height, 1);
 
 			IntPtr hDC = gfx.GetHdc();
 			Pair<IntPtr, IGraphics> dib = AxPlatform.DrawingServices.GetFastBitmap(hDC, bitmapSize.Width, bitmapSize.Height);
@@ -987,8 +988,11 @@ namespace Quaratia.DocumentModel
 			d.AnnotationChanged += new EventHandler(DiagramObject_AnnotationChanged);
 			d.InteractionMapChanged += new EventHandler(DiagramObject_InteractionMapChanged);
 			
-			d.InteractionMap.TreeMapNodeAdded += new TreeMapNodeEventHandler(DiagramObjectInteractionMap_TreeMapNodeAdded);
-			d.InteractionMap.TreeMapNodeRemoved += new TreeMapNodeEventHandler(DiagramObjectInteractionMap_TreeMapNodeRemoved);
+			if (d.InteractionMap != null)
+			{
+				d.InteractionMap.TreeMapNodeAdded += new TreeMapNodeEventHandler(DiagramObjectInteractionMap_TreeMapNodeAdded);
+				d.InteractionMap.TreeMapNodeRemoved += new TreeMapNodeEventHandler(DiagramObjectInteractionMap_TreeMapNodeRemoved);
+			}
 
 			if (d is IDiagramObjectContainer)
 			{
@@ -1073,8 +1077,11 @@ namespace Quaratia.DocumentModel
 			removed[0] = d;
 			RemoveAllRegisteredObjects(removed);
 
-			d.InteractionMap.TreeMapNodeAdded -= new TreeMapNodeEventHandler(DiagramObjectInteractionMap_TreeMapNodeAdded);
-			d.InteractionMap.TreeMapNodeRemoved -= new TreeMapNodeEventHandler(DiagramObjectInteractionMap_TreeMapNodeRemoved);
+			if (d.InteractionMap != null)
+			{
+				d.InteractionMap.TreeMapNodeAdded -= new TreeMapNodeEventHandler(DiagramObjectInteractionMap_TreeMapNodeAdded);
+				d.InteractionMap.TreeMapNodeRemoved -= new TreeMapNodeEventHandler(DiagramObjectInteractionMap_TreeMapNodeRemoved);
+			}
 			d.AnnotationChanged -= new EventHandler(DiagramObject_AnnotationChanged);
 			if (d is IDiagramObjectContainer)
 			{
