@@ -289,6 +289,7 @@ public class DocumentPropertyKey : PersistableObject
 		{
 			int index = _NameIndexMap[oldName];
 			((DocumentPropertyKeyItem)_KeyItems[index]).PropertyName.Name = newName;
+			_NameIndexMap.Remove( oldName );
 			ResetNameIndexMap( 0 );
 			OnChanged( EventArgs.Empty );
 		}
