@@ -20,8 +20,9 @@ namespace Quaratia.DocumentModel.Drawing
             [System.Runtime.InteropServices.ComVisibleAttribute(true)]
             set
             {
+                List<LegacyGradientStop> newStops = new List<LegacyGradientStop>(value);
                 _Stops.Clear();
-                _Stops.AddMany(value);
+                _Stops.AddMany(newStops);
             }
         }
 

@@ -35,10 +35,11 @@ namespace Quaratia.Platform.Drawing
             }
             set
             {
-                // Existing stops are cleared first, so if adding the new ones fails the fill is
-                // left with only part of them.
+                // The new stops are copied before the old ones are cleared, so a sequence read
+                // from this fill's own stops still yields them.
+                var newStops = new List<GradientStop>( value );
                 _Stops.Clear();
-                _Stops.AddMany( value );
+                _Stops.AddMany( newStops );
             }
         }
     }
