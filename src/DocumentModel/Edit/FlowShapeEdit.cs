@@ -88,15 +88,21 @@ namespace Quaratia.DocumentModel.Edit
             switch (_EditType)
             {
                 case FlowShapeEditType.SetShape:
-                    foreach (FlowShape flowShape in _FlowShapeCollection)
+                    foreach (DiagramObject diagramObj in _FlowShapeCollection)
                     {
+                        FlowShape flowShape = diagramObj as FlowShape;
+                        if (flowShape == null)
+                            continue;
                         flowShape.FlowShapeType = _NewShapeType;
                     }
                     break;
 
                 case FlowShapeEditType.SetReferencePage:
-                    foreach (FlowShape flowShape in _FlowShapeCollection)
+                    foreach (DiagramObject diagramObj in _FlowShapeCollection)
                     {
+                        FlowShape flowShape = diagramObj as FlowShape;
+                        if (flowShape == null)
+                            continue;
                         flowShape.SetReferencePagePackageId(this._NewReferencePagePackageId);
                     }
                     break;
@@ -111,8 +117,11 @@ namespace Quaratia.DocumentModel.Edit
             switch (_EditType)
             {
                 case FlowShapeEditType.SetShape:
-                    foreach (FlowShape flowShape in _FlowShapeCollection)
+                    foreach (DiagramObject diagramObj in _FlowShapeCollection)
                     {
+                        FlowShape flowShape = diagramObj as FlowShape;
+                        if (flowShape == null)
+                            continue;
                         // The lookup keys on the shape itself, so a shape added to the collection
                         // after construction has no stored value.
                         flowShape.FlowShapeType = (FlowShapeType)_FlowShapeToOldShapeType[flowShape];
@@ -120,8 +129,11 @@ namespace Quaratia.DocumentModel.Edit
                     break;
 
                 case FlowShapeEditType.SetReferencePage:
-                    foreach (FlowShape flowShape in _FlowShapeCollection)
+                    foreach (DiagramObject diagramObj in _FlowShapeCollection)
                     {
+                        FlowShape flowShape = diagramObj as FlowShape;
+                        if (flowShape == null)
+                            continue;
                         Guid oldReferencePagePackageId = (Guid)_FlowShapeToOldReferencePage[flowShape];
                         flowShape.SetReferencePagePackageId(oldReferencePagePackageId);
 
