@@ -87,6 +87,7 @@ namespace Quaratia.DocumentModel.Expressions {
 		/// <summary>
 		/// Renders "(left) op (right)". For &lt;, &gt;, &lt;= and &gt;= the right side is wrapped
 		/// in Number(...) so JavaScript compares numerically; == and != compare without conversion.
+		/// Contains and DoesNotContain give "(left).toString().indexOf(right)" != -1 and == -1.
 		/// </summary>
 		public override string GetJavaScript() {
 			
@@ -115,6 +116,8 @@ namespace Quaratia.DocumentModel.Expressions {
 				case BinaryOp.LessThan: javaScriptString.Append(" < "); break;
 				case BinaryOp.GreaterThanEqualTo: javaScriptString.Append(" >= "); break;
 				case BinaryOp.LessThanEqualTo: javaScriptString.Append(" <= "); break;
+				case BinaryOp.Contains:
+				case BinaryOp.DoesNotContain: javaScriptString.Append(".toString().indexOf"); break;
 			}
 
 			//Add whether we need to convert the rest of this expression to be a number
@@ -143,6 +146,12 @@ namespace Quaratia.DocumentModel.Expressions {
 				javaScriptString.Append(")");
 			} else {
 				javaScriptString.Append(')');
+			}
+
+			if(this.Operation == BinaryOp.Contains) {
+				javaScriptString.Append(" != -1");
+			} else if(this.Operation == BinaryOp.DoesNotContain) {
+				javaScriptString.Append(" == -1");
 			}
 
 			return javaScriptString.ToString();
