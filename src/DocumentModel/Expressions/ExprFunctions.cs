@@ -417,7 +417,9 @@ namespace Quaratia.DocumentModel.Expressions
                 bool isSetterFunction = System.Array.IndexOf(SETTER_FUNCTIONS, funcCallExpr.FunctionName) >= 0;
                 bool isGetterFunction = System.Array.IndexOf(GETTER_FUNCTIONS, funcCallExpr.FunctionName) >= 0;
                 bool isValidatorFunction = System.Array.IndexOf(VALIDATOR_FUNCTIONS, funcCallExpr.FunctionName) >= 0;
-                if (isValidatorFunction && funcCallExpr.ArgCount > 0)
+                bool isDragFunction = System.Array.IndexOf(DRAG_FUNCTIONS, funcCallExpr.FunctionName) >= 0;
+                bool isContainsFunction = System.Array.IndexOf(CONTAINS_FUNCTIONS, funcCallExpr.FunctionName) >= 0;
+                if ((isValidatorFunction || isDragFunction || isContainsFunction) && funcCallExpr.ArgCount > 0)
                 {
                     Expr arg1 = funcCallExpr.GetArg(0);
                     foreach (string val in GetExprUsedVariables(arg1, varSet))
@@ -469,6 +471,13 @@ namespace Quaratia.DocumentModel.Expressions
                         {
                             yield return val;
                         }
+                    }
+                }
+                else if ((isDragFunction || isContainsFunction) && funcCallExpr.ArgCount > 1)
+                {
+                    foreach (string val in GetExprUsedVariables(funcCallExpr.GetArg(1), varSet))
+                    {
+                        yield return val;
                     }
                 }
             }
