@@ -123,9 +123,8 @@ namespace Quaratia.DocumentModel.Expressions
             }
             catch
             {
-                // Any failure yields null, which makes LiteralTextValue and GetJavaScript throw
-                // when they use the result.
-                return null;
+                // Any failure is passed on to the caller with its original cause.
+                throw;
             }
         }
 
