@@ -109,7 +109,7 @@ namespace Quaratia.DocumentModel.Generators {
 				}
 			}
 
-			// Removes entries whose TextValue no longer matches any field name, walking backwards
+			// Removes entries whose TextValue no longer matches any field name or repeats an earlier entry's, walking backwards
 			// so RemoveAt does not shift unvisited items. It repeats until the list is no longer
 			// than fieldsArray.
 			while (true) {
@@ -121,6 +121,10 @@ namespace Quaratia.DocumentModel.Generators {
 							found = true;
 							break;
 						}
+					}
+					for (int j = 0; found && j < i; j++) {
+						if (fieldsArrayList[j].TextValue.Equals(fieldsArrayListString))
+							found = false;
 					}
 					if(!found)
 						fieldsArrayList.RemoveAt(i);

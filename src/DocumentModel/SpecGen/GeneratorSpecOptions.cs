@@ -1697,6 +1697,11 @@ namespace Quaratia.DocumentModel.SpecGen
 							break;
 						}
 					}
+					for (int j = 0; found && j < i; j++)
+					{
+						if (fieldsArrayList[j].TextValue.Equals(st))
+							found = false;
+					}
 					if (!found)
 						fieldsArrayList.RemoveAt(i);
 				}
