@@ -130,7 +130,7 @@ namespace Quaratia.DocumentModel.Interaction
 			if (AssociatedContext.GetEntry("condition") != null)
 			{
 				_Condition = (Expr)((ObjectReference)AssociatedContext.GetEntry("condition")).ReferredObject;
-				_IsNewIfGroup = ((Scalar)AssociatedContext.GetEntry("is-new-if-group")).Value.Equals(Local.GetString("False")) ? false : true;
+				_IsNewIfGroup = ((Scalar)AssociatedContext.GetEntry("is-new-if-group")).Value.Equals(bool.FalseString) ? false : true;
 			}
 			else
 			{
