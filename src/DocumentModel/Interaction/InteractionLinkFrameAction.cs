@@ -265,6 +265,7 @@ namespace Quaratia.DocumentModel.Interaction
         // target.
         if (frameRef != null) {
           _FrameToTarget[frameRef] = target;
+          if (target != null) target.TargetUpdated += Target_Updated;
         }
 			}
 
