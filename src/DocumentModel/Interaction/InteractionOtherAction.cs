@@ -92,8 +92,8 @@ namespace Quaratia.DocumentModel.Interaction
         {
             base.CommitObjectData();
 
-            // Saves the raw field, which may be null.
-            AssociatedContext.SaveEntry("action_description", new Scalar(_ActionDescription));
+            // Saves through the getter, so an unset description is stored as an empty string.
+            AssociatedContext.SaveEntry("action_description", new Scalar(ActionDescription));
         }
 
         [System.Runtime.InteropServices.ComVisibleAttribute(true)]
