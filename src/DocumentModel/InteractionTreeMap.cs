@@ -566,10 +566,9 @@ namespace Quaratia.DocumentModel {
             if (_ConvertBetaOnLoadAction) {
                 var events = GetEvents();
                 foreach (var ev in events) {
-                    // Cases are looked up by event type, which returns the cases of the first
-                    // event of that type only. Several events sharing a type, such as Raised
-                    // events, are all served by that first event's cases.
-                    var cases = GetCases(ev.EventType);
+                    // Each event's own cases are walked, so events sharing a type, such as Raised
+                    // events, are each converted.
+                    var cases = GetCases(ev);
                     foreach (InteractionCase icase in cases) {
                         var actions = GetActions(icase);
                         foreach (InteractionAction action in actions) {
@@ -591,7 +590,7 @@ namespace Quaratia.DocumentModel {
             if (_ConvertOnLoadToExpr) {
                 var events = GetEvents();
                 foreach(var ev in events) {
-                    var cases = GetCases(ev.EventType);
+                    var cases = GetCases(ev);
                     foreach(InteractionCase icase in cases) {
                         var actions = GetActions(icase);
                         foreach(InteractionAction action in actions) {
