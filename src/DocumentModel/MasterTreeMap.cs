@@ -233,10 +233,10 @@ namespace Quaratia.DocumentModel
             else if (data is Guid)
             {
                 Guid id = (Guid)data;
-                // Saving a master needs its package info, because the type name is stored with the
-                // id.
+                // The type name is stored with the id. A master with no package info is saved
+                // with the master type name.
                 PackageInfo pkg = ParentDocument.GetPackageInfo(id);
-                return new PackageId(id, pkg.TypeName);
+                return new PackageId(id, pkg != null ? pkg.TypeName : "Quaratia:Master");
             }
                  
             throw new Exception("Master Maps should only contain strings and package ids");

@@ -92,8 +92,9 @@ namespace Quaratia.DocumentModel
 			{
         Guid guid = (Guid)data;
         PackageInfo packageInfo = ParentDocument.GetPackageInfo(guid);
-        // Package info must exist for this id. Its type name is saved alongside the Guid.
-        return new PackageId(guid, packageInfo.TypeName);
+        // Its type name is saved alongside the Guid. A page with no package info is saved with
+        // the page type name.
+        return new PackageId(guid, packageInfo != null ? packageInfo.TypeName : "Quaratia:Page");
       }
       else
         throw new Exception("Site Maps should only package ids");
