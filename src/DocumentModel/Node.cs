@@ -774,6 +774,10 @@ namespace Quaratia.DocumentModel
 			// Pruning shifts the later siblings down by one, so a later target in the same parent
 			// is reduced. A node at index 1 moved to index 4 is inserted at 3. ParentNode throws
 			// when this is the root.
+			if( parent.IsAncestorNode( this ) )
+			{
+				throw new InvalidOperationException("You cannot insert a copy or move a node to a child of itself");
+			}
 			if( parent == this.ParentNode && this.IndexInParent + 1 < index )
 				index			= index - 1;
 			
