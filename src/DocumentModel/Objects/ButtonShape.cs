@@ -273,7 +273,7 @@ namespace Quaratia.DocumentModel.Objects
                                     break;
                                 case ButtonShapeType.TabBottomRight:
                                     interiorPath.AddLine(points[0], points[1]);
-                                    interiorPath.AddArc(points[2].X - 2 * filletWidth, points[2].Y - 2 * filletWidth, 2 * filletWidth, 2 * filletWidth, 50, 50);
+                                    interiorPath.AddArc(points[2].X - 2 * filletWidth, points[2].Y - 2 * filletWidth, 2 * filletWidth, 2 * filletWidth, 40, 50);
                                     interiorPath.AddLine(points[3], points[4]);
                                     interiorPath.AddArc(points[5].X - 2 * radius, points[5].Y - 2 * radius, 2 * radius, 2 * radius, 90, 90);
                                     interiorPath.AddLine(points[6], points[7]);
