@@ -174,8 +174,10 @@ namespace Quaratia.DocumentModel.Objects
         [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public override void Commit()
         {
-            foreach (ButtonShape b in _ButtonShapeCollection)
+            foreach (DiagramObject obj in _ButtonShapeCollection)
             {
+                ButtonShape b = obj as ButtonShape;
+                if (b == null) continue;
                 // Every shape gets the same new type, whatever its type was before.
                 b.ButtonShapeType = _NewShapeType;
             }
@@ -202,8 +204,10 @@ namespace Quaratia.DocumentModel.Objects
         [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public override void RollBack()
         {
-            foreach (ButtonShape b in _ButtonShapeCollection)
+            foreach (DiagramObject obj in _ButtonShapeCollection)
             {
+                ButtonShape b = obj as ButtonShape;
+                if (b == null) continue;
                 // Depends on the constructor's snapshot, so the collection should hold the same
                 // shapes it held when this edit was created.
                 b.ButtonShapeType = (ButtonShapeType)_ButtonShapeToOldShapeType[b];
