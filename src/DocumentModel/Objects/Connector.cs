@@ -638,6 +638,11 @@ namespace Quaratia.DocumentModel.Objects
 		[ComVisible(true)]
 		public void ResetEndDiagramObject()
 		{
+			if (this._EndDiagramObject != null)
+			{
+				this._EndDiagramObject.LocationChanged -= new EventHandler(this.EndDiagramObject_LocationChanged);
+				this._EndDiagramObject.Resized -= new EventHandler(this.EndDiagramObject_Resized);
+			}
 			this._EndDiagramObject = null;
 			this._EndConnectorName = string.Empty;
 		}
@@ -645,6 +650,11 @@ namespace Quaratia.DocumentModel.Objects
 		[ComVisible(true)]
 		public void ResetStartDiagramObject()
 		{
+			if (this._StartDiagramObject != null)
+			{
+				this._StartDiagramObject.LocationChanged -= new EventHandler(this.StartDiagramObject_LocationChanged);
+				this._StartDiagramObject.Resized -= new EventHandler(this.StartDiagramObject_Resized);
+			}
 			this._StartDiagramObject = null;
 			this._StartConnectorName = string.Empty;
 		}
