@@ -347,10 +347,10 @@ namespace Quaratia.DocumentModel.Objects {
 
                 if (rect.Width < rect.Height) {
                     float ratio = rect.Width >= rect.Height ? rect.Width/rect.Height : 2.5f;
-                    path.AddArc(0, ratio*(rect.Height - 2*lineLength7), rect.Width, lineLength7*2, 0, 180);
+                    path.AddArc(0, rect.Height - 2*lineLength7, rect.Width, lineLength7*2, 0, 180);
                 }
                 else {
-                    path.AddArc(0, 2.5f*rect.Width/rect.Height*(rect.Height - 2*lineLength7), rect.Width, lineLength7*2,
+                    path.AddArc(0, rect.Height - 2*lineLength7, rect.Width, lineLength7*2,
                         0, 180);
                 }
                 
