@@ -170,13 +170,13 @@ namespace Quaratia.DocumentModel.Objects
 			// Radios with the same name are grouped by the browser. An empty group falls back to
 			// the button's own id, which makes it a group of one. Double quotes become "_" so the
 			// group name cannot end the name attribute early.
-			hrc.Html.AppendFormat(
+			hrc.Html.Append(
 				String.Format( "\r\n<INPUT id={0} name=\"{4}\" style=\"{1}\" type=radio value=radio {2} {3}>",
 					thisObjectId,
 					GetSelectButtonBaseStyles( hrc.ReferenceOffset, hrc.PositionType ),
 					( Selected ? "checked" : "" ),
 					( Disabled ? "disabled" : "" ),
-					RadioGroup.Length > 0 ? RadioGroup.Replace( "\"", "_" ) : thisObjectId ) );
+					!String.IsNullOrEmpty( RadioGroup ) ? RadioGroup.Replace( "\"", "_" ) : thisObjectId ) );
 			hrc.Html.Append( "\r\n</DIV>" );
 		}
 
