@@ -126,7 +126,7 @@ namespace Quaratia.DocumentModel.Objects
         public override string DisplayName
         {
             [ComVisibleAttribute(true)]
-            get { return (Name.Length > 0) ? Name : _ReferredMaster.Name; }
+            get { return (Name.Length > 0) ? Name : ((_ReferredMaster != null) ? _ReferredMaster.Name : Local.GetString("Master")); }
         }
 
         /// <summary>
