@@ -332,8 +332,8 @@ namespace Quaratia.DocumentModel.Objects
 						}
 					}
 					list = new List<Pair<TreeNodeObject, int>>();
-					// Target indices under the new parent run 0, 1, 2… in the nodes' old order.
-					index = 0;
+					// Target indices under the new parent follow its existing children, in the nodes' old order.
+					index = treeNodeObject.NumberChildren;
 					using (SortedDictionary<int, TreeNodeObject>.KeyCollection.Enumerator enumerator4 = this._OldIndexToTreeNode.Keys.GetEnumerator())
 					{
 						while (enumerator4.MoveNext())
