@@ -315,12 +315,14 @@ namespace Quaratia.DocumentModel
     public virtual void Associate(ObjectPersistenceContext ctx)
 		{
 			_AssociatedContext = ctx;
+			OnContextAssociated(EventArgs.Empty);
 		}
 
     [ComVisible(true)]
     public virtual void Dissociate()
 		{
 			_AssociatedContext = null;
+			OnContextDissociated(EventArgs.Empty);
 		}
 
     #endregion

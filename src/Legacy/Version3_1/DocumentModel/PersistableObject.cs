@@ -256,12 +256,14 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
         public virtual void Associate(Quaratia.Legacy.Version3_1.DocumentModel.Saving.DocumentPersistenceContext.ObjectPersistenceContext ctx)
         {
             _AssociatedContext = ctx;
+            OnContextAssociated(EventArgs.Empty);
         }
         
         [ComVisibleAttribute(true)]
         public virtual void Dissociate()
         {
             _AssociatedContext = null;
+            OnContextDissociated(EventArgs.Empty);
         }
         
         [ComVisibleAttribute(true)]
