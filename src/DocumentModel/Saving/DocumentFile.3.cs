@@ -517,8 +517,11 @@ namespace Quaratia.DocumentModel.Saving
                         if (srcGuidsSet.Contains(childGuid))
                             break;
                     }
-                    if (parentIndex == destParentNode.NumberChildren)
+                    if (parentIndex < destIndex)
+                    {
                         destNode.MoveNode(destParentNode, parentIndex);
+                        return new Guid[] { valueId };
+                    }
                 }
                 else
                 {
@@ -608,9 +611,11 @@ namespace Quaratia.DocumentModel.Saving
                     Guid siblingGuid = srcNodeGuidDict[srcParentNode.Children[srcIndex - 1]];
                     Node siblingDestNode = null;
                     int i;
-                    for (i = srcIndex - 1; i >= 0 && !destGuidNodeDict.TryGetValue(siblingGuid, out siblingDestNode); i--)
+                    for (i = srcIndex - 1; i >= 0; i--)
                     {
                         siblingGuid = srcNodeGuidDict[srcParentNode.Children[i]];
+                        if (destGuidNodeDict.TryGetValue(siblingGuid, out siblingDestNode))
+                            break;
                     }
                     // i is -1 when the backward search found no preceding sibling locally, so the
                     // top-of-list rule is used.
