@@ -126,20 +126,25 @@ namespace Quaratia.DocumentModel.Saving {
         /// <see cref="System.IDisposable.Dispose"/>
         [ComVisible(true)]
         public void Dispose() {
-            // Disposing the entry disposes its package, so the package must not be used after the
-            // entry is disposed. A null package is allowed. The Disposed check means a second
-            // Dispose call does nothing.
-            if (Package != null && !Package.Disposed) {
-                Package.Dispose();
-            }
-            // This stops the finalizer from running Dispose again once the entry has been
+            Dispose(true);
+            // This stops the finalizer from running again once the entry has been
             // disposed.
             GC.SuppressFinalize(this);
         }
 
+        private void Dispose(bool disposing) {
+            // Disposing the entry disposes its package, so the package must not be used after the
+            // entry is disposed. A null package is allowed. The Disposed check means a second
+            // Dispose call does nothing.
+            if (disposing && Package != null && !Package.Disposed) {
+                Package.Dispose();
+            }
+        }
+
         ~PackageEntry() {
-            // An entry that was never disposed still disposes its package when it is collected.
-            Dispose();
+            // An entry that was never disposed leaves its package alone when it is collected,
+            // since the package may still be referenced and used elsewhere.
+            Dispose(false);
         }
 
     }
