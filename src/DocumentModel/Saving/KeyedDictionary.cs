@@ -179,7 +179,7 @@ namespace Quaratia.DocumentModel.Saving
         [ComVisible(true)]
         public virtual void RemoveEntry(Keyable key)
         {
-            _InternalDictionary.Remove(key);
+            _InternalDictionary.Remove(key.KeyValue);
         }
 
         [ComVisible(true)]
