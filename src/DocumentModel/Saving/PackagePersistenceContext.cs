@@ -201,7 +201,7 @@ namespace Quaratia.DocumentModel.Saving {
             // These are the handles set through ExternalObjectHandles before saving, plus one per
             // external reference met during the walk.
             foreach (ExternalObjectHandle handle in _ExternalObjectHandles) {
-                objIdToHandles.Add(handle.ObjectId, handle);
+                objIdToHandles[handle.ObjectId] = handle;
             }
 
             // Resolve all dependencies
@@ -663,7 +663,7 @@ namespace Quaratia.DocumentModel.Saving {
         }
 
         private static void SwapPackageIds(Saveable s, Dictionary<Guid, Guid> mapping) {
-            if (s is Scalar || s is BinaryData || s is InternalObjectReference || s is WeakObjectReference || s is ObjectId) {
+            if (s is Scalar || s is BinaryData || s is InternalObjectReference || s is WeakObjectReference || s is ExternalObjectReference || s is ObjectId) {
                 // DO NOTHING FOR THESE
             } else if (s is PackageReference) {
                 PackageReference pkgRef = (PackageReference)s;
