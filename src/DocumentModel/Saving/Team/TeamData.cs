@@ -75,7 +75,7 @@ namespace Quaratia.DocumentModel.Saving.Team {
 				entry.SaveEntry(new Scalar(id));
 			}
 			AssociatedContext.SaveEntry("unsafe-locks", entry);
-			AssociatedContext.SaveEntry("project-name", new Scalar(_ProjectName));
+			AssociatedContext.SaveEntry("project-name", new Scalar(_ProjectName ?? ""));
          AssociatedContext.SaveEntry("last-prototype-destination", new Scalar(_LastPrototypeDestinationFolder));
 			AssociatedContext.SaveEntry("override-prototype-destination", new Scalar(_LastPrototypeOverrideDestination.ToString()));
          AssociatedContext.SaveEntry("last-specification-destination", new Scalar(_LastSpecificationDestinationPath));
