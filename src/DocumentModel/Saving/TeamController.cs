@@ -192,9 +192,9 @@ namespace Quaratia.DocumentModel.Saving
                 PackagePersistenceContext context = new PackagePersistenceContext(_TeamFile);
                 context.SaveExternally = false;
                 context.SaveObjectData();
-                // OpenWrite does not truncate, so a shorter new file leaves the old trailing bytes
-                // in place.
-                Stream stream = File.OpenWrite(_TeamFileRoot + SEP + _TeamFile.ProjectName + ".rpprj");
+                // Create empties an existing file, so a shorter new file leaves no old trailing
+                // bytes in place.
+                Stream stream = File.Create(_TeamFileRoot + SEP + _TeamFile.ProjectName + ".rpprj");
                 BinaryPersistenceIO.Save(context, stream);
                 stream.Close();
                 _DocumentFile.LockFile();
