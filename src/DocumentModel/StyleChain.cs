@@ -39,9 +39,11 @@ namespace Quaratia.DocumentModel
         {
             get
             {
-                // This is the chain without its first entry, with the head's base style put in
+                // This is the chain without its head entry, with the head's base style put in
                 // front. Its value is what applies if the head stops overriding.
-                var newSelf = new StyleChain<T>(this.Skip(1));
+                var newSelf = new StyleChain<T>();
+                newSelf.AddRange(this);
+                newSelf.RemoveAt(HeadPosistion);
                 if (Head.BaseStyle != null)
                     newSelf.Insert(0, (T) Head.BaseStyle);
                 return newSelf;
