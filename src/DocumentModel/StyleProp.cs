@@ -207,7 +207,7 @@ namespace Quaratia.DocumentModel
             {
                 // Value types copy by assignment. Reference values are cloned, or copied for the
                 // given owner, so the two properties never share one instance.
-                if (typeof(T).IsValueType)
+                if (typeof(T).IsValueType || ((StyleProp<T>)other).Value == null)
                 {
                     this.Value = ((StyleProp<T>)other).Value;
                 }
@@ -322,6 +322,7 @@ namespace Quaratia.DocumentModel
                 // A=0.
                 if (otherAsFillStyleProp.AllowGradient || !(Value is LinearGradientFill))
                 {
+                    if (Value is LinearGradientFill) return true;
                     if (otherAsFillStyleProp.AllowAlpha || ((SolidFill)Value).Color.A == 255 ||
                         ((SolidFill)Value).Color.A == 0)
                     {
