@@ -42,11 +42,14 @@ namespace Quaratia.International
 
 			try
 			{
-				while (!reader.EndOfStream)
+				bool atEnd = false;
+				while (!atEnd)
 				{
 					// Characters not matched below, such as spaces, tabs and '\r', are skipped
-					// between tokens.
-					char c = (char)reader.Read();
+					// between tokens. The end of the stream is handled as a final newline.
+					int read = reader.Read();
+					atEnd = read == -1;
+					char c = atEnd ? '\n' : (char)read;
 					switch (c)
 					{
 					case '"':
@@ -91,11 +94,10 @@ namespace Quaratia.International
 						currLine++;
 						break;
 					case '#':
-						int skipped;
-						while ((skipped = reader.Read()) != 10 && skipped != -1) {}
-						// The newline was consumed while skipping the comment, so the line count
-						// is advanced here.
-						currLine++;
+						while (reader.Peek() != 10 && reader.Peek() != -1)
+							reader.Read();
+						// The newline is left for the '\n' case, which stores the entry and
+						// advances the line count.
 						break;
 					}
 				}
@@ -117,7 +119,10 @@ namespace Quaratia.International
 			StringBuilder toReturn = new StringBuilder();
 			while (true)
 			{
-				char c = (char)reader.Read();
+				int read = reader.Read();
+				if (read == -1)
+					throw new Exception(string.Format("Unterminated string at line {0}", lineNumber));
+				char c = (char)read;
 				switch (c)
 				{
 				// Strings cannot span lines; a raw line break inside quotes is an error.
@@ -191,9 +196,12 @@ namespace Quaratia.International
 
 			try
 			{
-				while (!reader.EndOfStream)
+				bool atEnd = false;
+				while (!atEnd)
 				{
-					char c = (char)reader.Read();
+					int read = reader.Read();
+					atEnd = read == -1;
+					char c = atEnd ? '\n' : (char)read;
 					switch (c)
 					{
 						case '\t':
@@ -245,9 +253,8 @@ namespace Quaratia.International
 							seenDelim = true;
 							break;
 						case '#':
-							int skipped;
-							while ((skipped = reader.Read()) != 10 && skipped != -1) {}
-							currLine++;
+							while (reader.Peek() != 10 && reader.Peek() != -1)
+								reader.Read();
 							break;
 						default:
 							// Characters are upper-cased before being OR'd in, so 's' and 'S' both
@@ -282,6 +289,8 @@ namespace Quaratia.International
 			while (c != ']')
 			{
 				sb.Append(c);
+				if (reader.EndOfStream)
+					throw new Exception("Unterminated key name");
 				c = (char)reader.Read();
 			}
 
@@ -342,6 +351,8 @@ namespace Quaratia.International
 				// load is not retried on every GetString call.
 				if (_Strings == null)
 					_Strings = new Dictionary<string, string>();
+				if (_ShortcutMappings == null)
+					_ShortcutMappings = new Dictionary<AxKeys, AxKeys>();
 			}
 		}
 
