@@ -66,7 +66,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
 		public Diagram( bool allowTemplates, PersistableDocument doc, DiagramObjectCollection c )
 			: base( doc )
 		{
-			_AllowTemplates = true;
+			_AllowTemplates = allowTemplates;
 
 			// Build ann link list
 			_DiagramObjects = (DiagramObjectCollection)c.ShallowCopy();
@@ -987,7 +987,8 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
 		public override void LoadObjectData()
 		{
 			// Any stored value other than "False" enables templates.
-			_AllowTemplates = !( (Scalar)AssociatedContext.GetEntry( "allow-templates" ) ).Value.Equals("False");
+			Scalar allowEntry = AssociatedContext.GetEntry( "allow-templates" ) as Scalar;
+			_AllowTemplates = allowEntry == null || !allowEntry.Value.Equals("False");
 			
 			if( AssociatedContext.GetEntry( "active-template" ) != null )
 				_ActiveTemplate = (Template)((ObjectReference)AssociatedContext.GetEntry( "active-template" )).ReferredObject;
