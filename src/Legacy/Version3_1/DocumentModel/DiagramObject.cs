@@ -1727,6 +1727,10 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel {
 			if (refa != null ) 
 				_AllowMove = Boolean.Parse(refa.Value.ToString()) ;
 
+			Scalar refl = (Scalar)AssociatedContext.GetEntry("is-locked") ;
+			if (refl != null ) 
+				_IsLocked = Boolean.Parse(refl.Value.ToString()) ;
+
 			
 			// if default value is not save, must explicitly push out default values 
 			AssociatedContext.SaveEntry("can-be-selected", _CanBeSelected.ToString()) ;
