@@ -265,6 +265,9 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
 							found = true;
 							break;
 						}
+					for(int j = 0; found && j < slaveIndex; j++)
+						if(((SelectObject)fieldsArrayList[j]).TextValue.Equals(fieldName))
+							found = false;
 					if(!found)
 						fieldsArrayList.RemoveAt(slaveIndex);
 				}

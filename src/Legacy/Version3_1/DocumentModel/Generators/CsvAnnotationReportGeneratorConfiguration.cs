@@ -138,6 +138,11 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Generators
 							break;
 						}
 					}
+					for (int j = 0; found && j < i; j++)
+					{
+						if (((SelectObject)fieldsArrayList[j]).TextValue.Equals(displayValue))
+							found = false;
+					}
 					if (!found)
 					{
 						fieldsArrayList.RemoveAt(i);

@@ -271,6 +271,18 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Generators
                             break;
                         }
                     }
+                    if (b_containsString == true)
+                    {
+                        // A later entry repeating an earlier name is removed as well
+                        for (int k = 0; k < i; k++)
+                        {
+                            if (fullPropertyName.Equals(((SelectObject)fieldsArrayList[k]).TextValue))
+                            {
+                                b_containsString = false;
+                                break;
+                            }
+                        }
+                    }
                     if (b_containsString == false)
                     {
                         // The property doesn't exist anymore so remove it from our list
