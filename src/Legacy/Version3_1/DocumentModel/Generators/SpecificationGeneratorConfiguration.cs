@@ -826,9 +826,9 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Generators
 
 			// Page Overview
 			AssociatedContext.SaveEntry("show-masters-on-page", new Scalar(_ShowMastersOnPageList.ToString(), AssociatedContext.DocumentContext));
-			// _MasterListHeaderText is also written under "masters-list-section-header" above. On
-			// load, this key is read later, so its value is the one that stays.
-			AssociatedContext.SaveEntry("master-list-header", new Scalar(_MasterListHeaderText, AssociatedContext.DocumentContext));
+			// This key carries the masters-on-page list header, separate from
+			// "masters-list-section-header" above.
+			AssociatedContext.SaveEntry("master-list-header", new Scalar(_MastersOnPageListHeaderText, AssociatedContext.DocumentContext));
 			AssociatedContext.SaveEntry("show-rollovers-on-page", new Scalar(_ShowImagesWithRolloverOnPage.ToString(), AssociatedContext.DocumentContext));
 			AssociatedContext.SaveEntry("rollover-images-header", new Scalar(_RolloverImagesHeaderText, AssociatedContext.DocumentContext));
 			AssociatedContext.SaveEntry("displayed-image-text", new Scalar(_DisplayedImageText, AssociatedContext.DocumentContext));
@@ -911,9 +911,9 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Generators
 
 			// Page Overview
 			_ShowMastersOnPageList = bool.Parse(((Scalar)AssociatedContext.GetEntry("show-masters-on-page")).Value.ToString());
-			// This replaces the value read from "masters-list-section-header" earlier. Both keys
-			// carry the same field, so the later read decides the loaded header.
-			_MasterListHeaderText = (string)((Scalar)AssociatedContext.GetEntry("master-list-header")).Value;
+			// This key carries the masters-on-page list header, separate from
+			// "masters-list-section-header" read earlier.
+			_MastersOnPageListHeaderText = (string)((Scalar)AssociatedContext.GetEntry("master-list-header")).Value;
 			_ShowImagesWithRolloverOnPage = bool.Parse(((Scalar)AssociatedContext.GetEntry("show-rollovers-on-page")).Value.ToString());
 			_RolloverImagesHeaderText = (string)((Scalar)AssociatedContext.GetEntry("rollover-images-header")).Value;
 			_DisplayedImageText = (string)((Scalar)AssociatedContext.GetEntry("displayed-image-text")).Value;
