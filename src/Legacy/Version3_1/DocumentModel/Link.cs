@@ -35,6 +35,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
             {
                 Target tCopy = t.Copy(newDoc);
                 linkCopy.m_TargetArray.Add(tCopy);
+                tCopy.TextChanged += new EventHandler(linkCopy.Target_TextChanged);
             }
             return linkCopy;
         }
