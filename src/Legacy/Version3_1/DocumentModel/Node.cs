@@ -10,8 +10,8 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel {
 
 		#region FIELDS
 		/// <summary>
-		/// Null only for the root node; IsRootNode, Depth, IndexInParent and saving all branch on
-		/// it.
+		/// Null for the root node and for a node pruned from its tree; IsRootNode, Depth,
+		/// IndexInParent and saving all branch on it.
 		/// </summary>
 		private Node _ParentNode = null;
 		private Tree _Tree = null;
@@ -361,6 +361,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel {
 			} else {
 				childrenArrayList.RemoveAt(this.IndexInParent);
 			}
+			this._ParentNode = null;
             // Raised on the pruned node itself, not on its former parent.
             OnRemoved(new NodeEventArgs(this));
 		}
@@ -532,6 +533,9 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel {
             // Pruning first takes the node out of its old list, so within the same parent the
             // index counts positions after that removal. For example, moving the first of three
             // children to index 2 puts it last.
+            if (parent.IsAncestorNode(this)) {
+                throw new InvalidOperationException("You cannot insert a copy or move a node to a child of itself");
+            }
             this.PruneNode();
             parent.InsertChild(this, index);
         }
