@@ -87,7 +87,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
             gfx.ResetTransform();
 
             Brush fillBrush = new SolidBrush(this.FillColor);
-            gfx.FillRectangle(fillBrush, rect);
+            gfx.FillRectangle(fillBrush, intRect);
             fillBrush.Dispose();
 
 
