@@ -74,14 +74,14 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 			// running AutoResize again.
 			if(_WasRolledBack)
 			{
-				_EditedObject.DisplayedImage = _NewImage;
 				_EditedObject.ImageFileExtension = _NewExtension;
+				_EditedObject.DisplayedImage = _NewImage;
 				_EditedObject.SetSize(_NewSize);
 			}
 			else
 			{
-				_EditedObject.DisplayedImage = _NewImage;
 				_EditedObject.ImageFileExtension = _NewExtension;
+				_EditedObject.DisplayedImage = _NewImage;
 				// AutoResize sizes from DisplayedImage, so the image must be assigned first.
 				if(_AutoResize) _EditedObject.AutoResize();
 				// This is recorded whether or not auto-resize ran, so a redo restores exactly this
@@ -95,8 +95,8 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 
         public override void RollBack()
 		{
-			_EditedObject.DisplayedImage = _OldImage;
 			_EditedObject.ImageFileExtension = _OldExtension;
+			_EditedObject.DisplayedImage = _OldImage;
 			_EditedObject.SetSize(_OldSize);
 			// This makes the next Commit use the recorded _NewSize.
 			_WasRolledBack = true;
@@ -114,6 +114,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 		/// One dialog instance is shared by all image boxes.
 		/// </summary>
 		private static OpenFileDialog _SaveDialog = new OpenFileDialog();
+		private static ImageBox _DialogOwner;
 		private Stream _ImageBinaryStream;
 		private string _ImageFileExtension = "";
 		private IDiagramEditor _DiagramEditor;
@@ -243,7 +244,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 				gfx.PageUnit = System.Drawing.GraphicsUnit.Pixel;
 				gfx.ResetTransform();
 				gfx.DrawRectangle(Pens.Gray, (System.Drawing.Rectangle)t);
-				gfx.FillRectangle(Brushes.Gray, rect);
+				gfx.FillRectangle(Brushes.Gray, (System.Drawing.Rectangle)t);
 				gfx.Restore(gs);
 			}
 			else
@@ -275,7 +276,9 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 			OpenFileDialog dlg = _SaveDialog;
 			dlg.Filter = "GIF and JPEG (*.gif,*.jpg)|*.gif;*.jpg|Bitmap (.bmp)|*.bmp|" +
 				"Windows Metafile (*.wmf)|*.wmf|XBM (*.xbm)|*.xbm|ART (*.art)|*.art|All files (*.*)|*.*";
+			if(_DialogOwner != null) dlg.FileOk -= new CancelEventHandler(_DialogOwner.Editor_FileOk);
 			dlg.FileOk += new CancelEventHandler(Editor_FileOk);
+			_DialogOwner = this;
 			mode = EditMode.ModalDialog;
 			return dlg;
 		}
@@ -378,8 +381,8 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 
         public void LoadDisplayedImage(Image i, string extension)
 		{
-			DisplayedImage = i;
 			_ImageFileExtension = extension;
+			DisplayedImage = i;
 		}
 
     [System.Runtime.InteropServices.ComVisibleAttribute(true)]
