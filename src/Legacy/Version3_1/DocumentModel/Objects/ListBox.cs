@@ -117,7 +117,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects {
                 
 			// clear background
 			Brush brush = new SolidBrush(FillColor);
-			gfx.FillRectangle(brush, rect);
+			gfx.FillRectangle(brush, outputRect);
 			brush.Dispose();
 
 			ControlPaint.DrawBorder3D(gfx, outputRect, Border3DStyle.Sunken); 
