@@ -338,7 +338,10 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
         /// </summary>
         private void Render(Graphics gfx, RectangleF rect)
         {
-            DualRectangle textLocation = GetTextRectangle(gfx);
+            RectangleF textRect = (RectangleF)GetTextRectangle(gfx);
+            RectangleF currentRect = (RectangleF)Rectangle;
+            textRect.Offset(rect.X - currentRect.X, rect.Y - currentRect.Y);
+            DualRectangle textLocation = new DualRectangle(textRect.Location, textRect.Size);
             textLocation = GetAlignedRectangle(gfx, textLocation, Text, Font);
 
             StringFormat strFmt = StringFormat.GenericTypographic;
