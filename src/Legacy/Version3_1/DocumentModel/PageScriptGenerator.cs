@@ -82,6 +82,10 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
                             s = ReplaceFields(s, _Annotation, KeyName, "Element");
                         }
                     }
+                    else if (KeyName.Length > 0)
+                    {
+                        s = ReplaceFields(s, _Document.GetAnnotation(_Page), KeyName, "Page");
+                    }
                     if (_Target != null)
                     {
                         string link = _Target.HyperlinkDisplay;
