@@ -560,8 +560,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
             }
 
             //if older than 3.1 add table, cell and line styles
-            if (AssociatedContext.DocumentContext.DocumentVersion.Major <= 3 && 
-                AssociatedContext.DocumentContext.DocumentVersion.Minor < 1)
+            if (AssociatedContext.DocumentContext.DocumentVersion < new Version(3, 1))
             {
                 Style s;
                 s = new Style(this);
