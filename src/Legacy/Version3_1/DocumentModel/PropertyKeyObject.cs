@@ -93,9 +93,10 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
         public DocumentPropertyKey Copy( PersistableDocument newDoc )
 		{
 			DocumentPropertyKey clone = (DocumentPropertyKey) this.CopyToDocument(newDoc);
-			// The clone gets its own lists and no Changed handlers, so editing it never notifies
-			// anyone listening to this key.
+			// The clone gets its own lists and no Changed or PropertyDeleted handlers, so editing it
+			// never notifies anyone listening to this key.
 			clone.Changed = null;
+			clone.PropertyDeleted = null;
 			clone._DocumentObjectTypeName = this._DocumentObjectTypeName;
 			clone._KeyItems = new ArrayList();
 			clone._NameIndexMap = new Hashtable();
@@ -317,6 +318,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
 		{
 			int index = (int) this._NameIndexMap[oldName];
 			(( DocumentPropertyKeyItem) this._KeyItems[index] ).PropertyName.Name = newName;
+			this._NameIndexMap.Remove(oldName);
 			// Renumbers from the start because the renamed item can be anywhere in the list.
 			this.ResetNameIndexMap(0);
 			this.OnChanged(EventArgs.Empty);
