@@ -228,8 +228,8 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
             // Each matching diagonal flag replaces what the earlier tests produced, so the last
             // match in this order wins.
             if (((int)freedom & (int)ResizeBoxMovementFreedom.DownLeft) > 0)
-                movementOffset = (SizeF)GetDiagonalOffset((AD.DualSize)offset, m_Collection[ResizeBoxPosition.TopLeft],
-                    m_Collection[ResizeBoxPosition.BottomRight], true);
+                movementOffset = (SizeF)GetDiagonalOffset((AD.DualSize)offset, m_Collection[ResizeBoxPosition.TopRight],
+                    m_Collection[ResizeBoxPosition.BottomLeft], true);
             if (((int)freedom & (int)ResizeBoxMovementFreedom.UpRight) > 0)
                 movementOffset = (SizeF)GetDiagonalOffset((AD.DualSize)offset, m_Collection[ResizeBoxPosition.TopRight],
                     m_Collection[ResizeBoxPosition.BottomLeft], true);
@@ -237,8 +237,8 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
                 movementOffset = (SizeF)GetDiagonalOffset((AD.DualSize)offset, m_Collection[ResizeBoxPosition.TopLeft],
                     m_Collection[ResizeBoxPosition.BottomRight], false);
             if (((int)freedom & (int)ResizeBoxMovementFreedom.UpLeft) > 0)
-                movementOffset = (SizeF)GetDiagonalOffset((AD.DualSize)offset, m_Collection[ResizeBoxPosition.TopRight],
-                    m_Collection[ResizeBoxPosition.BottomLeft], false);
+                movementOffset = (SizeF)GetDiagonalOffset((AD.DualSize)offset, m_Collection[ResizeBoxPosition.TopLeft],
+                    m_Collection[ResizeBoxPosition.BottomRight], false);
             m_MovementOffset = (AD.DualSize)movementOffset;
             OnMove(EventArgs.Empty);
         }
