@@ -471,7 +471,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Saving
 				{
 					Saveable sev = entries[i];
 					ObjectReference or = sev as ObjectReference;
-					if(or != null && or.Type == ObjectReferenceType.Weak)
+					if(or != null && or.Type == ObjectReferenceType.Weak && (or.IsNull || !strongRefs.ContainsKey(or.ReferredObject)))
 					{
 						ol.RemoveAt(i);
 						continue;
@@ -500,7 +500,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Saving
 						or = sev as ObjectReference;
 						// A weak value whose check fails is swapped for a null reference rather
 						// than dropped, so the key stays in the dictionary.
-						if(or != null && or.Type == ObjectReferenceType.Weak && !strongRefs.ContainsKey(or))
+						if(or != null && or.Type == ObjectReferenceType.Weak && (or.IsNull || !strongRefs.ContainsKey(or.ReferredObject)))
 						{
 							kd.RemoveEntry(k);
 							//Replace the entry with a non-weak null reference
