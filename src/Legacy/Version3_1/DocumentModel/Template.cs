@@ -59,7 +59,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
                 // is new. In that case the copy gets a name from the " {0}" pattern instead.
                 if (newDesignDoc.TemplateLibrary.HasLibraryElement(templateCopy.Name))
                 {
-                    templateCopy.Name = newDesignDoc.ReferenceLibrary.GetUniqueUnusedName(templateElement.ContainedTemplate.Name + @" {0}");
+                    templateCopy.Name = newDesignDoc.ReferenceLibrary.GetUniqueUnusedName(templateCopy.Name + @" {0}");
                 }
 
                 templateElement.ContainedTemplate = templateCopy;
