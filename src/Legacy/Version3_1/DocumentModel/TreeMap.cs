@@ -85,9 +85,8 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
         {
             foreach (Node n in _NodeTable.Keys)
             {
-                // Both sides are typed object, so this compares references. A boxed Guid matches
-                // only that same box, never an equal Guid boxed separately.
-                if (_NodeTable[n] == obj)
+                // Compares by value, so an equal Guid boxed separately still matches.
+                if (object.Equals(_NodeTable[n], obj))
                 {
                     return n;
                 }
@@ -205,9 +204,8 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
         {
             foreach (Node n in _NodeTable.Keys)
             {
-                // Every mapped value met before the match must be a Page or null, otherwise the
-                // cast throws. Pruned nodes are still scanned.
-                if (p == (Page)_NodeTable[n])
+                // Values that are not pages never match. Pruned nodes are still scanned.
+                if (p == _NodeTable[n] as Page)
                 {
                     return n;
                 }
@@ -235,9 +233,14 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
         [ComVisible(true)]
         public Page GetPageByUniqueIdentifier(Guid id)
         {
-            // Each value is cast to Page, and a null value throws when UniqueIdentifier is read.
-            foreach (Page associatedPage in _NodeTable.Values)
+            // Values that are not pages, including null, are skipped.
+            foreach (object value in _NodeTable.Values)
             {
+                Page associatedPage = value as Page;
+                if (associatedPage == null)
+                {
+                    continue;
+                }
                 Guid currentId = associatedPage.UniqueIdentifier;
                 if (currentId.Equals(id))
                 {
@@ -262,7 +265,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
                 // ignored.
                 if (_Tree.AllArrayList.Contains(n))
                 {
-                    Page p = (Page)_NodeTable[n];
+                    Page p = _NodeTable[n] as Page;
                     if (p == page)
                     {
                         return true;
