@@ -27,10 +27,10 @@ namespace Quaratia.Legacy.Version3_1
             result = regex.Replace(result, "");
 
             // event handlers
-            regex = new Regex("([^a-z])on[a-z_0-9]+=[\"'][^\"]+[\"']");
+            regex = new Regex("([^a-z])on[a-z_0-9]+=[\"'][^\"]+[\"']", RegexOptions.IgnoreCase);
             result = regex.Replace(result, "$1");
             
-            regex = new Regex("([^a-z])on[a-z_0-9]+=[^ ]+");
+            regex = new Regex("([^a-z])on[a-z_0-9]+=[^ ]+", RegexOptions.IgnoreCase);
             result = regex.Replace(result, "$1");
 
             // base url tags
