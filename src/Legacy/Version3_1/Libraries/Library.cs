@@ -225,8 +225,12 @@ namespace Quaratia.Legacy.Version3_1.Libraries {
 		public override void LoadObjectData() {
 			_Name = (string)((Scalar)AssociatedContext.GetEntry( "name" )).Value;
 			OrderedList libElements = (OrderedList)AssociatedContext.GetEntry( "library-elements" );
-			foreach( ObjectReference e in libElements.Entries )
-				_LibraryElements.Add( (ILibraryElement)e.ReferredObject );
+			foreach( ObjectReference e in libElements.Entries ) {
+				ILibraryElement le = (ILibraryElement)e.ReferredObject;
+				_LibraryElements.Add( le );
+				le.ParentLibrary = this;
+				le.Renamed+=new EventHandler( LibraryElement_Renamed );
+			}
 			// The name map is restored apart from the list, with the names as saved.
 			KeyedDictionary elements = (KeyedDictionary)AssociatedContext.GetEntry( "elements" );
 			foreach( Keyable s in elements.Keys ) {
