@@ -395,6 +395,7 @@ namespace Quaratia.Legacy.Version3_1 {
             // Styles combine as flags: Bold and Italic together give FontStyle value 1 | 2 = 3.
             if (_Bold) style |= System.Drawing.FontStyle.Bold;
             if (_Italic) style |= System.Drawing.FontStyle.Italic;
+            if (_Underline) style |= System.Drawing.FontStyle.Underline;
             // new Font throws ArgumentException unless the size is positive and finite. Reset sets
             // FontSize to 0, so GetFont fails after Reset until a positive size is assigned. Every
             // call builds a new Font, which the caller owns and should dispose.
