@@ -111,9 +111,9 @@ namespace Quaratia.Platform.Drawing
         {
             float legacy;
             bool result = float.TryParse(stringSize, out legacy);
-            // This divides by dpi, so "12" at dpi 120 gives 9.6. When parsing fails, legacy is 0,
+            // This multiplies by dpi, so "12" at dpi 120 gives 15. When parsing fails, legacy is 0,
             // so size is 0 and the method returns false.
-            size = (float)Math.Round(legacy / dpi * 96f, 3);
+            size = (float)Math.Round(legacy * dpi / 96f, 3);
             return result;
         }
         #endregion
