@@ -632,8 +632,8 @@ namespace Quaratia.Platform.Drawing
 
             if (options.TileSizeOverride.HasValue)
             {
-                tileWidth = options.TileSizeOverride.Value.Width;
-                tileHeight = options.TileSizeOverride.Value.Height;
+                tileWidth = width = options.TileSizeOverride.Value.Width;
+                tileHeight = height = options.TileSizeOverride.Value.Height;
             }
 
             switch (options.HorizontalAlignment)
@@ -673,7 +673,7 @@ namespace Quaratia.Platform.Drawing
             if (yLoc < 0)
                 yLoc = 0;
 
-            // One tile is always drawn at the aligned spot. Repeats then step outward by the image
+            // One tile is always drawn at the aligned spot. Repeats then step outward by the tile
             // size in both directions until they pass the clip rectangle, so width and height must
             // be positive.
             gfx.DrawImage(image, xLoc, yLoc, width, height);
