@@ -510,9 +510,9 @@ namespace Quaratia.Platform {
 		{
 			get
 			{
-				// The setter writes float text, but the getter reads an integer, so the stored
-				// text must be a whole number.
-				int width = (InterfaceStringSettings["leftbarwidth"]==null) ? 200 : int.Parse(InterfaceStringSettings["leftbarwidth"]);
+				// The setter writes float text, and the getter reads it back as a float, so whole
+				// and fractional widths are both accepted.
+				float width = (InterfaceStringSettings["leftbarwidth"]==null) ? 200 : float.Parse(InterfaceStringSettings["leftbarwidth"]);
 				return width;
 			}
 			set
@@ -525,7 +525,7 @@ namespace Quaratia.Platform {
 		{
 			get
 			{
-				int width = (InterfaceStringSettings["rightbarwidth"] == null) ? 250 : int.Parse(InterfaceStringSettings["rightbarwidth"]);
+				float width = (InterfaceStringSettings["rightbarwidth"] == null) ? 250 : float.Parse(InterfaceStringSettings["rightbarwidth"]);
 				return width;
 			}
 			set
