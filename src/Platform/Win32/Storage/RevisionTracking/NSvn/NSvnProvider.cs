@@ -764,6 +764,12 @@ namespace Quaratia.Platform.Win32.Storage.RevisionTracking.NSvn
             {
                 // Get item info
                 RepositoryItemInfo info = GetRepositoryItemInfo(path, stat);
+                if (!connectToRepository) {
+                    // The repository lock is not read offline, so its absence proves nothing.
+                    RepositoryItemLock lockInfo = info.LockInfo;
+                    lockInfo.LockBroken = false;
+                    info.LockInfo = lockInfo;
+                }
                 itemList.Add(info);
             };
 
@@ -870,7 +876,7 @@ namespace Quaratia.Platform.Win32.Storage.RevisionTracking.NSvn
                 // null, leave both flags false.
                 if (localLockToken != null && reposLockToken == null)
                     repoLock.LockBroken = true;
-                else if (localLockToken != reposLockToken)
+                else if (localLockToken != null && localLockToken != reposLockToken)
                     repoLock.LockStolen = true;
             }
 
