@@ -657,9 +657,9 @@ namespace Quaratia.Platform.Win32.WPF.Drawing
         {
             if (sx == 1 && sy == 1) return;
             var matrix = CurrentGraphicState.Transform.Value;
-            // Scale appends to the sum transform. The clip below is scaled by 1/sx and 1/sy so it
+            // Scale is prepended to the sum transform. The clip below is scaled by 1/sx and 1/sy so it
             // keeps its size on the surface; with sx = 2 the clip matrix gets a factor of 0.5.
-            matrix.Scale(sx, sy);   
+            matrix.ScalePrepend(sx, sy);   
             CurrentGraphicState.Transform = new MatrixTransform(matrix);
 
             if(CurrentGraphicState.Clip != null) {
@@ -754,7 +754,7 @@ namespace Quaratia.Platform.Win32.WPF.Drawing
         {
             if (destSpace == srcSpace) return;
             // Uses only the scale entries 0 and 3 and the offsets 4 and 5, so rotation is ignored.
-            // With xform[0] = 2 and xform[4] = 10, x = 20 becomes 15 for World and 60 for Device.
+            // With xform[0] = 2 and xform[4] = 10, x = 20 becomes 5 for World and 50 for Device.
             // Page leaves points as they are.
             var xform = CurrentGraphicState.AxTransform.Elements;
             var translate = new AxPointF(xform[4], xform[5]);
@@ -764,12 +764,12 @@ namespace Quaratia.Platform.Win32.WPF.Drawing
                 var result = pt;
                 switch(destSpace) {
                     case AxCoordinateSpace.World:
-                        result = new AxPointF((pt.X + translate.X) / scale.X, (pt.Y + translate.Y) / scale.Y);
+                        result = new AxPointF((pt.X - translate.X) / scale.X, (pt.Y - translate.Y) / scale.Y);
             			break;
             		case AxCoordinateSpace.Page:
             			break;
             		case AxCoordinateSpace.Device:
-            			result = new AxPointF((pt.X + translate.X) * scale.X, (pt.Y + translate.Y) * scale.Y);
+            			result = new AxPointF(pt.X * scale.X + translate.X, pt.Y * scale.Y + translate.Y);
             			break;
             		}
                 newPts.Add(result);
