@@ -109,7 +109,24 @@ namespace Quaratia.Platform.Win32.WPF.Drawing
 		/// <summary>
 		/// GDI Image
 		/// </summary>
-		public System.Drawing.Image Image { get { return _Image ?? (_Image = System.Drawing.Image.FromStream(_ImageStream)); } }
+		public System.Drawing.Image Image
+		{
+			get
+			{
+				if (_Image == null)
+				{
+					var stream = _ImageStream;
+					if (stream == null)
+					{
+						stream = new MemoryStream();
+						Save(stream, Quaratia.Platform.Drawing.AxImageFormat.Png);
+					}
+					stream.Seek(0, SeekOrigin.Begin);
+					_Image = System.Drawing.Image.FromStream(stream);
+				}
+				return _Image;
+			}
+		}
 
 		/// <summary>
 		/// WPF ImageSource
@@ -255,7 +272,10 @@ namespace Quaratia.Platform.Win32.WPF.Drawing
 			var stream = AxPlatform.PlatformServices.CreateLargeMemoryStream();
 			// Clone round-trips through encoding. Drawn content held in a DrawingImage is
 			// flattened to a bitmap in the copy.
-			Save(stream, RawFormat);
+			var format = RawFormat;
+			if (format == Quaratia.Platform.Drawing.AxImageFormat.Unsupported)
+				format = Quaratia.Platform.Drawing.AxImageFormat.Png;
+			Save(stream, format);
 			var image = new WPFImage(stream);
 			return image;
 		}
@@ -267,9 +287,9 @@ namespace Quaratia.Platform.Win32.WPF.Drawing
 
 		public void Save(Stream memstream, Quaratia.Platform.Drawing.AxImageFormat imgFormat)
 		{
-			// If the requested format equals RawFormat, the stored bytes are copied verbatim with
-			// no re-encoding.
-			if (_ImageStream != null && RawFormat == imgFormat)
+			// If nothing was drawn and the requested format equals RawFormat, the stored bytes
+			// are copied verbatim with no re-encoding.
+			if (_ImageStream != null && _DrawingImage == null && RawFormat == imgFormat)
 			{
 				_ImageStream.Seek(0, SeekOrigin.Begin);
 				_ImageStream.CopyTo(memstream);
@@ -348,7 +368,7 @@ namespace Quaratia.Platform.Win32.WPF.Drawing
 			{
 				// apply border to workaround WPF clipping bugs
 				dg.ClipGeometry = new RectangleGeometry(new Rect(0, 0, WPFGraphics.LargeClipBound.Width, WPFGraphics.LargeClipBound.Height));
-				using (var context = dg.Open())
+				using (var context = dg.Append())
 				{
 					context.DrawRectangle(System.Windows.Media.Brushes.Transparent, null, new Rect(.5, .5, 1, 1));
 					context.DrawRectangle(System.Windows.Media.Brushes.Transparent, null, new Rect(Width + .5, Height + .5, 1, 1));
