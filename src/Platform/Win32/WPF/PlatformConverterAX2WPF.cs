@@ -443,7 +443,7 @@ namespace Quaratia.Platform.Win32.WPF {
 
 			var radiusx = arcData.Width/2;
 			var centerx = arcData.X + radiusx;
-			var centery = arcData.Y + radiusx;
+			var centery = arcData.Y + arcData.Height/2;
 
 			// WPF and GDI+ have different conventions for drawing an arc. GDI+ measures
 			// angles from the +ve horizontal axis and increments clockwise to get to the
@@ -488,10 +488,10 @@ namespace Quaratia.Platform.Win32.WPF {
 
 				// Run the scaling if we're significantly more than 1 quadrant off.
 				if( arcData.SweepAngle > 90 ) {
-					sinHalfAngle *= arcScaleY;
-					ay *= arcScaleY;
-					by *= arcScaleY;
-					cy *= arcScaleY;
+					sinHalfAngle = centery + (sinHalfAngle - centery) * arcScaleY;
+					ay = centery + (ay - centery) * arcScaleY;
+					by = centery + (by - centery) * arcScaleY;
+					cy = centery + (cy - centery) * arcScaleY;
 				}
 
 				if (i == 1) {
