@@ -147,18 +147,23 @@ namespace Quaratia.Platform.Win32.WPF.RichTextServices
         {
            
             // Moves to the next sibling block. At the end of a list item it moves into the first
-            // block of the next list item, so ranges can be walked across list items. Both steps
-            // cast the block to Paragraph.
+            // block of the next list item, so ranges can be walked across list items. A sibling
+            // List is entered at the first block of its first item.
             var nextb = p.NextBlock;
+            if (nextb is List)
+            {
+                ListItem firstli = ((List)nextb).ListItems.FirstListItem;
+                nextb = firstli != null ? firstli.Blocks.FirstBlock : null;
+            }
             if (nextb != null)
-                return (Paragraph)nextb;
+                return nextb as Paragraph;
 
             if (p.Parent is ListItem)
             {
                 ListItem li = (ListItem)p.Parent;
                 ListItem nextli = li.NextListItem;
                 if (nextli != null)
-                    return (Paragraph)nextli.Blocks.FirstBlock;
+                    return nextli.Blocks.FirstBlock as Paragraph;
             }
             return null;
         }
