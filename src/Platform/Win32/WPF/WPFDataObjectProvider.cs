@@ -94,6 +94,7 @@ namespace Quaratia.Platform.Win32.WPF
 							b.Frames.Add(System.Windows.Media.Imaging.BitmapFrame.Create(data as System.Windows.Media.Imaging.BitmapSource));
 							b.Save(s);
 							s.Flush();
+							s.Position = 0;
 							WPFImage image = new Quaratia.Platform.Win32.WPF.Drawing.WPFImage(s);
 							return image;
 						}
@@ -131,6 +132,14 @@ namespace Quaratia.Platform.Win32.WPF
 
 			//read info header to know size
 			Int32 infoHeaderSize = reader.ReadInt32();
+			reader.ReadBytes(10); //width, height, planes
+			Int16 bitCount = reader.ReadInt16();
+			Int32 compression = reader.ReadInt32();
+			reader.ReadBytes(12); //image size, resolutions
+			Int32 clrUsed = reader.ReadInt32();
+			int colorTableSize = (clrUsed != 0 ? clrUsed : (bitCount <= 8 ? 1 << bitCount : 0)) * 4;
+			if (compression == 3 && infoHeaderSize == 40)
+				colorTableSize += 12; //bit-field masks
 
 			int metaSize = 14; //size of file header
 			// The first Int32 of a DIB is its info header size, so the remainder counts as pixel
@@ -146,9 +155,9 @@ namespace Quaratia.Platform.Win32.WPF
 
 			binaryWriter.Write(fileSize);
 			binaryWriter.Write((int)0);
-			// Pixel data starts after the 14-byte file header and the info header, e.g. offset 54
-			// for a 40-byte header; any color table between them is not counted.
-			binaryWriter.Write( /* offset */ 14 + infoHeaderSize);
+			// Pixel data starts after the 14-byte file header, the info header and any color table
+			// or bit-field masks, e.g. offset 54 for a 40-byte header with neither.
+			binaryWriter.Write( /* offset */ 14 + infoHeaderSize + colorTableSize);
 
 			// Rewinds past the Int32 already read so the whole DIB, header included, is copied
 			// after the file header.
@@ -209,7 +218,10 @@ namespace Quaratia.Platform.Win32.WPF
 
 				var s = new MemoryStream();
 				wpfImage.Save(s, wpfImage.RawFormat);
-				System.Drawing.Image image = System.Drawing.Image.FromStream(s);
+				s.Position = 0;
+				System.Drawing.Image image;
+				using (System.Drawing.Image loaded = System.Drawing.Image.FromStream(s))
+					image = new System.Drawing.Bitmap(loaded);
 				s.Close();
 				_WPFDataObject.SetData(image);
 			}
