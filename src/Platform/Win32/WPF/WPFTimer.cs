@@ -6,7 +6,7 @@ namespace Quaratia.Platform.Win32.WPF
 {
     internal class WPFTimer : DispatcherTimer, ITimer
     {
-        private bool repeats;
+        private bool repeats = true;
 
         /// <summary>
         /// The base constructor binds to the current thread's Dispatcher, so create this on the UI
@@ -14,6 +14,7 @@ namespace Quaratia.Platform.Win32.WPF
         /// </summary>
         public WPFTimer()
         {
+            Tick += (sender, e) => { if (!repeats) Stop(); };
         }
 
         #region ITimer Members
