@@ -922,7 +922,7 @@ namespace Quaratia.Platform.Win32.WPF.WindowlessControls
                 frameworkElement.SizeChanged += FrameworkElement_SizeChanged;
             }
 
-            _FrameworkElementToContainer.Add(frameworkElement, container);
+            _FrameworkElementToContainer[frameworkElement] = container;
         }
 
         private void FrameworkElement_SizeChanged(object sender, SizeChangedEventArgs e)
