@@ -165,6 +165,7 @@ namespace Quaratia.Platform.Win32.WPF.WindowlessControls
             // The Closed handler is attached each time the menu opens and detached in
             // ContextMenu_Closed, so an open menu has one subscription.
             cm.Closed += new RoutedEventHandler(ContextMenu_Closed);
+            cm.Visibility = System.Windows.Visibility.Visible;
             menu.Visible = true;
             AxPointF position = new AxPointF(rect.Left, rect.Bottom);
             AxRectangleF screenRect = AxPlatform.PlatformServices.ScreenRectFromPoint(position);
@@ -456,7 +457,7 @@ namespace Quaratia.Platform.Win32.WPF.WindowlessControls
             System.Windows.Controls.MenuItem wpfmi = _AxMenuItemToWPFMenuItem[axparentmenu];
             if (wpfmi == null) { return; }
             System.Windows.Controls.MenuItem toremove = null;
-            foreach (System.Windows.Controls.MenuItem item in wpfmi.Items)
+            foreach (System.Windows.Controls.MenuItem item in wpfmi.Items.OfType<System.Windows.Controls.MenuItem>())
             {
                 if (item.Header.Equals(ConvertAccelerator(axmi.Text)))
                 {
@@ -501,6 +502,7 @@ namespace Quaratia.Platform.Win32.WPF.WindowlessControls
         {
             MenuItem axparentmenu = (MenuItem)sender;
             System.Windows.Controls.MenuItem wpfmi = _AxMenuItemToWPFMenuItem[axparentmenu];
+            if (wpfmi == null) { return; }
             AddWPFMenuItemsToParent(wpfmi, e.MenuItem);
         }
 
@@ -984,7 +986,7 @@ namespace Quaratia.Platform.Win32.WPF.WindowlessControls
             if (combo.IsKeyboardFocusWithin) { return; }
             Command command = (Command)combo.Tag;
             if (command == null) { return; }
-            string selitem = combo.SelectedItem as string;
+            string selitem = combo.SelectedItem is System.Windows.Controls.ComboBoxItem ? ((System.Windows.Controls.ComboBoxItem)combo.SelectedItem).Content as string : null;
             if (selitem == null) { selitem = ""; }
             switch (command.Info.Type)
             {
@@ -1030,7 +1032,7 @@ namespace Quaratia.Platform.Win32.WPF.WindowlessControls
         {
             System.Windows.Controls.ComboBox combo = (System.Windows.Controls.ComboBox)sender;
             Command command = (Command)combo.Tag;
-            object selitem = combo.SelectedItem as string;
+            object selitem = combo.SelectedItem is System.Windows.Controls.ComboBoxItem ? ((System.Windows.Controls.ComboBoxItem)combo.SelectedItem).Content as string : null;
             if (command == null) { return; }
             if (selitem == null) { selitem = ""; }
             switch (command.Info.Type)
@@ -1366,7 +1368,7 @@ namespace Quaratia.Platform.Win32.WPF.WindowlessControls
                         {
                             ListValueCommandInfo lvci = (ListValueCommandInfo)lci;
                             WPFMenuInfo wpfmi = _CommandInfoToWPFMenuInfo[lvci];
-                            int index = wpfmi.ParentMenuItem.Items.IndexOf(cmi);
+                            int index = wpfmi.ParentMenuItem.Items.IndexOf(cmi) - wpfmi.ParentMenuItem.Items.IndexOf(wpfmi.FirstMenuItem);
                             lvci.Value = lvci.GetValueAt(index);
                         }
                         else
