@@ -79,9 +79,14 @@ namespace Quaratia.Platform.WindowlessControls
 
         private void Content_Resize(object sender, EventArgs e)
         {
-            // The panel's size depends on the content's size only in Fit mode.
+            // The panel's size depends on the content's size in Fit mode, and the content's
+            // position depends on its size in Center and Far modes.
             if (VerticalAlignment == LayoutAlignment.Fit ||
-                HorizontalAlignment == LayoutAlignment.Fit)
+                HorizontalAlignment == LayoutAlignment.Fit ||
+                VerticalAlignment == LayoutAlignment.Center ||
+                HorizontalAlignment == LayoutAlignment.Center ||
+                VerticalAlignment == LayoutAlignment.Far ||
+                HorizontalAlignment == LayoutAlignment.Far)
                 DoLayout();
         }
 
