@@ -29,6 +29,7 @@ namespace Quaratia.Platform.WindowlessControls
 				if (object.ReferenceEquals(_SelectedControl, value)==false) {
 					if (_SelectedControl!=null) _SelectedControl.Selected = false;
 					_SelectedControl = value;
+					if (value!=null) value.Selected = true;
 					OnSelectedControlChanged(new AxControlEventArgs(value));
 				}
 			}
