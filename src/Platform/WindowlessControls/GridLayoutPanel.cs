@@ -452,8 +452,8 @@ namespace Quaratia.Platform.WindowlessControls
                 control.SetAttachedProperty(ROW, rowIndex = _NextRow);
                 control.SetAttachedProperty(COLUMN, colIndex = _NextCol);
 
-                row.NextSpot = _NextCol;
-                col.NextSpot = Math.Min(_NextRow, lastRow);
+                row.NextSpot = Math.Min(_NextCol + 1, lastCol);
+                col.NextSpot = Math.Min(_NextRow + 1, lastRow);
             }
             else if (rowIndex < 0)
             {
