@@ -114,13 +114,17 @@ namespace Quaratia.Platform.WindowlessControls
 
         private void SetDesiredSize()
         {
-            DesiredSize = new AxSizeF(_Padding.Width + _Body.DesiredHeight + _Body.Margins.Width, _Padding.Height + _Body.DesiredHeight + _Body.Margins.Height);
+            DesiredSize = new AxSizeF(_Padding.Width + _Body.DesiredSize.Width + _Body.Margins.Width, _Padding.Height + _Body.DesiredHeight + _Body.Margins.Height);
         }
 
         private void Header_Resize(object sender, EventArgs e)
         {
             // Keeps the top padding in step with the header's new height.
             _Padding.Top = _Header.Height + Header.Margins.Height + EXTRA_PADDING;
+            if (_Body != null)
+            {
+                SetDesiredSize();
+            }
         }
 
         private void Header_DesiredSizeChanged(object sender, EventArgs e)
