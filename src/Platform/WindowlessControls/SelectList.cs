@@ -264,7 +264,7 @@ namespace Quaratia.Platform.WindowlessControls {
 				_ManuallySizedPopup = true;
 				_PopupPanel.Width = value;
 				foreach (var container in _PopupPanel.Controls)
-					container.Width = Width;
+					container.Width = value;
 			}
 		}
 
@@ -501,6 +501,11 @@ namespace Quaratia.Platform.WindowlessControls {
 		/// Tabbable and the paint code rely on.
 		/// </summary>
 		private void SetFocus(MouseEventArgs e) {
+			if (_TextBoxAdapter != null) {
+				_ComboBoxText = Text;
+				RemoveEvents();
+				_TextBoxContainer.Adapter = null;
+			}
 			_ScrollableTextBoxAdapter = AxPlatform.PlatformServices.GetNativeControl<IScrollableTextBoxAdapter>();
 			_ScrollableTextBoxAdapter.ShowsHorizontalScrollbars = false;
 			_ScrollableTextBoxAdapter.ShowsVerticalScrollbars = false;
@@ -630,7 +635,7 @@ namespace Quaratia.Platform.WindowlessControls {
 				if (value.Equals(text)) {
 					SelectedIndexGuarded = i;
 					return;
-				} else if (!onlyExact && candidateIndex < 0 && value.StartsWith(Text, true, null))
+				} else if (!onlyExact && candidateIndex < 0 && value.StartsWith(text, true, null))
 					candidateIndex = i;
 				++i;
 			}
