@@ -72,9 +72,9 @@ namespace Quaratia.Platform.WindowlessControls
 				//Everything else is regular buttons that should be tabby. Should not be tabby if abstract.
 				if (base.Tabbable)
 				{
-					// Frameless buttons and link buttons drop out of tab order even when the base
-					// allows tabbing.
-					return RenderButtonFrame && !Link;
+					// Link buttons stay in tab order; other frameless buttons drop out even when
+					// the base allows tabbing.
+					return Link || RenderButtonFrame;
 				}
 				else return false;
 			}
