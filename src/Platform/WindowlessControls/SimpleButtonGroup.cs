@@ -132,16 +132,19 @@ namespace Quaratia.Platform.WindowlessControls
 			switch (e.KeyData)
 			{
 				case Key.Space:
-					GetControlAtIndex(FocusedButton).PerformClick();
+					var visibleButtons = ControlsToRender.ToList();
+					// A button hidden after it took the focus leaves the index past the visible ones.
+					if (FocusedButton < visibleButtons.Count)
+						((SimpleButton)visibleButtons[FocusedButton]).PerformClick();
 					e.Handled = true;
 					break;
 				case Key.Left:
-					FocusedButton = FocusedButton != 0 ? FocusedButton - 1 : GetControlCount() - 1;
+					FocusedButton = FocusedButton != 0 ? FocusedButton - 1 : ControlsToRender.ToList().Count - 1;
 					Invalidate(false);
 					e.Handled = true;
 					break;
 				case Key.Right:
-					FocusedButton = (FocusedButton + 1) % GetControlCount();
+					FocusedButton = (FocusedButton + 1) % ControlsToRender.ToList().Count;
 					Invalidate(false);
 					e.Handled = true;
 					break;
