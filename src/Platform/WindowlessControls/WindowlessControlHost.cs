@@ -1326,7 +1326,7 @@ namespace Quaratia.Platform.WindowlessControls
             AxPointF screenPoint = (AxPointF)e.Location;
             AxPointF p = ScreenPointToHostPoint(screenPoint);
 
-            WindowlessControl c = GetInnermostControlAt(p);
+            WindowlessControl c = GetInnermostControlAt(p + ScrollLocation);
             if (c == _LastDragOverControl)
                 return;
 
