@@ -77,8 +77,7 @@ namespace Quaratia.Tools.Scripting
 			StringBuilder bld = new StringBuilder(text);
 			int lastCharIndex = bld.Length - 1;
 			while (lastCharIndex >= 0 && bld[lastCharIndex] == '\n') lastCharIndex--;
-			if (bld.Length != lastCharIndex + 1)
-				_AtBeginningOfLine = true;
+			_AtBeginningOfLine = bld.Length != lastCharIndex + 1;
 			bld.Replace("\n", "\n" + _IndentString, 0, lastCharIndex + 1);
 			_Writer.Write(bld.ToString());
 		}
@@ -98,8 +97,7 @@ namespace Quaratia.Tools.Scripting
 			bld.AppendFormat(format, vals);
 			int lastCharIndex = bld.Length - 1;
 			while (lastCharIndex >= 0 && bld[lastCharIndex] == '\n') lastCharIndex--;
-			if (bld.Length != lastCharIndex + 1)
-				_AtBeginningOfLine = true;
+			_AtBeginningOfLine = bld.Length != lastCharIndex + 1;
 			bld.Replace("\n", "\n" + _IndentString, 0, lastCharIndex + 1);
 			_Writer.Write(bld.ToString());
 		}
