@@ -209,7 +209,7 @@ namespace Quaratia.Tests
 
             var hrc = new HtmlRenderingContext { PageStyle = page.Style, DocumentDPI = (int)doc.DocumentBaseDPI, ResourcePath = "files/page_1" };
             page.Diagram.RenderHtml(hrc);
-            Assert.Contains("var Jsonu0_mouseOver = {\"font-weight\":\"bold\",\n\"color\":\"#FF0000\",\n\"imgclass\":\"u0_mouseOver\"};", hrc.Html.ToString());
+            Assert.Contains("var Jsonu0_mouseOver = {\"font-weight\":\"bold\",\"color\":\"#FF0000\",\"imgclass\":\"u0_mouseOver\"};", hrc.Html.ToString());
             Assert.Contains("class=\"u0\" onmouseover=\"SetWidgetHover('u0',false);\" onmouseout=\"SetWidgetNotHover('u0',false);\"", hrc.Html.ToString());
             Assert.Contains(".u0_mouseOver {\n    background-image: url('../files/page_1/u0_mouseOver.png');\n}", hrc.Css.ToString());
         }

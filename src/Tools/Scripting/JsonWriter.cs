@@ -72,7 +72,7 @@ namespace Quaratia.Tools.Scripting {
             var entry = this.PushState();
             entry.WritingObject = true;
             entry.IsFirst = true;
-            entry.UseNewlines = true;
+            entry.UseNewlines = useNewlines;
         }
 
         [ComVisible(true)]
@@ -110,7 +110,7 @@ namespace Quaratia.Tools.Scripting {
             var entry = this.PushState();
             entry.WritingArray = true;
             entry.IsFirst = true;
-            entry.UseNewlines = true;
+            entry.UseNewlines = useNewlines;
         }
 
         [ComVisible(true)]
