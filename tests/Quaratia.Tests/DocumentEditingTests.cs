@@ -49,6 +49,11 @@ namespace Quaratia.Tests
             move.RollBack();
             add.RollBack();
             Assert.Equal(new[] { "Page 1", "Page 2", "Page 3" }, Names(map, home));
+            var up = new TreeEdit(TreeEditType.MoveNode, map, new[] { home.Children[1] }) { TargetNode = home, InsertIndex = 0 };
+            up.Commit();
+            up.RollBack();
+            Assert.Equal(new[] { "Page 1", "Page 2", "Page 3" }, Names(map, home));
+            Assert.Throws<InvalidOperationException>(() => home.MoveNode(home.Children[0], 0));
             Assert.Equal(4, doc.DepthFirstPagePackageIdList.Length);
 
             var masters = doc.MasterMap;
@@ -199,6 +204,7 @@ namespace Quaratia.Tests
             Assert.Throws<DocumentPropertyException>(() => button.Annotation.SetPropertyValue("Cost", "1"));
             key.RenameProperty("Owner", "Lead");
             Assert.Equal("Ann", button.Annotation.GetPropertyValue("Lead"));
+            Assert.Equal(-1, key.GetPropertyIndex("Owner"));
 
             button.Annotation.SetPropertyValue("Status", null);
             edit.RollBack();

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Moq;
 using Quaratia.Platform;
 using Quaratia.Platform.Drawing;
@@ -156,6 +157,12 @@ namespace Quaratia.Tests
             csv = (CsvAnnotationReportGeneratorConfiguration)LoadConfig(loaded, configIds[2]);
             Assert.Equal("widgets.csv", csv.ObjectReportPath);
             Assert.False(csv.ShowScreenshot);
+            // a field listed twice is dropped, not looped over for ever
+            var fields = csv.AnnotationPropertyNameSelectObjects;
+            fields.Add(new SelectObject(csv, fields[0].TextValue, true));
+            var count = Task.Run(() => csv.AnnotationPropertyNameSelectObjects.Count);
+            Assert.True(count.Wait(5000));
+            Assert.Equal(fields.Select(f => f.TextValue).Distinct().Count(), count.Result);
         }
 
         [Fact]

@@ -138,10 +138,13 @@ namespace Quaratia.Tests
             field.SetSize(new AxSizeF(150, 25));
             button.SetSize(new AxSizeF(60, 25));
             check.SetSize(new AxSizeF(100, 16));
+            var radio = new RadioButton(page) { Text = "Large", RadioGroup = "size {x}", Location = new AxPointF(10, 140) };
+            radio.SetSize(new AxSizeF(100, 16));
             page.Diagram.DiagramObjects.Add(box);
             page.Diagram.DiagramObjects.Add(field);
             page.Diagram.DiagramObjects.Add(button);
             page.Diagram.DiagramObjects.Add(check);
+            page.Diagram.DiagramObjects.Add(radio);
 
             var hrc = new HtmlRenderingContext { PageStyle = page.Style, DocumentDPI = (int)doc.DocumentBaseDPI, ResourcePath = "files/page_1", FullResourcePath = "out/files/page_1" };
             page.Diagram.RenderHtml(hrc);
@@ -162,6 +165,7 @@ namespace Quaratia.Tests
             Assert.Contains("<LABEL for=u4>", html);
             Assert.Contains("font-size:13px;font-weight:normal;font-style:normal;text-decoration:none;color:#333333;\">Agree</span>", html);
             Assert.Contains("<INPUT id=u4 style=\"position:absolute; left:-3px; top:-2px;\" type=checkbox value=checkbox", html);
+            Assert.Contains("name=\"size {x}\"", html);
         }
 
         [Fact]

@@ -23,6 +23,10 @@ namespace Quaratia.Tests
             Assert.Equal(2, strings.Count);
             Assert.Equal("Ouvrir", strings["Open"]);
             Assert.Equal("Enregistrer\t{0}", strings["Save \"{0}\""]);
+            // a comment after an entry, and a last entry with no newline
+            strings = StringDictionary.LoadFromStream(Text("\"A\" :: \"B\" # note\n\"C\" :: \"D\""), out error);
+            Assert.Null(error);
+            Assert.Equal(new[] { "B", "D" }, new[] { strings["A"], strings["C"] });
         }
 
         [Fact]

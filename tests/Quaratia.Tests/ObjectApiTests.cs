@@ -134,6 +134,11 @@ namespace Quaratia.Tests
             set.Action.AddSubExpression(new FCall(page, BuiltInFunctions.SET_CHECK_STATE, new DiagramObjectPathLiteral(page, path(agree)), new BooleanLiteral(page, true)));
             set.Action.AddSubExpression(new FCall(page, BuiltInFunctions.SET_SELECTED_OPTION, new DiagramObjectPathLiteral(page, path(color)), new StringLiteral(page, "Blue")));
             map.AddNode(null, onLoad, 2, set);
+            var onChange = tabs.InteractionMap.AddNode(null, tabs.InteractionMap.GetEventNode(InteractionEventType.OnPanelStateChange), 0, new InteractionCase(page) { Description = "Case 1" }, new AxSet<string>());
+            var again = new InteractionSetPanelStateAction(page);
+            again.AddPanelPathToDiagramAssociation(path(tabs));
+            again.SetPanelPathToDiagramAssociation(path(tabs), second.UniqueIdentifier);
+            tabs.InteractionMap.AddNode(null, onChange, 0, again);
 
             new RPScreenshotRenderer().PrepareDiagram(new RPPage(page, null).Diagram, new GeneratorSpecOptions(page), true, new List<Guid>());
 

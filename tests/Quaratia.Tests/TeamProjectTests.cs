@@ -62,6 +62,10 @@ namespace Quaratia.Tests
             two.BeginOperations();
             two.EndOperations(true);
             Assert.True(two.GetTeamPackageInfo(page).IsExternalCheckOut);
+            // offline, where the repository's locks are not read, one's own lock is not broken
+            var svn = new NSvnProvider();
+            Assert.DoesNotContain(svn.GetStatus(new AxUri(Path.Combine(dir, "one", "DO_NOT_EDIT", "SVN")), false), i => i.LockInfo.LockBroken);
+            Assert.DoesNotContain(svn.GetStatus(new AxUri(Path.Combine(dir, "two", "DO_NOT_EDIT", "SVN")), true), i => i.LockInfo.LockStolen);
             fileOne.Document.GetPackageInfo(page).PackageName = "Cart";
             one.BeginOperations();
             DocumentSyncReport report;

@@ -26,7 +26,7 @@ namespace Quaratia.Tests
             var platform = new Mock<IPlatformServices>();
             platform.Setup(p => p.SettingsProvider).Returns(settings);
             AxPlatform.RegisterPlatformServiceProvider(platform.Object);
-            var keys = new[] { "gridwidth-inches", "gridheight-inches", "snaptogrid", "RecentFile1", "RecentFile2" };
+            var keys = new[] { "gridwidth-inches", "gridheight-inches", "snaptogrid", "RecentFile1", "RecentFile2", "leftbarwidth" };
             foreach (var key in keys)
                 settings.Remove(key);
 
@@ -36,6 +36,7 @@ namespace Quaratia.Tests
 
             InterfaceSettings.GridSizeInches = new AxSizeF(.5F, .25F);
             InterfaceSettings.SnapToGrid = false;
+            InterfaceSettings.LeftSidebarWidth = 212.5F;
             InterfaceSettings.SetRecentlyUsedFiles(new[] { "a.rp", "b.rp" }, 2);
             InterfaceSettings.SetRecentlyUsedFiles(new[] { "c.rp" }, 2);
             Assert.Equal("False", Registry.CurrentUser.OpenSubKey(@"Software\Quaratia RP 4").GetValue("snaptogrid"));
@@ -43,6 +44,7 @@ namespace Quaratia.Tests
             platform.Setup(p => p.SettingsProvider).Returns(new W32StringSettings());
             Assert.Equal(new AxSizeF(.5F, .25F), InterfaceSettings.GridSizeInches);
             Assert.False(InterfaceSettings.SnapToGrid);
+            Assert.Equal(212.5F, InterfaceSettings.LeftSidebarWidth);
             Assert.Equal(new[] { "c.rp" }, InterfaceSettings.GetRecentlyUsedFiles(2));
             foreach (var key in keys)
                 settings.Remove(key);
