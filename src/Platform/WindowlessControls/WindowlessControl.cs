@@ -344,11 +344,11 @@ namespace Quaratia.Platform.WindowlessControls
 
         public virtual string ToolTip { get; set; }
         /// <summary>
-        /// in seconds
+        /// in milliseconds
         /// </summary>
         public float ToolTipShowTime { get; set; }
         /// <summary>
-        /// in seconds
+        /// in milliseconds
         /// </summary>
         public float ToolTipDuration { get; set; }
         /// <summary>
