@@ -33,7 +33,7 @@ namespace Quaratia.DocumentModel.Saving.Packaging
           this._Header = new MultiStoreHeader();
           // Page 0 is reserved for the header, so the first part gets page 1.
           s.Seek(0L, SeekOrigin.Begin);
-          s.SetLength(4096L);
+          s.SetLength(PAGE_SIZE);
           this._NextFreePageIndex = 1;
           break;
         case PackageStoreAccessMode.ReadWrite:
@@ -136,19 +136,13 @@ namespace Quaratia.DocumentModel.Saving.Packaging
     {
       // A new part starts on a fresh page. The file is extended to at least the start of that
       // page.
-      long num = (long) (this._NextFreePageIndex * 4096);
-      if (this._Data.Length < num)
-        this._Data.SetLength(num);
+      long partStart = (long) (this._NextFreePageIndex * PAGE_SIZE);
+      if (this._Data.Length < partStart)
+        this._Data.SetLength(partStart);
       MultiStoreItemInfo multiStoreItemInfo = new MultiStoreItemInfo();
       multiStoreItemInfo.Id = this._Header.GetNextPartId();
       multiStoreItemInfo.Name = name;
-      MultiStoreItemInfo local = multiStoreItemInfo;
-      MultiStore multiStore = this;
-      int num1 = multiStore._NextFreePageIndex;
-      int num2 = num1;
-      multiStore._NextFreePageIndex = num1 + 1;
-      int num3 = num2;
-      local.FirstPage = num3;
+      multiStoreItemInfo.FirstPage = this._NextFreePageIndex++;
       this._Header.AddItem(multiStoreItemInfo);
       // Between BeginUpdate and EndUpdate, header saves are held back, and EndUpdate writes the
       // header once.
@@ -185,7 +179,7 @@ namespace Quaratia.DocumentModel.Saving.Packaging
         this._CurrentPage = startPage;
         this._CurrentAbsolutePosition = 0L;
         // Every page, header page 0 included, begins with the 4-byte id of the part that owns it.
-        this._ParentStore._Data.Seek((long) startPage * 4096L, SeekOrigin.Begin);
+        this._ParentStore._Data.Seek((long) startPage * PAGE_SIZE, SeekOrigin.Begin);
         if (this._ParentStore._Mode == PackageStoreAccessMode.Write)
         {
           this._ParentStore._Data.Write(BitConverter.GetBytes(partId), 0, 4);
@@ -193,7 +187,7 @@ namespace Quaratia.DocumentModel.Saving.Packaging
         }
         else
         {
-          this._ReadBuffer = new byte[4096];
+          this._ReadBuffer = new byte[PAGE_SIZE];
           this._CurrentAbsolutePosition = 0L;
           // In read mode the first page is buffered at once, so its epilogue is checked before any
           // Read call.
@@ -205,11 +199,11 @@ namespace Quaratia.DocumentModel.Saving.Packaging
       {
         // The in-page offset comes from the position modulo 4096, and the file offset is that
         // offset added to the start of the current page.
-        int num1 = (int) (this._CurrentAbsolutePosition % 4096L);
-        long num2 = (long) this._CurrentPage * 4096L + (long) num1;
-        if (this._ParentStore._Data.Position == num2)
+        int offsetInPage = (int) (this._CurrentAbsolutePosition % PAGE_SIZE);
+        long filePosition = (long) this._CurrentPage * PAGE_SIZE + (long) offsetInPage;
+        if (this._ParentStore._Data.Position == filePosition)
           return;
-        this._ParentStore._Data.Seek(num2, SeekOrigin.Begin);
+        this._ParentStore._Data.Seek(filePosition, SeekOrigin.Begin);
       }
 
       private void ReadNextPage()
@@ -221,32 +215,32 @@ namespace Quaratia.DocumentModel.Saving.Packaging
       {
         if (page < 0)
           throw new Exception("Malformed Epilogue");
-        long offset = (long) page * 4096L;
+        long offset = (long) page * PAGE_SIZE;
         if (this._ParentStore._Data.Position != offset)
           this._ParentStore._Data.Seek(offset, SeekOrigin.Begin);
-        this._ParentStore._Data.Read(this._ReadBuffer, 0, 4096);
+        this._ParentStore._Data.Read(this._ReadBuffer, 0, PAGE_SIZE);
         this._CurrentPage = page;
-        this._CurrentAbsolutePosition = (long) page * 4096L + 4L;
+        this._CurrentAbsolutePosition = (long) page * PAGE_SIZE + 4L;
         // Each page ends in an 8-byte epilogue: a tag at 4088 and a value at 4092. The tag says
         // whether the value is the next page index or the count of payload bytes on this last
         // page.
         MultiStore.EpilogueTag epilogueTag = (MultiStore.EpilogueTag) BitConverter.ToInt32(this._ReadBuffer, 4088);
-        int num = BitConverter.ToInt32(this._ReadBuffer, 4092);
+        int epilogueValue = BitConverter.ToInt32(this._ReadBuffer, 4092);
         switch (epilogueTag)
         {
           case MultiStore.EpilogueTag.NextPage:
             // The next page must lie after the current one, so a chain cannot loop back on itself.
-            if (num <= page)
+            if (epilogueValue <= page)
               throw new Exception("Malformed Epilogue");
-            this._CurrentPageDataLength = 4084;
-            this._NextPage = num;
+            this._CurrentPageDataLength = PAGE_PAYLOAD;
+            this._NextPage = epilogueValue;
             break;
           case MultiStore.EpilogueTag.EndLocation:
             // A last page holds between 0 and 4084 payload bytes, which is 4096 minus the 4-byte
             // part id and the 8-byte epilogue.
-            if (num < 0 || num > 4084)
+            if (epilogueValue < 0 || epilogueValue > PAGE_PAYLOAD)
               throw new Exception("Malformed Epilogue");
-            this._CurrentPageDataLength = num;
+            this._CurrentPageDataLength = epilogueValue;
             this._NextPage = -1;
             break;
           default:
@@ -316,25 +310,25 @@ namespace Quaratia.DocumentModel.Saving.Packaging
       [ComVisible(true)]
       public override int Read(byte[] buffer, int offset, int count)
       {
-        int num = (int) (this._CurrentAbsolutePosition % 4096L);
+        int offsetInPage = (int) (this._CurrentAbsolutePosition % PAGE_SIZE);
         // Bytes left on this page, counted from the in-page offset. The payload starts at byte 4,
         // so for example with 4084 data bytes and an offset of 4, all 4084 bytes remain.
-        int count1 = this._CurrentPageDataLength - num + 4;
-        if (count >= count1)
+        int bytesLeftOnPage = this._CurrentPageDataLength - offsetInPage + 4;
+        if (count >= bytesLeftOnPage)
         {
-          Array.Copy(this._ReadBuffer, num, buffer, offset, count1);
-          this._CurrentAbsolutePosition = this._CurrentAbsolutePosition + (long) count1;
+          Array.Copy(this._ReadBuffer, offsetInPage, buffer, offset, bytesLeftOnPage);
+          this._CurrentAbsolutePosition = this._CurrentAbsolutePosition + (long) bytesLeftOnPage;
           if (this._NextPage < 0)
-            return count1;
+            return bytesLeftOnPage;
           this.ReadNextPage();
           // When a read crosses a page boundary, it fills the rest of the caller's buffer from the
           // next page in the chain. The total then covers both pages.
-          int num2 = count1 + this.Read(buffer, offset + count1, count - count1);
-          base.Read(buffer, offset, num2);
-          return num2;
+          int bytesRead = bytesLeftOnPage + this.Read(buffer, offset + bytesLeftOnPage, count - bytesLeftOnPage);
+          base.Read(buffer, offset, bytesRead);
+          return bytesRead;
         }
         this._CurrentAbsolutePosition = this._CurrentAbsolutePosition + (long) count;
-        Array.Copy(this._ReadBuffer, num, buffer, offset, count);
+        Array.Copy(this._ReadBuffer, offsetInPage, buffer, offset, count);
         base.Read(buffer, offset, count);
         return count;
       }
@@ -361,25 +355,25 @@ namespace Quaratia.DocumentModel.Saving.Packaging
       [ComVisible(true)]
       public override void Write(byte[] buffer, int offset, int count)
       {
-        int num1 = (int) (this._CurrentAbsolutePosition % 4096L);
+        int offsetInPage = (int) (this._CurrentAbsolutePosition % PAGE_SIZE);
         // Room left before the epilogue starts at 4088. At the start of a fresh page the offset is
         // 4, so 4084 bytes fit.
-        int num2 = 4088 - num1;
-        int num3 = Math.Min(num2, count);
+        int roomOnPage = 4088 - offsetInPage;
+        int bytesOnPage = Math.Min(roomOnPage, count);
         this.SeekToAbsoluteLocation();
-        this._ParentStore._Data.Write(buffer, offset, num3);
-        base.Write(buffer, offset, num3);
-        this._CurrentAbsolutePosition = this._CurrentAbsolutePosition + (long) num3;
+        this._ParentStore._Data.Write(buffer, offset, bytesOnPage);
+        base.Write(buffer, offset, bytesOnPage);
+        this._CurrentAbsolutePosition = this._CurrentAbsolutePosition + (long) bytesOnPage;
         // A write that ends exactly at 4088 still returns here, so the current page is left open
         // for the next write or for Close.
-        if (count <= num2)
+        if (count <= roomOnPage)
           return;
         // The epilogue names _NextFreePageIndex as the next page, and StartNewPage then claims
         // that same index. This order keeps the link and the page that is actually written in
         // agreement.
         this.WritePageEpilogue();
         this.StartNewPage();
-        this.Write(buffer, offset + num3, count - num3);
+        this.Write(buffer, offset + bytesOnPage, count - bytesOnPage);
       }
 
       private void StartNewPage()
@@ -410,8 +404,8 @@ namespace Quaratia.DocumentModel.Saving.Packaging
         {
           // The payload length of the last page is the in-page offset minus the 4-byte part id. It
           // is written as an EndLocation epilogue at the page's last 8 bytes.
-          int num = (int) (this._CurrentAbsolutePosition % 4096L) - 4;
-          long position = (long) ((this._CurrentPage + 1) * 4096);
+          int payloadLength = (int) (this._CurrentAbsolutePosition % PAGE_SIZE) - 4;
+          long position = (long) ((this._CurrentPage + 1) * PAGE_SIZE);
           if (this._ParentStore._Data.Length < position)
           {
             // The file is grown to end just before the epilogue, and the 8-byte write that follows
@@ -422,7 +416,7 @@ namespace Quaratia.DocumentModel.Saving.Packaging
           else
             this._ParentStore._Data.Seek(position - 8L, SeekOrigin.Begin);
           this._ParentStore._Data.Write(BitConverter.GetBytes(2), 0, 4);
-          this._ParentStore._Data.Write(BitConverter.GetBytes(num), 0, 4);
+          this._ParentStore._Data.Write(BitConverter.GetBytes(payloadLength), 0, 4);
         }
         base.Close();
       }
