@@ -22,14 +22,14 @@ internal static class Evaluater
         switch (expr.Tag)
         {
             case 1:
-                Tokens.expr.Int num = (Tokens.expr.Int) expr;
-                int qual = num.item;
+                Tokens.expr.Int intLiteral = (Tokens.expr.Int) expr;
+                int qual = intLiteral.item;
                 return new Quaratia.StringFunctionsParser.LiteralSTO(Quaratia.StringFunctionsParser.Type.Int, qual);
 
             case 2:
-                Tokens.expr.Float num2 = (Tokens.expr.Float) expr;
-                double num3 = num2.item;
-                return new Quaratia.StringFunctionsParser.LiteralSTO(Quaratia.StringFunctionsParser.Type.Float, num3);
+                Tokens.expr.Float floatLiteral = (Tokens.expr.Float) expr;
+                double value = floatLiteral.item;
+                return new Quaratia.StringFunctionsParser.LiteralSTO(Quaratia.StringFunctionsParser.Type.Float, value);
 
             case 3:
                 Tokens.expr.Paren paren = (Tokens.expr.Paren) expr;

@@ -85,9 +85,9 @@ namespace Quaratia.DocumentModel.Objects
                 // In CenterOfChildren style depth maps to y and span to x. With the defaults,
                 // depth 2 and span 1.5 give y = (60 - 40) * 2 + 25 = 65 and x = 110 * 1.5 + 25 =
                 // 190.
-                float num = ((this._NodeSize.Height + this._ParentChildNodePadding) * pos._Depth) + this._DiagramOffset.Y;
-                float num2 = ((this._NodeSize.Width + this._SiblingNodeSpacing) * pos._Span) + this._DiagramOffset.X;
-                return new AxRectangleF(num2, num, this._NodeSize.Width, this._NodeSize.Height);
+                float top = ((this._NodeSize.Height + this._ParentChildNodePadding) * pos._Depth) + this._DiagramOffset.Y;
+                float left = ((this._NodeSize.Width + this._SiblingNodeSpacing) * pos._Span) + this._DiagramOffset.X;
+                return new AxRectangleF(left, top, this._NodeSize.Width, this._NodeSize.Height);
             }
             if (this.Style != FlowStyle.Tree)
             {
@@ -181,14 +181,11 @@ namespace Quaratia.DocumentModel.Objects
 
         private void SetLeafNodeSpans(IEnumerable<Node> leafNodes, Dictionary<Node, DiagramPosition> nodeToPosition)
         {
-            int num = 0;
+            int span = 0;
             foreach (Node node in leafNodes)
             {
                 DiagramPosition position = nodeToPosition[node];
-                DiagramPosition position2 = position;
-                int num2 = num;
-                num = num2 + 1;
-                position2._Span = num2;
+                position._Span = span++;
             }
         }
 

@@ -261,11 +261,10 @@ namespace Quaratia.DocumentModel.Objects
             AxColor color = ((SolidFill) this.BorderFill).Color;
             // One colour goes to all four sides, overwriting any per-side colours loaded earlier,
             // and is then pushed onto the adjacent cells.
-            AxColor color2 = color;
             this.LeftBorderColor = color;
-            this.TopBorderColor = color2;
-            this.RightBorderColor = color2;
-            this.BottomBorderColor = color2;
+            this.TopBorderColor = color;
+            this.RightBorderColor = color;
+            this.BottomBorderColor = color;
             this.UpdateNeighboringBorderColors();
         }
 
@@ -273,11 +272,10 @@ namespace Quaratia.DocumentModel.Objects
         public void SetBorderWidths()
         {
             float borderWidth = this.BorderWidth;
-            float num2 = borderWidth;
             this.LeftBorderWidth = borderWidth;
-            this.TopBorderWidth = num2;
-            this.RightBorderWidth = num2;
-            this.BottomBorderWidth = num2;
+            this.TopBorderWidth = borderWidth;
+            this.RightBorderWidth = borderWidth;
+            this.BottomBorderWidth = borderWidth;
             this.UpdateNeighboringBorderWidths();
         }
 
@@ -290,36 +288,36 @@ namespace Quaratia.DocumentModel.Objects
                 Table table = parent as Table;
                 if (table != null)
                 {
-                    int num;
-                    int num2;
-                    table.GetPosition(this, out num, out num2);
+                    int row;
+                    int column;
+                    table.GetPosition(this, out row, out column);
                     // The row index (first out value) is bounded by Rows and the column index
                     // (second) by Columns. Each shared edge is copied onto the neighbour, so
                     // whichever cell was set last decides the colour of that edge.
-                    if (num2 > 0)
+                    if (column > 0)
                     {
-                        TableCell cell = table.GetTableCell(num, num2 - 1);
+                        TableCell cell = table.GetTableCell(row, column - 1);
                         // This sets the neighbour's property directly rather than calling its
                         // SetBorderFills, so the update reaches only the four adjacent cells and
                         // does not cascade across the table.
                         cell.RightBorderColor = this.LeftBorderColor;
                         cell.OnDataChanged(EventArgs.Empty);
                     }
-                    if (num > 0)
+                    if (row > 0)
                     {
-                        TableCell cell2 = table.GetTableCell(num - 1, num2);
+                        TableCell cell2 = table.GetTableCell(row - 1, column);
                         cell2.BottomBorderColor = this.TopBorderColor;
                         cell2.OnDataChanged(EventArgs.Empty);
                     }
-                    if (num2 < (table.Columns - 1))
+                    if (column < (table.Columns - 1))
                     {
-                        TableCell cell3 = table.GetTableCell(num, num2 + 1);
+                        TableCell cell3 = table.GetTableCell(row, column + 1);
                         cell3.LeftBorderColor = this.RightBorderColor;
                         cell3.OnDataChanged(EventArgs.Empty);
                     }
-                    if (num < (table.Rows - 1))
+                    if (row < (table.Rows - 1))
                     {
-                        TableCell cell4 = table.GetTableCell(num + 1, num2);
+                        TableCell cell4 = table.GetTableCell(row + 1, column);
                         cell4.TopBorderColor = this.BottomBorderColor;
                         cell4.OnDataChanged(EventArgs.Empty);
                     }
@@ -335,30 +333,30 @@ namespace Quaratia.DocumentModel.Objects
                 Table table = parent as Table;
                 if (table != null)
                 {
-                    int num;
-                    int num2;
-                    table.GetPosition(this, out num, out num2);
-                    if (num2 > 0)
+                    int row;
+                    int column;
+                    table.GetPosition(this, out row, out column);
+                    if (column > 0)
                     {
-                        TableCell cell = table.GetTableCell(num, num2 - 1);
+                        TableCell cell = table.GetTableCell(row, column - 1);
                         cell.RightBorderWidth = this.LeftBorderWidth;
                         cell.OnDataChanged(EventArgs.Empty);
                     }
-                    if (num > 0)
+                    if (row > 0)
                     {
-                        TableCell cell2 = table.GetTableCell(num - 1, num2);
+                        TableCell cell2 = table.GetTableCell(row - 1, column);
                         cell2.BottomBorderWidth = this.TopBorderWidth;
                         cell2.OnDataChanged(EventArgs.Empty);
                     }
-                    if (num2 < (table.Columns - 1))
+                    if (column < (table.Columns - 1))
                     {
-                        TableCell cell3 = table.GetTableCell(num, num2 + 1);
+                        TableCell cell3 = table.GetTableCell(row, column + 1);
                         cell3.LeftBorderWidth = this.RightBorderWidth;
                         cell3.OnDataChanged(EventArgs.Empty);
                     }
-                    if (num < (table.Rows - 1))
+                    if (row < (table.Rows - 1))
                     {
-                        TableCell cell4 = table.GetTableCell(num + 1, num2);
+                        TableCell cell4 = table.GetTableCell(row + 1, column);
                         cell4.TopBorderWidth = this.BottomBorderWidth;
                         cell4.OnDataChanged(EventArgs.Empty);
                     }

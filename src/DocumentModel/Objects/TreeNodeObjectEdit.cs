@@ -276,11 +276,11 @@ namespace Quaratia.DocumentModel.Objects
 						}
 					}
 					list = new List<Pair<TreeNodeObject, int>>();
-					foreach (int num2 in this._OldIndexToTreeNode.Keys)
+					foreach (int oldIndex in this._OldIndexToTreeNode.Keys)
 					{
 						// Each node moves one slot up, processed from the lowest index. Example:
 						// nodes at 2 and 3 go to 1, then 2.
-						list.Add(new Pair<TreeNodeObject, int>(this._OldIndexToTreeNode[num2], num2 - 1));
+						list.Add(new Pair<TreeNodeObject, int>(this._OldIndexToTreeNode[oldIndex], oldIndex - 1));
 					}
 					treeNodeObject11.ParentNode.MoveChildNodes(list, this._OldParent);
 					break;
@@ -297,9 +297,9 @@ namespace Quaratia.DocumentModel.Objects
 						}
 					}
 					list = new List<Pair<TreeNodeObject, int>>();
-					foreach (int num3 in this._OldIndexToTreeNode.Keys)
+					foreach (int oldIndex in this._OldIndexToTreeNode.Keys)
 					{
-						list.Add(new Pair<TreeNodeObject, int>(this._OldIndexToTreeNode[num3], num3 + 1));
+						list.Add(new Pair<TreeNodeObject, int>(this._OldIndexToTreeNode[oldIndex], oldIndex + 1));
 					}
 					// Processed from the highest index so a node is not moved into a slot another
 					// selected node still holds. Example: nodes at 2 and 3 go 3→4, then 2→3.
@@ -338,8 +338,8 @@ namespace Quaratia.DocumentModel.Objects
 					{
 						while (enumerator4.MoveNext())
 						{
-							int num4 = enumerator4.Current;
-							list.Add(new Pair<TreeNodeObject, int>(this._OldIndexToTreeNode[num4], index));
+							int oldIndex = enumerator4.Current;
+							list.Add(new Pair<TreeNodeObject, int>(this._OldIndexToTreeNode[oldIndex], index));
 							index++;
 						}
 					}
@@ -372,8 +372,8 @@ namespace Quaratia.DocumentModel.Objects
 					{
 						while (enumerator6.MoveNext())
 						{
-							int num5 = enumerator6.Current;
-							list.Add(new Pair<TreeNodeObject, int>(this._OldIndexToTreeNode[num5], indexOfChild + index));
+							int oldIndex = enumerator6.Current;
+							list.Add(new Pair<TreeNodeObject, int>(this._OldIndexToTreeNode[oldIndex], indexOfChild + index));
 							index++;
 						}
 					}
@@ -444,19 +444,19 @@ namespace Quaratia.DocumentModel.Objects
 					// Ascending insertion means each lower slot is refilled before a higher one.
 					// Example: deleting 1 and 3, then inserting at 1 and then 3, restores the
 					// original order.
-					foreach (int num in this._OldIndexToTreeNode.Keys)
+					foreach (int oldIndex in this._OldIndexToTreeNode.Keys)
 					{
-						TreeNodeObject treeNodeObject6 = this._OldIndexToTreeNode[num];
-						this._OldParent.AddChildNode(num, treeNodeObject6);
+						TreeNodeObject treeNodeObject6 = this._OldIndexToTreeNode[oldIndex];
+						this._OldParent.AddChildNode(oldIndex, treeNodeObject6);
 					}
 					break;
 				}
 				case TreeNodeObjectEditType.MoveUp:
 				{
 					list = new List<Pair<TreeNodeObject, int>>();
-					foreach (int num2 in this._OldIndexToTreeNode.Keys)
+					foreach (int oldIndex in this._OldIndexToTreeNode.Keys)
 					{
-						list.Add(new Pair<TreeNodeObject, int>(this._OldIndexToTreeNode[num2], num2));
+						list.Add(new Pair<TreeNodeObject, int>(this._OldIndexToTreeNode[oldIndex], oldIndex));
 					}
 					// Reverse of Commit's order: highest index first, so each node returns to its
 					// old slot without displacing another selected node.
@@ -467,9 +467,9 @@ namespace Quaratia.DocumentModel.Objects
 				case TreeNodeObjectEditType.MoveDown:
 				{
 					list = new List<Pair<TreeNodeObject, int>>();
-					foreach (int num3 in this._OldIndexToTreeNode.Keys)
+					foreach (int oldIndex in this._OldIndexToTreeNode.Keys)
 					{
-						list.Add(new Pair<TreeNodeObject, int>(this._OldIndexToTreeNode[num3], num3));
+						list.Add(new Pair<TreeNodeObject, int>(this._OldIndexToTreeNode[oldIndex], oldIndex));
 					}
 					// Ascending here, the opposite of MoveDown's Commit order.
 					this._OldParent.MoveChildNodes(list, this._OldParent);
@@ -480,9 +480,9 @@ namespace Quaratia.DocumentModel.Objects
 				{
 					TreeNodeObject treeNodeObject7 = (TreeNodeObject)this._EditedObjects[0];
 					list = new List<Pair<TreeNodeObject, int>>();
-					foreach (int num4 in this._OldIndexToTreeNode.Keys)
+					foreach (int oldIndex in this._OldIndexToTreeNode.Keys)
 					{
-						list.Add(new Pair<TreeNodeObject, int>(this._OldIndexToTreeNode[num4], num4));
+						list.Add(new Pair<TreeNodeObject, int>(this._OldIndexToTreeNode[oldIndex], oldIndex));
 					}
 					// Moves nodes from their current parent back under the old parent at their
 					// recorded indices, in ascending order.
