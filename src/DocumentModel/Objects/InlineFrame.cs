@@ -120,7 +120,7 @@ namespace Quaratia.DocumentModel.Objects
                 // and scrollbars are drawn in the frame's own coordinates.
                 IGraphicsState gs = g.Save();
 
-                // Grow the clipping bounds by 1 world unit to ensure entire inside is captured (issue 1912).
+                // Grow the clipping bounds by 1 world unit to ensure entire inside is captured.
                 AxSizeF worldClipOffset = DrawingFunctions.TransformSize(AxCoordinateSpace.World, AxCoordinateSpace.Device, new AxSizeF(1, 1), g);
                 AxRectangleF clipRect = new AxRectangleF(rect.Location, rect.Size + worldClipOffset);
                 g.SetClip(clipRect, CombineMode.Intersect);
