@@ -160,7 +160,7 @@ namespace Quaratia.DocumentModel.Objects
 		{
 			TreeNodeObject treeNodeObject = null;
 			List<Pair<TreeNodeObject, int>> list;
-			TreeNodeObject parentNode_2 = null;
+			TreeNodeObject grandparent = null;
 			int indexOfChild;
 			int index;
 			switch (this._EditType)
@@ -364,8 +364,8 @@ namespace Quaratia.DocumentModel.Objects
 					}
 					// Outdented nodes go to the grandparent, right after the old parent. Example:
 					// old parent at index 4 and three nodes gives targets 5, 6, 7.
-					parentNode_2 = this._OldParent.ParentNode;
-					indexOfChild = parentNode_2.IndexOfChild(this._OldParent);
+					grandparent = this._OldParent.ParentNode;
+					indexOfChild = grandparent.IndexOfChild(this._OldParent);
 					list = new List<Pair<TreeNodeObject, int>>();
 					index = 1;
 					using (SortedDictionary<int, TreeNodeObject>.KeyCollection.Enumerator enumerator6 = this._OldIndexToTreeNode.Keys.GetEnumerator())
@@ -377,7 +377,7 @@ namespace Quaratia.DocumentModel.Objects
 							index++;
 						}
 					}
-					treeNodeObject17.ParentNode.MoveChildNodes(list, parentNode_2);
+					treeNodeObject17.ParentNode.MoveChildNodes(list, grandparent);
 					break;
 				}
 				case TreeNodeObjectEditType.Icon:
