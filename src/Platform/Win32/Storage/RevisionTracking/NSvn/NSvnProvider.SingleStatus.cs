@@ -18,16 +18,7 @@ namespace Quaratia.Platform.Win32.Storage.RevisionTracking.NSvn
             _Client.Status(out revision, localPath.LocalPath, Revision.Unspecified, delegate(string path, Status stat)
             {
                 if (result == null && Path.GetFullPath(path) == target)
-                {
-                    result = GetRepositoryItemInfo(path, stat);
-                    if (!connectToRepository)
-                    {
-                        // The repository lock is not read offline, so its absence proves nothing.
-                        RepositoryItemLock lockInfo = result.LockInfo;
-                        lockInfo.LockBroken = false;
-                        result.LockInfo = lockInfo;
-                    }
-                }
+                    result = GetRepositoryItemInfo(path, stat, connectToRepository);
             }, false, true, connectToRepository, true);
             return result;
         }

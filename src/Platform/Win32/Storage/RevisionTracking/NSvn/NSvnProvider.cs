@@ -763,13 +763,7 @@ namespace Quaratia.Platform.Win32.Storage.RevisionTracking.NSvn
             StatusCallback statHandler = delegate(string path, global::NSvn.Core.Status stat)
             {
                 // Get item info
-                RepositoryItemInfo info = GetRepositoryItemInfo(path, stat);
-                if (!connectToRepository) {
-                    // The repository lock is not read offline, so its absence proves nothing.
-                    RepositoryItemLock lockInfo = info.LockInfo;
-                    lockInfo.LockBroken = false;
-                    info.LockInfo = lockInfo;
-                }
+                RepositoryItemInfo info = GetRepositoryItemInfo(path, stat, connectToRepository);
                 itemList.Add(info);
             };
 
@@ -785,9 +779,10 @@ namespace Quaratia.Platform.Win32.Storage.RevisionTracking.NSvn
 
         /// <summary>
         /// Maps one NSvn status to the provider's model: local text state, lock details and the
-        /// state reported by the repository.
+        /// state reported by the repository. Without connectToRepository the repository's locks
+        /// were not read, so no lock is reported broken.
         /// </summary>
-        private RepositoryItemInfo GetRepositoryItemInfo(string path, global::NSvn.Core.Status stat)
+        private RepositoryItemInfo GetRepositoryItemInfo(string path, global::NSvn.Core.Status stat, bool connectToRepository)
         {
             // Get local info
             RepositoryItemInfo result = new RepositoryItemInfo();
@@ -871,11 +866,12 @@ namespace Quaratia.Platform.Win32.Storage.RevisionTracking.NSvn
 
                 repoLock.LockBroken = false;
                 repoLock.LockStolen = false;
-                // A token held locally but missing in the repository means the lock was broken.
+                // A token held locally but missing in the repository means the lock was broken,
+                // when the repository was asked.
                 // Two different non-null tokens mean it was stolen. Equal tokens, including both
                 // null, leave both flags false.
                 if (localLockToken != null && reposLockToken == null)
-                    repoLock.LockBroken = true;
+                    repoLock.LockBroken = connectToRepository;
                 else if (localLockToken != null && localLockToken != reposLockToken)
                     repoLock.LockStolen = true;
             }
