@@ -345,14 +345,7 @@ namespace Quaratia.DocumentModel.Objects {
                 // tall.
                 float lineLength7 = lineLength*0.2f;
 
-                if (rect.Width < rect.Height) {
-                    float ratio = rect.Width >= rect.Height ? rect.Width/rect.Height : 2.5f;
-                    path.AddArc(0, rect.Height - 2*lineLength7, rect.Width, lineLength7*2, 0, 180);
-                }
-                else {
-                    path.AddArc(0, rect.Height - 2*lineLength7, rect.Width, lineLength7*2,
-                        0, 180);
-                }
+                path.AddArc(0, rect.Height - 2*lineLength7, rect.Width, lineLength7*2, 0, 180);
                 
                 path.AddLine(0, rect.Height-lineLength7, 0, lineLength7);
                 path.AddArc(0, 0, rect.Width, lineLength7*2, 180, 180);
