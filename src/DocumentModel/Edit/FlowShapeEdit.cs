@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Linq;
 using Quaratia.DocumentModel.Objects;
 using Quaratia.DocumentModel.Saving;
 using Quaratia.Linq.Collections;
@@ -88,21 +89,15 @@ namespace Quaratia.DocumentModel.Edit
             switch (_EditType)
             {
                 case FlowShapeEditType.SetShape:
-                    foreach (DiagramObject diagramObj in _FlowShapeCollection)
+                    foreach (FlowShape flowShape in _FlowShapeCollection.OfType<FlowShape>())
                     {
-                        FlowShape flowShape = diagramObj as FlowShape;
-                        if (flowShape == null)
-                            continue;
                         flowShape.FlowShapeType = _NewShapeType;
                     }
                     break;
 
                 case FlowShapeEditType.SetReferencePage:
-                    foreach (DiagramObject diagramObj in _FlowShapeCollection)
+                    foreach (FlowShape flowShape in _FlowShapeCollection.OfType<FlowShape>())
                     {
-                        FlowShape flowShape = diagramObj as FlowShape;
-                        if (flowShape == null)
-                            continue;
                         flowShape.SetReferencePagePackageId(this._NewReferencePagePackageId);
                     }
                     break;
@@ -117,11 +112,8 @@ namespace Quaratia.DocumentModel.Edit
             switch (_EditType)
             {
                 case FlowShapeEditType.SetShape:
-                    foreach (DiagramObject diagramObj in _FlowShapeCollection)
+                    foreach (FlowShape flowShape in _FlowShapeCollection.OfType<FlowShape>())
                     {
-                        FlowShape flowShape = diagramObj as FlowShape;
-                        if (flowShape == null)
-                            continue;
                         // The lookup keys on the shape itself, so a shape added to the collection
                         // after construction has no stored value.
                         flowShape.FlowShapeType = (FlowShapeType)_FlowShapeToOldShapeType[flowShape];
@@ -129,11 +121,8 @@ namespace Quaratia.DocumentModel.Edit
                     break;
 
                 case FlowShapeEditType.SetReferencePage:
-                    foreach (DiagramObject diagramObj in _FlowShapeCollection)
+                    foreach (FlowShape flowShape in _FlowShapeCollection.OfType<FlowShape>())
                     {
-                        FlowShape flowShape = diagramObj as FlowShape;
-                        if (flowShape == null)
-                            continue;
                         Guid oldReferencePagePackageId = (Guid)_FlowShapeToOldReferencePage[flowShape];
                         flowShape.SetReferencePagePackageId(oldReferencePagePackageId);
 

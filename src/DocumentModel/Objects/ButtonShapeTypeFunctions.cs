@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text;
 using Quaratia.International;
 
@@ -174,10 +175,8 @@ namespace Quaratia.DocumentModel.Objects
         [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public override void Commit()
         {
-            foreach (DiagramObject obj in _ButtonShapeCollection)
+            foreach (ButtonShape b in _ButtonShapeCollection.OfType<ButtonShape>())
             {
-                ButtonShape b = obj as ButtonShape;
-                if (b == null) continue;
                 // Every shape gets the same new type, whatever its type was before.
                 b.ButtonShapeType = _NewShapeType;
             }
@@ -204,10 +203,8 @@ namespace Quaratia.DocumentModel.Objects
         [System.Runtime.InteropServices.ComVisibleAttribute(true)]
         public override void RollBack()
         {
-            foreach (DiagramObject obj in _ButtonShapeCollection)
+            foreach (ButtonShape b in _ButtonShapeCollection.OfType<ButtonShape>())
             {
-                ButtonShape b = obj as ButtonShape;
-                if (b == null) continue;
                 // Depends on the constructor's snapshot, so the collection should hold the same
                 // shapes it held when this edit was created.
                 b.ButtonShapeType = (ButtonShapeType)_ButtonShapeToOldShapeType[b];
