@@ -270,17 +270,10 @@ namespace Quaratia.DocumentModel
                     info.ResetPackageId();
                     SetPackageInfo(info);
 
-                    //update sitemap linkage
-                    if (info.PackageTypeName.Equals("Quaratia:Master"))
-                    {
-                        Node mn = MasterMap.GetNodeFromObject(oldPackageId);
-                        MasterMap.AssignObjectToNode(mn, info.PackageId);
-                    }
-                    else
-                    {
-                        Node n = Sitemap.GetNodeFromObject(oldPackageId);
-                        Sitemap.AssignObjectToNode(n, info.PackageId);
-                    }
+                    //update sitemap or master map linkage
+                    TreeMap map = info.PackageTypeName.Equals("Quaratia:Master") ? (TreeMap)MasterMap : Sitemap;
+                    Node n = map.GetNodeFromObject(oldPackageId);
+                    map.AssignObjectToNode(n, info.PackageId);
                 }
             }
             // This is raised once, after every page and master id has been replaced.
