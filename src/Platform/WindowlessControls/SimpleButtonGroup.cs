@@ -129,22 +129,22 @@ namespace Quaratia.Platform.WindowlessControls
 		/// </summary>
 		protected internal override void OnCommandKeyPressed(AxKeyEventArgs e)
 		{
+			var visibleButtons = ControlsToRender.ToList();
 			switch (e.KeyData)
 			{
 				case Key.Space:
-					var visibleButtons = ControlsToRender.ToList();
 					// A button hidden after it took the focus leaves the index past the visible ones.
 					if (FocusedButton < visibleButtons.Count)
 						((SimpleButton)visibleButtons[FocusedButton]).PerformClick();
 					e.Handled = true;
 					break;
 				case Key.Left:
-					FocusedButton = FocusedButton != 0 ? FocusedButton - 1 : ControlsToRender.ToList().Count - 1;
+					FocusedButton = FocusedButton != 0 ? FocusedButton - 1 : visibleButtons.Count - 1;
 					Invalidate(false);
 					e.Handled = true;
 					break;
 				case Key.Right:
-					FocusedButton = (FocusedButton + 1) % ControlsToRender.ToList().Count;
+					FocusedButton = (FocusedButton + 1) % visibleButtons.Count;
 					Invalidate(false);
 					e.Handled = true;
 					break;
