@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Linq;
 using System.Drawing;
 using Quaratia.Legacy.Version3_1.DocumentModel.Saving;
 using System.Runtime.InteropServices;
@@ -234,13 +235,8 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
         public Page GetPageByUniqueIdentifier(Guid id)
         {
             // Values that are not pages, including null, are skipped.
-            foreach (object value in _NodeTable.Values)
+            foreach (Page associatedPage in _NodeTable.Values.OfType<Page>())
             {
-                Page associatedPage = value as Page;
-                if (associatedPage == null)
-                {
-                    continue;
-                }
                 Guid currentId = associatedPage.UniqueIdentifier;
                 if (currentId.Equals(id))
                 {
