@@ -79,6 +79,9 @@ namespace Quaratia.Tests
             // one filled arrow, its tip moved to the end point
             var tip = (AxMatrix.TranslateOperation)arrows.Single().PathInfo.OfType<AxGraphicsPath.TransformData>().Last().TransformMatrix.Operations.Single();
             Assert.Equal(new AxPointF(400, 30), new AxPointF(tip.DX, tip.DY));
+            // turned to point on along the last segment, into the shape
+            var turn = (AxMatrix.RotateOperation)arrows.Single().PathInfo.OfType<AxGraphicsPath.TransformData>().First().TransformMatrix.Operations.Single();
+            Assert.Equal(90f, turn.Angle);
         }
 
         [Fact]
@@ -102,7 +105,7 @@ namespace Quaratia.Tests
 
             // CenterOfChildren: leaves side by side, each parent centred over its first and last child
             flow = new FlowGenerator { Style = FlowStyle.CenterOfChildren }.GenerateTreeFlowToDiagram(home, sitemap, page);
-            Assert.Equal(new[] { "Home 135,25", "Page 1 25,45", "Page 2 135,45", "Page 2a 135,65", "Page 3 245,45" },
+            Assert.Equal(new[] { "Home 135,25", "Page 1 25,125", "Page 2 135,125", "Page 2a 135,225", "Page 3 245,125" },
                 flow.OfType<FlowShape>().Select(f => text(f) + " " + f.Location.X + "," + f.Location.Y));
             Assert.All(flow.OfType<Connector>(), c => Assert.Equal("bottom top", c.StartConnectorName + " " + c.EndConnectorName));
         }

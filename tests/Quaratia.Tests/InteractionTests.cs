@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Quaratia.DocumentModel;
 using Quaratia.DocumentModel.Expressions;
 using Quaratia.DocumentModel.Interaction;
 using Quaratia.DocumentModel.Objects;
 using Quaratia.DocumentModel.DiagramEditor;
+using Quaratia.DocumentModel.Saving;
 using Moq;
 using Quaratia.Linq.Collections;
 using Quaratia.Platform;
@@ -65,6 +67,20 @@ namespace Quaratia.Tests
                 "  Case 2\n (Else If value of variable Answer equals \"yes\"):\n" +
                 "    Set value of variable Answer equal to \"no\", and\n text on widget Panel A equal to \"done\"",
                 map.GetFullEventDescription(map.GetEvent(InteractionEventType.OnClick)));
+
+            // the hide as an older file holds it, its panels listed alone beside its type, loads as a hide of each panel
+            var saved = new PackagePersistenceContext(hide) { SaveExternally = false };
+            saved.SaveObjectData();
+            var hideData = saved.ObjectContexts.Single(c => c.TypeName == hide.TypeName);
+            hideData.SaveEntry("panelobjectpaths", new OrderedList { ((OrderedList)hideData["widgetpathsandfadeinfos"])[0] });
+            hideData.RemoveEntry("widgetpathsandfadeinfos");
+            saved.CreateObjects(page);
+            Dictionary<Guid, Guid> newIds;
+            IEnumerable<ExternalObjectHandle> handles;
+            PackagePersistenceContext.ResetObjectIdsAndLoadReferences(saved, out newIds, out handles);
+            saved.BeginLoad();
+            saved.FinishLoad();
+            Assert.Equal(FadeActionType.Hide, ((InteractionFadeWidgetAction)saved.RootObject).WidgetPathsToFadeInfos.Values.Single().FadeActionType);
         }
 
         [Fact]

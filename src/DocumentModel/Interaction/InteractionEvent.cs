@@ -154,9 +154,11 @@ namespace Quaratia.DocumentModel.Interaction
         public override void CommitObjectData()
         {
             // All three entries are written for every event type, including Guid.Empty and a null
-            // master for non-raised events.
+            // master for non-raised events. An event loaded with only the master's id saves that
+            // id.
             AssociatedContext.SaveEntry("event-type", new Scalar((int)_EventType));
-            AssociatedContext.SaveEntry("master-containing-raised-event", new PackageReference(_MasterContainingRaisedEvent));
+            AssociatedContext.SaveEntry("master-containing-raised-event", _MasterContainingRaisedEvent == null && _packageId != Guid.Empty
+                ? new PackageReference(_packageId, "Quaratia:Master") : new PackageReference(_MasterContainingRaisedEvent));
             AssociatedContext.SaveEntry("raised-event-id", new Scalar(_RaisedEventInfoId));
         }
 

@@ -338,9 +338,13 @@ namespace Quaratia.DocumentModel.Interaction
             // to FadeInfo_Changed in OnLoadComplete. Until then the live dictionary stays empty.
             _TempLoadingPathToFadeInfo = new List<KeyValuePair<DiagramObjectPath, FadeWidgetInfo>>();
 
-            // Legacy entries are read before "fade-action-type" is restored. So each legacy
-            // FadeWidgetInfo takes whatever _FadeActionType holds at this point, which is the
-            // field's initial Show value for a newly constructed action, not the saved type.
+            // When this key is missing, the action keeps its initial Show type. It is restored
+            // first, as each legacy FadeWidgetInfo below takes the action's saved type.
+            if (AssociatedContext.GetEntry("fade-action-type") != null)
+            {
+                _FadeActionType = (FadeActionType)((Scalar)AssociatedContext.GetEntry("fade-action-type")).Value;
+            }
+
             LoadLegacyInteractions();
 
             if (AssociatedContext.GetEntry("widgetpathsandfadeinfos") != null)
@@ -361,12 +365,6 @@ namespace Quaratia.DocumentModel.Interaction
                     float duration = (float)((Scalar)widgetPathsAndFadeInfosArray.GetValue(i + 3)).Value;
                     _TempLoadingPathToFadeInfo.Add(new KeyValuePair<DiagramObjectPath, FadeWidgetInfo>(path, new FadeWidgetInfo(actionType, easing, duration)));
                 }
-            }
-
-            // When this key is missing, the action keeps its initial Show type.
-            if (AssociatedContext.GetEntry("fade-action-type") != null)
-            {
-                _FadeActionType = (FadeActionType)((Scalar)AssociatedContext.GetEntry("fade-action-type")).Value;
             }
         }
 

@@ -19,11 +19,10 @@ namespace Quaratia.DocumentModel.Objects
 					return ArrowDirection.Up;
 				case ConnectorPointDirection.Down:
 					return ArrowDirection.Down;
-				// Left and Right are swapped here, while Up and Down pass through unchanged.
 				case ConnectorPointDirection.Left:
-					return ArrowDirection.Right;
-				case ConnectorPointDirection.Right:
 					return ArrowDirection.Left;
+				case ConnectorPointDirection.Right:
+					return ArrowDirection.Right;
 				// Unknown values yield None, which DrawArrow skips without drawing.
 				default:
 					return ArrowDirection.None;

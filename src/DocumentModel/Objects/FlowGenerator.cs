@@ -20,8 +20,8 @@ namespace Quaratia.DocumentModel.Objects
         private AxSizeF _NodeSize = new AxSizeF(100f, 60f);
         private AxPointF _DiagramOffset = new AxPointF(25f, 25f);
         /// <summary>
-        /// With the default height of 60, each depth step is 60 - 40 = 20 in CenterOfChildren
-        /// style; in Tree style it is 100 - 40 = 60 across.
+        /// With the default height of 60, each depth step is 60 + 40 = 100 in CenterOfChildren
+        /// style, whose levels take the padding as a gap; in Tree style it is 100 - 40 = 60 across.
         /// </summary>
         private float _ParentChildNodePadding = -40f;
         private float _SiblingNodeSpacing = 10f;
@@ -83,9 +83,9 @@ namespace Quaratia.DocumentModel.Objects
             if (this.Style == FlowStyle.CenterOfChildren)
             {
                 // In CenterOfChildren style depth maps to y and span to x. With the defaults,
-                // depth 2 and span 1.5 give y = (60 - 40) * 2 + 25 = 65 and x = 110 * 1.5 + 25 =
+                // depth 2 and span 1.5 give y = (60 + 40) * 2 + 25 = 225 and x = 110 * 1.5 + 25 =
                 // 190.
-                float top = ((this._NodeSize.Height + this._ParentChildNodePadding) * pos._Depth) + this._DiagramOffset.Y;
+                float top = ((this._NodeSize.Height + Math.Abs(this._ParentChildNodePadding)) * pos._Depth) + this._DiagramOffset.Y;
                 float left = ((this._NodeSize.Width + this._SiblingNodeSpacing) * pos._Span) + this._DiagramOffset.X;
                 return new AxRectangleF(left, top, this._NodeSize.Width, this._NodeSize.Height);
             }

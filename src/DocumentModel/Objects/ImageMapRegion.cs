@@ -82,7 +82,7 @@ namespace Quaratia.DocumentModel.Objects
 				// The tint is drawn on the backing graphics rather than on the context itself.
 				IGraphics gfx = ((IGraphics)ctx.Context).BackingGraphics;
 				
-				// When MaskImageMapRegions is false, plain-text rendering draws nothing for this
+				// When MaskImageMapRegions is false, graphics rendering draws nothing for this
 				// region.
 				this.Render(gfx, this.Rectangle, ctx.MaskImageMapRegions);
             }
