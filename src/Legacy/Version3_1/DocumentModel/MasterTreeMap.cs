@@ -63,8 +63,10 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel {
 		}
 
 		override protected object LoadSaveable(Saving.Saveable savedData) {
-			// Only scalars are handled here, so a saved value that is not a Scalar fails this
-			// cast.
+			// Masters come back from their references, folders from their scalars.
+			if (savedData is Saving.ObjectReference) {
+				return ((Saving.ObjectReference)savedData).ReferredObject;
+			}
 			Saving.Scalar savedString = (Saving.Scalar)savedData;
 			return savedString.Value;
 		}

@@ -26,12 +26,9 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel {
             // Throws InvalidCastException if the stored data is not a PersistableObject.
             return new ObjectReference((PersistableObject)data, docCtx);
         }
-        //LoadSaveable: returns the value held by the saved scalar data.
+        //LoadSaveable: returns the object the saved reference refers to.
         protected override object LoadSaveable(Saveable savedData) {
-            // The saved data must be a Scalar; any other Saveable throws InvalidCastException.
-            Scalar tmpData = (Scalar)savedData;
-
-            return tmpData.Value;
+            return ((ObjectReference)savedData).ReferredObject;
         }
         #endregion
     }

@@ -324,9 +324,8 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel
         [ComVisible(true)]
         public virtual void GetAddParams(object obj, Node targetNode, out Node parentNode, out int index)
         {
-            // With nothing selected, parentNode stays null and index counts the tree's top-level
-            // children.
-            parentNode = targetNode;
+            // With nothing selected, the item goes at the end of the tree's top-level children.
+            parentNode = targetNode ?? this.Tree;
             if (targetNode != null)
             {
                 // Appends after the last existing child.

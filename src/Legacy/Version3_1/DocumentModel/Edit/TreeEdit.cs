@@ -175,6 +175,7 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Edit
 			_RollBackInfo["IndexInParent"] = EditNode.IndexInParent;
 			Page p = ((DesignDocument)EditNode.ContainingDocument).Sitemap.GetPage(EditNode);
 			_RollBackInfo["Page"] = p;
+			_RollBackInfo["Annotation"] = ((DesignDocument)EditNode.ContainingDocument).GetAnnotation(p);
 			OldParentNode = EditNode.ParentNode;
 			OldIndexInParent = EditNode.IndexInParent;
 
@@ -191,8 +192,11 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Edit
 			int indexInParent = (int)_RollBackInfo["IndexInParent"];
 			Page p = (Page)_RollBackInfo["Page"];
 
-			// This reinserts the same pruned node at its saved position under its old parent.
+			// This reinserts the same pruned node at its saved position under its old parent,
+			// with the annotation the delete removed.
 			parentNode.InsertChild(EditNode, indexInParent);
+			if (_RollBackInfo["Annotation"] != null)
+				((DesignDocument)EditNode.ContainingDocument).AddAnnotation(p, (Annotation)_RollBackInfo["Annotation"]);
 		}
 
         [ComVisible(true)]

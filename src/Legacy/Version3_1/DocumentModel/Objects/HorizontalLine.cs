@@ -81,8 +81,8 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 			float HeightSet = this.Rectangle.Height;
 			if ( unit != "px" )
 			{
-				// In non-pixel documents the centring and rounding are done in document units, and
-				// the rounded value is then converted back to pixels.
+				// In non-pixel documents the centring and rounding are done in pixels, as the border
+				// width is, and the rounded value is then converted back to document units.
 				TopPos = UnitFunctions.Convert( DiagramUnits.Pixels, this.ContainingDocument.MeasurementUnits, TopPos );
 				HeightSet = UnitFunctions.Convert( DiagramUnits.Pixels, this.ContainingDocument.MeasurementUnits, HeightSet );
 			}

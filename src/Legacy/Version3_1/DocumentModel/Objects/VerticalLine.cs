@@ -58,8 +58,8 @@ namespace Quaratia.Legacy.Version3_1.DocumentModel.Objects
 		}
 
 		/// <summary>
-		/// Centres the line's left edge on the rectangle's middle, in document units, as
-		/// HorizontalLine does for the top edge.
+		/// Centres the line's left edge on the rectangle's middle, in pixels, as HorizontalLine
+		/// does for the top edge.
 		/// </summary>
 		private string GetVLineBaseStyles( ReferenceDiagramObject containingReference )
 		{
