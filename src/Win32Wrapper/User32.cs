@@ -959,11 +959,11 @@ namespace Quaratia.Win32Wrapper
 		ComVisibleAttribute(true)
 		]
 		public static extern IntPtr GetCurrentThemeName
-			([MarshalAs(UnmanagedType.LPWStr)] string pszThemeFileName, 
+			([MarshalAs(UnmanagedType.LPWStr)] System.Text.StringBuilder pszThemeFileName, 
 			int dwMaxNameChars, 
-			[MarshalAs(UnmanagedType.LPWStr)] string pszColorBuff, 
+			[MarshalAs(UnmanagedType.LPWStr)] System.Text.StringBuilder pszColorBuff, 
 			int cchMaxColorChars,
-			[MarshalAs(UnmanagedType.LPWStr)] string pszSizeBuff, 
+			[MarshalAs(UnmanagedType.LPWStr)] System.Text.StringBuilder pszSizeBuff, 
 			int cchMaxSizeChars);
 
 		#endregion

@@ -1,7 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using ICSharpCode.SharpZipLib.Zip;
 using Moq;
 using Quaratia.DocumentModel;
@@ -105,6 +109,50 @@ namespace Quaratia.Tests
             using (var archive = new ZipFile(zip))
                 Assert.NotNull(archive.GetEntry(DocumentFile.GetPackageZipPath(page, "Quaratia:Page").Replace('\\', '/')));
             Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void TheCredentialsSetOnTheProviderAnswerTheServer()
+        {
+            ModelPlatform.Register();
+            var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
+            var repo = Path.Combine(dir, "repo");
+            Process.Start(new ProcessStartInfo("svnadmin", "create " + repo) { UseShellExecute = false }).WaitForExit();
+            // a server on this machine that lets in only its one user, in a realm of its own, so that no stored password answers
+            File.WriteAllText(Path.Combine(repo, "conf", "svnserve.conf"), "[general]\nanon-access = none\nauth-access = write\npassword-db = passwd\nrealm = " + Guid.NewGuid() + "\n");
+            File.WriteAllText(Path.Combine(repo, "conf", "passwd"), "[users]\nann = secret\n");
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            var url = "svn://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
+            free.Stop();
+            var server = Process.Start(new ProcessStartInfo("svnserve", "-d --foreground --listen-host 127.0.0.1 --listen-port " + new Uri(url).Port + " -r " + repo) { UseShellExecute = false });
+            try
+            {
+                for (int i = 0; i < 50 && !CanConnect(new Uri(url).Port); i++)
+                    Thread.Sleep(100);
+                var provider = new NSvnProvider { AuthenticationCredentials = new AuthenticationInfo { AuthenticationType = AuthenticationType.UserNameAndPassword, UserName = "ann", Password = "secret" } };
+                provider.MakeDirectory(url + "Shop", "new project");
+                Assert.Equal(new[] { "Shop" }, provider.ListContents(new AxUri(url)).Select(u => u.ToString().TrimEnd('/').Split('/', '\\').Last()));
+            }
+            finally
+            {
+                server.Kill();
+                server.WaitForExit();
+                Directory.Delete(dir, true);
+            }
+        }
+
+        private static bool CanConnect(int port)
+        {
+            try
+            {
+                using (new TcpClient("127.0.0.1", port))
+                    return true;
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
         }
     }
 }

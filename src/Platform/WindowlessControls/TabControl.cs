@@ -86,7 +86,7 @@ namespace Quaratia.Platform.WindowlessControls {
                 _Tabs.SuspendLayout();
                 // Loops over a copy, so the group is not enumerated while its controls change.
                 foreach (SimpleButton tab in _Tabs.ToList<SimpleButton>()) {
-                    tab.RemoveControl(tab);
+                    _Tabs.RemoveControl(tab);
                     tab.Clicked -= Tab_Clicked;
                 }
                 foreach (string tabstr in value) {
@@ -108,7 +108,7 @@ namespace Quaratia.Platform.WindowlessControls {
             set {
                 _Tabs.SuspendLayout();
                 foreach (SimpleButton tab in _Tabs.ToList<SimpleButton>()) {
-                    tab.RemoveControl(tab);
+                    _Tabs.RemoveControl(tab);
                     tab.Clicked -= Tab_Clicked;
                 }
                 foreach (IImage tabImage in value) {
@@ -183,9 +183,10 @@ namespace Quaratia.Platform.WindowlessControls {
                 // Assigning the current index does nothing and raises no event. No range check is
                 // made.
                 if (_SelectedIndex != value) {
-                    // Clears the old tab before the index changes, while SelectedIndex still names
-                    // it.
+                    // Clears the old tab and takes its page away before the index changes, while
+                    // SelectedIndex still names them.
                     _Tabs[SelectedIndex].IsSelected = false;
+                    RemoveControl(_Pages[SelectedIndex]);
                     _SelectedIndex = value;
                     _Tabs[_SelectedIndex].IsSelected = true;
                     // Shows the page before SelectedIndexChanged fires, so handlers see the new

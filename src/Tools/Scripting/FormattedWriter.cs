@@ -45,7 +45,9 @@ namespace Quaratia.Tools.Scripting
 	    [ComVisible(true)]
 		public void Write(char val)
 		{
-			// Only tracks line starts and never writes the indent itself.
+			// A character that starts a line gets the indent first; a newline alone gets none.
+			if (_AtBeginningOfLine && val != '\n')
+				_Writer.Write(_IndentString);
 			if (val == '\n')
 				_AtBeginningOfLine = true;
 			else
@@ -60,6 +62,8 @@ namespace Quaratia.Tools.Scripting
 	    [ComVisible(true)]
 		public void WriteLine(char val)
 		{
+			if (_AtBeginningOfLine && val != '\n')
+				_Writer.Write(_IndentString);
 			_AtBeginningOfLine = true;
 			_Writer.WriteLine(val);
 		}

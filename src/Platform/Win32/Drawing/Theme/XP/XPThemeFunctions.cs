@@ -1,3 +1,4 @@
+using System.Text;
 using Quaratia.Win32Wrapper;
 
 namespace Quaratia.Platform.Win32.Drawing.Theme.XP
@@ -24,14 +25,13 @@ namespace Quaratia.Platform.Win32.Drawing.Theme.XP
                 if (!UxTheme.IsThemeActive())
                     return XPThemeType.Unknown;
 
-                // The strings are passed pinned, so the call writes its names into them.
-                string fileName = new string('\0', MAX_NAME_CHARS);
-                string colorName = new string('\0', MAX_NAME_CHARS);
-                string sizeName = new string('\0', MAX_NAME_CHARS);
+                // The call writes its names into the buffers.
+                StringBuilder fileName = new StringBuilder(MAX_NAME_CHARS);
+                StringBuilder colorName = new StringBuilder(MAX_NAME_CHARS);
+                StringBuilder sizeName = new StringBuilder(MAX_NAME_CHARS);
                 UxTheme.GetCurrentThemeName(fileName, MAX_NAME_CHARS, colorName, MAX_NAME_CHARS, sizeName, MAX_NAME_CHARS);
-                colorName = colorName.Substring(0, colorName.IndexOf('\0'));
 
-                switch (colorName.ToLowerInvariant())
+                switch (colorName.ToString().ToLowerInvariant())
                 {
                     case "normalcolor":
                         return XPThemeType.NormalColor;

@@ -60,8 +60,8 @@ namespace Quaratia.Platform.Win32.Storage.RevisionTracking.NSvn
         }
 
         /// <summary>
-        /// Rebuilds the client with every provider registered; the stored credentials are not
-        /// passed to the client here.
+        /// Rebuilds the client with every provider registered; the stored credentials are given
+        /// to it when it prompts.
         /// </summary>
         private void InitClient()
         {
@@ -94,11 +94,15 @@ namespace Quaratia.Platform.Win32.Storage.RevisionTracking.NSvn
         }
 
         /// <summary>
-        /// Passes the prompt to the platform's authentication providers. Returning null makes the
-        /// client give up for this realm, and the next request raises the event again.
+        /// Answers with the credentials set on this provider, or else passes the prompt to the
+        /// platform's authentication providers. Returning null makes the client give up for this
+        /// realm, and the next request raises the event again.
         /// </summary>
         private SimpleCredential HandlePrompt(string realm, string username, bool maySave)
         {
+            if (_AuthenticationInfo != null)
+                return new SimpleCredential(_AuthenticationInfo.UserName, _AuthenticationInfo.Password, maySave);
+
             // Get authentication information from subscribed authentication providers, if any
             AuthenticationEventArgs e = new AuthenticationEventArgs();
             e.Realm = realm;
