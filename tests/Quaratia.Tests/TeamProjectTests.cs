@@ -123,12 +123,13 @@ namespace Quaratia.Tests
             File.WriteAllText(Path.Combine(repo, "conf", "passwd"), "[users]\nann = secret\n");
             var free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
-            var url = "svn://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            var url = "svn://127.0.0.1:" + port + "/";
             free.Stop();
-            var server = Process.Start(new ProcessStartInfo("svnserve", "-d --foreground --listen-host 127.0.0.1 --listen-port " + new Uri(url).Port + " -r " + repo) { UseShellExecute = false });
+            var server = Process.Start(new ProcessStartInfo("svnserve", "-d --foreground --listen-host 127.0.0.1 --listen-port " + port + " -r " + repo) { UseShellExecute = false });
             try
             {
-                for (int i = 0; i < 50 && !CanConnect(new Uri(url).Port); i++)
+                for (int i = 0; i < 50 && !CanConnect(port); i++)
                     Thread.Sleep(100);
                 var provider = new NSvnProvider { AuthenticationCredentials = new AuthenticationInfo { AuthenticationType = AuthenticationType.UserNameAndPassword, UserName = "ann", Password = "secret" } };
                 provider.MakeDirectory(url + "Shop", "new project");
